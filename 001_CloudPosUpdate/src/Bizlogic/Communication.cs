@@ -1,0 +1,145 @@
+using System;
+using CloudPosUpdate.Models;
+using log4net;
+using System.Diagnostics;
+
+namespace CloudPosUpdate.Bizlogic
+{
+    /// <summary>
+    /// Sends text signals to the till window whose handle comes from UpdateInfo, and waits for the
+    /// till and its browser helpers to exit.
+    /// </summary>
+    public class Communication : MsgHandler
+    {
+        private static readonly ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+
+        /// <summary>
+        /// 发送退出信号
+        /// </summary>
+        /// <returns></returns>
+        public bool SendExit()
+        {
+            bool flag = false;
+            COPYDATASTRUCT mydata;
+            mydata.dwData = (IntPtr)Convert.ToInt16(0);
+            // cbData is always 12, the length of "CloseFendaTec"; for the shorter strings in the
+            // other senders it still reads 12, so keep it in step with the text.
+            mydata.cbData = 12;
+            mydata.lpData = "CloseFendaTec";
+            try
+            {
+                // Convert.ToInt32 throws on a missing or non-numeric handle; the catch then logs
+                // it and returns false.
+                var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
+                // SendMessage blocks until the till window has handled the message, so a hung till
+                // also stalls this call.
+                MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
+                // True only means no exception was thrown; the return value of SendMessage is not
+                // checked.
+                flag = true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("SendExit err", ex);
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// 发送正在更新信号
+        /// </summary>
+        /// <returns></returns>
+        public bool SendUpdating()
+        {
+            bool flag = false;
+            COPYDATASTRUCT mydata;
+            mydata.dwData = (IntPtr)Convert.ToInt16(0);
+            // Fixed at 12 while "Updating" is 8 characters.
+            mydata.cbData = 12;
+            mydata.lpData = "Updating";
+            try
+            {
+                var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
+                MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
+                flag = true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("SendUpdating err", ex);
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// 发送更新结束信号
+        /// </summary>
+        /// <returns></returns>
+        public bool SendEndUpdate()
+        {
+            bool flag = false;
+            COPYDATASTRUCT mydata;
+            mydata.dwData = (IntPtr)Convert.ToInt16(0);
+            // Fixed at 12 while "EndUpdate" is 9 characters.
+            mydata.cbData = 12;
+            mydata.lpData = "EndUpdate";
+            try
+            {
+                var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
+                MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
+                flag = true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("SendEndUpdate err", ex);
+                flag = false;
+            }
+            return flag;
+        }
+        /// <summary>
+        /// 等待ZlPos退出
+        /// </summary>
+        /// <returns></returns>
+        public bool WaitExit()
+        {
+            bool flag = false;
+            try
+            {
+                // Matched by process name without ".exe"; if no process is running, the loop does
+                // nothing and the method returns true.
+                string processName = "FendaTec";
+                Process[] processes = Process.GetProcessesByName(processName);
+                foreach (Process process in processes)
+                {
+                    // Each process gets up to 60 seconds, one after another, so several processes
+                    // can add up to minutes of waiting.
+                    if (!process.WaitForExit(60 * 1000))
+                    {
+                        process.Kill();
+                    }
+                }
+                // The browser helpers are awaited after the till, because they normally close once
+                // it has exited.
+                string webProcessName = "CefSharp.BrowserSubprocess";
+                Process[] webProcesses = Process.GetProcessesByName(webProcessName);
+                foreach (Process webProcess in webProcesses)
+                {
+                    if (!webProcess.WaitForExit(60 * 1000))
+                    {
+                        webProcess.Kill();
+                    }
+                }
+                flag = true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("WaitExit err", ex);
+                flag = false;
+            }
+            return flag;
+        }
+
+
+    }
+}

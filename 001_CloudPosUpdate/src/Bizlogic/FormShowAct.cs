@@ -1,0 +1,9 @@
+namespace CloudPosUpdate.Bizlogic
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    class FormShowAct
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using FendaTec.Bean;
+using FendaTec.Core.Abstract;
+using FendaTec.Core.InterFaces;
+using FendaTec.Core.LoadDataImplements;
+using FendaTec.Dao;
+using FendaTec.Models;
+using FendaTec.Mvc.Core.Print;
+using FendaTec.Service;
+using FendaTec.Service.SettlementService.Print;
+using FendaTec.Util;
+using FendaTec.Util.API;
+
+namespace FendaTec.Core.CoreServices
+{
+    /// <summary>
+    /// 创建设备实例
+    /// </summary>
+    public class BuildDeviceInstance
+    {
+        public static void BuildDeviceList()
+        {
+           
+        }
+    }
+}

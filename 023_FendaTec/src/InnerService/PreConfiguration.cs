@@ -1,0 +1,36 @@
+using System;
+using FendaTec.Core.Services;
+using FendaTec.Core;
+using FendaTec.Services;
+using FendaTec.Core.Dal.Easy.Extentions;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using SQLite.CodeFirst;
+using FendaTec.Actions;
+using FendaTec.Common;
+using FendaTec.Core.Util;
+using FendaTec.Dao;
+using FendaTec.Dao.BasicCommodityDataDbManagers;
+using FendaTec.Entity;
+using FendaTec.Core.Container;
+using FendaTec.Common.UI;
+using FendaTec.Utils;
+using FendaTec.Dao.ConfigDbManagers;
+using FendaTec.Models;
+
+namespace FendaTec.InnerService
+{
+    /// <summary>
+    /// 前置启动
+    /// </summary>
+    public class PreConfiguration
+    {
+        /// <summary>
+        /// Carries the executor attribute, but the body is empty, so running it performs no work.
+        /// </summary>
+        [ServiceMethodExecuter]
+        public void Func()
+        {
+        }
+    }
+}

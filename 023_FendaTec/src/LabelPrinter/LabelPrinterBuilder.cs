@@ -1,0 +1,9 @@
+using FendaTec.Core.InterFaces;
+using FendaTec.Models;
+
+namespace FendaTec.LabelPrinter
+{
+    class LabelPrinterBuilder
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FendaTec.LabelPrinter.PrinterTypes
+{
+    class YBZBQ
+    {
+    }
+}

@@ -1,0 +1,71 @@
+using Newtonsoft.Json;
+
+namespace FendaTec.Services.AI.Response
+{
+    public class DelAiDetectDataRequest
+    {
+        /// <summary>
+        /// 商品编码
+        /// </summary>
+        [JsonProperty("spuCode")]
+        public string SpuCode { get; set; }
+    }
+
+    /// <summary>
+    /// 识别区域信息
+    /// </summary>
+    public class GetCameraAreaResponse
+    {
+        /// <summary>
+        /// 左上角X
+        /// </summary>
+        [JsonProperty("leftTopX")]
+        public int LeftTopX { get; set; }
+        /// <summary>
+        /// 左上角Y
+        /// </summary>
+        [JsonProperty("leftTopY")]
+        public int LeftTopY { get; set; }
+        /// <summary>
+        /// 右上角X
+        /// </summary>
+        [JsonProperty("rightTopX")]
+        public int RightTopX { get; set; }
+        /// <summary>
+        /// 右上角Y
+        /// </summary>
+        [JsonProperty("rightTopY")]
+        public int RightTopY { get; set; }
+        /// <summary>
+        /// 右下角X
+        /// </summary>
+        [JsonProperty("rightBottomX")]
+        public int RightBottomX { get; set; }
+        /// <summary>
+        /// 右下角Y
+        /// </summary>
+        [JsonProperty("rightBottomY")]
+        public int RightBottomY { get; set; }
+        /// <summary>
+        /// 左下角X
+        /// </summary>
+        [JsonProperty("leftBottomX")]
+        public int LeftBottomX { get; set; }
+        /// <summary>
+        /// 左下角Y
+        /// </summary>
+        [JsonProperty("leftBottomY")]
+        public int LeftBottomY { get; set; }
+        /// <summary>
+        /// 图片总宽度
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("totalWidth")]
+        public int TotalWidth { get; set; }
+        /// <summary>
+        /// 图片总高度
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("totalHeight")]
+        public int TotalHeight { get; set; }
+
+    }
+}

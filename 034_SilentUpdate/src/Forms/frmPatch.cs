@@ -1,0 +1,4 @@
+namespace SilentUpdate.Forms
+{
+    public delegate void SuspendEventHandler();
+}
