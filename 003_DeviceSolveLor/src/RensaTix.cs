@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-namespace Device.SolveLor
+namespace Device.RensaTixDll
 {
     /// <summary>
     /// Serial-port driver for a scale indicator. Weight text and errors are reported only through

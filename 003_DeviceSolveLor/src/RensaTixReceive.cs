@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace Device.SolveLor
+namespace Device.RensaTixDll
 {
     /// <summary>
     /// Holds device settings and decodes one frame per DataReceived event. The order arrays stay

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO.Ports;
 
-namespace Device.BriveRex
+namespace Device.NORVONEXDll
 {
     public class NORVONEX
     {

@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace Device.WelviVo
+namespace Device.QuanotraOS2XDll
 {
     /// <summary>
     /// AClassOS2X DLL类
     /// </summary>
-    public class QuanotraOS2Receive
+    public class OS2Receive
     {
         /// <summary>
         /// Callback that receives every decoded reading as an anonymous object; it may be null, and

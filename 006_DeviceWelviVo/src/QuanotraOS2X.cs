@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-namespace Device.WelviVo
+namespace Device.QuanotraOS2XDll
 {
     /// <summary>
     /// AClassOS2X可调用类

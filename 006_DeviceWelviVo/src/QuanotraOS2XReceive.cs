@@ -5,7 +5,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 
-namespace Device.WelviVo
+namespace Device.QuanotraOS2XDll
 {
     /// <summary>
     /// AClassOS2X接收类

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace Device.WelviVo
+namespace Device.QuanotraOS2XDll
 {
     /// <summary>
     /// Serial driver for one scale: SetDevice must run first, then GetWeight on demand or

@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// 这里包含一些基本的转换
 /// </summary>
-namespace Device.WelviVo
+namespace Device.QuanotraOS2XDll
 {
     internal class StringUtils
     {

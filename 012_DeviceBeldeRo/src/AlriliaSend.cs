@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Concurrent;
 
-namespace Device.BeldeRo
+namespace Device.AlriliaDll
 {
     public class AlriliaSend
     {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO.Ports;
 
-namespace Device.VelmeTo
+namespace Device.SelnovioDll
 {
     public class SelnovioReceive
     {

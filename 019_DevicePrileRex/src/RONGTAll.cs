@@ -5,7 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Linq;
 
-namespace Device.PrileRex
+namespace Device.LORBETRODll
 {
     public class LORBETRO
     {

@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using System.Threading;
 
-namespace Device.aldeRix
+namespace Device.priveniaDll
 {
     public class privenia
     {

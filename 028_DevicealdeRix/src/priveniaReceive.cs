@@ -2,7 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Text.RegularExpressions;
 
-namespace Device.aldeRix
+namespace Device.priveniaDll
 {
     public class priveniaReceive
      {

@@ -42,7 +42,7 @@ namespace FendaTec.Device.Controller
         /// Throws, rather than returning false, when the port is not present. The brand DLL is
         /// found by name: "Device.{brand}Dll.dll" with class "Device.{brand}Dll.{brand}Receive".
         /// For ACS_A, and for QuanotraOS2X with brandtype OS2, the class is named after brandtype
-        /// instead, e.g. Device.WelviVo.OS2Receive.
+        /// instead, e.g. Device.QuanotraOS2XDll.OS2Receive.
         /// </summary>
         public virtual bool SetDevice(DeviceInstance device)
         {
