@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using FendaTec.Core.InterFaces;
-using FendaTec.Core.Modules;
 using FendaTec.Models;
-using FendaTec.Util;
 
 namespace FendaTec.Bizlogic
 {

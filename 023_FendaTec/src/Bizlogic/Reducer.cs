@@ -1,5 +1,4 @@
 using System;
-using FendaTec.Server.Net;
 
 namespace FendaTec.Bizlogic
 {

@@ -2,11 +2,8 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using FendaTec.Core;
-using FendaTec.Core.CefCoreServices;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
-using FendaTec.Core.Modules;
-using FendaTec.Interface;
 using FendaTec.Utils;
 
 namespace FendaTec.Bizlogic

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using WebSocketSharp;
-using FendaTec.AopServices.AOPInterface;
 using FendaTec.Common;
 using FendaTec.Core;
 using FendaTec.Manager;

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using log4net;
 using Newtonsoft.Json;
 using FendaTec.Bizlogic;
-using FendaTec.Common.Helper;
-using FendaTec.Common.Printer;
 using FendaTec.Core;
 using FendaTec.Dao.Contexts;
 using FendaTec.Models;

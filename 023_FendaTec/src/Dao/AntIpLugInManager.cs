@@ -1,6 +1,5 @@
 using System.Linq;
 using FendaTec.Bizlogic;
-using FendaTec.Dao.sqlSugarDao;
 using FendaTec.Manager;
 using FendaTec.Models;
 

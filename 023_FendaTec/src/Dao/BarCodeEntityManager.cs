@@ -3,7 +3,6 @@ using FendaTec.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using FendaTec.Utility;
 
 namespace FendaTec.Dao
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using FendaTec.Dao.sqlSugarDao;
 using FendaTec.Models;
 using FendaTec.Utils;
 

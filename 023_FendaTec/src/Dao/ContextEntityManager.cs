@@ -1,7 +1,6 @@
 using SqlSugar;
 using FendaTec.Models;
 using System.Linq;
-using FendaTec.Utility;
 
 namespace FendaTec.Dao
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FendaTec.SDK;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;

@@ -2,7 +2,6 @@ using log4net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FendaTec.Dao.sqlSugarDao;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Utils;

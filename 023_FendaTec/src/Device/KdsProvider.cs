@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using FendaTec.Common;
-using FendaTec.Controller;
 using FendaTec.Services.SellingGoods;
 using FendaTec.Utils;
 using FendaTec.Dao.DbContexts;
@@ -15,7 +14,6 @@ using FendaTec.Services;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using FendaTec.Device.Controller.KDSControllerService;
 using System.Diagnostics;
 using System.Timers;
 

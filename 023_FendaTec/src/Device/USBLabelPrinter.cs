@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using FendaTec.Controller;
 using FendaTec.PrintServices;
-using PrinterApi;
 
 namespace FendaTec.Device
 {

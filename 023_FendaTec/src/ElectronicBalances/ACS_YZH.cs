@@ -5,8 +5,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using log4net;
 using Newtonsoft.Json;
-using FendaTec.AccessorySetting.Models;
-using FendaTec.AccessorySetting.Static;
 using FendaTec.Core.Abstract;
 using FendaTec.Utils;
 

@@ -1,14 +1,10 @@
-using FendaTec.Core.Services;
 using FendaTec.Core;
 using FendaTec.Services;
-using FendaTec.Core.Dal.Easy.Extentions;
 using Microsoft.Win32;
 using SQLite.CodeFirst;
-using FendaTec.Core.Util;
 using FendaTec.Dao;
 using FendaTec.Entity;
 using FendaTec.Core.Container;
-using FendaTec.Common.UI;
 using FendaTec.Utils;
 using FendaTec.Bizlogic;
 

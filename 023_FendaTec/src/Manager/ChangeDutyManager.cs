@@ -6,7 +6,6 @@ using System;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Common;
 using FendaTec.Utils;
-using FendaTec.Dto;
 
 namespace FendaTec.Manager
 {

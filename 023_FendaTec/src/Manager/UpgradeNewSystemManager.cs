@@ -3,15 +3,8 @@ using System.Runtime.ConstrainedExecution;
 using FendaTec.Dao;
 using FendaTec.Dao.ConfigDbManagers;
 using FendaTec.Dao.DbManagers;
-using FendaTec.Dao.SpManagers;
-using FendaTec.Dao.SpManagers.TranModel;
-using FendaTec.Dao.Table;
-using FendaTec.Dto;
 using FendaTec.Models;
 using FendaTec.Utils;
-using FendaTec.Views;
-using FendaTec.Views.CenterPage.MiddleKit;
-using FendaTec.Views.CenterPage.TableDesk;
 
 namespace FendaTec.Manager
 {

@@ -7,7 +7,6 @@ using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
 using FendaTec.Entity;
-using FendaTec.Logic;
 using FendaTec.Models;
 using FendaTec.Utils;
 

@@ -2,7 +2,6 @@ using FendaTec.Actions;
 using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Entity;
-using FendaTec.Logic;
 
 namespace FendaTec.Services
 {

@@ -5,11 +5,9 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using FendaTec.Actions;
-using FendaTec.APIServices.HdpConverter;
 using FendaTec.Bizlogic;
 using FendaTec.Common;
 using FendaTec.Core;
-using FendaTec.Core.CefCoreServices;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
 using FendaTec.Dao;
@@ -26,12 +24,10 @@ using FendaTec.Services.BasicCommodityData.Restaurant;
 using FendaTec.Services.Common;
 using FendaTec.Services.Config;
 using FendaTec.Services.Hardware;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 using FendaTec.Services.Login;
 using FendaTec.Services.Restaurant;
 using FendaTec.Services.SellingGoods;
 using FendaTec.Utils;
-using FendaTec.Utils.HttpHelper;
 
 
 namespace FendaTec.Services

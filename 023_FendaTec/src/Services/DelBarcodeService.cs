@@ -3,7 +3,6 @@ using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
 using FendaTec.Entity;
-using FendaTec.Logic;
 
 namespace FendaTec.Services
 {

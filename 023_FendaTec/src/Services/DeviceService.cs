@@ -9,17 +9,12 @@ using FendaTec.Core;
 using FendaTec.Utils;
 using FendaTec.Entity;
 using FendaTec.Bizlogic;
-using FendaTec.UI;
 using FendaTec.Config;
 using System.Reflection;
 using System.IO;
 using System.Diagnostics;
 using FendaTec.Common;
-using FendaTec.Entity.AccLib;
-using FendaTec.Entity.Holder;
-using System.Printing;
 using Microsoft.Win32;
-using LorveRix;
 using FendaTec.Services.AI;
 
 namespace FendaTec.Services

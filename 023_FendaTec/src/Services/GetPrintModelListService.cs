@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using FendaTec.Actions;
-using FendaTec.AppContext;
-using FendaTec.CacheStorage;
 using FendaTec.Common;
 using FendaTec.Device;
 using FendaTec.Entity;

@@ -1,6 +1,5 @@
 using System;
 using FendaTec.Actions;
-using FendaTec.BLL.Base;
 using FendaTec.Dao.DebugContexts;
 using FendaTec.Entity;
 using FendaTec.Manager;

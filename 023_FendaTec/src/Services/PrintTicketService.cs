@@ -9,10 +9,8 @@ using FendaTec.Dao.LogDbContexts;
 using FendaTec.Device;
 using FendaTec.Device.Controller;
 using FendaTec.Entity;
-using FendaTec.Entity.SqlSugar;
 using FendaTec.Manager;
 using FendaTec.Models;
-using FendaTec.Printer;
 using FendaTec.Utils;
 
 namespace FendaTec.Services

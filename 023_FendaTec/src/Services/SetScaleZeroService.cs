@@ -3,10 +3,7 @@ using FendaTec.Actions;
 using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
-using FendaTec.Core.RegularConvertors;
 using FendaTec.Entity;
-using FendaTec.Port;
-using FendaTec.SpecificModule;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 namespace FendaTec.Services

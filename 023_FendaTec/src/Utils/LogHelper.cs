@@ -5,7 +5,6 @@ using FendaTec.Bizlogic;
 using FendaTec.Core;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Manager;
-using FendaTec.Model;
 
 namespace FendaTec.Utils
 {

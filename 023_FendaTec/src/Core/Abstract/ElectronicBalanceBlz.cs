@@ -2,7 +2,6 @@ using System;
 using FendaTec.Bean;
 using FendaTec.Core.InterFaces;
 using FendaTec.Models;
-using FendaTec.Util;
 
 namespace FendaTec.Core.Abstract
 {

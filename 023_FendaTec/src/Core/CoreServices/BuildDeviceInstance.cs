@@ -4,11 +4,6 @@ using FendaTec.Core.InterFaces;
 using FendaTec.Core.LoadDataImplements;
 using FendaTec.Dao;
 using FendaTec.Models;
-using FendaTec.Mvc.Core.Print;
-using FendaTec.Service;
-using FendaTec.Service.SettlementService.Print;
-using FendaTec.Util;
-using FendaTec.Util.API;
 
 namespace FendaTec.Core.CoreServices
 {

@@ -2,10 +2,8 @@ namespace FendaTec.Core.CoreServices
 {
     using System;
     using System.Collections.Concurrent;
-    using FendaTec.Core.CoreServices.Interfaces;
     using FendaTec.Core.InterFaces;
     using FendaTec.Models;
-    using FendaTec.Service.SettlementService.Print;
 
     internal class PrinterEngine : IEngine
     {

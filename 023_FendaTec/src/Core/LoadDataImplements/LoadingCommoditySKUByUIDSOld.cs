@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using FendaTec.ModelsOld;
 using FendaTec.Dao;
-using FendaTec.OperateLog;
 namespace FendaTec.Core.LoadDataImplements
 {
     /// 加载商品属性数据

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using FendaTec.Dao;
 using FendaTec.Manager;
-using FendaTec.LogModule;
 using FendaTec.ModelsOld;
-using FendaTec.Helper;
 
 namespace FendaTec.Core.LoadDataImplements
 {

@@ -7,7 +7,6 @@ using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Dao;
 using SqlSugar;
-using FendaTec.Tools;
 
 namespace FendaTec.Core.LoadDataImplements
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SqlSugar;
 using FendaTec.Core;
-using FendaTec.DataQuery;
-using FendaTec.Dt;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Models.ChangeDuty;

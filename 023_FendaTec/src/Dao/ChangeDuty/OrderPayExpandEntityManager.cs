@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using SqlSugar;
 using FendaTec.Core;
-using FendaTec.DataQuery;
-using FendaTec.Dt;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Models.ChangeDuty;

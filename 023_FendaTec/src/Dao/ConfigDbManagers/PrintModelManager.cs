@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FendaTec.Dao.FendaTecDbContext;
 using FendaTec.Models;
 
 namespace FendaTec.Dao.ConfigDbManagers

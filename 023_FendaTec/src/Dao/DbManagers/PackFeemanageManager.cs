@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using System.Linq;
-using FendaTec.BLL.WebApiService;
-using FendaTec.Log;
 using FendaTec.Models;
 using FendaTec.Manager;
 using FendaTec.Dao;

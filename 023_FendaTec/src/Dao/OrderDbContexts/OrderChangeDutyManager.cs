@@ -3,10 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Manager;
-using FendaTec.Models.Calculation;
 using FendaTec.Models.Order;
-using FendaTec.Models.PrintParam;
-using FendaTec.Models.PrintParam.Job;
 using FendaTec.Utils;
 
 namespace FendaTec.Dao.OrderDbContexts

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Models.Restaurant;
-using FendaTec.Models.WX;
 using FendaTec.Services.Restaurant.Request;
 
 namespace FendaTec.Dao.Restaurant

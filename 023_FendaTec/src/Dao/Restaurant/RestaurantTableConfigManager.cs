@@ -5,11 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Manager;
 using FendaTec.Models;
-using FendaTec.Models.Calculation;
-using FendaTec.Models.Goods;
-using FendaTec.Models.Other;
 using FendaTec.Models.Restaurant;
-using FendaTec.Request.Goods;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 

@@ -6,7 +6,6 @@ using FendaTec.Models;
 using FendaTec.Utils;
 using FendaTec.Bizlogic;
 using FendaTec.Enums;
-using FendaTec.Global;
 using System.IO.Ports;
 using Newtonsoft.Json;
 

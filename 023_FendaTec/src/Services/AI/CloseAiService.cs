@@ -3,7 +3,6 @@ using FendaTec.Actions;
 using FendaTec.Bizlogic;
 using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Entity;
-using FendaTec.Enum;
 using FendaTec.Utils;
 using AppContext = FendaTec.Bizlogic.AppContext;
 

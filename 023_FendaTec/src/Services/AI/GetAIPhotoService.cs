@@ -1,7 +1,6 @@
 using FendaTec.Actions;
 using FendaTec.Bizlogic;
 using FendaTec.Entity;
-using FendaTec.Enum;
 
 namespace FendaTec.Services.AI
 {

@@ -6,11 +6,7 @@ using System.Reflection;
 using FendaTec.Actions;
 using FendaTec.Bizlogic;
 using FendaTec.Common;
-using FendaTec.Dao.BasicCommodityData;
-using FendaTec.Dao.initialized.EF;
-using FendaTec.Dictionary;
 using FendaTec.Entity;
-using FendaTec.Entity.BasicCommodityData;
 using FendaTec.Services.AI.Request;
 using FendaTec.Utils;
 

@@ -6,7 +6,6 @@ using FendaTec.Bizlogic;
 using FendaTec.Config;
 using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Entity;
-using FendaTec.Enum;
 using FendaTec.Services.AI.Response;
 using FendaTec.Utils;
 

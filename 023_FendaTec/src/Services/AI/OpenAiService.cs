@@ -5,12 +5,10 @@ using FendaTec.Actions;
 using FendaTec.Bizlogic;
 using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Entity;
-using FendaTec.Model;
 using FendaTec.Utils;
 using FendaTec.Config;
 using FendaTec.Dao;
 using Newtonsoft.Json;
-using FendaTec.Message.ClientModel;
 
 namespace FendaTec.Services.AI
 {

@@ -9,7 +9,6 @@ using FendaTec.Dao.DbManagers;
 using FendaTec.Models;
 using FendaTec.Entity;
 using FendaTec.Manager;
-using FendaTec.ViewModel;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 using System.Diagnostics;

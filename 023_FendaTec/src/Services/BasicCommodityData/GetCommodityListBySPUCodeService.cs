@@ -6,7 +6,6 @@ using FendaTec.Models;
 using FendaTec.Config;
 using FendaTec.Dao;
 using FendaTec.Entity;
-using FendaTec.Global;
 using FendaTec.Manager;
 using FendaTec.Utils;
 

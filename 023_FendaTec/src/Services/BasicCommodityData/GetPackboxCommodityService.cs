@@ -3,7 +3,6 @@ using FendaTec.Bizlogic;
 using FendaTec.Config;
 using FendaTec.Dao;
 using FendaTec.Entity;
-using FendaTec.Global;
 using FendaTec.Models;
 using FendaTec.Utils;
 

@@ -1,6 +1,5 @@
 using FendaTec.Actions;
 using Newtonsoft.Json.Linq;
-using zenbeNix;
 using Newtonsoft.Json;
 
 namespace FendaTec.Services.BasicCommodityData

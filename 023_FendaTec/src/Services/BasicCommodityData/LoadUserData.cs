@@ -1,6 +1,5 @@
 using System;
 using FendaTec.Actions;
-using Lorlefen.Common.GetDeviceInfo;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Manager;
 using FendaTec.Entity;

@@ -6,14 +6,8 @@ using FendaTec.Actions;
 using Newtonsoft.Json;
 using FendaTec;
 using System.Web;
-using FendaTec.Db;
-using FendaTec.Db.Tables;
 using FendaTec.Entity;
-using FendaTec.Entity.Printorset;
-using FendaTec.ExternalInterface;
-using FendaTec.Helper;
 using FendaTec.Manager;
-using FendaTec.Services.IC;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.BasicCommodityData

@@ -5,8 +5,6 @@ using FendaTec.Manager;
 using FendaTec.Entity;
 using Newtonsoft.Json;
 using FendaTec.Dao;
-using FendaTec.Entity.Models;
-using FendaTec.Dao.Entity;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Models;
 

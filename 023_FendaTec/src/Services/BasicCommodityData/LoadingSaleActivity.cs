@@ -6,7 +6,6 @@ using FendaTec.Actions;
 using FendaTec.Dao.ConfigDbManagers;
 using FendaTec.Dao.DbContexts;
 using FendaTec.Entity;
-using FendaTec.Extensions;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Services.SellingGoods;

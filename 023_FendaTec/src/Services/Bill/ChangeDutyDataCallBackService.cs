@@ -3,8 +3,6 @@ using FendaTec.Config;
 using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Models;
-using FendaTec.Server.Common;
-using FendaTec.Util.CommonTool;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Bill

@@ -1,11 +1,9 @@
 using System.Linq;
 using FendaTec.Actions;
 using FendaTec.Common;
-using FendaTec.Dao.Bill;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Models;
-using FendaTec.Server.Common;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Bill

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Entity;
-using FendaTec.Server.Common;
 using FendaTec.Services.InnerService;
 using FendaTec.Utils;
 using System.Web.Security;

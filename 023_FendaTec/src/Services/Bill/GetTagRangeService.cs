@@ -1,7 +1,6 @@
 using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Entity;
-using FendaTec.Server.Common;
 using FendaTec.Utils;
 using System.Web.Security;
 using System.Net.NetworkInformation;

@@ -8,12 +8,10 @@ using FendaTec.Common;
 using FendaTec.Dao;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Entity;
-using FendaTec.Entity.MemberCenter.ReponseEntity;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Services.ChangeDutyExpand;
 using FendaTec.Utils;
-using FendaTec.ViewModel.Bill;
 
 namespace FendaTec.Services.Bill
 {

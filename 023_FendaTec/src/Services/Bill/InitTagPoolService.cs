@@ -1,7 +1,6 @@
 using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Entity;
-using FendaTec.Server.Common;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 using System.Web.Security;

@@ -6,7 +6,6 @@ using FendaTec.Models;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 using FendaTec.Dao.DbManagers;
-using FendaTec.AppCode.Helps;
 
 namespace FendaTec.Services.Bill
 {

@@ -2,13 +2,8 @@ using System;
 using FendaTec.Actions;
 using FendaTec.Config;
 using FendaTec.Dao;
-using FendaTec.Dao.RefundSaleBill;
 using FendaTec.Entity;
-using FendaTec.Event.EVNotice;
-using FendaTec.Event.EVNotice.Events;
-using FendaTec.EventAggregator;
 using FendaTec.Models;
-using FendaTec.Models.Api;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Bill

@@ -5,7 +5,6 @@ using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Entity;
-using FendaTec.Server.Common;
 using FendaTec.Services.InnerService;
 using FendaTec.Utils;
 using System.Web.Security;

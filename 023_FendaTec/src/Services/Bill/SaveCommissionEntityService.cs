@@ -1,10 +1,7 @@
 using System.Linq;
 using FendaTec.Actions;
-using FendaTec.Dao.Bill;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Models;
-using FendaTec.Server.Common;
-using FendaTec.Util.CommonTool;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Bill

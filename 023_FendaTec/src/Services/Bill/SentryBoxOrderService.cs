@@ -5,7 +5,6 @@ using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Models;
-using FendaTec.Server.Common;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Bill

@@ -2,7 +2,6 @@ using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao.OrderDbContexts;
 using FendaTec.Entity;
-using FendaTec.Server.Common;
 using FendaTec.Services.InnerService;
 using FendaTec.Utils;
 using System.Web.Security;

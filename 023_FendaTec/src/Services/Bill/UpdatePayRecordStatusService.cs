@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using FendaTec.Actions;
-using FendaTec.BaseComm;
 using FendaTec.Common;
 using FendaTec.Config;
 using FendaTec.Dao;

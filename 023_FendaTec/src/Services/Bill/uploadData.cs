@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Actions;
-using FendaTec.BaseComm;
 using FendaTec.Bizlogic;
 using FendaTec.Config;
 using FendaTec.Dao;

@@ -12,7 +12,6 @@ using FendaTec.Common;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Dao.ChangeDuty;
 using FendaTec.Models.ChangeDuty;
-using FendaTec.Manager.Bill;
 using FendaTec.Services.Bill;
 
 namespace FendaTec.Services.ChangeDutyExpand

@@ -1,6 +1,5 @@
 using System;
 using FendaTec.Actions;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
 using FendaTec.Dao.ChangeDuty;
 using FendaTec.Entity;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using SqlSugar;
 using FendaTec.Actions;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
 using FendaTec.Entity;
 using FendaTec.Manager;

@@ -1,5 +1,4 @@
 using FendaTec.Actions;
-using FendaTec.App;
 using FendaTec.Bizlogic;
 using FendaTec.Entity;
 using FendaTec.Utils;

@@ -6,7 +6,6 @@ using FendaTec.Entity;
 using FendaTec.Core;
 using FendaTec.Core.InterFaces;
 using Newtonsoft.Json;
-using FendaTec.Data.DbServices;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Hardware

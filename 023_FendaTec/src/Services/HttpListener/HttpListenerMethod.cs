@@ -104,7 +104,7 @@ namespace FendaTec.Services.HttpListener
             var item = rt.GetMethods().Where(m => m.GetCustomAttributes(typeof(FendaTec.Actions.ServiceMethodExecuterAttribute), true).Length > 0).FirstOrDefault();
             if (item == null)
             {
-                Trace.Fail("未能从" + rt.FullName + "中找到对应服务,即将返回默认数据,请检查服务方法是否带有[ServcieMethodExecuter]特性");
+                Trace.Fail("未能从" + rt.FullName + "中找到对应服务,即将返回默认数据,请检查服务方法是否带有[ServiceMethodExecuter]特性");
                 return result;
             }
             try

@@ -5,7 +5,6 @@ using FendaTec.Manager;
 using log4net;
 using Newtonsoft.Json.Linq;
 using FendaTec.Dao.DbManagers;
-using FendaTec.Entity.ResponseEntity.HZResponseEntity;
 
 namespace FendaTec.Services.Login
 {

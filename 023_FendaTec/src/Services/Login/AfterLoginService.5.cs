@@ -2,9 +2,6 @@ using System;
 using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao.DbManagers;
-using FendaTec.Dao.Entity;
-using FendaTec.Dao.Tools;
-using FendaTec.Model;
 using Newtonsoft.Json;
 
 

@@ -1,14 +1,6 @@
 using log4net;
-using FendaTec.AppCode.DatabaseManager;
-using FendaTec.AppCode;
-using FendaTec.Model.Entity;
-using FendaTec.AppCode.Logs;
 using System.Web;
-using FendaTec.AppCode.Http;
 using Newtonsoft.Json;
-using FendaTec.AppCode.LoginAdmin;
-using FendaTec.ViewModel;
-using FendaTec.AppCode.NetworkUnits;
 
 namespace FendaTec.Services.LoginExpand
 {

@@ -6,7 +6,6 @@ using FendaTec.Dao.LogDbContexts;
 using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Utils;
-using FendaTec.Evderia.EvderiaReq;
 
 namespace FendaTec.Services.LoginExpand
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using FendaTec.Actions;
 using FendaTec.Common;
-using FendaTec.Conduct.ContractAffairs;
 using FendaTec.Dao.LogDbContexts;
 using FendaTec.Entity;
 using FendaTec.Manager;

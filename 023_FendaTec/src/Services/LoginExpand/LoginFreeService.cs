@@ -1,4 +1,3 @@
-using cn.zl.pos.utils;
 using Newtonsoft.Json;
 using System;
 using System.Security.Cryptography;
@@ -6,13 +5,7 @@ using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao.DbManagers;
 using FendaTec.Dao.LogDbContexts;
-using FendaTec.Encrypt;
-using FendaTec.Encrypt.Attr;
 using FendaTec.Entity;
-using FendaTec.Entity.CommonService;
-using FendaTec.Entity.GoodsData;
-using FendaTec.Services.LoginService;
-using FendaTec.Services.LoginService.Models;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.LoginExpand

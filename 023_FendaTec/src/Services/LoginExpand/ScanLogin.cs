@@ -4,7 +4,6 @@ using System.Management;
 using InTheHand.Net;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
-using FendaTec.Source;
 using FendaTec.Actions;
 using Newtonsoft.Json.Linq;
 using FendaTec.Entity;

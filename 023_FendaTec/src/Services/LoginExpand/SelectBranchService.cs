@@ -5,9 +5,7 @@ using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Utils;
 using Newtonsoft.Json;
-using FendaTec.LoginExpand;
 using FendaTec.Dao.LogDbContexts;
-using FendaTec.Utils.Extension;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 

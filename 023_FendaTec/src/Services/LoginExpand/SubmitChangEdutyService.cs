@@ -7,22 +7,13 @@ using FendaTec.Entity;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 using FendaTec.Enums;
-using FendaTec.Common.Cache;
-using FendaTec.Controls.DayView;
-using FendaTec.Dao.HearModelConvert;
-using FendaTec.ZLInterface;
 using FendaTec.Common;
-using FendaTec.ZLInterface.Operator;
-using FendaTec.Dao.CheckDbIntegrity;
-using FendaTec.Models.CheckModel;
 using FendaTec.Manager;
 
 using FendaTec.Services.ChangeDutyExpand;
-using FendaTec.Login;
 using FendaTec.Actions;
 using FendaTec.Dao;
 using FendaTec.Services.Bill;
-using FendaTec.Api;
 using FendaTec.Core;
 using FendaTec.Models;
 

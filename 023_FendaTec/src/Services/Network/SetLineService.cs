@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using FendaTec.Common;
 using FendaTec.Entity;
 using FendaTec.Dao.DbManagers;
-using FendaTec.Entity.ResponseEntity;
 using FendaTec.Core;
 using System.Net.NetworkInformation;
 

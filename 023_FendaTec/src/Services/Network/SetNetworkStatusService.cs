@@ -4,7 +4,6 @@ using FendaTec.Actions;
 using FendaTec.Bizlogic;
 using FendaTec.Common;
 using FendaTec.Entity;
-using FendaTec.Entity.ResponseEntity;
 
 namespace FendaTec.Services.Network
 {

@@ -7,17 +7,14 @@ using FendaTec.Common;
 using FendaTec.Models;
 using FendaTec.Models.Restaurant;
 using Newtonsoft.Json;
-using FendaTec.Models.Response;
 using FendaTec.Utils;
 using FendaTec.Services.Restaurant;
 using FendaTec.Dao;
 using FendaTec.Manager;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Bizlogic;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Services.Restaurant.Request;
 using System.Data.SQLite;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 using FendaTec.Core;
 namespace FendaTec.Services.Restaurant
 {

@@ -5,14 +5,12 @@ using FendaTec.Entity;
 using FendaTec.Common;
 using FendaTec.Models.Restaurant;
 using Newtonsoft.Json;
-using FendaTec.Models.Response;
 using FendaTec.Utils;
 using FendaTec.Services.Restaurant;
 using FendaTec.Dao;
 using FendaTec.Manager;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Bizlogic;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 namespace FendaTec.Services.Restaurant
 {
     /// <summary>

@@ -5,7 +5,6 @@ using FendaTec.Entity;
 using FendaTec.Common;
 using FendaTec.Models.Restaurant;
 using Newtonsoft.Json;
-using FendaTec.Models.Response;
 using FendaTec.Utils;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Manager;

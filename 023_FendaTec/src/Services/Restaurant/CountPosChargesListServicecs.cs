@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using FendaTec.Actions;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Entity;
-using FendaTec.Interface;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;

@@ -1,15 +1,12 @@
 using System;
 using Newtonsoft.Json;
 using FendaTec.Actions;
-using FendaTec.Bill;
 using FendaTec.Dao;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Models.Restaurant;
-using FendaTec.Models.TakeOut;
-using FendaTec.Services.App;
 using FendaTec.Services.Restaurant;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;

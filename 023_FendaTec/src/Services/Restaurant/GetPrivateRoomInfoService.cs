@@ -2,9 +2,7 @@ using Newtonsoft.Json;
 using FendaTec.Actions;
 using FendaTec.Entity;
 using FendaTec.Dao.DbManagers;
-using FendaTec.Core.GalbeRexNetCore;
 using FendaTec.Manager;
-using FendaTec.UI.Winform;
 using FendaTec.Models;
 
 namespace FendaTec.Services.Restaurant

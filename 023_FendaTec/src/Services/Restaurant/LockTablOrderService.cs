@@ -6,7 +6,6 @@ using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Models.Restaurant;
-using FendaTec.Services.App;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 

@@ -7,14 +7,12 @@ using FendaTec.Common;
 using Newtonsoft.Json;
 using FendaTec.Entity;
 using FendaTec.Bizlogic;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Models;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Core;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 
 
 namespace FendaTec.Services.Restaurant

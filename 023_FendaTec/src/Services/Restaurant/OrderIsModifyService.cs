@@ -6,7 +6,6 @@ using FendaTec.Manager;
 using Newtonsoft.Json;
 using FendaTec.Models;
 using FendaTec.Services.Restaurant.Request;
-using FendaTec.Services.Restaurant.Resopnse;
 namespace FendaTec.Services.Restaurant
 {
     /// <summary>

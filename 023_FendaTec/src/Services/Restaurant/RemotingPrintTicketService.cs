@@ -4,7 +4,6 @@ using FendaTec.Entity;
 using Newtonsoft.Json;
 using FendaTec.Utils;
 using FendaTec.Core;
-using FendaTec.Core.GalbeRexNetCore;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Models;
 using FendaTec.Manager;

@@ -1,14 +1,12 @@
 using Newtonsoft.Json;
 using System;
 using FendaTec.Actions;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
 using FendaTec.Core;
 using FendaTec.Dao;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Entity;
 using FendaTec.Manager;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 

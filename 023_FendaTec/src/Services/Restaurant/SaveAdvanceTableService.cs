@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Actions;
 using FendaTec.Bizlogic;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Models.Restaurant;
-using FendaTec.Models.Settled;
-using FendaTec.Reprint.Printcenter;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 

@@ -10,7 +10,6 @@ using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Models.Restaurant;
-using FendaTec.Models.Restaurant.Enum;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 

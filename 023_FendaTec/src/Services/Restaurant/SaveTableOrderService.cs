@@ -8,7 +8,6 @@ using FendaTec.Models;
 namespace FendaTec.Services.Restaurant
 {
     using System.Threading;
-    using FendaTec.Bizlogic.WebSocketHost;
     using FendaTec.Common;
     using FendaTec.Core;
     using FendaTec.Dao;
@@ -16,7 +15,6 @@ namespace FendaTec.Services.Restaurant
     using FendaTec.Manager;
     using FendaTec.Models.Restaurant;
     using FendaTec.Services.Bill;
-    using FendaTec.Services.HttpListener.WebSocketServerHost;
     using FendaTec.Services.Restaurant.Request;
     using FendaTec.Utils;
 

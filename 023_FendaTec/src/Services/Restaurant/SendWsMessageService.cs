@@ -4,7 +4,6 @@ using FendaTec.Entity;
 using Newtonsoft.Json;
 using FendaTec.Utils;
 using FendaTec.Services.Restaurant.Request;
-using FendaTec.Client.WebSocketServices;
 
 namespace FendaTec.Services.Restaurant
 {

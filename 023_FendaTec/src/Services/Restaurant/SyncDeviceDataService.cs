@@ -7,14 +7,11 @@ using FendaTec.Bizlogic;
 using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
-using FendaTec.Core.RestInvoke;
 using FendaTec.Dao;
 using FendaTec.Dao.ConfigDbManagers;
 using FendaTec.Entity;
-using FendaTec.Entity.Common;
 using FendaTec.Manager;
 using FendaTec.Models;
-using FendaTec.ServiceRequest.Restaurant;
 using FendaTec.Services.Common;
 using FendaTec.Utils;
 

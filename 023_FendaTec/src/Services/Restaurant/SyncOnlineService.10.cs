@@ -1,7 +1,5 @@
 using System;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
-using FendaTec.ControlUtils;
 using FendaTec.Utils;
 using Newtonsoft.Json;
 using FendaTec.Manager;

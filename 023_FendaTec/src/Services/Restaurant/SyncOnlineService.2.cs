@@ -4,7 +4,6 @@ using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
 using Newtonsoft.Json;
-using FendaTec.Entity.Enum;
 
 namespace FendaTec.Services.Restaurant
 {

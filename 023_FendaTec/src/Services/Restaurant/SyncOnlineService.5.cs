@@ -6,10 +6,7 @@ using System;
 using FendaTec.Common;
 using FendaTec.Entity;
 using FendaTec.Manager;
-using FendaTec.Mappers;
-using FendaTec.Model;
 using FendaTec.Services.Restaurant.Request;
-using FendaTec.Services.Response;
 using FendaTec.Utils;
 using static FendaTec.Manager.EvderiaManager;
 

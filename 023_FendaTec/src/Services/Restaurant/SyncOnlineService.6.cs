@@ -1,11 +1,6 @@
 using System;
-using FendaTec.BusinessLogic;
 using FendaTec.Common;
 using FendaTec.Entity;
-using FendaTec.Entity.Common.Response;
-using FendaTec.Entity.Member;
-using FendaTec.Entity.Stores;
-using FendaTec.Entity.Sys;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Response;
 using FendaTec.Utils;
@@ -13,11 +8,6 @@ using FendaTec.Services.Restaurant.Request;
 using System.Windows.Forms;
 using FendaTec.Services.Common;
 using Newtonsoft.Json;
-using FendaTec.Entity.Oss;
-using FendaTec.Entity.DefStaff;
-using FendaTec.Entity.Stores.Response;
-using FendaTec.Entity.Stores.Request;
-using FendaTec.BusinessLogic.OpenDoor;
 
 namespace FendaTec.Services.Restaurant
 {

@@ -1,12 +1,9 @@
 using FendaTec.Common;
-using FendaTec.Common.DataCommon;
 using FendaTec.Manager;
 using FendaTec.Models;
-using FendaTec.PosSdk.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using FendaTec.ApiRequestLibrary;
 using FendaTec.Dao;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;

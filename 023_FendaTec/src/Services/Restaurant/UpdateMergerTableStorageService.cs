@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Linq;
 using FendaTec.Actions;
-using FendaTec.AliOss;
 using FendaTec.Dao;
 using FendaTec.Entity;
 using FendaTec.Manager;

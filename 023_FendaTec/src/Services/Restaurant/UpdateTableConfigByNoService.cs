@@ -2,7 +2,6 @@ using System;
 using FendaTec.Actions;
 using System.Threading.Tasks;
 using FendaTec.Models;
-using FendaTec.Models.AliPay;
 using FendaTec.Models.Restaurant;
 using Newtonsoft.Json;
 using FendaTec.Entity;
@@ -13,12 +12,8 @@ using System.Collections.Generic;
 
 using FendaTec.Core;
 using FendaTec.Dao.Restaurant;
-using FendaTec.BLL.Synchronized;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
-using FendaTec.Core.CoreService.Request;
 using FendaTec.Services.Restaurant.Request;
-using FendaTec.Services.HttpListener.WebSocketServerHost;
 
 namespace FendaTec.Services.Restaurant
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Actions;
-using FendaTec.Bizlogic.WebSocketHost;
 using FendaTec.Common;
 using FendaTec.Dao;
 using FendaTec.Dao.Restaurant;

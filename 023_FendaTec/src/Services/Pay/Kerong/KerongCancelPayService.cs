@@ -3,7 +3,6 @@ using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Entity;
 using FendaTec.Manager;
-using FendaTec.Services.Pay.Kerong.Request;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Pay.Kerong

@@ -2,7 +2,6 @@ using System;
 using FendaTec.Actions;
 using FendaTec.Entity;
 using FendaTec.Manager;
-using FendaTec.Services.Pay.Kerong.Request;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.Pay.Kerong

@@ -7,7 +7,7 @@ namespace FendaTec.Actions
     /// 服务方法描述器
     /// </summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
-    public class ServcieMethodExecuterAttribute : Attribute
+    public class ServiceMethodExecuterAttribute : Attribute
     {
         /// <summary>
         /// 执行后通过消息报告执行情况
@@ -60,5 +60,13 @@ namespace FendaTec.Actions
         /// </summary>
         [DefaultValue(CallbackTargetOptions.CallbackMain)]
         public CallbackTargetOptions CallTarget { get; set; } = CallbackTargetOptions.CallbackMain;
+        /// <summary>
+        /// 相同的进度只报告一次
+        /// </summary>
+        public bool ReportOnce { get; set; } = false;
+        /// <summary>
+        /// 回调发送到所有页面
+        /// </summary>
+        public bool PostAllFrame { get; set; } = false;
     }
 }

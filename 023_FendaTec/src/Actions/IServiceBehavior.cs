@@ -1,0 +1,11 @@
+namespace FendaTec.Actions
+{
+    public interface IServiceBehavior
+    {
+        void OnBeforeExec();
+
+        void OnAfterExec();
+
+        void OnSuccess();
+    }
+}

@@ -1,0 +1,9 @@
+namespace FendaTec.Core
+{
+    /// <summary>
+    /// 页面绑定对象
+    /// </summary>
+    public interface INativeMethod
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace FendaTec.Core.InterFaces
+{
+    public interface IPublicMethod
+    {
+        string GetDeviceId();
+    }
+}

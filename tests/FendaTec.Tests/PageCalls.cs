@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CefSharp.WinForms;
+using FendaTec.Actions;
+using FendaTec.Core;
+using FendaTec.Core.Container;
+using FendaTec.Natives;
+
+namespace FendaTec.Tests
+{
+    /// <summary>
+    /// The page side of the browser stand-in: the executor as the program registers it, the two browsers,
+    /// and the scripts they run, read back from standard output.
+    /// </summary>
+    public static class PageCalls
+    {
+        private static readonly StringWriter output = new StringWriter();
+
+        static PageCalls()
+        {
+            if (RootFac.Root.GetService<IAction>() == null)
+                RootFac.Root.Register<IAction, ServiceExecuter>(Lifetime.Root);
+            CefCoreServices.Engine.MainBrowser = new ChromiumWebBrowser("about:blank") { Name = "main" };
+            CefCoreServices.Engine.SecondScreenBrowser = new ChromiumWebBrowser("about:blank") { Name = "second" };
+            Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
+        }
+
+        /// <summary>
+        /// Keeps what is written for the tests and passes it on to the runner's output.
+        /// </summary>
+        private class Tee : TextWriter
+        {
+            private readonly TextWriter next;
+
+            public Tee(TextWriter next)
+            {
+                this.next = next;
+            }
+
+            public override System.Text.Encoding Encoding => next.Encoding;
+
+            public override void Write(char value)
+            {
+                output.Write(value);
+                next.Write(value);
+            }
+        }
+
+        /// <summary>
+        /// A request of the page through the bound object DynamicNative, answered to the second screen.
+        /// </summary>
+        public static string Dynamic(string key, string taskid, string param = "null")
+        {
+            new DynamicNative().Invoke("{\"key\":\"" + key + "\",\"taskid\":\"" + taskid + "\",\"param\":" + param + "}");
+            return Answer(taskid);
+        }
+
+        /// <summary>
+        /// Waits for the script line that answers taskid.
+        /// </summary>
+        public static string Answer(string taskid, int timeout = 10000)
+        {
+            var deadline = DateTime.Now.AddMilliseconds(timeout);
+            while (DateTime.Now < deadline)
+            {
+                var line = output.ToString().Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
+                if (line != null)
+                    return line.TrimEnd('\r');
+                Thread.Sleep(50);
+            }
+            return null;
+        }
+    }
+}
