@@ -207,18 +207,17 @@ namespace Device.QuanotraOS2XDll
         public virtual void GetWeightLoop()
         {
             // The library port is closed first and then reopened only after the callback is
-            // registered, so that the callback is in place before any data arrives.
+            // registered, so that the callback is in place before any data arrives. The port and
+            // baud rate of the last SetDevice are kept first, because CloseCom clears them.
+            var port = Port;
+            var baudrate = Baudrate;
             CloseCom();
             Init = true;
             // The delegate is stored in is1Info before it is registered; see the field note.
             is1Info = this.GetWeight;
 
             __SetCallBackFunc("IS1INFO", is1Info);
-            // Port and Baudrate still hold the values from the last successful SetDevice, because
-            // CloseCom clearing them only touches this instance's fields after they were read.
-            // Reading them after CloseCom would give "" and 0, so the order of these two lines
-            // matters.
-            var open = __Open(Port, Baudrate);
+            var open = __Open(port, baudrate);
         }
 
         /// <summary>

@@ -207,14 +207,16 @@ namespace Device.QuanotraOS2XDll
         public virtual void GetWeightLoop()
         {
             // The library port is closed first and then reopened only after the callback is
-            // registered, so that the callback is in place before any data arrives.
+            // registered, so that the callback is in place before any data arrives. The port and
+            // baud rate of the last SetDevice are kept first, because CloseCom clears them.
+            var port = Port;
+            var baudrate = Baudrate;
             CloseCom();
             Init = true;
             is1Info = this.GetWeight;
 
             __SetCallBackFunc("IS1INFO", is1Info);
-            // Port and Baudrate are read after CloseCom has set them to "" and 0 on this instance.
-            var open = __Open(Port, Baudrate);
+            var open = __Open(port, baudrate);
         }
 
         /// <summary>
