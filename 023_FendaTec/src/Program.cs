@@ -1,7 +1,9 @@
 global using AppContext = FendaTec.Bizlogic.AppContext;
 using System;
 using System.Configuration;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using FendaTec.Actions;
 using FendaTec.Bizlogic;
@@ -9,7 +11,12 @@ using FendaTec.Common;
 using FendaTec.Core;
 using FendaTec.Core.Container;
 using FendaTec.Core.InterFaces;
+using FendaTec.Dao;
 using FendaTec.Forms;
+using FendaTec.Services;
+using FendaTec.Services.HttpListener;
+using FendaTec.Services.Network;
+using SqlSugar;
 
 namespace FendaTec
 {
@@ -29,13 +36,50 @@ namespace FendaTec
             RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.HostList.Values.FirstOrDefault();
 
             RootFac.Root.Register<IAction, ServiceExecuter>(Lifetime.Root)
-                .Register<IPublicMethod, PublicMethod>(Lifetime.Root);
+                .Register<NetworkStatusInfo, NetworkStatusInfo>(Lifetime.Root)
+                .Register<IPublicMethod, PublicMethod>(Lifetime.Root)
+                .Register<DataMatchingService, DataMatchingService>(Lifetime.Root);
             EnvironmentCache.Instance.DeviceUniqueCode = RootFac.Root.GetService<IPublicMethod>().GetDeviceId();
             EnvironmentCache.Instance.OSVer = Environment.OSVersion.ToString();
+            CheckDatabase();
+            MainPosHttpListenerService.Start();
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new MainForm());
+        }
+
+        /// <summary>
+        /// 建库建表:主库的表和主键修复、配置库的表,以及各库旧表缺少的列
+        /// </summary>
+        private static void CheckDatabase()
+        {
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataBase"));
+            new DBIniter().DBCheck();
+            RestoreBackupErrorTable.Restore();
+            new ConfigDbCheck().DbCheck();
+            var checkColumn = new DbCheckColumn(log4net.LogManager.GetLogger(typeof(Program)));
+            foreach (var type in Assembly.GetExecutingAssembly().GetTypes().Where(t => t.Namespace == "FendaTec.Models" && t.IsClass && !t.IsAbstract && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null))
+            {
+                var columns = type.GetProperties().Where(p => p.CanWrite && !(p.GetCustomAttribute<SugarColumn>()?.IsIgnore ?? false)
+                    && (p.PropertyType.IsValueType || p.PropertyType == typeof(string))).Select(p => p.Name).ToArray();
+                typeof(DbCheckColumn).GetMethod("CheckColumn").MakeGenericMethod(type).Invoke(checkColumn, new object[] { columns });
+                AddMissingColumns(ConfigSugarDao.Instance, type, columns, typeof(ConfigUpgradingSchema).GetMethod("ConfigUpgradingVersionAddColumn"));
+                AddMissingColumns(LogSugarDao.Instance, type, columns, typeof(LogUpgradingSchema).GetMethod("LogUpgradingVersionAddColumn"));
+            }
+        }
+
+        private static void AddMissingColumns(SqlSugarClient db, Type type, string[] columns, MethodInfo upgrade)
+        {
+            using (db)
+            {
+                if (!db.DbMaintenance.IsAnyTable(type.Name, false))
+                    return;
+                var existing = db.DbMaintenance.GetColumnInfosByTableName(type.Name, false).Select(c => c.DbColumnName).ToList();
+                var missing = columns.Where(c => !existing.Contains(c)).ToArray();
+                if (missing.Length > 0)
+                    upgrade.MakeGenericMethod(type).Invoke(null, new object[] { missing });
+            }
         }
 
         /// <summary>

@@ -10,12 +10,6 @@ using System.Windows.Forms;
 
 namespace SilentUpdate
 {
-    delegate void LabelDownloadMsgEventHandler(String message);//为事件选择类型：委托
-    delegate void ShowControlsPanelEventHandler(int num);//为事件选择类型：委托
-
-    delegate void ExitEventHandler(String message);//为事件选择类型：委托
-
-
     class Upgrade
     {
         private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

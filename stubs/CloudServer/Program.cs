@@ -32,7 +32,7 @@ namespace CloudServer
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json]");
+                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--update-port N --update-root DIR]");
                 return 2;
             }
 
@@ -40,6 +40,7 @@ namespace CloudServer
             // The line check asks for "http://<line>" itself before the POS counts a line as up.
             Paths[""] = r => CloudData.Ok(null);
             LoginPaths.Register(Paths, data);
+            UpdatePaths.Start(args);
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -25,6 +25,7 @@ using FendaTec.Dao;
 using FendaTec.Dao.Contexts;
 using FendaTec.Manager;
 using FendaTec.Models;
+using FendaTec.Services.AI.Youyou;
 
 namespace FendaTec.AIService
 {

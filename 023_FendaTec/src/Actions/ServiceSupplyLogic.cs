@@ -1,6 +1,8 @@
 using System;
 using System.Threading;
 using FendaTec.Core;
+using FendaTec.Dao.DbManagers;
+using Newtonsoft.Json;
 
 namespace FendaTec.Actions
 {
@@ -44,6 +46,15 @@ namespace FendaTec.Actions
         public void Report(int progress, string msg = null)
         {
             Report(new { progress, msg });
+        }
+
+        /// <summary>
+        /// 缓存登录用户资料(USER_INFO_DATA,基础数据加载时读取)
+        /// </summary>
+        protected object SaveUserInfo(object data)
+        {
+            new ConfigInfoEntityManager().SetDataToCache("USER_INFO_DATA", JsonConvert.SerializeObject(data));
+            return data;
         }
 
         internal void RaiseBeforeExec() => BeforeExec?.Invoke();

@@ -89,7 +89,7 @@ namespace FendaTec.Bizlogic
             }
             if(!isLocal)
             {
-                GlobalContext.Instance.OnBillChanageEvent(-1);
+                FendaTec.Common.GlobalContext.Instance.OnBillChanageEvent(-1);
             }
             if (!bill.ticketstatue.Equals("updated"))
                 return false;

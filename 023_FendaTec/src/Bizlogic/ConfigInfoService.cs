@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using FendaTec.Common;
+using FendaTec.Core;
 using FendaTec.Dao.ConfigDbManagers;
 using FendaTec.Entity;
 using FendaTec.Manager;

@@ -13,7 +13,6 @@ using FendaTec.Enums;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.PrintServices;
-using FendaTec.Services.Record;
 using FendaTec.Utils;
 using FendaTec.Services.Common;
 

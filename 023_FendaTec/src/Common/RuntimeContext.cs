@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using FendaTec.Algorithm;
+using FendaTec.Cache;
 using FendaTec.Services.Network;
 
 namespace FendaTec.Common
@@ -80,6 +82,13 @@ namespace FendaTec.Common
         #endregion
 
         public string ChangeDutyCode { get; set; }
+
+        public Cacher Cacher { get; } = new Cacher();
+
+        /// <summary>
+        /// 商品分组树(登录或加载分组后才有)
+        /// </summary>
+        public GroupTree Group { get; set; }
 
         public int IsMaintain { get; set; }
 

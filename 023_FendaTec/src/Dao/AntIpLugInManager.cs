@@ -1,4 +1,5 @@
 using System.Linq;
+using SqlSugar;
 using FendaTec.Bizlogic;
 using FendaTec.Manager;
 using FendaTec.Models;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaTec.Models;
 using FendaTec.Utils;
-using static FendaTec.Utils.Check;
 
 namespace FendaTec.Dao
 {
@@ -72,6 +71,63 @@ namespace FendaTec.Dao
                 .ToList();
             return JsonConvert.SerializeObject(list);
         }
+        /// <summary>
+        /// 班次内已完成单据的支付明细按支付方式码汇总(订单类型"1");负金额计为退货
+        /// </summary>
+        public string GetPayRecordDetailGroupByOrdertypeJson(string changedutycode, string cashierid, string shopcode, string branchcode)
+        {
+            var list = GetDutyPayDetails(changedutycode, cashierid, shopcode, branchcode).GroupBy(i => i.paytypecode).Select(g =>
+            {
+                var amounts = g.Select(i => FendaTec.Common.StringHelper.ToDecimal(i.payamount)).ToList();
+                return new paydetail
+                {
+                    paycode = g.Key,
+                    payname = g.First().paytypename,
+                    ordertype = "1",
+                    salenum = amounts.Count(a => a >= 0),
+                    saleamount = amounts.Where(a => a >= 0).Sum().ToString("f2"),
+                    returnnum = amounts.Count(a => a < 0),
+                    returnamount = amounts.Where(a => a < 0).Sum().ToString("f2"),
+                    subnum = amounts.Count,
+                    subtotal = amounts.Sum().ToString("f2")
+                };
+            }).ToList();
+            return JsonConvert.SerializeObject(list);
+        }
+
+        /// <summary>
+        /// 班次内已完成单据的支付明细按支付方式名称汇总(订单类型"1");负金额计为退货
+        /// </summary>
+        public List<PaydetailCountNew> GetPayRecordDetailGroupByPaynameJson(string changedutycode, string cashierid, string shopcode, string branchcode)
+        {
+            return GetDutyPayDetails(changedutycode, cashierid, shopcode, branchcode).GroupBy(i => i.paytypename).Select(g =>
+            {
+                var amounts = g.Select(i => FendaTec.Common.StringHelper.ToDecimal(i.payamount)).ToList();
+                return new PaydetailCountNew
+                {
+                    paycode = g.First().paytypecode,
+                    payname = g.Key,
+                    ordertype = "1",
+                    salenum = amounts.Count(a => a >= 0),
+                    saleamount = amounts.Where(a => a >= 0).Sum().ToString("f2"),
+                    returnnum = amounts.Count(a => a < 0),
+                    returnamount = amounts.Where(a => a < 0).Sum().ToString("f2"),
+                    subnum = amounts.Count.ToString(),
+                    subtotal = amounts.Sum().ToString("f2")
+                };
+            }).ToList();
+        }
+
+        /// <summary>
+        /// 班次内本收银员已完成(orderstatus 10)单据的支付明细
+        /// </summary>
+        private List<PayDetailEntity> GetDutyPayDetails(string changedutycode, string cashierid, string shopcode, string branchcode)
+        {
+            return Db.Queryable<PayDetailEntity, BillEntity>((pd, pr) => new JoinQueryInfos(JoinType.Inner, pr.ticketcode == pd.ticketcode))
+                .Where((pd, pr) => pr.changedutycode == changedutycode && pr.cashierid == cashierid && pr.shopcode == shopcode && pr.branchcode == branchcode && pr.orderstatus == "10")
+                .ToList();
+        }
+
         /// <summary>
         /// 获取收银对账数据
         /// </summary>

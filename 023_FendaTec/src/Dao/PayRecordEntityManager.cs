@@ -150,6 +150,32 @@ namespace FendaTec.Dao
         }
 
 
+        /// <summary>
+        /// 班次内本收银员已完成(orderstatus 10)的单据按订单类型汇总。单据都是商品销售,类型为"1",
+        /// businessname带类型码;负金额的单据计为退货。没有单据时为"[]"
+        /// </summary>
+        public string GetBillEntityGroupByOrdertypeJson(string changedutycode, string cashierid, string shopcode, string branchcode)
+        {
+            var amounts = Db.Queryable<BillEntity>().Where(b => b.changedutycode == changedutycode && b.cashierid == cashierid && b.shopcode == shopcode && b.branchcode == branchcode && b.orderstatus == "10")
+                .ToList().Select(b => FendaTec.Common.StringHelper.ToDecimal(b.paytotal)).ToList();
+            var list = new List<countdetail>();
+            if (amounts.Count > 0)
+            {
+                list.Add(new countdetail
+                {
+                    businessname = "1",
+                    ordertype = "1",
+                    salenum = amounts.Count(a => a >= 0),
+                    saleamount = amounts.Where(a => a >= 0).Sum().ToString("f2"),
+                    returnnum = amounts.Count(a => a < 0),
+                    returnamount = amounts.Where(a => a < 0).Sum().ToString("f2"),
+                    subnum = amounts.Count,
+                    subtotal = amounts.Sum().ToString("f2")
+                });
+            }
+            return Newtonsoft.Json.JsonConvert.SerializeObject(list);
+        }
+
         public int SaveOrUpdatePayRecord(PayRecordEntity p) {
             return base.Db.Saveable(p).ExecuteCommand();
         }

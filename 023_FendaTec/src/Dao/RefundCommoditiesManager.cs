@@ -60,6 +60,38 @@ namespace FendaTec.Dao {
             // An empty result serializes as "[]".
             return JsonConvert.SerializeObject(lstDatas);
         }
+
+        /// <summary>
+        /// 班次内已完成(orderstatus 10)单据的商品按SKU汇总:数量和小计(paysaleprice)相加,分类取自SKU资料
+        /// </summary>
+        public List<commoditySelectFileds> GetRefundCommoditiesGroupBySkucodeJson(string changedutycode, string shopcode, string branchcode) {
+            var lines = Db.Queryable<BillCommodityEntity, BillEntity, SKUEntity>(
+                (c, b, k) => new object[] {
+                    JoinType.Inner, c.ticketcode == b.ticketcode,
+                    JoinType.Left, c.skucode == k.skucode && k.shopcode == shopcode && k.branchcode == branchcode
+                }).Where((c, b, k) =>
+                b.changedutycode == changedutycode && b.shopcode == shopcode && b.branchcode == branchcode && b.orderstatus == "10").Select((c, b, k) =>
+                new {
+                    c.skucode,
+                    c.commodityname,
+                    k.categoryname,
+                    c.salenums,
+                    c.paysaleprice,
+                    c.specvalue01,
+                    c.specvalue02,
+                    c.specvalue03
+                }).ToList();
+            return lines.GroupBy(i => i.skucode).Select(g => new commoditySelectFileds {
+                skucode = g.Key,
+                commodityname = g.First().commodityname,
+                categoryname = g.First().categoryname,
+                salenum = g.Sum(i => FendaTec.Common.StringHelper.ToDecimal(i.salenums)).ToString(),
+                paysubtotal = g.Sum(i => FendaTec.Common.StringHelper.ToDecimal(i.paysaleprice)).ToString("f2"),
+                specvalue01 = g.First().specvalue01,
+                specvalue02 = g.First().specvalue02,
+                specvalue03 = g.First().specvalue03
+            }).ToList();
+        }
         #endregion
 
         #region 保存此单商品(destroy)

@@ -506,6 +506,175 @@ namespace FendaTec.Dao
         }
 
         /// <summary>
+        /// 按条码(type为barcode、accuratebarcode)或条码/编码/名称/助记码(type为all)分页查商品:
+        /// 先按SPU分组分页取编码,再取这些SPU,model为"1"时带上SKU
+        /// </summary>
+        public object GetBasicCommoditySKU(int pageindex, int pagesize, string keyword, string type, int level, string categoryCode, string model, string unitlevel = "", string groupcodes = "", string ismodifyprice = "0", string transmaingoods = "0")
+        {
+            var totalAll = 0;
+            string containsStr = $",{keyword},";
+            string endsWithStr = $",{keyword}";
+            string startsWithStr = $"{keyword},";
+            pagesize = pagesize > 500 ? 500 : pagesize;
+            var groupExp = GroupExpression(groupcodes);
+
+            var codes = this.Db.Queryable<SPUEntity, SKUEntity>((p, k) => new JoinQueryInfos(JoinType.Inner, p.spucode == k.spucode && p.shopcode == _UserEntity.shopcode && k.shopcode == _UserEntity.shopcode && p.branchcode == _UserEntity.branchcode && k.branchcode == _UserEntity.branchcode && k.commoditystatus == "0" && p.updownstatus == "1"))
+                .Where((p, k) => p.commoditystatus == "0" && p.spucode != "dbh-0000-0001" && (p.combineexptype == "1" || p.combineexptype == "0" || (p.combineexptype == "2" && p.commodityclassify != "5")))
+                .WhereIF(transmaingoods != "1", (p, k) => k.commodityclassify != "3")
+                .WhereIF(level == 1, (p, k) => p.category1code == categoryCode)
+                .WhereIF(level == 2, (p, k) => p.category2code == categoryCode)
+                .WhereIF(level == 3, (p, k) => p.category3code == categoryCode)
+                .WhereIF(level == 4, (p, k) => p.category4code == categoryCode)
+                .WhereIF(!string.IsNullOrEmpty(unitlevel), (p, k) => p.unitlevel == unitlevel)
+                .WhereIF(groupExp != null, groupExp)
+                .WhereIF(ismodifyprice == "1", (p, k) => p.required != "1" && p.speclevel != "1" && p.unitlevel != "1")
+                .WhereIF("all".Equals(type), (p, k) => SqlFunc.Contains(k.barcode, keyword) || SqlFunc.Contains(k.extbarcodes, keyword) || SqlFunc.Contains(p.spucode, keyword) || SqlFunc.Contains(p.commodityname, keyword) || SqlFunc.Contains(p.mnemonic, keyword))
+                .WhereIF("barcode".Equals(type), (p, k) => SqlFunc.Contains(k.barcode, keyword) || SqlFunc.Contains(k.extbarcodes, keyword))
+                .WhereIF("accuratebarcode".Equals(type), (p, k) => k.barcode == keyword || k.extbarcodes.Contains(containsStr) || SqlFunc.EndsWith(k.extbarcodes, endsWithStr) || SqlFunc.StartsWith(k.extbarcodes, startsWithStr) || k.extbarcodes == keyword)
+                .OrderBy((p, k) => p.cashordernum, OrderByType.Desc)
+                .GroupBy((p, k) => p.spucode)
+                .Select((p, k) => p.spucode)
+                .ToPageList(pageindex, pagesize, ref totalAll);
+
+            var list = Db.Queryable<SPUEntity>().Where(spu => spu.shopcode == this._UserEntity.shopcode && spu.branchcode == this._UserEntity.branchcode).In(spu => spu.spucode, codes)
+                .OrderBy(p => p.cashordernum, OrderByType.Desc)
+                .Mapper<SPUEntity>((p, c) =>
+                {
+                    if ("1".Equals(model))
+                    {
+                        p.recskulist = GetPageSkus(p, c);
+                    }
+                }).ToList();
+            BindSellOutNum(list);
+            return new { total = totalAll, data = list, pageindex, pagesize, keyword };
+        }
+
+        /// <summary>
+        /// 模糊匹配:条码、编码、助记码(pricing非空时只限这些计价方式)包含关键字,iscommodityname为"1"时也查名称;
+        /// 关键字像金额(showDefaultRequired)时带出必选(无码)商品。codetype非"0"时只按该类编码查
+        /// </summary>
+        public object GetBasicCommodityFuzzyMatching(int pageindex, int pagesize, string keyword, int level, string categorycode, string unitlevel, string groupcodes, string pricing, bool showDefaultRequired, string ismodifyprice = "0", string iscommodityname = "0", string codetype = "0", string transmaingoods = "0")
+        {
+            string[] priclist = pricing.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (!string.IsNullOrEmpty(codetype) && codetype != "0")
+            {
+                return GetBasicCommodityExactMatching(pageindex, pagesize, keyword, priclist, codetype);
+            }
+            var keywordExp = new Expressionable<SPUEntity, SKUEntity>()
+                .OrIF(true, (p, k) => SqlFunc.Contains(k.barcode, keyword) || SqlFunc.Contains(k.extbarcodes, keyword) || SqlFunc.Contains(p.spucode, keyword))
+                .OrIF(priclist.Length == 0, (p, k) => SqlFunc.Contains(p.mnemonic, keyword))
+                .OrIF(priclist.Length > 0, (p, k) => SqlFunc.Contains(p.mnemonic, keyword) && priclist.Contains(p.pricing))
+                .OrIF(iscommodityname == "1", (p, k) => SqlFunc.Contains(p.commodityname, keyword))
+                .OrIF(showDefaultRequired, (p, k) => p.required == "1")
+                .ToExpression();
+            return GetBasicCommodityMatching(pageindex, pagesize, keyword, level, categorycode, unitlevel, groupcodes, ismodifyprice, transmaingoods, keywordExp);
+        }
+
+        /// <summary>
+        /// 精确匹配:条码(含附加条码)、编码、助记码(pricing非空时只限这些计价方式)等于关键字,iscommodityname为"1"时也比名称;
+        /// 关键字像金额(showDefaultRequired)时带出必选(无码)商品。codetype非"0"时只按该类编码查
+        /// </summary>
+        public object GetBasicCommodityExactMatching(int pageindex, int pagesize, string keyword, int level, string categorycode, string unitlevel, string groupcodes, string pricing, bool showDefaultRequired, string iscommodityname = "0", string codetype = "0", string transmaingoods = "0")
+        {
+            string[] priclist = pricing.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (!string.IsNullOrEmpty(codetype) && codetype != "0")
+            {
+                return GetBasicCommodityExactMatching(pageindex, pagesize, keyword, priclist, codetype, true);
+            }
+            string containsStr = $",{keyword},";
+            string endsWithStr = $",{keyword}";
+            string startsWithStr = $"{keyword},";
+            var keywordExp = new Expressionable<SPUEntity, SKUEntity>()
+                .OrIF(true, (p, k) => k.barcode == keyword || p.spucode == keyword || k.extbarcodes.Contains(containsStr) || SqlFunc.EndsWith(k.extbarcodes, endsWithStr) || SqlFunc.StartsWith(k.extbarcodes, startsWithStr) || k.extbarcodes == keyword)
+                .OrIF(priclist.Length == 0, (p, k) => p.mnemonic == keyword)
+                .OrIF(priclist.Length > 0, (p, k) => p.mnemonic == keyword && priclist.Contains(p.pricing))
+                .OrIF(iscommodityname == "1", (p, k) => p.commodityname == keyword)
+                .OrIF(showDefaultRequired, (p, k) => p.required == "1")
+                .ToExpression();
+            return GetBasicCommodityMatching(pageindex, pagesize, keyword, level, categorycode, unitlevel, groupcodes, "0", transmaingoods, keywordExp);
+        }
+
+        /// <summary>
+        /// 模糊/精确匹配共用的分页查询:上架在售的SPU与SKU关联,按关键字条件过滤,每个SPU一行并带上全部SKU
+        /// </summary>
+        private object GetBasicCommodityMatching(int pageindex, int pagesize, string keyword, int level, string categorycode, string unitlevel, string groupcodes, string ismodifyprice, string transmaingoods, Expression<Func<SPUEntity, SKUEntity, bool>> keywordExp)
+        {
+            var totalAll = 0;
+            var groupExp = GroupExpression(groupcodes);
+            var list = this.Db.Queryable<SPUEntity, SKUEntity>((p, k) => new JoinQueryInfos(JoinType.Inner, p.spucode == k.spucode && p.shopcode == _UserEntity.shopcode && k.shopcode == _UserEntity.shopcode && p.branchcode == _UserEntity.branchcode && k.branchcode == _UserEntity.branchcode && k.commoditystatus == "0" && p.updownstatus == "1"))
+                .Where((p, k) => p.commoditystatus == "0" && p.spucode != "dbh-0000-0001")
+                .Where(keywordExp)
+                .WhereIF(transmaingoods != "1", (p, k) => k.commodityclassify != "3" || (k.commodityclassify == "3" && k.combineexptype != "1"))
+                .WhereIF(level == 1, (p, k) => p.category1code == categorycode)
+                .WhereIF(level == 2, (p, k) => p.category2code == categorycode)
+                .WhereIF(level == 3, (p, k) => p.category3code == categorycode)
+                .WhereIF(level == 4, (p, k) => p.category4code == categorycode)
+                .WhereIF(!string.IsNullOrEmpty(unitlevel), (p, k) => p.unitlevel == unitlevel)
+                .WhereIF(groupExp != null, groupExp)
+                .WhereIF(ismodifyprice == "1", (p, k) => p.required != "1" && p.speclevel != "1" && p.unitlevel != "1")
+                .GroupBy((p, k) => p.spucode)
+                .OrderBy((p, k) => p.cashordernum, OrderByType.Desc)
+                .Mapper((p, c) =>
+                {
+                    p.recskulist = GetPageSkus(p, c);
+                })
+                .ToPageList(pageindex, pagesize, ref totalAll);
+            BindSellOutNum(list);
+            return new { total = totalAll, data = list, pageindex, pagesize, keyword };
+        }
+
+        /// <summary>
+        /// 商品分组条件(分组码逗号分隔,含下级分组);没有可用的分组时为null
+        /// </summary>
+        private Expression<Func<SPUEntity, bool>> GroupExpression(string groupcodes)
+        {
+            if (string.IsNullOrEmpty(groupcodes) || RuntimeContext.Instance.Group == null)
+            {
+                return null;
+            }
+            List<string> groups = RuntimeContext.Instance.Group.SearchGroups(groupcodes);
+            if (groups.Count == 0)
+            {
+                return null;
+            }
+            var exp = new Expressionable<SPUEntity>();
+            groups.ForEach(item =>
+            {
+                exp.Or(p => p.groupcodes.StartsWith($"{item},") || p.groupcodes.EndsWith($",{item}") || p.groupcodes.Contains($",{item},") || p.groupcodes.Equals(item));
+            });
+            return exp.ToExpression();
+        }
+
+        /// <summary>
+        /// 本页各SPU的SKU一次查出(缓存在c里),再取属于p的
+        /// </summary>
+        private List<SKUEntity> GetPageSkus(SPUEntity p, MapperCache<SPUEntity> c)
+        {
+            var skus = c.Get(it =>
+            {
+                var spucodes = it.Select(spu => spu.spucode).ToList();
+                return Db.Queryable<SKUEntity>().Where(sku => spucodes.Contains(sku.spucode)).ToList();
+            });
+            return skus.Where(sku => sku.spucode == p.spucode && sku.shopcode == _UserEntity.shopcode && sku.branchcode == _UserEntity.branchcode).ToList();
+        }
+
+        /// <summary>
+        /// 给SKU填上估清库存数量(selloutnum)
+        /// </summary>
+        private void BindSellOutNum(List<SPUEntity> list)
+        {
+            var stocks = new StockManager().GetAllStockList();
+            foreach (var sku in list.Where(i => i.recskulist != null).SelectMany(i => i.recskulist))
+            {
+                var stock = stocks.FirstOrDefault(k => k.skucode == sku.skucode);
+                if (stock != null && stock.id > 0)
+                {
+                    sku.selloutnum = stock.sellclearstorage;
+                }
+            }
+        }
+
+        /// <summary>
         /// 获取无码商品
         /// </summary>
         /// <returns></returns>

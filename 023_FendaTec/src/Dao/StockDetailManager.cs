@@ -2,6 +2,7 @@ using log4net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SqlSugar;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Utils;

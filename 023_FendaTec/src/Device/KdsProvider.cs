@@ -85,6 +85,11 @@ namespace FendaTec.Device
            return false;
        }
 
+        public bool Print(byte[] order)
+        {
+            return _sock != null && _sock.Connected && _sock.Send(order) > 0;
+        }
+
         public bool SetDevice(DeviceInstance deviceInstance)
        {
            try

@@ -5,5 +5,9 @@ namespace FendaTec.Entity
     /// </summary>
     public interface IActionResult
     {
+        /// <summary>
+        /// 返回内容
+        /// </summary>
+        string Result { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using CefSharp.WinForms;
 using FendaTec.Bizlogic;
 using FendaTec.Core;
 using FendaTec.Natives;
+using FendaTec.Services.HttpListener;
 
 namespace FendaTec.Forms
 {
@@ -25,6 +26,8 @@ namespace FendaTec.Forms
             var browser = new ChromiumWebBrowser(PagePath("")) { Name = "main", Dock = DockStyle.Fill };
             Controls.Add(browser);
             CefCoreServices.Engine.MainBrowser = browser;
+            var nativeMethod = new NativeMethod2();
+            browser.JavascriptObjectRepository.Register("nativeMethod2", nativeMethod, true);
             browser.JavascriptObjectRepository.Register("dynamicNative", new DynamicNative(), true);
 
             if (AppContext.Instance.HasSecondScreen)
@@ -42,6 +45,17 @@ namespace FendaTec.Forms
                 CefCoreServices.Engine.SecondScreenBrowser = second;
                 second.JavascriptObjectRepository.Register("secondScreenMethod", new SecondScreenMethod(), true);
             }
+            nativeMethod.OnInitJavascript();
+        }
+
+        /// <summary>
+        /// 关闭时停止监听
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            MainPosHttpListenerService.Close();
+            WebSocketServerHost.Close();
+            base.OnFormClosed(e);
         }
 
         private static string PagePath(string folder)

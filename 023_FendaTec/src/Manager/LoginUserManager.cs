@@ -14,5 +14,15 @@ namespace FendaTec.Manager
         public UserEntity UserEntity { get; set; }
 
         public bool Login { get; set; }
+
+        /// <summary>
+        /// 旧版登录用户
+        /// </summary>
+        public UserEntity UserEntityOld { get; set; }
+
+        /// <summary>
+        /// 上次请求时间(增量下载用)
+        /// </summary>
+        public string requesttime { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using FendaTec.Models;
+
 namespace FendaTec.ModelsOld
 {
    /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Reflection;
 using FendaTec.Bean;
 using FendaTec.Core.Container;
-using FendaTec.Core.InterFaces.PrintModuleI;
 using FendaTec.Models;
 using FendaTec.Printers;
 

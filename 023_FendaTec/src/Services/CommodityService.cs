@@ -28,6 +28,7 @@ using FendaTec.Services.Login;
 using FendaTec.Services.Restaurant;
 using FendaTec.Services.SellingGoods;
 using FendaTec.Utils;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
 
 
 namespace FendaTec.Services
@@ -848,9 +849,9 @@ namespace FendaTec.Services
 
             //特殊部分，同步促销信息
             Report(700, "正在加载促销活动");
-            // Promotions load synchronously with an empty request time on every call, and full or
-            // incremental is set only by isAll.
-            new LoadingSaleActivity().Func(new { requestTime = "", isAll = isall == 1 });
+            // Promotions load synchronously on every call; isAll 1 reloads all of them, otherwise
+            // only the changes since the last load.
+            new LoadingSaleActivity().Func(new { msg = "", full = isall == 1 });
             //特殊部分，同步小票模板
             Report(750, "正在加载小票模板");
             asyncTasks.Add(Task.Factory.StartNew(() =>

@@ -115,7 +115,7 @@ namespace FendaTec.Services
             // createtime.
             deviceInfoList=deviceInfoList.OrderByDescending(i=>i.createtime).ToList();
             RuntimeContext.Instance.Cacher.SetDevicesCache(devicesCache, deviceInfoList);
-            return new ServiceResult { Data = new bd<List<DeviceInstance>>(deviceInfoList), IsSuccess = true };
+            return new ServiceResult { Data = new { list = deviceInfoList }, IsSuccess = true };
         }
 
         #endregion

@@ -26,7 +26,7 @@ namespace FendaTec.Services
         public string GroupRequestTime { get; set; }
     }
 
-    public class DeviceIdGetterService : ServiceSupplyLogic
+    public class DeviceInfoService : ServiceSupplyLogic
     {
         [ServiceMethodExecuter]
         public ServiceResult GetDeviceId(dynamic obj)

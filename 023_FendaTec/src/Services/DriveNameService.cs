@@ -20,7 +20,7 @@ namespace FendaTec.Services
 
             // Installed printer names are copied into a list. With no printers installed, an empty
             // list still reports success.
-            return new FendaTec.Entity.ServiceResult() { Data = new bd<List<string>>(PrinterSettings.InstalledPrinters.OfType<string>().ToList()), IsSuccess = true };
+            return new FendaTec.Entity.ServiceResult() { Data = new { list = PrinterSettings.InstalledPrinters.OfType<string>().ToList() }, IsSuccess = true };
         }
 
         #endregion

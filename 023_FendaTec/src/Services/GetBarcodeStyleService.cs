@@ -16,8 +16,8 @@ namespace FendaTec.Services
         {
             // Styles come from the ILinkMaps service resolved from the root container.
             var r = RootFac.Root.GetService<ILinkMaps>().GetBarcodeStyles();
-            // Success is always reported, and the list is wrapped in bd for the front end.
-            return new ServiceResult { Data = new bd<List<BarcodeStyleEntity>>(r), IsSuccess = true };
+            // Success is always reported, and the list is wrapped as list for the front end.
+            return new ServiceResult { Data = new { list = r }, IsSuccess = true };
         }
     }
 }

@@ -16,8 +16,8 @@ namespace FendaTec.Services
         {
             // Settings come from the ILinkMaps service resolved from the root container.
             var list = RootFac.Root.GetService<ILinkMaps>().GetSettings();
-            // Success is always reported, and the list is wrapped in bd for the front end.
-            return new ServiceResult { Data = new bd<List<ConfigCenterEntity>> (list), IsSuccess = true };
+            // Success is always reported, and the list is wrapped as list for the front end.
+            return new ServiceResult { Data = new { list = list }, IsSuccess = true };
         }
     }
 }

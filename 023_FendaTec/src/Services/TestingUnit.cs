@@ -8,7 +8,7 @@ namespace FendaTec.Services
         public Entity.ServiceResult Fun()
         {
             // Raised on every call, before the result is returned.
-            Common.GlobalContext.Instance.OnBillChanageEvent(-1);
+            FendaTec.Common.GlobalContext.Instance.OnBillChanageEvent(-1);
             // Always succeeds with fixed data.
             return new Entity.ServiceResult(){Data = "jjjjj", IsSuccess=true};
         }

@@ -12,6 +12,7 @@ using System.IO;
 using FendaTec.Bizlogic;
 using FendaTec.Actions;
 using FendaTec.Config;
+using FendaTec.Utils;
 
 namespace FendaTec.Update
 {
@@ -129,7 +130,7 @@ namespace FendaTec.Update
                 if (progressPercentage != cache)
                 {
                     cache = progressPercentage;
-                    listener?.Invoke(new ServiceResult() { Data = new fq<int,int>(progressPercentage, (int)FendaTec.Enums.ProcessStatus.download), IsSuccess = true });
+                    listener?.Invoke(new ServiceResult() { Data = new { progress = progressPercentage, status = (int)FendaTec.Enums.ProcessStatus.download }, IsSuccess = true });
                     
                 }
                
@@ -153,7 +154,7 @@ namespace FendaTec.Update
                         });
                         return;
                     }
-                    listener?.Invoke(new ServiceResult() { Data = new fq<int, int>(100, (int)FendaTec.Enums.ProcessStatus.unzip), IsSuccess = true });
+                    listener?.Invoke(new ServiceResult() { Data = new { progress = 100, status = (int)FendaTec.Enums.ProcessStatus.unzip }, IsSuccess = true });
                     string unzippath = Path.Combine(context.TempPath, context.TaskID, context.UnZipPath);
                     if (!Directory.Exists(unzippath))
                     {
@@ -161,7 +162,7 @@ namespace FendaTec.Update
                     }
 
                     FileHelper.UnZip(context.DownloadFile, unzippath, true);
-                    listener?.Invoke(new ServiceResult() { Data = new fq<int, int>(200, (int)FendaTec.Enums.ProcessStatus.checking), IsSuccess = true });
+                    listener?.Invoke(new ServiceResult() { Data = new { progress = 200, status = (int)FendaTec.Enums.ProcessStatus.checking }, IsSuccess = true });
 
                     #region 文件处理备份 升级
                     //获取路径中所有文件
@@ -198,7 +199,7 @@ namespace FendaTec.Update
                             }
                         });
                     }
-                    listener?.Invoke(new ServiceResult() { Data = new fq<int, int>(300, (int)FendaTec.Enums.ProcessStatus.installing), IsSuccess = true });
+                    listener?.Invoke(new ServiceResult() { Data = new { progress = 300, status = (int)FendaTec.Enums.ProcessStatus.installing }, IsSuccess = true });
                     //执行升级替换
                     upFileList.ForEach(i =>
                     {
@@ -213,7 +214,7 @@ namespace FendaTec.Update
                        
 
                     });
-                    listener?.Invoke(new ServiceResult() { Data = new fq<int, int>(400, (int)FendaTec.Enums.ProcessStatus.installing), IsSuccess = true });
+                    listener?.Invoke(new ServiceResult() { Data = new { progress = 400, status = (int)FendaTec.Enums.ProcessStatus.installing }, IsSuccess = true });
                     #endregion
 
                 }

@@ -43,6 +43,15 @@ namespace FendaTec.Utils
             return Math.Round(Convert.ToDouble(s), 2).ToString();
         }
 
+        public static string StringFloatFormat(this string s, int d)
+        {
+            if (string.IsNullOrEmpty(s))
+            {
+                return "0";
+            }
+            return Math.Round(Convert.ToDouble(s), d).ToString();
+        }
+
         public static string StringFloatFormat(this double s)
         {
             // "0.00" always prints two decimals, so 3.5 gives "3.50". The string overload gives

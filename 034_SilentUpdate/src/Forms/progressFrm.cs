@@ -10,6 +10,7 @@ using log4net.Layout;
 using log4net;
 using System.Threading.Tasks;
 using Ionic.Zip;
+using AppContext = SilentUpdate.Bizlogic.AppContext;
 
 
 namespace SilentUpdate.Forms
@@ -303,10 +304,10 @@ namespace SilentUpdate.Forms
         }
         private void progressFrm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Any close path ends the whole application, because closing is never cancelled here.
+            // Any close path ends the whole application, because closing is never cancelled here
+            // and this is the main form.
             Communication.SendEndUpdate();
             notifyIcon1.Dispose();
-            Application.Exit();
         }
 
         private static void InitLog4netCfg(log4net.Core.Level level)

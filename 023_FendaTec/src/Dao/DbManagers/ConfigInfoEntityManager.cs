@@ -116,7 +116,7 @@ namespace FendaTec.Dao.DbManagers
         /// </summary>
         /// <param name="key"></param>
         /// <returns>value</returns>
-        public object getDataToCacheForFront(string key)
+        public dynamic getDataToCacheForFront(string key)
         {
             // Because of the ?. operators, with no logged-in user only the plain key remains,
             // since null concatenates as empty text.

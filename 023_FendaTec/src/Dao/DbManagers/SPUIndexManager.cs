@@ -78,6 +78,54 @@ namespace FendaTec.Dao.DbManagers
 
         }
 
+        /// <summary>
+        /// Same as GetExactBasicCommodityByIndex, but every code and the name only have to contain the keyword.
+        /// With ismodifyprice "1", items with required, speclevel or unitlevel "1" are left out.
+        /// </summary>
+        public object GetBasicCommodityByIndex(int pageindex, int pagesize, string keyword, string pricing, bool showDefaultRequired = true, string ismodifyprice = "0",
+            string codetype = "0", string transmaingoods = "0", string sorttype = "0")
+        {
+            var priclist = pricing.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+
+            var queryFun = new Expressionable<SPUIndexEntity>()
+                            .Or(p => SqlFunc.Contains(p.barcode, keyword) || SqlFunc.Contains(p.extbarcodes, keyword)
+                                || SqlFunc.Contains(p.spucode, keyword) || SqlFunc.Contains(p.commodityname, keyword))
+                            .OrIF(priclist.Count() <= 0, p => SqlFunc.Contains(p.mnemonic, keyword))
+                            .OrIF(priclist.Count() > 0, p => SqlFunc.Contains(p.mnemonic, keyword) && priclist.Contains(p.pricing))
+                            .OrIF(showDefaultRequired, p => p.required == "1")
+                            .ToExpression();
+            if (!string.IsNullOrEmpty(codetype) && codetype != "0")
+            {
+                queryFun = new Expressionable<SPUIndexEntity>()
+                            .OrIF((codetype == "1"), p => SqlFunc.Contains(p.barcode, keyword) || SqlFunc.Contains(p.extbarcodes, keyword))
+                            .OrIF((codetype == "2"), p => SqlFunc.Contains(p.spucode, keyword))
+                            .OrIF((codetype == "3" && priclist.Count() <= 0), p => SqlFunc.Contains(p.mnemonic, keyword))
+                            .OrIF((codetype == "3" && priclist.Count() > 0), p => SqlFunc.Contains(p.mnemonic, keyword) && priclist.Contains(p.pricing))
+                            .ToExpression();
+            }
+            var total = 0;
+            var comlist = Db.Queryable<SPUIndexEntity>()
+                .Where(p => p.shopcode == LoginUserManager.Instance.UserEntity.shopcode && p.branchcode == LoginUserManager.Instance.UserEntity.branchcode && p.spucode != "dbh-0000-0001")
+                .Where(queryFun)
+                .WhereIF(transmaingoods != "1", p => p.commodityclassify != "3" || (p.commodityclassify == "3" && p.combineexptype != "1"))
+                .WhereIF(ismodifyprice == "1", p => p.required != "1" && p.speclevel != "1" && p.unitlevel != "1")
+                .GroupBy(p => p.spucode)
+                .OrderByIF(codetype == "1", p => p.barcode)
+                .OrderByIF(codetype == "2", p => p.spucode)
+                .OrderByIF(sorttype == "0", p => p.cashordernum, OrderByType.Desc)
+                .OrderByIF(sorttype == "1", p => p.clickcount, OrderByType.Desc)
+                .ToPageList(pageindex, pagesize, ref total);
+
+            return new
+            {
+                total,
+                rows = comlist,
+                pageindex,
+                pagesize,
+                keyword
+            };
+        }
+
         public void UpdateSellOutNum(string skucode, string selloutnum)
         {
             Db.Updateable<SPUIndexEntity>().SetColumns(it => it.selloutnum == selloutnum)

@@ -138,11 +138,11 @@ namespace FendaTec.Device.Controller
             _Device.SetValue("ProcessListener", new Action<object>(i =>
             {
                 // The plug-in's progress object goes through a JSON round trip so its index and
-                // total can be read without knowing its type. It must carry integer index and
-                // total fields.
+                // total can be read without knowing its type. The plug-ins name them differently:
+                // current/total, msg/data, success/total or CurrentIndex/TotalNum.
                 dynamic d = Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(i));
-                int index = d.index;
-                int total = d.total;
+                int index = d.index ?? d.current ?? d.msg ?? d.success ?? d.CurrentIndex;
+                int total = d.total ?? d.data ?? d.TotalNum;
                 if (listener != null)
                 {
                     listener(index);

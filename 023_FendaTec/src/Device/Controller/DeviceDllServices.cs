@@ -21,7 +21,7 @@ namespace FendaTec.Device.Controller
         /// AmbiguousMatchException when overloads share it. Exceptions from the method come wrapped
         /// in TargetInvocationException.
         /// </summary>
-        public virtual Object Operation(String methodname, Object[] param)
+        public virtual Object Operation(String methodname, params Object[] param)
         {
             var method = _DevType.GetMethod(methodname);
             if (method != null)
@@ -54,7 +54,7 @@ namespace FendaTec.Device.Controller
         /// <summary>
         /// Does nothing when the property does not exist.
         /// </summary>
-        public virtual void SetValue(string name, object value, object[] index)
+        public virtual void SetValue(string name, object value, object[] index = null)
         {
             var member = _DevType.GetProperty(name);
             if (member != null)

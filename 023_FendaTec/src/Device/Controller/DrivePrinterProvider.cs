@@ -250,7 +250,7 @@ namespace FendaTec.Device.Controller
                     {
                         switch (((DriveModelTypeEnums)i.type))
                         {
-                            case DriveModelTypeEnums.String:
+                            case DriveModelTypeEnums.Text:
                                 {
                                     // With zero width or height, the text is drawn from a point
                                     // with no wrapping. Otherwise it is laid out in the rectangle,

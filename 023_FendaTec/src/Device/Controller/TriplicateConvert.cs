@@ -8,7 +8,6 @@ using FendaTec.Enums;
 using FendaTec.Models;
 using FendaTec.Printers;
 using FendaTec.Utils;
-using static FendaTec.Device.Services.PosDriveUtil;
 
 namespace FendaTec.Device.Controller
 {

@@ -4,7 +4,6 @@ using FendaTec.Bizlogic;
 using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Entity;
 using FendaTec.Utils;
-using AppContext = FendaTec.Bizlogic.AppContext;
 
 namespace FendaTec.Services.AI
 {

@@ -1,7 +1,6 @@
 using AutoMapper.Configuration;
 using log4net;
 using Newtonsoft.Json;
-using System.Data.Entity;
 using System.Reflection;
 using FendaTec.Actions;
 using FendaTec.Bizlogic;

@@ -27,7 +27,7 @@ namespace FendaTec.Services.BasicCommodityData
                 // Refresh runs before the read so the returned list already holds the fetched
                 // campaigns.
                 LoadingSaleActivity loadingSaleActivity = new LoadingSaleActivity();
-                loadingSaleActivity.Func(new { msg = "", state = true });
+                loadingSaleActivity.Func(new { msg = "", full = true });
             }
             ServiceResult result = new ServiceResult();
             List<SaleActivityBasicShotEntity> list = new SaleActivityBasicShotContext().GetSaleActivityBasicShot();

@@ -8,6 +8,7 @@ using FendaTec;
 using System.Web;
 using FendaTec.Entity;
 using FendaTec.Manager;
+using FendaTec.Models;
 using FendaTec.Utils;
 
 namespace FendaTec.Services.BasicCommodityData

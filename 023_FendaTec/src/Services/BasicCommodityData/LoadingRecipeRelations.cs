@@ -32,7 +32,7 @@ namespace FendaTec.Services.BasicCommodityData
 
             RecipeRelationContext db = new RecipeRelationContext();
             db.Save(JsonConvert.SerializeObject(d.data.reciperelationlist));
-            var list = d.data.reciperelationlist.ToObject<List<RecipeRelation>>();
+            var list = d.data.reciperelationlist.ToObject<List<FendaTec.Bizlogic.RecipeRelation>>();
 
             GlobalContext.Instance.RecipeBizlogic.SetRecipeRelations(list);
 

@@ -31,9 +31,9 @@ namespace FendaTec.Services.Bill
         {
             dynamic operateno = dyc.billsource ?? "";//操作号
             GetChangeDutyServive changeDutyServive = new GetChangeDutyServive();
-            // The shift comes from the runtime context, and billsource is passed as the operate
-            // number, empty when absent.
-            ServiceResult result = changeDutyServive.GetChangeDuty(RuntimeContext.Instance.ChangeDutyCode, "", "", "", operateno) as ServiceResult;
+            // The shift comes from the runtime context; billsource, empty when absent, picks the
+            // orders of one bill source.
+            ServiceResult result = changeDutyServive.GetChangeDuty(RuntimeContext.Instance.ChangeDutyCode, "", "", "", "", operateno) as ServiceResult;
             return new ServiceResult()
             {
                 Data = result.Data,
@@ -287,7 +287,7 @@ namespace FendaTec.Services.Bill
                     countdetail = cdLst,
                     paydetail = reportAll,
                     skulst = data,
-                    cash = ConvertExt.StringFloatFormat(reportAll.Where(m => m.paycode == "60000")?.Select(m => GetDouble(m.subtotal))?.FirstOrDefault()),
+                    cash = ConvertExt.StringFloatFormat(reportAll.Where(m => m.paycode == "60000")?.Select(m => GetDouble(m.subtotal))?.FirstOrDefault() ?? 0),
                     receipts = ConvertExt.StringFloatFormat(reportAll.Sum(x => GetDouble(x.realsubtotal)))
                 };
                 result.IsSuccess = true;

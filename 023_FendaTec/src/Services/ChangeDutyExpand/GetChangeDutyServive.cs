@@ -43,7 +43,7 @@ namespace FendaTec.Services.ChangeDutyExpand
             }
 
 
-            result = this.GetChangeDutyInfo(changeDutyCode, shopcode, branchcode, userid, isupload);
+            result = this.GetChangeDutyInfo(changeDutyCode, shopcode, branchcode, userid, isupload, billsource);
             return result;
         }
 

@@ -5,6 +5,7 @@ using FendaTec.Dao.ChangeDuty;
 using FendaTec.Entity;
 using FendaTec.Models.ChangeDuty;
 using FendaTec.Utils;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.ChangeDutyExpand
 {

@@ -167,7 +167,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                     List<skuInfo> skuList = new List<skuInfo>();
 
                     
-                    foreach ( var  item in model.skuList.GroupBy(p=>new cs<string,string,string>(p.skucode,p.tableno,p.chargescode)))
+                    foreach ( var  item in model.skuList.GroupBy(p=>new { p.skucode, p.tableno, p.chargescode }))
                     {
 
                         // Lines with the same skucode, tableno and chargescode become one row.

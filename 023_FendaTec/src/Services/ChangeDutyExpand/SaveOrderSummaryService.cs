@@ -7,6 +7,7 @@ using FendaTec.Manager;
 using FendaTec.Models.ChangeDuty;
 using FendaTec.Models;
 using FendaTec.Utils;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.ChangeDutyExpand
 {

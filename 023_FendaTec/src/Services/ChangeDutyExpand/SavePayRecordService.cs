@@ -8,6 +8,7 @@ using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Services.AI;
 using FendaTec.Utils;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.ChangeDutyExpand
 {

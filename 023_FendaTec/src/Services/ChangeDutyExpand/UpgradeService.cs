@@ -29,7 +29,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                 {
                     upgrade.Insert();
                     LoadingSaleActivity _LoadingSaleActivity = new LoadingSaleActivity();
-                    _LoadingSaleActivity.Func(new { param = "", flag = true });
+                    _LoadingSaleActivity.Func(new { msg = "", full = true });
                 }
             }
             catch (Exception ex)

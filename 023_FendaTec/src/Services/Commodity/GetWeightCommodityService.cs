@@ -23,7 +23,7 @@ namespace FendaTec.Services.Commodity
                 // The request is serialized back to JSON for the manager, which also reports the
                 // total count.
                 var query = new SPUManager(LoginUserManager.Instance.UserEntity)
-                    .GetWeightCommodity(Newtonsoft.Json.JsonConvert.SerializeObject(param), out total);
+                    .GetWeightCommodity(Newtonsoft.Json.JsonConvert.SerializeObject(param), ref total);
                 result.Data = new { totalItem = total, items = query };
                 result.IsSuccess = true;                
             }

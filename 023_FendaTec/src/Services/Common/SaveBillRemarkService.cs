@@ -1,5 +1,6 @@
 using System;
 using FendaTec.Core;
+using FendaTec.Core.Container;
 using FendaTec.Entity;
 using FendaTec.Models;
 using FendaTec.Utils;

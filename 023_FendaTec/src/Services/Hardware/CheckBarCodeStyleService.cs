@@ -21,7 +21,7 @@ namespace FendaTec.Services.Hardware
                 result.errorCode = "0";
                 result.ErrorMessge = "条码格式为空";
                 result.IsSuccess = false;
-                result.Data = new DynamicClass<string>("1");
+                result.Data = new { Key = "1" };
 
                 LogHelper.Error("条码格式为空", "设置模板条码格式判断");
                 return result;
@@ -36,13 +36,13 @@ namespace FendaTec.Services.Hardware
                 {
                     // Rejections return Data "1" with errorCode "0"; success below flips both to
                     // "0" and "1".
-                    return new ServiceResult() { Data = new DynamicClass<string>("1"), errorCode = "0", IsSuccess = false, ErrorMessge = "此标识位已被其他条码占用，请更改！" };
+                    return new ServiceResult() { Data = new { Key = "1" }, errorCode = "0", IsSuccess = false, ErrorMessge = "此标识位已被其他条码占用，请更改！" };
                 }
             }
 
             result = new ServiceResult()
             {
-                Data = new DynamicClass<string>("0"),
+                Data = new { Key = "0" },
                 errorCode = "1",
                 IsSuccess = true,
                 ErrorMessge = "校验成功"

@@ -444,7 +444,7 @@ namespace FendaTec.Services.Hardware
                         }
                         else
                         {
-                            bae = ImageHelper.GetUrlBase64(url, type: 1); //value
+                            bae = ImageHelper.GetUrlBase64(url, printerModelType: 1); //value
                         }
 
                         // When the same URL is processed twice, only the first value is kept.

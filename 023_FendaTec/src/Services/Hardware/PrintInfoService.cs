@@ -46,7 +46,7 @@ namespace FendaTec.Services.Hardware
                         faildcount = "0",
                         newfail = 0
                     };
-                    AICommonUtils.PushDetectMsg(JsonConvert.SerializeObject(new DynamicClass<string, PrintpPushData>("printtaskpush", printpPushData)));
+                    AICommonUtils.PushDetectMsg(JsonConvert.SerializeObject(new { command = "printtaskpush", data = printpPushData }));
                 }
                 serviceResult.IsSuccess = true;
             }

@@ -82,7 +82,7 @@ namespace FendaTec.Services.HttpListener
                 }
                 Task.WaitAll(taskList.ToArray());
                 
-                serviceResult.Data = new BasicDataResult<List<MainPosServerResponse>>(mainList);
+                serviceResult.Data = new { list = mainList };
                 serviceResult.IsSuccess = true;
                 return serviceResult;
             }

@@ -187,7 +187,7 @@ namespace FendaTec.Services.InnerService
                 if (tagnoDic.ContainsKey(ticketcode))
                 {
                     LogHelper.Info($"生成号牌:该订单号牌已经生成直接返回，ticketcode：{ticketcode}，号牌：{tagnoDic[ticketcode]}");
-                    result.Data = new fn<int>(tagnoDic[ticketcode]);
+                    result.Data = new { orderbrand = tagnoDic[ticketcode] };
                     result.IsSuccess = true;
                     return result;
                 }
@@ -205,7 +205,7 @@ namespace FendaTec.Services.InnerService
                 LogHelper.Info($"生成号牌(自动)返回:ticketcode：{ticketcode}，号牌：{current}");
                 // Returns the issued number, then post-increments so the next search starts after
                 // it.
-                result.Data = new fn<int>(current++);
+                result.Data = new { orderbrand = current++ };
                 result.IsSuccess = true;
                 return result;
             }
@@ -234,7 +234,7 @@ namespace FendaTec.Services.InnerService
                     }
                 }
                 tagnoDic.Add(ticketcode, StringHelper.ToInt(orderbrand, 0));
-                result.Data = new fn<string>(orderbrand);
+                result.Data = new { orderbrand };
                 result.IsSuccess = true;
                 LogHelper.Info("生成号牌(手动)返回:ticketcode：" + ticketcode + "，号牌：" + orderbrand);
                 return result;

@@ -15,7 +15,7 @@ namespace FendaTec.Services.Kds
         public void kdspushfront(dynamic dyc1) {
             
                 PushFrontMessageService pspf = new PushFrontMessageService();
-                pspf.Func(new Entrants<string, string>("pushkds", "叫号链接不成功"));
+                pspf.Func(new { method = "pushkds", desc = "叫号链接不成功" });
         }
     }
 }

@@ -38,9 +38,9 @@ namespace FendaTec.Services.Login
            
             UserInfoService info = new UserInfoService();
 
-            fu<UserEntity, ShopConfigEntity> dataSavetemp = new fu<UserEntity, ShopConfigEntity>(tempData, shopConfig);
+            var dataSavetemp = new { user_info = tempData, config = shopConfig };
             info.SaveOrUpdateUserInfo(dataSavetemp);
-            configManager.SetDataToCache("login", JsonConvert.SerializeObject(new fv<UserEntity>(tempData)));
+            configManager.SetDataToCache("login", JsonConvert.SerializeObject(new { user_info = tempData }));
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try
@@ -48,9 +48,9 @@ namespace FendaTec.Services.Login
 
                     if (CefCoreServices.Engine.SecondScreenBrowser != null)
                     {
-                        string loginJson = JsonConvert.SerializeObject(new fv<UserEntity>(tempData));
+                        string loginJson = JsonConvert.SerializeObject(new { user_info = tempData });
                         CefCoreServices.Engine.SecondScreenBrowser.ExecuteScriptAsync("getLoginDataCallBack(" + JsonConvert.SerializeObject(loginJson) + ")");
-                        string userConfigJson = JsonConvert.SerializeObject(new fw<object>(param.userConfig));
+                        string userConfigJson = JsonConvert.SerializeObject(new { userConfig = param.userConfig });
                         CefCoreServices.Engine.SecondScreenBrowser.ExecuteScriptAsync("getuserConfigCallBack(" + JsonConvert.SerializeObject(userConfigJson) + ")");
                     }
 

@@ -12,11 +12,8 @@ namespace FendaTec.Services.Login
     /// 登录成功后用记员的工作信息
     /// 登录成功之后调用
     /// </summary>
-    [ServiceMapper(Mapper = "loginAfterProcess")]
     public partial class AfterLoginService:ServiceSupplyLogic
     {
-
-        private ConfigInfoEntityManager configManager;
        
         /// <summary>
         /// 记录当前时间

@@ -6,8 +6,6 @@ namespace FendaTec.Services.Login
     using FendaTec.Actions;
     public partial class AfterLoginService : ServiceSupplyLogic
     {
-        private DbManagers.LoginFreeManager _LoginFreeManager;
-
         /// <summary>
         /// 保存信息
         /// </summary>

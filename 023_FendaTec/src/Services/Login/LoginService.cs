@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using FendaTec.Models;
+using FendaTec.ModelsOld;
 using FendaTec.Entity;
 using FendaTec.Dao;
 using FendaTec.Manager;
@@ -188,7 +189,7 @@ namespace FendaTec.Services.Login
                         });
 
                         result.IsSuccess = true;
-                        result.Data = new fy<UserVM>(uservm);
+                        result.Data = new { Key = uservm };
                     }
                     else
                     {

@@ -59,7 +59,7 @@ namespace FendaTec.Services.LoginExpand
                 // Any count of 1 or less, zero and negatives included, gives "1", and anything
                 // above gives "2". For example, 1 gives "1" and 3 gives "2".
                 string data = resultData <= 1 ? "1" : "2";
-                result.Data = new dn<string>(data);
+                result.Data = new { Key = data };
                 result.IsSuccess = true;
                 result.ErrorMessge = "查询成功";
                 return result;

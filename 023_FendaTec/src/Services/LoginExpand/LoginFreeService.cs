@@ -100,7 +100,7 @@ namespace FendaTec.Services.LoginExpand
                 var dynamic1 = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(new
                 {
                     account_id = dycs.account_id,
-                    shopcode = result.shopcode,
+                    toshopcode = result.shopcode,
                     branchcode = result.branchcode,
                     deviceuniquecode = dycs.deviceuniquecode,
                     devicetype = dycs.devicetype,

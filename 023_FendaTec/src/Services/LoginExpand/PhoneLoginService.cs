@@ -90,12 +90,12 @@ namespace FendaTec.Services.LoginExpand
                 {
                     // The role is written to the shared runtime context before the package check
                     // and backend call, so it stays set even if those fail.
-                    Common.RuntimeContext.Instance.PosCashierRole = data1.cashierrole;
+                    FendaTec.Common.RuntimeContext.Instance.PosCashierRole = data1.cashierrole;
                     // Only role "2" with a non-empty address updates MainPosIp; otherwise any
                     // earlier value is kept.
                     if (data1.cashierrole == "2" && !string.IsNullOrEmpty(data1.connectedmainip))
                     {
-                        Common.RuntimeContext.Instance.MainPosIp = data1.connectedmainip;
+                        FendaTec.Common.RuntimeContext.Instance.MainPosIp = data1.connectedmainip;
                     }
                 }
                 //判断是否安装包授权

@@ -75,12 +75,12 @@ namespace FendaTec.Services.LoginExpand
                 {
                     // The role and main terminal address are stored globally before the package
                     // check and backend login, so they stay set even when login fails.
-                    Common.RuntimeContext.Instance.PosCashierRole = (string)dyUser.cashierrole;
+                    FendaTec.Common.RuntimeContext.Instance.PosCashierRole = (string)dyUser.cashierrole;
                     // The main address is replaced only for role "2" with a non-empty address;
                     // otherwise any earlier value is kept.
                     if (dyUser.cashierrole == "2" && !string.IsNullOrEmpty(dyUser.connectedmainip))
                     {
-                        Common.RuntimeContext.Instance.MainPosIp = (string)dyUser.connectedmainip;
+                        FendaTec.Common.RuntimeContext.Instance.MainPosIp = (string)dyUser.connectedmainip;
                     }
 
                 }

@@ -34,7 +34,7 @@ namespace FendaTec.Services.Network
             }
 
             // Sends the stored status back to the caller.
-            return new ServiceResult { Data = new DataResult<string>(RuntimeContext.Instance.NetworkStatus), IsSuccess = true };
+            return new ServiceResult { Data = new { Key = RuntimeContext.Instance.NetworkStatus }, IsSuccess = true };
         }
     }
 

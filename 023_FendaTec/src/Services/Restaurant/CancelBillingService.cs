@@ -16,6 +16,8 @@ using FendaTec.Bizlogic;
 using FendaTec.Services.Restaurant.Request;
 using System.Data.SQLite;
 using FendaTec.Core;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 namespace FendaTec.Services.Restaurant
 {
     /// <summary>

@@ -11,6 +11,7 @@ using FendaTec.Dao;
 using FendaTec.Manager;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Bizlogic;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
 namespace FendaTec.Services.Restaurant
 {
     /// <summary>
@@ -59,7 +60,7 @@ namespace FendaTec.Services.Restaurant
                         // A failed cloud update is only logged. The local row is already gone and
                         // the call still reports success.
                         if (!"1".Equals(res.success.ToString())) {
-                            LogHelper.Error(string.Format("updateDeviceInfo异常： {0} ", dyc.errorMsg.ToString()), "【设备信息更新】");
+                            LogHelper.Error(string.Format("updateDeviceInfo异常： {0} ", res.errorMsg.ToString()), "【设备信息更新】");
                         }
                     }
                 }

@@ -13,6 +13,8 @@ using FendaTec.Core;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 
 namespace FendaTec.Services.Restaurant

@@ -30,7 +30,7 @@ namespace FendaTec.Services.Restaurant
                 // caller.
                 if(bill!=null)
                 {
-                    result.Data = new FendaTec.Services.Restaurant.CodeResult<string>(bill.updatetime);
+                    result.Data = new { updatetime = bill.updatetime };
                 }
                
                 result.IsSuccess = true;

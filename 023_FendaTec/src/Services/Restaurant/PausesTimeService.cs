@@ -11,6 +11,8 @@ using FendaTec.Common;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Core;
 using FendaTec.Models;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {

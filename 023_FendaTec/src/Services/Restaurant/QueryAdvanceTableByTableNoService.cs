@@ -41,7 +41,7 @@ namespace FendaTec.Services.Restaurant
                 List<PosChargesSetEntity> list = new PosChargesSetManager().GetPosChargesList(chargeCodes, requestEntity.keyword);
 
                 // The count is the number of areas returned, sent alongside the list itself.
-                result.Data = new ResultData<int, List<PosChargesSetEntity>>(list.Count, list);
+                result.Data = new { count = list.Count, list };
                 result.IsSuccess = true;
 
 

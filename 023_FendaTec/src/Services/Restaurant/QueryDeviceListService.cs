@@ -64,13 +64,13 @@ namespace FendaTec.Services.Restaurant
                         if (deviceInfo != null && deviceInfo.cashierrole == "1" && string.IsNullOrEmpty(deviceInfo.devicename) && deviceInfo.uniquecode == EnvironmentCache.Instance.DeviceUniqueCode)
                         {
                             //未设置设备名称的主设备，给主设备设置名称
-                            var updateResult = new UpdateDeviceInfoService().Fun(new Tuple<string, string, string>(deviceInfo.uniquecode, device.devicename, "1"));
+                            var updateResult = new UpdateDeviceInfoService().Fun(new { devicecode = deviceInfo.uniquecode, devicename = device.devicename, cashierrole = "1" });
                         }
                     }
                     deviceInfoManager.Update(deviceinfolist);
                 }
 
-                result.Data = new ResultData<List<DeviceInfoEntity>>(deviceinfolist);
+                result.Data = new { list = deviceinfolist };
                 result.IsSuccess = true;
             }
             catch (Exception ex)

@@ -36,7 +36,7 @@ namespace FendaTec.Services.Restaurant
                 itemList.AddRange(list);
             }
             // An empty result still reports success, with an empty list.
-            result.Data = new FendaTec.Services.Restaurant.DBResult<List<object>>(itemList);
+            result.Data = new { datalist = itemList };
             result.IsSuccess = true;
             result.ErrorMessge = "查询成功";
             return result;

@@ -17,6 +17,8 @@ using FendaTec.Models.Restaurant;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;
 using FendaTec.Utils;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {

@@ -9,6 +9,8 @@ using FendaTec.Entity;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {

@@ -29,20 +29,20 @@ namespace FendaTec.Services.Restaurant
                     branchcode = loginUserEntity.branchcode,
                     joincode = SaveAdvanceTableService.GetReserveCode(),
                     joinstatus = "1",
-                    createtime = Common.StringHelper.ToDateTimeStr(DateTime.Now)
+                    createtime = FendaTec.Common.StringHelper.ToDateTimeStr(DateTime.Now)
                 };
                 // Preset to success so the offline branch, which makes no server call, still
                 // passes the check below.
                 serviceResult.IsSuccess = true;
-                if (Common.RuntimeContext.Instance.NetworkStatus == "1") //有网络
+                if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus == "1") //有网络
                 {
                     // This replaces the whole result, so if the server call fails that result is
                     // returned and nothing is saved or marked.
                     serviceResult = SyncOnlineService.SavePosAdvanceJoinTable(objRequest);
                     if (serviceResult.IsSuccess)
                     {
-                        advanceJoinTable.joincode = serviceResult.Data.joincode;
-                        advanceJoinTable.joinno = serviceResult.Data.joinno;
+                        advanceJoinTable.joincode = ((dynamic)serviceResult.Data).joincode;
+                        advanceJoinTable.joinno = ((dynamic)serviceResult.Data).joinno;
                     }
                 }
                 else

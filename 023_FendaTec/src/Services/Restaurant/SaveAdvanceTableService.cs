@@ -11,6 +11,7 @@ using FendaTec.Manager;
 using FendaTec.Models.Restaurant;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Utils;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {
@@ -185,7 +186,7 @@ namespace FendaTec.Services.Restaurant
                     // was no sync, so a rejected booking never lands on the till.
                     advanceTableManager.SaveOrUpdate(advance_entities);
                 }
-                sr.Data = new SrData<string>(advance_entities[0].reservecode);
+                sr.Data = new { reservecode = advance_entities[0].reservecode };
                 sr.IsSuccess = sr.IsSuccess;
                 return sr;
             }

@@ -4,6 +4,8 @@ using System.Linq;
 using FendaTec.Actions;
 using FendaTec.Entity;
 using FendaTec.Models;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {

@@ -5,13 +5,14 @@ using Newtonsoft.Json;
 using FendaTec.Manager;
 using FendaTec.Services.Restaurant.Request;
 using FendaTec.Services.Restaurant.Response;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {
     /// <summary>
     /// 餐厅模式同步网络等订单信息
     /// </summary>
-    public class SyncOnlineService
+    public partial class SyncOnlineService
     {
 
         /// <summary>
@@ -37,7 +38,7 @@ namespace FendaTec.Services.Restaurant
             // "1".
             if ("1".Equals(json.success.ToString()))
             {
-                LogHelper.AddTableLog(typeof(LogHelper), "GetSendMainPosOrderDetail", json.data.ToString());
+                LogHelper.AddTableLog("GetSendMainPosOrderDetail", json.data.ToString());
                 GetSendMainPosOrderDetailResponse response = JsonConvert.DeserializeObject<GetSendMainPosOrderDetailResponse>(json.data.ToString());
                 //线上同步回来的点菜数据，将线上数据同步到同步到本地
                 SaveTableOrderRequest saveTableOrderRequest = new SaveTableOrderRequest

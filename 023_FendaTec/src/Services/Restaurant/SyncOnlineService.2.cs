@@ -19,7 +19,7 @@ namespace FendaTec.Services.Restaurant
             if (RuntimeContext.Instance.NetworkStatus != "1")
                 return;
 
-            CloudApiManager manager = new EvderiaManager();
+            EvderiaManager manager = new EvderiaManager();
             // Result blocks the calling thread until the service answers.
             var response = manager.SaveShopCart(JsonConvert.SerializeObject(request)).Result;
             dynamic result = JsonConvert.DeserializeObject(response);
@@ -42,7 +42,7 @@ namespace FendaTec.Services.Restaurant
             }
             LogHelper.Info("SyncOnlineService.LockTablOrder");
 
-            CloudApiManager manager = new EvderiaManager();
+            EvderiaManager manager = new EvderiaManager();
             var response = manager.LockTablOrder(JsonConvert.SerializeObject(request)).Result;
 
             dynamic result = JsonConvert.DeserializeObject(response);

@@ -18,7 +18,7 @@ namespace FendaTec.Services.Restaurant
         public static void SaveOperationRecords(TableOperationRecordsRequest request)
         {
             // 开启联网后执行远程操作
-            if (Common.RuntimeContext.Instance.NetworkStatus != "1")
+            if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus != "1")
                 return;
             var syncResult = new EvderiaManager().SaveOperationRecords(Newtonsoft.Json.JsonConvert.SerializeObject(request));
             dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeObject(syncResult.Result);
@@ -42,7 +42,7 @@ namespace FendaTec.Services.Restaurant
             };
 
             // 开启联网后执行远程操作
-            if (Common.RuntimeContext.Instance.NetworkStatus != "1")
+            if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus != "1")
             {
                 // Offline, the cancellation counts as successful so the local cancel goes ahead
                 // without the server.

@@ -21,7 +21,7 @@ namespace FendaTec.Services.Restaurant
             ServiceResult result = new ServiceResult { IsSuccess = false };
             // Any status other than "1" counts as offline: the merge is reported as successful
             // without contacting the server.
-            if (Common.RuntimeContext.Instance.NetworkStatus != "1")
+            if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus != "1")
             {
                 result.IsSuccess = true;
                 return result;
@@ -53,7 +53,7 @@ namespace FendaTec.Services.Restaurant
         public static ServiceResult UpdatePosAdvanceJoinTableCancel(CancelJoinTableRequest request)
         {
             ServiceResult result = new ServiceResult { IsSuccess = false };
-            if (Common.RuntimeContext.Instance.NetworkStatus != "1")
+            if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus != "1")
             {
                 result.IsSuccess = true;
                 return result;

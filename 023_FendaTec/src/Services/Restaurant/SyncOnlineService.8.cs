@@ -10,7 +10,7 @@ using FendaTec.Utils;
 
 namespace FendaTec.Services.Restaurant
 {
-  public  class SyncOnlineService
+  public partial class SyncOnlineService
     {
         /// <summary>
         ///  同台桌状态

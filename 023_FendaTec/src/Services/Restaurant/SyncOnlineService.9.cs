@@ -20,7 +20,7 @@ namespace FendaTec.Services.Restaurant
     {
         public static void SyncLocalData()
         {
-            if (!Common.RuntimeContext.Instance.IsMainPos)
+            if (!FendaTec.Common.RuntimeContext.Instance.IsMainPos)
             {
                 return;
             }

@@ -13,7 +13,7 @@ using FendaTec.Common;
 
 namespace FendaTec.Services.Restaurant
 {
-    public class SyncOnlineService
+    public partial class SyncOnlineService
     {
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace FendaTec.Services.Restaurant
         /// <param name="billInfo">订单主体信息</param>
         /// <param name="base64BillInfo">订单主体信息(JSON),如果传入,则不再多次序列化</param>
         /// <returns></returns>
-        public static ServiceResult SaveTableOrder(BillEntity billInfo, string base64BillInfo)
+        public static ServiceResult SaveTableOrder(BillEntity billInfo, string base64BillInfo = null)
         {
             ServiceResult serviceResult = new ServiceResult() { IsSuccess = false };
 

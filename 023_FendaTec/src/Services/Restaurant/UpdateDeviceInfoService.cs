@@ -51,7 +51,7 @@ namespace FendaTec.Services.Restaurant
                 // successful.
                 if (!"1".Equals(devEntity.success.ToString()))
                 {
-                    LogHelper.Error(string.Format("updateDeviceInfo异常： {0} ", dyc.errorMsg.ToString()), "【设备信息更新】", false);
+                    LogHelper.Error(string.Format("updateDeviceInfo异常： {0} ", devEntity.errorMsg.ToString()), "【设备信息更新】", false);
                 }
                 rr.IsSuccess = true;
             }

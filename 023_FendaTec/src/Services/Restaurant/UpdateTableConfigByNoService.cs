@@ -14,6 +14,8 @@ using FendaTec.Core;
 using FendaTec.Dao.Restaurant;
 using FendaTec.Common;
 using FendaTec.Services.Restaurant.Request;
+using static FendaTec.Services.HttpListener.WebSocketServerHost;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.Restaurant
 {
@@ -38,7 +40,7 @@ namespace FendaTec.Services.Restaurant
                 // and the catch turns that into a failure result.
                 RestaurantTableConfigEntity model = manager.GetTableConfigInfo(requestModel.tableno);
                 //更新状态
-                UpdateTableStatus(model.tableticketcode, requestModel.tableno, requestModel.appointmentStatus);
+                UpdateTableStatus(model.tableTicketcode, requestModel.tableno, requestModel.appointmentStatus);
                 // Success is set before the notifications. An exception while sending them is
                 // caught and flips the result back to false.
                 response.IsSuccess = true;

@@ -1,4 +1,3 @@
-using InTheHand.Net.Sockets;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

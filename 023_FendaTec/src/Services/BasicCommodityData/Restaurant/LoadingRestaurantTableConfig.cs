@@ -11,6 +11,7 @@ using FendaTec.Models.Restaurant;
 using FendaTec.Services.Restaurant;
 using FendaTec.Services.Restaurant.Response;
 using FendaTec.Utils;
+using static FendaTec.Bizlogic.WebSocketHost;
 
 namespace FendaTec.Services.BasicCommodityData.Restaurant
 {
@@ -153,8 +154,8 @@ namespace FendaTec.Services.BasicCommodityData.Restaurant
                 if (UsedBillCodes.Count > 0)
                 {
                     UserEntity cuser = LoginUserManager.Instance.UserEntity;
-                    bt<string, string, string, string, List<string>> bt =
-                       new bt<string, string, string, string, List<string>>("stableposv5_h5-1", cuser.access_code, cuser.account_id, cuser.access_code, UsedBillCodes);
+                    var bt =
+                       new { appcode = "stableposv5_h5-1", cuser.access_code, cuser.account_id, mt_shop_id = cuser.access_code, ticketcodes = UsedBillCodes };
                     dynamic result = Newtonsoft.Json.JsonConvert.DeserializeObject(new EvderiaManager().GetPosAllTableData(Newtonsoft.Json.JsonConvert.SerializeObject(bt)).Result);
                     if (!"1".Equals(result.success.ToString()))
                     {
@@ -412,8 +413,8 @@ namespace FendaTec.Services.BasicCommodityData.Restaurant
             // Uses the same bulk request as SyncLineTableInfo, sent with a single ticket.
             List<string> ticketCodes = new List<string>() { ticketcode };
             UserEntity cuser = LoginUserManager.Instance.UserEntity;
-            bt<string, string, string, string, List<string>> bt =
-               new bt<string, string, string, string, List<string>>("stableposv5_h5-1", cuser.access_code, cuser.account_id, cuser.access_code, ticketCodes);
+            var bt =
+               new { appcode = "stableposv5_h5-1", cuser.access_code, cuser.account_id, mt_shop_id = cuser.access_code, ticketcodes = ticketCodes };
             dynamic result = Newtonsoft.Json.JsonConvert.DeserializeObject(new EvderiaManager().GetPosAllTableData(Newtonsoft.Json.JsonConvert.SerializeObject(bt)).Result);
             if (!"1".Equals(result.success.ToString()))
             {

@@ -1,0 +1,8 @@
+using System;
+
+namespace RalviLin.Event
+{
+    public class AssemblyEventArgs : EventArgs
+    {
+    }
+}

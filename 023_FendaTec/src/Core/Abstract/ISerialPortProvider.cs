@@ -1,0 +1,9 @@
+namespace FendaTec.Core.Abstract
+{
+    /// <summary>
+    /// 串口(SerialPortProvider)
+    /// </summary>
+    public interface ISerialPortProvider
+    {
+    }
+}

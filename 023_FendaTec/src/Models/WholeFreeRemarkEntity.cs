@@ -1,0 +1,19 @@
+using SqlSugar;
+
+namespace FendaTec.Models
+{
+    /// <summary>
+    /// A remark for a whole-order free item, keyed by guid.
+    /// </summary>
+    public class WholeFreeRemarkEntity
+    {
+        [SugarColumn(IsNullable = false, IsPrimaryKey = true)]
+        public string guid { get; set; }
+
+        [SugarColumn(IsNullable = true)]
+        public string shopcode { get; set; }
+
+        [SugarColumn(IsNullable = true)]
+        public string branchcode { get; set; }
+    }
+}

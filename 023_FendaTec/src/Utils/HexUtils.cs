@@ -1,0 +1,174 @@
+using System;
+using System.Text;
+
+namespace FendaTec.Utils
+{
+    /// <summary>
+    /// Hex进制操作(与条码秤驱动015中的HexUtils相同)
+    /// </summary>
+    public class HexUtils
+    {
+        /// <summary>
+        /// 格式化字符串：以右对齐方式返回指定字符串，方式是在左侧填充字符"0"
+        /// 以左对齐方式返回指定字符串，方式是在右侧填充字符"0"
+        /// </summary>
+        /// <param name="right">true的话，代表右对齐</param>
+        /// <param name="code"></param>
+        /// <param name="count">整个字符串的长度</param>
+        /// <returns></returns>
+        public static string Format(bool right, string code, int count)
+        {
+            // A null code is treated as empty, so it comes back as count zeros.
+            if (code == null)
+            {
+                code = "";
+            }
+            StringBuilder stringBuilder = new StringBuilder(code);
+            if (count > code.Length)
+            {
+                if (right)
+                {
+                    for (int i = 0; i < count - code.Length; i++)
+                    {
+                        stringBuilder.Insert(0, "0");
+                    }
+                }
+                else
+                {
+                    for (int i = 0; i < count - code.Length; i++)
+                    {
+                        // Inserting at the original length pads zeros on the right. For example,
+                        // "AB" with count 6 becomes "AB0000".
+                        stringBuilder.Insert(code.Length, "0");
+                    }
+                }
+            }
+            else
+            {
+                // When the code is longer than count, leading characters are dropped and the
+                // rightmost count are kept, whatever right is set to. "12345" with count 3 becomes
+                // "345".
+                stringBuilder.Remove(0, code.Length - count);
+            }
+            return stringBuilder.ToString();
+        }
+
+        /// <summary>
+        /// 异或校验计算
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        public static string CRC16(string s)
+        {
+            string result = "";
+            var data = HexStringToByte(s);
+
+            // This is an XOR over bytes, not a real CRC. Input of two bytes or fewer returns an
+            // empty string.
+            if (data.Length > 2)
+            {
+                int num = (int)data[0];
+                for (int i = 1; i < data.Length; i++)
+                {
+                    num ^= (int)data[i];
+                }
+                result = Integer2HexString(num);
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// 整数转16进制
+        /// </summary>
+        /// <param name="b"></param>
+        /// <returns></returns>
+        public static string Integer2HexString(int b)
+        {
+            string text = b.ToString("X");
+            // Padded to an even number of digits so that it forms whole bytes: 0x140 gives "0140".
+            if (text.Length % 2 == 1)
+            {
+                text = "0" + text;
+            }
+            return text.ToUpper();
+        }
+
+        /// <summary>
+        /// 将16进制的字符串转换layId高低位
+        /// 如004000；响应layId变为000040
+        /// </summary>
+        /// <param name="hexString"></param>
+        /// <returns></returns>
+        public static string SmallPort(string hexString)
+        {
+            byte[] array = HexStringToByte(hexString);
+            byte[] array2 = new byte[array.Length];
+            for (int i = 0; i < array.Length; i++)
+            {
+                // Reverses the byte order: "00000BB8" becomes "B80B0000".
+                array2[array.Length - 1 - i] = array[i];
+            }
+            return ByteArrayToHexString(array2);
+        }
+
+        /// <summary>
+        /// 将16进制的字符串转换为16进制的字节数组
+        /// </summary>
+        /// <param name="hex"></param>
+        /// <returns></returns>
+        public static byte[] HexStringToByte(string hex)
+        {
+            int num = hex.Length / 2;
+            byte[] array = new byte[num];
+            char[] array2 = hex.ToCharArray();
+            for (int i = 0; i < num; i++)
+            {
+                int num2 = i * 2;
+                // Only upper-case 0-9 and A-F decode correctly; any other character counts as
+                // 0xFF. An odd trailing character is ignored.
+                array[i] = (byte)((int)toByte(array2[num2]) << 4 | (int)toByte(array2[num2 + 1]));
+            }
+            return array;
+        }
+
+        /// <summary>
+        /// 16进制字符串(大小写均可)转字节数组,非16进制字符抛异常
+        /// </summary>
+        /// <param name="str"></param>
+        /// <returns></returns>
+        public static byte[] String2Byte(string str)
+        {
+            byte[] array = new byte[str.Length / 2];
+            for (int i = 0; i < array.Length; i++)
+            {
+                array[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
+            }
+            return array;
+        }
+
+        /// <summary>
+        /// 将数组转换为16进制的字符串(大写)
+        /// </summary>
+        private static string ByteArrayToHexString(byte[] data)
+        {
+            StringBuilder stringBuilder = new StringBuilder(data.Length * 2);
+            foreach (byte b in data)
+            {
+                stringBuilder.Append(b.ToString("X2"));
+            }
+            return stringBuilder.ToString();
+        }
+
+        /// <summary>
+        /// 将指定字符表示的16进制数转换应该10进制
+        /// </summary>
+        /// <param name="c"></param>
+        /// <returns></returns>
+        private static int toByte(char c)
+        {
+            byte b = (byte)"0123456789ABCDEF".IndexOf(c);
+            return (int)b;
+        }
+    }
+}
