@@ -94,7 +94,7 @@ namespace FendaTec.Services.LoginExpand
                     se.ErrorMessge = "当前安装包已停用，请联系管理员";
                     return se;
                 }
-                var dyData = evderiaManager.ShopLogin(dyc);
+                var dyData = evderiaManager.ShopLogin(dyUser);
                 var result = Newtonsoft.Json.JsonConvert.DeserializeObject<ScanLoginResult>(dyData.Result);
                 if (result != null)
                 {
