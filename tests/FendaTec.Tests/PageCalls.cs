@@ -53,8 +53,22 @@ namespace FendaTec.Tests
         /// </summary>
         public static string Dynamic(string key, string taskid, string param = "null")
         {
-            new DynamicNative().Invoke("{\"key\":\"" + key + "\",\"taskid\":\"" + taskid + "\",\"param\":" + param + "}");
+            new DynamicNative().Invoke(Request(key, taskid, param));
             return Answer(taskid);
+        }
+
+        /// <summary>
+        /// A request of the page answered to the main page, as NativeMethod2 hands it to the executor.
+        /// </summary>
+        public static string Main(string key, string taskid, string param = "null")
+        {
+            RootFac.Root.GetService<IAction>().Executer3(Request(key, taskid, param));
+            return Answer(taskid);
+        }
+
+        public static string Request(string key, string taskid, string param = "null")
+        {
+            return "{\"key\":\"" + key + "\",\"taskid\":\"" + taskid + "\",\"param\":" + param + "}";
         }
 
         /// <summary>
