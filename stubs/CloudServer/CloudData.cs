@@ -40,6 +40,16 @@ namespace CloudServer
         /// <summary>What the POS uploaded, by kind, in the order it came.</summary>
         public readonly Dictionary<string, JArray> Uploads = new Dictionary<string, JArray>(StringComparer.Ordinal);
 
+        /// <summary>
+        /// How far the platform's clock runs ahead of this machine's (--clock-offset, in minutes;
+        /// negative: behind). The POS compares the platform's time with its own at sign-in; licence
+        /// validity is judged by this machine's clock.
+        /// </summary>
+        public static TimeSpan ClockOffset;
+
+        /// <summary>The platform's clock.</summary>
+        public static DateTime Now => DateTime.Now + ClockOffset;
+
         public CloudData(JObject seed)
         {
             Seed = seed;

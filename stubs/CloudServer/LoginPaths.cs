@@ -220,7 +220,7 @@ namespace CloudServer
             device["branchcode"] = branch["branchcode"];
             device["devicetype"] = req.Value("devicetype");
             device["systemversion"] = req["systemversion"];
-            device["registertime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            device["registertime"] = CloudData.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             if (!string.IsNullOrEmpty(role))
             {
                 device["cashierrole"] = role;
@@ -242,7 +242,7 @@ namespace CloudServer
         static JObject GenerateQrCode(CloudRequest req, CloudData data)
         {
             req.Need("appcode", "account_id", "mt_shop_id", "deviceid", "access_code", "platform", "_version");
-            var qr = new QrLogin { Uuid = Guid.NewGuid().ToString("N"), Created = DateTime.Now };
+            var qr = new QrLogin { Uuid = Guid.NewGuid().ToString("N"), Created = CloudData.Now };
             data.QrLogins[qr.Uuid] = qr;
             return CloudData.Ok(new JObject { ["uuid"] = qr.Uuid });
         }
@@ -258,7 +258,7 @@ namespace CloudServer
             }
             if (qr.Confirmed == null)
             {
-                bool expired = DateTime.Now - qr.Created > QrLifetime;
+                bool expired = CloudData.Now - qr.Created > QrLifetime;
                 return CloudData.Ok(new JObject { ["expiredstatus"] = expired ? "1" : "0", ["loginstatus"] = "0" });
             }
             var s = qr.Confirmed;
@@ -284,7 +284,7 @@ namespace CloudServer
             {
                 return CloudData.Fail("qrcode.not.exists", "二维码不存在");
             }
-            if (DateTime.Now - qr.Created > QrLifetime)
+            if (CloudData.Now - qr.Created > QrLifetime)
             {
                 return CloudData.Fail("qrcode.expired", "二维码已过期");
             }
@@ -329,7 +329,7 @@ namespace CloudServer
                 {
                     ["usermap"] = new JObject
                     {
-                        ["requesttime"] = DateTime.Now.ToString("ddd MMM dd HH:mm:ss 'CST' yyyy", new CultureInfo("en-US")),
+                        ["requesttime"] = CloudData.Now.ToString("ddd MMM dd HH:mm:ss 'CST' yyyy", new CultureInfo("en-US")),
                         ["account"] = user["phone"],
                         ["username"] = user["username"],
                         ["userid"] = user["userid"],
@@ -381,7 +381,7 @@ namespace CloudServer
                 ["branchcode"] = s.Branch["branchcode"],
                 ["deviceuniquecode"] = req.Value("deviceuniquecode"),
                 ["devicemac"] = req["devicemac"],
-                ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
+                ["time"] = CloudData.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
             });
             return CloudData.Ok(null);
         }

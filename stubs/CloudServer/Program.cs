@@ -29,10 +29,11 @@ namespace CloudServer
             {
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
                 else if (args[i] == "--data") dataFile = args[i + 1];
+                else if (args[i] == "--clock-offset") CloudData.ClockOffset = TimeSpan.FromMinutes(int.Parse(args[i + 1]));
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--update-port N --update-root DIR]");
+                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--update-port N --update-root DIR]");
                 return 2;
             }
 

@@ -235,12 +235,15 @@ namespace Devices.Tests
                 var sync = new Sync(dll);
                 dll.Call("ClearCommodity", CancellationToken.None);
                 Assert.True(dll.Call<bool>("SyncCommodity", Goods, CancellationToken.None, sync.Fail));
-                Assert.Equal("F225" +
+                // The clear order and the records come on separate connections, in either order.
+                var records =
                     Hex.Spec("F125" + "00000012" + "0037" + "08005D2096" + "00001250" + "11" + "05" + "22" + "34567" + "00000" + "00" +
                         "0181" + "0000" + "0007" + "0000" + "0000" + Zeros(24) + "0605'Apple'0C" + "00") +
                     Hex.Spec("F125" + "00000013" + "0036" + "09005D2096" + "00000300" + "11" + "05" + "22" + "00042" + "00000" + "00" +
-                        "0181" + "0000" + "0000" + "0000" + "0050" + Zeros(24) + "0604'Pear'0C" + "00"),
-                    Hex.Of(scale.WaitFor(2 + 57 + 56)));
+                        "0181" + "0000" + "0000" + "0000" + "0050" + Zeros(24) + "0604'Pear'0C" + "00");
+                var sent = Hex.Of(scale.WaitFor(2 + 57 + 56));
+                Assert.Contains(records, sent);
+                Assert.Equal("F225", sent.Replace(records, ""));
                 Assert.Equal(new[] { "{ CurrentIndex = 0, TotalNum = 2 }", "{ CurrentIndex = 1, TotalNum = 2 }" }, sync.Progress);
                 Assert.Equal(1, sync.Failed);
             }

@@ -43,7 +43,8 @@ namespace FendaTec.Tests
 
             public override void Write(char value)
             {
-                output.Write(value);
+                lock (output)
+                    output.Write(value);
                 next.Write(value);
             }
         }
@@ -79,7 +80,11 @@ namespace FendaTec.Tests
             var deadline = DateTime.Now.AddMilliseconds(timeout);
             while (DateTime.Now < deadline)
             {
-                var line = output.ToString().Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
+                string text;
+                lock (output)
+                    text = output.ToString();
+                // Whole lines only: the writer gets a script a character at a time.
+                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
                 if (line != null)
                     return line.TrimEnd('\r');
                 Thread.Sleep(50);

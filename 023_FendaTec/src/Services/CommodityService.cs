@@ -264,7 +264,7 @@ namespace FendaTec.Services
                     commodityInfoVMModel.requesttime = dbCommodityInfoVMModel.requesttime;
                     LogHelper.Info("已跳过数据加载部分阶段");
                 }
-
+                LoginUserManager.Instance.requesttime = commodityInfoVMModel.requesttime;
 
                 this.Call<LoadGroupData>();
 
