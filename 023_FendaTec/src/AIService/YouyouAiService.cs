@@ -22,7 +22,7 @@ using FendaTec.Common;
 using FendaTec.Config;
 using FendaTec.Core;
 using FendaTec.Dao;
-using FendaTec.Dao.Contexts;
+using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Manager;
 using FendaTec.Models;
 using FendaTec.Services.AI.Youyou;

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 
 using FendaTec.AIService;
 using FendaTec.Dao;
-using FendaTec.Dao.Contexts;
+using FendaTec.Dao.ConfigDbContexts;
 using FendaTec.Manager;
 using FendaTec.Models;
 
