@@ -119,18 +119,6 @@ namespace FendaTec.Models
         [SugarColumn(IsIgnore = true)]
         public List<RefundCommodities> commoditys { get; set; }
 
-        /// <summary>
-        /// 商品统计(不存储)
-        /// </summary>
-        [SugarColumn(IsIgnore = true)]
-        public List<DutyStatisticsCommodityEntity> tradecommodities { get; set; }
-
-        /// <summary>
-        /// 支付统计(不存储)
-        /// </summary>
-        [SugarColumn(IsIgnore = true)]
-        public List<DutyStatisticsDetailEntity> traderecords { get; set; }
-
         [SugarColumn(IsNullable = true)]
         public string orderno { get; set; }
     }
