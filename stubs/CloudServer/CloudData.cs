@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -53,6 +54,29 @@ namespace CloudServer
         public CloudData(JObject seed)
         {
             Seed = seed;
+        }
+
+        /// <summary>
+        /// The seed file and the parts beside it named seed.*.json: a part's shops are joined to the
+        /// seed's shop of the same shopcode (their lists appended) or added; its other keys are added.
+        /// </summary>
+        public static JObject LoadSeed(string file)
+        {
+            var seed = JObject.Parse(File.ReadAllText(file, Encoding.UTF8));
+            var append = new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Concat };
+            foreach (var partFile in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(file)), "seed.*.json").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                var part = JObject.Parse(File.ReadAllText(partFile, Encoding.UTF8));
+                foreach (var shop in (part["shops"] ?? new JArray()).Children<JObject>())
+                {
+                    var same = seed["shops"].Children<JObject>().FirstOrDefault(s => (string)s["shopcode"] == (string)shop["shopcode"]);
+                    if (same != null) same.Merge(shop, append);
+                    else ((JArray)seed["shops"]).Add(shop);
+                }
+                part.Remove("shops");
+                seed.Merge(part, append);
+            }
+            return seed;
         }
 
         public IEnumerable<JObject> Shops => Seed["shops"].Children<JObject>();

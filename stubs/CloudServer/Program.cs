@@ -1,12 +1,13 @@
 // Stands in for the cloud platform that the POS calls through EnvironmentCache.EnvUrlHead
 // ("http://<current line>/{0}"): a server on 127.0.0.1 that answers the platform paths from a seed
 // data file and from what the POS sends it. Each path has one handler in Paths; the files named
-// *Paths.cs register them.
+// *Paths.cs register them, each through its static Register(paths, data).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -37,10 +38,15 @@ namespace CloudServer
                 return 2;
             }
 
-            var data = new CloudData(JObject.Parse(File.ReadAllText(dataFile, Encoding.UTF8)));
+            var data = new CloudData(CloudData.LoadSeed(dataFile));
             // The line check asks for "http://<line>" itself before the POS counts a line as up.
             Paths[""] = r => CloudData.Ok(null);
-            LoginPaths.Register(Paths, data);
+            var registerArgs = new[] { typeof(Dictionary<string, Func<CloudRequest, JObject>>), typeof(CloudData) };
+            foreach (var type in typeof(Program).Assembly.GetTypes())
+            {
+                var register = type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, null, registerArgs, null);
+                register?.Invoke(null, new object[] { Paths, data });
+            }
             UpdatePaths.Start(args);
 
             var listener = new HttpListener();
