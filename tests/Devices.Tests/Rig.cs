@@ -130,10 +130,12 @@ namespace Devices.Tests
         readonly List<byte> received = new List<byte>();
         CancellationTokenSource responder;
 
-        public PtyPair()
+        /// <param name="app">The application end's link name (as /dev/ttyS48, for code that looks the port up
+        /// among GetPortNames); a name under /tmp by default.</param>
+        public PtyPair(string app = null)
         {
             var name = $"/tmp/devtests-{Process.GetCurrentProcess().Id}-{Interlocked.Increment(ref count)}";
-            App = name + "-app";
+            App = app ?? name + "-app";
             Dev = name + "-dev";
             var start = new ProcessStartInfo("socat", $"pty,raw,echo=0,link={Dev} pty,raw,echo=0,link={App}") { UseShellExecute = false };
             start.EnvironmentVariables.Remove("LD_PRELOAD");

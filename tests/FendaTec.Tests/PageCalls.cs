@@ -73,9 +73,10 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
-        /// Waits for the script line that answers taskid.
+        /// Waits for the script line that answers taskid (the first that holds contains: a service that reports
+        /// answers one task many times).
         /// </summary>
-        public static string Answer(string taskid, int timeout = 10000)
+        public static string Answer(string taskid, int timeout = 10000, string contains = "")
         {
             var deadline = DateTime.Now.AddMilliseconds(timeout);
             while (DateTime.Now < deadline)
@@ -84,7 +85,7 @@ namespace FendaTec.Tests
                 lock (output)
                     text = output.ToString();
                 // Whole lines only: the writer gets a script a character at a time.
-                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
+                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\"") && l.Contains(contains));
                 if (line != null)
                     return line.TrimEnd('\r');
                 Thread.Sleep(50);
