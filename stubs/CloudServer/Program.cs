@@ -20,6 +20,9 @@ namespace CloudServer
         /// Handlers by path, written as the POS writes it without its leading slashes
         /// ("zl.bs.pos.cash.getuserdata.v5/1.0.0/action").
         /// </summary>
+        /// <summary>A handler that answers a file (a download) names it under this key; it is sent and deleted.</summary>
+        public const string FileAnswer = "$file";
+
         static readonly Dictionary<string, Func<CloudRequest, JObject>> Paths = new Dictionary<string, Func<CloudRequest, JObject>>(StringComparer.Ordinal);
 
         static int Main(string[] args)
@@ -103,6 +106,13 @@ namespace CloudServer
             var res = ctx.Response;
             res.StatusCode = status;
             res.ContentType = "application/json;charset=UTF-8";
+            string file = (string)answer[FileAnswer];
+            if (file != null)
+            {
+                body = File.ReadAllBytes(file);
+                File.Delete(file);
+                res.ContentType = "application/octet-stream";
+            }
             // Gzip only for callers that ask for it (HttpHelper.Get/Post, ResponseGzip); PostInfo and
             // HttpPost ask for nothing and read the body as plain text.
             if ((ctx.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
