@@ -201,7 +201,12 @@ namespace Devices.Tests
                     "12,1234567,0,0,Apple,12.5" + string.Format(fields, 0, 1) + "13,42,0,0,Pear,3" + string.Format(fields, 1, 0);
                 SpinWait.SpinUntil(() => dev.Read("welbezo.plu") == expected, 30000);
                 Assert.Equal(expected, dev.Read("welbezo.plu"));
-                Directory.Delete(Path.Combine(Driver.Bin, "Library/Welbezo/127.0.0.1"), true);
+                // The program may still be writing RESULT after the scale's memory is complete.
+                SpinWait.SpinUntil(() =>
+                {
+                    try { Directory.Delete(Path.Combine(Driver.Bin, "Library/Welbezo/127.0.0.1"), true); return true; }
+                    catch (IOException) { return false; }
+                }, 10000);
             }
         }
 
