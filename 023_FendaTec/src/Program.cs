@@ -38,7 +38,8 @@ namespace FendaTec
             RootFac.Root.Register<IAction, ServiceExecuter>(Lifetime.Root)
                 .Register<NetworkStatusInfo, NetworkStatusInfo>(Lifetime.Root)
                 .Register<IPublicMethod, PublicMethod>(Lifetime.Root)
-                .Register<DataMatchingService, DataMatchingService>(Lifetime.Root);
+                .Register<DataMatchingService, DataMatchingService>(Lifetime.Root)
+                .Register(Services.Kds.KdsMapping.Configuration);
             EnvironmentCache.Instance.DeviceUniqueCode = RootFac.Root.GetService<IPublicMethod>().GetDeviceId();
             EnvironmentCache.Instance.OSVer = Environment.OSVersion.ToString();
             CheckDatabase();

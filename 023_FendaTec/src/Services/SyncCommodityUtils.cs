@@ -22,11 +22,11 @@ namespace FendaTec.Services
     public class SyncCommodityUtils
     {
         /// <summary>
-        /// 返回重复 PLU 的提示,没有重复时返回空串
+        /// 返回重复 PLU 的提示,没有重复时返回空串(没有 PLU 的商品不算重复)
         /// </summary>
         public string CheckRepeat(List<PluMessageEntity> plus)
         {
-            var repeat = plus.GroupBy(i => i.plu).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
+            var repeat = plus.Where(i => !string.IsNullOrEmpty(i.plu)).GroupBy(i => i.plu).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
             if (repeat.Count == 0)
             {
                 return "";

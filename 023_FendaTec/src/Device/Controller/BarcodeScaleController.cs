@@ -64,11 +64,11 @@ namespace FendaTec.Device.Controller
                 // the bool cast.
                 if (device.brand == "ACS_TM_TOLEDO" || device.brand == "ACS_TM_weltedor")
                 {
-                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, null, null, null, null });
+                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, null, null, device.portnum, null });
                 }
                 else
                 {
-                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, null, null, null });
+                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, null, null, device.portnum });
                 }
 
             }
@@ -79,11 +79,11 @@ namespace FendaTec.Device.Controller
                     // barcodestyle needs at least four characters, and Substring(4) passes the
                     // rest: "abcdXYZ" gives "XYZ". A shorter value throws
                     // ArgumentOutOfRangeException.
-                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, GetDepNum(device.barcodestyle), device.barcodestyle.Substring(4), null, device.brandtype });
+                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, GetDepNum(device.barcodestyle), device.barcodestyle.Substring(4), device.portnum, device.brandtype });
                 }
                 else
                 {
-                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, GetDepNum(device.barcodestyle), device.barcodestyle.Substring(4), null });
+                    ret = (bool)_Device.Operation("SetDevice", new object[] { device.ipaddress, GetDepNum(device.barcodestyle), device.barcodestyle.Substring(4), device.portnum });
                 }
             }
             if (ret)
