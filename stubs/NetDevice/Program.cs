@@ -2,7 +2,7 @@
 // or UDP, or the KDS kitchen/call-number display (TCP; it answers "pong" to each "ping"). It records every byte
 // received, in order, to the record file, and prints each chunk (text as received, with its hex).
 //   mono NetDevice.exe (--tcp PORT | --udp PORT) [--bind 127.0.0.1] [--answer TEXT=REPLY]... [--record FILE]
-// An answer is sent on the connection each time a received chunk ends with TEXT.
+// An answer is sent on the connection each time a received chunk ends with TEXT (\r and \n stand for CR and LF).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +34,7 @@ namespace NetDevice
                     case "--record": record = args[i + 1]; break;
                     case "--answer":
                         var at = args[i + 1].IndexOf('=');
-                        Answers.Add(new KeyValuePair<string, string>(args[i + 1].Substring(0, at), args[i + 1].Substring(at + 1)));
+                        Answers.Add(new KeyValuePair<string, string>(Unescape(args[i + 1].Substring(0, at)), Unescape(args[i + 1].Substring(at + 1))));
                         break;
                 }
             }
@@ -86,6 +86,9 @@ namespace NetDevice
                 catch (IOException) { }
             }
         }
+
+        /// <summary>\r and \n in an answer's text stand for CR and LF.</summary>
+        static string Unescape(string text) => text.Replace("\\r", "\r").Replace("\\n", "\n");
 
         /// <summary>Records a chunk; returns the answer it calls for, if any.</summary>
         static byte[] Heard(byte[] chunk)
