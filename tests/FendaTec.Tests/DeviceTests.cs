@@ -147,6 +147,29 @@ namespace FendaTec.Tests
             Assert.EndsWith("alarm on\ngate 1\ngate 3\n", dev.Read("gate-127.0.0.1"));
         }
 
+        /// <summary>
+        /// The Kerong (F8) payment terminal on the serial port of the payment setting cashier_f8_port (the settings
+        /// come with the data load): a cancel goes out as order 04 with the amount in fen, the terminal's answer comes
+        /// back and stays the order's pay information.
+        /// </summary>
+        [Fact]
+        public void KerongTerminalCancelsAPayment()
+        {
+            var load = "load" + Interlocked.Increment(ref task);
+            PageCalls.Main("loadCommodityData", load, "{\"isAll\":1,\"isLoadUserInfo\":\"0\",\"msg\":\"\"}");
+            Assert.NotNull(PageCalls.Answer(load, 90000, "\"progress\":1000"));
+            using (var pty = new PtyPair("/dev/ttyS47"))
+            {
+                var order = Hex.Spec("'04{\"Content\":{\"OutOrderId\":\"A0001\",\"Amount\":\"1250\"}}'0A");
+                pty.Answer(order, Hex.Spec("'{\"Code\":\"00\",\"Msg\":\"OK\"}'0A"));
+                Call("updateLocalSetting", new { isloginmodify = "1", setkeys = new[] { new { configcode = "cashier_f8_port", configvalue = pty.App } } });
+                var cancel = Call("kerongCancelPay", new { payamount = "12.50", ticketcode = "T0001", apiordercode = "A0001" });
+                Assert.Equal("00", (string)cancel["data"]["Code"]);
+                Assert.Equal("00", (string)Call("getKerongPayInfo", new { ticketcode = "T0001", apiordercode = "A0001" })["data"]["Code"]);
+                Assert.Equal("无支付信息", (string)Call("getKerongPayInfo", new { ticketcode = "T0002", apiordercode = "A0002" })["errorMsg"]);
+            }
+        }
+
         /// <summary>What the device services check: a missing port, a device that is not open, a wrong gate password.</summary>
         [Fact]
         public void DeviceErrorPaths()
