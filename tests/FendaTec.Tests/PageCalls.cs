@@ -73,6 +73,25 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
+        /// Waits for a script line holding text (a push to the page).
+        /// </summary>
+        public static string Wait(string text, int timeout = 10000)
+        {
+            var deadline = DateTime.Now.AddMilliseconds(timeout);
+            while (DateTime.Now < deadline)
+            {
+                string all;
+                lock (output)
+                    all = output.ToString();
+                var line = all.Substring(0, all.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains(text));
+                if (line != null)
+                    return line.TrimEnd('\r');
+                Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Waits for the script line that answers taskid.
         /// </summary>
         public static string Answer(string taskid, int timeout = 10000)

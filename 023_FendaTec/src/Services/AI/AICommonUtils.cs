@@ -88,7 +88,7 @@ namespace FendaTec.Services.AI
                     return default(T);
                 }                 
             }
-            catch (WebException webEx)
+            catch (WebException webEx) when (webEx.Response != null)
             {
                 var msg = webEx.Message;
                 // An error status arrives here. Its body is deserialized into T, so the caller
@@ -154,7 +154,7 @@ namespace FendaTec.Services.AI
                     return default(T);
                 }
             }
-            catch (WebException webEx)
+            catch (WebException webEx) when (webEx.Response != null)
             {
                 var msg = webEx.Message;
                 using (WebResponse response = webEx.Response)
