@@ -28,13 +28,13 @@ namespace FendaTec.Tests
             File.Copy(Process.GetCurrentProcess().MainModule.FileName, mono);
             process = new Process { StartInfo = new ProcessStartInfo(mono, $"\"{Exe}\" --engine {engine}") { UseShellExecute = false, RedirectStandardOutput = true } };
             var listening = new ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) => listening.Set();
+            process.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("listening")) listening.Set(); };
             process.Start();
             process.BeginOutputReadLine();
             if (!listening.Wait(20000))
             {
                 Dispose();
-                throw new TimeoutException("the AI engine stand-in did not start");
+                throw new TimeoutException("the AI engine stand-in did not start (is its port taken?)");
             }
         }
 
@@ -109,6 +109,25 @@ namespace FendaTec.Tests
                 var push = PageCalls.Wait("SPU-APPLE", 20000);
                 Assert.NotNull(push);
                 Assert.Contains("aipush", push);
+                AssertOk(LoginTests.Call("closeai", new { }));
+            }
+        }
+
+        [Fact]
+        public void CameraFrameComesWithItsSize()
+        {
+            using (new AiEngine("chuangzhilian", "craft_cata"))
+            {
+                SetChannel("4001");
+                LoginTests.SignIn();
+                AssertOk(LoginTests.Call("getAiStatus", new { }));
+                AssertOk(LoginTests.Call("openai", new { }));
+                // The stand-in's camera without an image file gives a 640 x 480 frame.
+                var photo = LoginTests.Call("getphoto", new { });
+                AssertOk(photo);
+                Assert.StartsWith("data:image/jpeg;base64,", (string)photo["data"]["Src"]);
+                Assert.Equal(640, (int)photo["data"]["Width"]);
+                Assert.Equal(480, (int)photo["data"]["Height"]);
                 AssertOk(LoginTests.Call("closeai", new { }));
             }
         }

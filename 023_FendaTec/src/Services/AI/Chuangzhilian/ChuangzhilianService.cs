@@ -301,8 +301,8 @@ namespace FendaTec.Services.AI.Chuangzhilian
                 ret.Data = new
                 {
                     Src = $"data:image/jpeg;base64,{imageBase64}",
-                    Height = imageWidth,
-                    Width = imageHeight
+                    Width = imageWidth,
+                    Height = imageHeight
                 };
                 return ret;
             }
