@@ -4,8 +4,8 @@
 // seed part seed.<area>.json may fill them for its own shop; a list the shop lacks answers empty):
 //   checkcommodity.change, commodity.checkIsdownload   spus, skus (their change times)
 //   data.getuids, dcms.pos.data.getpackageuids         spus, skus (uidsoperatetype: 3 batches,
-//                                                      1 file, 2 file and batches); packagegroups'
-//                                                      uids for the package path
+//                                                      1 file, 2 file and batches; uidsdelayms);
+//                                                      packagegroups' uids for the package path
 //   standin/data/goodsfile                             spus, skus as the SQLite file of fileurl
 //   yxlpos.data.getskus, yxlpos.data.getspus           skus, spus
 //   data.getpropertys                                  categories, links, units, specs, groups
@@ -34,6 +34,7 @@ using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -205,6 +206,8 @@ namespace CloudServer
         static JObject Uids(CloudRequest req, CloudData data, bool packages)
         {
             req.Need("access_code", "lastrequesttime", "branchcode", "deviceuniquecode", "breaksize", "_version");
+            // A slow platform: the shop's uidsdelayms holds the answer back (the time a load can be cancelled in).
+            Thread.Sleep((int?)ShopOf(req, data)["uidsdelayms"] ?? 0);
             return Answer(req, data, s =>
             {
                 string now = CloudData.Now.ToString(TimeFormat, CultureInfo.InvariantCulture);

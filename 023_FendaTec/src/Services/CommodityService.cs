@@ -280,6 +280,8 @@ namespace FendaTec.Services
 
                 var attributeObj = this.Call<LoadingCommodityProperty>() as LoadingCommodityPropertyResult;
                 initConfigModel.categoryTree = attributeObj.categoryTree;
+                // GetCommodityInfo reads the tree back from this column.
+                commodityInfoVMModel.categorytrees = JsonConvert.SerializeObject(attributeObj.categoryTree);
                 initConfigModel.groups = attributeObj.groups;
                 initConfigModel.links = attributeObj.links;
                 initConfigModel.specList = attributeObj.specList;
@@ -524,6 +526,7 @@ namespace FendaTec.Services
             vm.RequestTime = resultLoadingCommodityUIDS.requesttime;
 
             Report(200, "正在加载商品数据");
+            CheckCancel();
             LogHelper.Info($"加载商品数据格式:{resultLoadingCommodityUIDS.operatetype}");
 
             // operatetype 1 loads only the file, 3 loads only the uid batches, and 2 does both.
@@ -763,6 +766,7 @@ namespace FendaTec.Services
             vm.GroupRequestTime = packageGroupObj.requesttime;
 
             Report(470, "正在加载套餐额外数据");
+            CheckCancel();
             if (packageGroupObj.operatetype == 1 || packageGroupObj.operatetype == 2)
             {
                 Report(480, "正在加载套餐额外数据");
@@ -849,6 +853,7 @@ namespace FendaTec.Services
 
             //特殊部分，同步促销信息
             Report(700, "正在加载促销活动");
+            CheckCancel();
             // Promotions load synchronously on every call; isAll 1 reloads all of them, otherwise
             // only the changes since the last load.
             new LoadingSaleActivity().Func(new { msg = "", full = isall == 1 });

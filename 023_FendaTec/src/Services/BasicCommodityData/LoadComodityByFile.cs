@@ -64,7 +64,8 @@ namespace FendaTec.Services.BasicCommodityData
             string SkuItemProperties = string.Join(",", SKUProperties.Select(i => i.Name));
             string SpuItemProperties = string.Join(",", SPUProperties.Select(i => i.Name));
             // Single quotes are doubled so that the path stays inside the SQLite string literal.
-            string escapedTempPath = tempPath.Replace("'", "''");
+            // SQLite opens the path itself, so it gets the system's separator (MONO_IOMAP does not reach it).
+            string escapedTempPath = tempPath.Replace('\\', Path.DirectorySeparatorChar).Replace("'", "''");
             using (var db = SugarDao.Instance)
             {
                 // Rows whose uid appears in the downloaded file are deleted and then reinserted
