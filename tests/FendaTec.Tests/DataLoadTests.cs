@@ -88,8 +88,8 @@ namespace FendaTec.Tests
             SignInAndLoad();
             using (var db = SugarDao.Instance)
             {
-                Assert.Equal(14, db.Queryable<SKUEntity>().Where(k => k.shopcode == "100001").ToList().Count);
-                Assert.Equal(13, db.Queryable<SPUEntity>().Where(p => p.shopcode == "100001").ToList().Count);
+                Assert.Equal(16, db.Queryable<SKUEntity>().Where(k => k.shopcode == "100001").ToList().Count);
+                Assert.Equal(15, db.Queryable<SPUEntity>().Where(p => p.shopcode == "100001").ToList().Count);
             }
             Assert.Equal("6901234567892", Sku("K0001").barcode);
             Assert.Equal("10001", Sku("K0005").barcode);

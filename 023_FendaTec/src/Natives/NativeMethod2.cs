@@ -233,10 +233,10 @@ namespace FendaTec.Natives
                 // sends false.
                 Call<CommodityService>(new
                 {
-                    syncOrNot=0,
-                    sycMode="1",
-                    syncOrNotActivity = msg,
-                    isWebSocket = isWS
+                    isAll = 0,
+                    isLoadUserInfo = "1",
+                    msg,
+                    isWS
                 });
             };
             WebSocketHost.Instance.UploadLogsFunc += (msg) =>
