@@ -214,7 +214,7 @@ namespace CloudServer
                 var since = Since(req["lastrequesttime"]);
                 var groupSpus = new HashSet<string>(List(s, "packagegroups").Select(g => (string)g["packagegroupspuuid"]));
                 Func<string, List<JObject>> all = list => List(s, list).Children<JObject>()
-                    .Where(r => !packages || groupSpus.Contains((string)r["uid"]) || groupSpus.Contains("spu-" + r["spucode"])).ToList();
+                    .Where(r => !packages || groupSpus.Contains((string)r["uid"])).ToList();
                 var spus = all("spus");
                 var skus = all("skus");
                 var spuCodes = new HashSet<string>(spus.Select(r => (string)r["spucode"]));
@@ -240,7 +240,7 @@ namespace CloudServer
                 if (operatetype == 1 || operatetype == 2)
                 {
                     answer["fileurl"] = "http://" + req.Headers["Host"] + "/standin/data/goodsfile?shopcode=" + s["shopcode"]
-                        + "&since=" + (since == DateTime.MinValue ? "" : req["lastrequesttime"]) + "&packages=" + (packages ? "1" : "0");
+                        + "&since=" + (since == DateTime.MinValue ? "" : req["lastrequesttime"]);
                 }
                 return answer;
             });
