@@ -43,16 +43,16 @@ namespace FendaTec.Tests
             (string)LoginTests.Call("saveBarCodeDevice", new { devicetype = "4", brand = "ACS_TM_weltedor", brandtype = "TBS-15/30", ipaddress = ip, portnum = scale.Port.ToString(), barcodestyle = Style, name = "weltedor" })["data"]["guid"];
 
         /// <summary>
-        /// The shop's goods loaded from the cloud stand-in, then all fruit sent to the scale: the two weighed goods with
-        /// an item code go out as records (the others have none and are refused by the driver), the scale's progress
-        /// and the end of the job reach the page.
+        /// The shop's goods loaded from the cloud stand-in, then all fruit (five weighed goods) sent to the scale: each
+        /// goes out as a record with its PLU, item code, price per kg, and the department of the scale's barcode style;
+        /// the scale's progress and the end of the job reach the page.
         /// </summary>
         [Fact]
         public void SeedGoodsReachTheScaleWithProgress()
         {
             var load = Next("load");
             PageCalls.Main("loadCommodityData", load, "{\"isAll\":1,\"isLoadUserInfo\":\"0\",\"msg\":\"\"}");
-            Assert.NotNull(PageCalls.Answer(load, 90000, "\"progress\":1000"));
+            Assert.NotNull(PageCalls.Answer(load, 90000, l => l.Contains("\"progress\":1000")));
             using (var scale = new TcpSink(null, IPAddress.Parse("127.0.4.21")))
             {
                 var guid = AddWeltedor(scale, "127.0.4.21");
@@ -62,11 +62,12 @@ namespace FendaTec.Tests
                     guid = new[] { new { guid } }, clean = "0", level = "1", categorycode = "02", keyword = "", checkplu = "1"
                 }));
                 Assert.Contains("\"success\":\"1\"", started);
-                Assert.NotNull(PageCalls.Answer(sync, 20000, "\"index\":1,\"total\":7,\"status\":\"0\""));
-                Assert.NotNull(PageCalls.Answer(sync, 20000, "\"index\":7,\"total\":7,\"status\":\"1\",\"msg\":\"下发成功\""));
+                Assert.NotNull(PageCalls.Answer(sync, 20000, l => l.Contains("\"index\":4,\"total\":5,\"status\":\"0\"")));
+                Assert.NotNull(PageCalls.Answer(sync, 20000, l => l.Contains("\"index\":5,\"total\":5,\"status\":\"1\",\"msg\":\"下发成功\"")));
                 var records = Encoding.ASCII.GetString(scale.Received).Split(new[] { "\r\n\0" }, StringSplitOptions.RemoveEmptyEntries);
-                Assert.Equal(new[] { "!0V0101A0000101000460100000000322", "!0V0102A0000102001600100000000222" },
-                    records.Select(r => r.Substring(0, 33)).ToArray());
+                Assert.Equal(5, records.Length);
+                Assert.Equal(new[] { "!0V0001A0010001001280100000000022", "!0V0002A0010002000680100000000022" },
+                    records.Take(2).Select(r => r.Substring(0, 33)).ToArray());
             }
         }
 
@@ -80,9 +81,9 @@ namespace FendaTec.Tests
                 var goods = Enumerable.Range(1, 30).Select(i => new { plu = i.ToString(), barcode = (1000 + i).ToString(), price = "1.5", commodityName = "G" + i, type = "1", indate = "0", tare = "0" });
                 var sync = Next("sync");
                 PageCalls.Main("syncToBarcodeScale", sync, JsonConvert.SerializeObject(new { guid = new[] { new { guid } }, clean = "0", checkplu = "1", pluMessageEntityList = goods }));
-                Assert.NotNull(PageCalls.Answer(sync, 10000, "\"index\":1,\"total\":30"));
+                Assert.NotNull(PageCalls.Answer(sync, 10000, l => l.Contains("\"index\":1,\"total\":30")));
                 Assert.Equal("1", (string)LoginTests.Call("cancelsynccommidity", new { })["success"]);
-                Assert.NotNull(PageCalls.Answer(sync, 10000, "\"status\":\"2\",\"msg\":\"已取消\""));
+                Assert.NotNull(PageCalls.Answer(sync, 10000, l => l.Contains("\"status\":\"2\",\"msg\":\"已取消\"")));
                 Thread.Sleep(500);
                 var sent = Encoding.ASCII.GetString(scale.Received).Split(new[] { "!0V" }, StringSplitOptions.RemoveEmptyEntries).Length;
                 Assert.InRange(sent, 1, 29);

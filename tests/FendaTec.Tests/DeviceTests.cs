@@ -52,7 +52,7 @@ namespace FendaTec.Tests
             new { devicetype = "3", brand, weightmode = "1", port, baudrate = "9600", parity = "None", databits = "8", stopbite = "One", name = brand };
 
         /// <summary>getWeight answers at once, then reports each changed reading to the page under its task.</summary>
-        static string Report(string taskid, string contains) => PageCalls.Answer(taskid, 8000, contains);
+        static string Report(string taskid, string contains) => PageCalls.Answer(taskid, 8000, l => l.Contains(contains));
 
         [Fact]
         public void PolledScaleReportsItsWeightToThePageAndTares()
@@ -157,7 +157,7 @@ namespace FendaTec.Tests
         {
             var load = "load" + Interlocked.Increment(ref task);
             PageCalls.Main("loadCommodityData", load, "{\"isAll\":1,\"isLoadUserInfo\":\"0\",\"msg\":\"\"}");
-            Assert.NotNull(PageCalls.Answer(load, 90000, "\"progress\":1000"));
+            Assert.NotNull(PageCalls.Answer(load, 90000, l => l.Contains("\"progress\":1000")));
             using (var pty = new PtyPair("/dev/ttyS47"))
             {
                 var order = Hex.Spec("'04{\"Content\":{\"OutOrderId\":\"A0001\",\"Amount\":\"1250\"}}'0A");

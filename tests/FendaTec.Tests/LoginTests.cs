@@ -119,7 +119,7 @@ namespace FendaTec.Tests
             return (JObject)JObject.Parse(Regex.Replace(js, @"\\(.)", m => m.Groups[1].Value))["result"];
         }
 
-        private static void AssertOk(JObject result)
+        internal static void AssertOk(JObject result)
         {
             Assert.True((string)result["success"] == "1", result.ToString());
         }

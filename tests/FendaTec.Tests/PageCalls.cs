@@ -75,10 +75,28 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
-        /// Waits for the script line that answers taskid (the first that holds contains: a service that reports
-        /// answers one task many times).
+        /// Waits for a script line holding text (a push to the page).
         /// </summary>
-        public static string Answer(string taskid, int timeout = 10000, string contains = "")
+        public static string Wait(string text, int timeout = 10000)
+        {
+            var deadline = DateTime.Now.AddMilliseconds(timeout);
+            while (DateTime.Now < deadline)
+            {
+                string all;
+                lock (output)
+                    all = output.ToString();
+                var line = all.Substring(0, all.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains(text));
+                if (line != null)
+                    return line.TrimEnd('\r');
+                Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Waits for the script line that answers taskid (the first that accept takes, for a service that reports progress).
+        /// </summary>
+        public static string Answer(string taskid, int timeout = 10000, Func<string, bool> accept = null)
         {
             var deadline = DateTime.Now.AddMilliseconds(timeout);
             while (DateTime.Now < deadline)
@@ -87,7 +105,7 @@ namespace FendaTec.Tests
                 lock (output)
                     text = output.ToString();
                 // Whole lines only: the writer gets a script a character at a time.
-                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\"") && l.Contains(contains));
+                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\"") && (accept == null || accept(l)));
                 if (line != null)
                     return line.TrimEnd('\r');
                 Thread.Sleep(50);
