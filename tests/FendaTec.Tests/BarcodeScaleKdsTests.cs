@@ -36,7 +36,7 @@ namespace FendaTec.Tests
 
         public void Dispose() => DeleteAll();
 
-        static string Next(string name) => name + Interlocked.Increment(ref task);
+        static string Next(string name) => "bsk" + name + Interlocked.Increment(ref task);
 
         /// <summary>A weltedor label scale (TCP, the TMC records of TBS-15/30) at its own loopback address and port.</summary>
         static string AddWeltedor(TcpSink scale, string ip) =>
@@ -52,7 +52,7 @@ namespace FendaTec.Tests
         {
             var load = Next("load");
             PageCalls.Main("loadCommodityData", load, "{\"isAll\":1,\"isLoadUserInfo\":\"0\",\"msg\":\"\"}");
-            Assert.NotNull(PageCalls.Answer(load, 90000, l => l.Contains("\"progress\":1000")));
+            Assert.NotNull(PageCalls.Answer(load, 90000, l => !l.Contains("\"progress\"")));
             using (var scale = new TcpSink(null, IPAddress.Parse("127.0.4.21")))
             {
                 var guid = AddWeltedor(scale, "127.0.4.21");

@@ -61,7 +61,7 @@ namespace FendaTec.Tests
             {
                 pty.Answer("11", QuanotraFrame);
                 var guid = Add("addOrEditScale", Scale("Quanotra", pty.App));
-                var weighing = "weigh" + Interlocked.Increment(ref task);
+                var weighing = "devweigh" + Interlocked.Increment(ref task);
                 Assert.Contains("\"success\":\"1\"", PageCalls.Main("getWeight", weighing, JsonConvert.SerializeObject(new { guid })));
                 Assert.NotNull(Report(weighing, "\"weight\":\"1235\",\"stable\":\"1\""));
                 Call("setScaleTare", new { guid });
@@ -79,7 +79,7 @@ namespace FendaTec.Tests
         {
             dev.Pan("05", 1500);
             var guid = Add("addOrEditScale", Scale("TOLEDO_Plus_U2", "COM1"));
-            var weighing = "weigh" + Interlocked.Increment(ref task);
+            var weighing = "devweigh" + Interlocked.Increment(ref task);
             PageCalls.Main("getWeight", weighing, JsonConvert.SerializeObject(new { guid }));
             Assert.NotNull(Report(weighing, "\"weight\":\"1500\""));
 
@@ -117,7 +117,7 @@ namespace FendaTec.Tests
             Call("AutoConnectDevice", new { });
             var stored = Call("getDeviceByGuid", new { guid })["data"];
             Assert.Equal(new[] { "TOLEDO_Plus_U2", "COM2", "1" }, new[] { (string)stored["brand"], (string)stored["port"], (string)stored["isopen"] });
-            var weighing = "weigh" + Interlocked.Increment(ref task);
+            var weighing = "devweigh" + Interlocked.Increment(ref task);
             PageCalls.Main("getWeight", weighing, JsonConvert.SerializeObject(new { guid }));
             Assert.NotNull(Report(weighing, "\"weight\":\"800\""));
             Call("closeWeighter", new { guid });
@@ -155,9 +155,9 @@ namespace FendaTec.Tests
         [Fact]
         public void KerongTerminalCancelsAPayment()
         {
-            var load = "load" + Interlocked.Increment(ref task);
+            var load = "devload" + Interlocked.Increment(ref task);
             PageCalls.Main("loadCommodityData", load, "{\"isAll\":1,\"isLoadUserInfo\":\"0\",\"msg\":\"\"}");
-            Assert.NotNull(PageCalls.Answer(load, 90000, l => l.Contains("\"progress\":1000")));
+            Assert.NotNull(PageCalls.Answer(load, 90000, l => !l.Contains("\"progress\"")));
             using (var pty = new PtyPair("/dev/ttyS47"))
             {
                 var order = Hex.Spec("'04{\"Content\":{\"OutOrderId\":\"A0001\",\"Amount\":\"1250\"}}'0A");
