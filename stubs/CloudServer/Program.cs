@@ -37,7 +37,7 @@ namespace CloudServer
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--update-port N --update-root DIR]");
+                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--update-port N --update-root DIR] [--push-port N]");
                 return 2;
             }
 
@@ -51,6 +51,7 @@ namespace CloudServer
                 register?.Invoke(null, new object[] { Paths, data });
             }
             UpdatePaths.Start(args);
+            PushChannel.Start(args, Paths);
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

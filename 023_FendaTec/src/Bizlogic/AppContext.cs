@@ -23,6 +23,11 @@ namespace FendaTec.Bizlogic
 
         public string Ip { get; set; }
 
+        /// <summary>
+        /// 推送服务地址(ws://host:port/websocket/),空时按Environment取
+        /// </summary>
+        public string WsHost { get; set; }
+
         public string PackageOrigin { get; set; }
 
         public string AppName { get; set; }

@@ -250,7 +250,8 @@ namespace FendaTec.Bizlogic
                 WS.Close();
             }
 
-            WS = new WebSocket($"{wsHostDic[AppContext.Instance.Environment]}PLATFROM-002/YOUR_APP_CODE/YOUR_APP_SIGN/" + shopcode + "/" + branchcode + "/" + userId + "/" + "01" + "/" + deviceNo);
+            string wsHost = string.IsNullOrEmpty(AppContext.Instance.WsHost) ? wsHostDic[AppContext.Instance.Environment] : AppContext.Instance.WsHost;
+            WS = new WebSocket($"{wsHost}PLATFROM-002/YOUR_APP_CODE/YOUR_APP_SIGN/" + shopcode + "/" + branchcode + "/" + userId + "/" + "01" + "/" + deviceNo);
 
             Init();
             WS.EmitOnPing = true;

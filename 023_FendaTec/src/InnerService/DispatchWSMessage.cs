@@ -84,7 +84,7 @@ namespace FendaTec.InnerService
         {
             LoadCommodityFunc += (msg) =>
             {
-                Call<CommodityService>(new { syncOrNot = 0, sycMode = "1", syncOrNotActivity = msg, isWebSocket = false });
+                Call<CommodityService>(new { isAll = 0, msg, isWS = false });
             };
             UploadLogFunc += (msg) =>
             {

@@ -229,14 +229,13 @@ namespace FendaTec.Natives
             //重新加载商品
             WebSocketHost.Instance.LoadCommodityFunc += (msg,isWS) =>
             {
-                // Passes the host's isWebSocket value through, while the inner dispatcher always
+                // Passes the host's isWS value through, while the inner dispatcher always
                 // sends false.
                 Call<CommodityService>(new
                 {
-                    syncOrNot=0,
-                    sycMode="1",
-                    syncOrNotActivity = msg,
-                    isWebSocket = isWS
+                    isAll = 0,
+                    msg,
+                    isWS
                 });
             };
             WebSocketHost.Instance.UploadLogsFunc += (msg) =>

@@ -60,10 +60,10 @@ namespace FendaTec.Utils
                     resultRes.IsSuccess = true;
                     if (jObject.Data != null)
                     {
-                        // Result then holds only the inner "data" member of the reply's Data, not
-                        // the whole body a direct call would return. When Data is null, IsSuccess
-                        // is still true and Result is left unset.
-                        resultRes.Result = ((dynamic)jObject.Data).data.ToString();
+                        // Result then holds the body the main till got from the back end
+                        // (transferApi's Data), as a direct call would return it. When Data is
+                        // null, IsSuccess is still true and Result is left unset.
+                        resultRes.Result = ((dynamic)jObject.Data).Data.ToString();
                     }
                 }
             }

@@ -32,8 +32,7 @@ namespace FendaTec.Services.HttpListener
             }
             catch (Exception e)
             {
-                _listener?.Stop();
-                _listener?.Close();
+                Close();
                 LogHelper.Error("MainPosHttpListenerService err", e);
             }
         }
@@ -127,7 +126,8 @@ namespace FendaTec.Services.HttpListener
                         }
                         else
                         {
-                            response = HandleRequest(serviceName, readToEnd);
+                            // The prefix itself takes the print relay ({header:{serviceName},body}).
+                            response = serviceName == "" ? HttpListenerService.HandleRequest(readToEnd) : HandleRequest(serviceName, readToEnd);
                         }
                     }
                     string strJson = JsonConvert.SerializeObject(response);
