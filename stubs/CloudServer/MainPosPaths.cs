@@ -4,7 +4,8 @@
 //   device.queryDeviceBranchList   querymode MAIN_POS_HISTORY: the branch's tills that are or were its main till
 //                                  (a main till that changed role keeps "mainuntil"), but the asking one
 //                                  (devicefilter); otherwise the tills whose role is one of cashierrole ("1,2")
-//   device.updateDevice            a till's name and role; role "0" unbinds it; a branch keeps one main till
+//   device.updateDevice            a till's name and role (a till not yet listed joins the branch); role "0"
+//                                  unbinds it; a branch keeps one main till
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,7 +66,9 @@ namespace CloudServer
             var device = devices.FirstOrDefault(d => (string)d["deviceuniquecode"] == code);
             if (device == null)
             {
-                return CloudData.Fail("device.not.exists", "设备不存在:" + code);
+                // A till the platform has not met at a branch choice (a single-branch shop's sign-in) joins the list.
+                device = new JObject { ["deviceuniquecode"] = code, ["devicetype"] = "1", ["branchcode"] = req.Value("branchcode"), ["status"] = "1" };
+                ((JArray)shop["devices"]).Add(device);
             }
             if (role == "1" && devices.Any(d => (string)d["cashierrole"] == "1" && d != device))
             {
