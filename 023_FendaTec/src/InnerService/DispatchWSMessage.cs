@@ -84,7 +84,7 @@ namespace FendaTec.InnerService
         {
             LoadCommodityFunc += (msg) =>
             {
-                Call<CommodityService>(new { isAll = 0, msg, isWS = false });
+                Call<CommodityService>(new { isAll = 0, isLoadUserInfo = "0", msg, isWS = false });
             };
             UploadLogFunc += (msg) =>
             {

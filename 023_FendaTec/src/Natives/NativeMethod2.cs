@@ -234,6 +234,7 @@ namespace FendaTec.Natives
                 Call<CommodityService>(new
                 {
                     isAll = 0,
+                    isLoadUserInfo = "0",
                     msg,
                     isWS
                 });

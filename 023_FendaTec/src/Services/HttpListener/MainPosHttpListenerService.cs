@@ -106,15 +106,14 @@ namespace FendaTec.Services.HttpListener
                         if (serviceName.IndexOf('?') != -1)
                             serviceName = serviceName.Substring(0, serviceName.IndexOf('?'));
                         
+                        bool needLogin = serviceName != "transferApi" &&
+                                         (LoginUserManager.Instance.UserEntity == null || !LoginUserManager.Instance.Login);
                         if (RuntimeContext.Instance.NetworkStatus != "1")
                         {
                             response.ErrorCode = "501";
                             response.ErrorMsg = "主收银机已离线";
                         }
-
-                        bool needLogin = serviceName != "transferApi" &&
-                                         (LoginUserManager.Instance.UserEntity == null || !LoginUserManager.Instance.Login);
-                        if (needLogin)
+                        else if (needLogin)
                         {
                             response.ErrorCode = "502";
                             response.ErrorMsg = "请先登录主收银机";
