@@ -99,7 +99,8 @@ namespace CloudServer
             }
             Console.WriteLine("{0} {1} -> {2} {3} {4}", ctx.Request.HttpMethod, path, status, answer["success"], answer["errorCode"]);
 
-            byte[] body = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
+            // A file a path hands out (not an answer of the platform) comes as {"$body": content}.
+            byte[] body = Encoding.UTF8.GetBytes((answer["$body"] ?? answer).ToString(Formatting.None));
             var res = ctx.Response;
             res.StatusCode = status;
             res.ContentType = "application/json;charset=UTF-8";

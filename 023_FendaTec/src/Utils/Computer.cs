@@ -62,10 +62,20 @@ namespace FendaTec.Utils
             return Wmi("select SerialNumber from Win32_PhysicalMedia", "SerialNumber");
         }
 
+        /// <summary>
+        /// The first object's property, or "" where the runtime has no WMI (Mono throws NotImplementedException).
+        /// </summary>
         private static string Wmi(string query, string property)
         {
-            using (var searcher = new ManagementObjectSearcher(query))
-                return searcher.Get().Cast<ManagementObject>().Select(o => o[property]?.ToString().Trim()).FirstOrDefault() ?? "";
+            try
+            {
+                using (var searcher = new ManagementObjectSearcher(query))
+                    return searcher.Get().Cast<ManagementObject>().Select(o => o[property]?.ToString().Trim()).FirstOrDefault() ?? "";
+            }
+            catch (NotImplementedException)
+            {
+                return "";
+            }
         }
     }
 }

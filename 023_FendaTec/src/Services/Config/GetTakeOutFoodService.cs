@@ -35,6 +35,7 @@ namespace FendaTec.Services.Config
                 }
                 service.ErrorMessge = "查询成功";
                 service.Data=getTakeOutFood;
+                result = getTakeOutFood.Count;
                 service.IsSuccess = result > 0;
                 return service;
             }
