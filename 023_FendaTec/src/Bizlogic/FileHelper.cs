@@ -330,7 +330,7 @@ namespace FendaTec.Bizlogic
                     File.Copy(i, file, true);
                     pathList.Add(file);
                 });
-                string databasepath = Path.Combine(root, "database");
+                string databasepath = Path.Combine(root, "DataBase");
                 Directory.GetFiles(databasepath, "*.db", SearchOption.AllDirectories).ToList().ForEach(i =>
                 {
                     var file = Path.Combine(tempPath, Path.GetFileName(i));
