@@ -20,12 +20,19 @@ namespace FendaTec.Core
         }
 
         /// <summary>
-        /// 主板序列号(WMI)
+        /// 主板序列号(WMI); "" where the runtime has no WMI (Mono throws NotImplementedException)
         /// </summary>
         public static string GetMotherBoardID()
         {
-            using (var searcher = new ManagementObjectSearcher("select SerialNumber from Win32_BaseBoard"))
-                return searcher.Get().Cast<ManagementObject>().Select(o => o["SerialNumber"]?.ToString()).FirstOrDefault() ?? "";
+            try
+            {
+                using (var searcher = new ManagementObjectSearcher("select SerialNumber from Win32_BaseBoard"))
+                    return searcher.Get().Cast<ManagementObject>().Select(o => o["SerialNumber"]?.ToString()).FirstOrDefault() ?? "";
+            }
+            catch (System.NotImplementedException)
+            {
+                return "";
+            }
         }
     }
 }
