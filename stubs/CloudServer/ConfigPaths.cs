@@ -1,6 +1,6 @@
 // Stands in for the cloud platform's service-line, upload-token and configuration paths
 // (EvderiaManager: Queryservicetel, GetDistributetoken, UploadConfigCenter, QueryConfigList,
-// SaveConfigList, GetDeviceConfig; DataMatchingService's queryPosDeviceConfig and the device file
+// SaveConfigList; DataMatchingService's queryPosDeviceConfig and the device file
 // it points to). Configurations are kept per shop, branch and code (device-level ones per device as
 // well) as the POS saves them; each save raises the code's version.
 using System;
@@ -24,7 +24,6 @@ namespace CloudServer
             paths["zl.bs.posms.config.upload.v5/1.0.0/action"] = r => UploadConfigCenter(r, data);
             paths["zl.bs.pos.configcloud.saveconfigList.v5/1.0.0/action"] = r => SaveConfigList(r, data, configs);
             paths["zl.bs.pos.configcloud.queryConfigList.v5/1.0.0/action"] = r => QueryConfigList(r, data, configs);
-            paths["zl.bs.posms.config.getposrelateddeviceconfigs.v5/1.0.0/action"] = r => DeviceConfigs(r, data);
             paths["zl.bs.pos.posms.queryPosDeviceConfig.v5/1.0.0/action"] = r => PosDeviceConfig(r, data, configs);
             paths["standin/posdeviceconfig"] = r => PosDeviceFile(r, data, configs);
         }
@@ -139,16 +138,6 @@ namespace CloudServer
             var list = configs.Where(c => (string)c["shopcode"] == (string)s.Shop["shopcode"] && (string)c["branchcode"] == req["branchcode"]
                 && (code == "" || (string)c["configcode"] == code) && ((string)c["devicecode"] == "" || (string)c["devicecode"] == device));
             return CloudData.Ok(new JObject { ["list"] = new JArray(list) });
-        }
-
-        /// <summary>The platform's catalogue of device kinds, brands and modes (seed deviceconfigs), each as a JSON text under config.</summary>
-        static JObject DeviceConfigs(CloudRequest req, CloudData data)
-        {
-            req.Need("access_code", "deviceuniquecode", "account_id", "appcode", "mt_shop_id", "_version");
-            data.SessionOf(req, "access_code");
-            var list = (data.Seed["deviceconfigs"] ?? new JArray()).Children<JObject>()
-                .Select(c => new JObject { ["config"] = c.ToString(Formatting.None) });
-            return CloudData.Ok(new JArray(list));
         }
 
         /// <summary>
