@@ -11,7 +11,10 @@ namespace FendaTec.PrintServices
     /// </summary>
     public static class UsbHelper
     {
-        private const string UsbPrinterClass = "/sys/class/usbmisc";
+        /// <summary>
+        /// usbmisc设备类目录;环境变量USBMISC_CLASS可指向别处(无USB打印机的机器上由运行环境提供)
+        /// </summary>
+        private static readonly string UsbPrinterClass = Environment.GetEnvironmentVariable("USBMISC_CLASS") ?? "/sys/class/usbmisc";
 
         private static readonly Dictionary<IntPtr, FileStream> _Handles = new Dictionary<IntPtr, FileStream>();
 

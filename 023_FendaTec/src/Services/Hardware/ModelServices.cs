@@ -466,7 +466,7 @@ namespace FendaTec.Services.Hardware
                     .AsParallel()
                     .ForAll(i =>
                     {
-                        new AddOrEditBarcodeService().AddOrEditBarcodeScale(new { idx = "", name = i.name, barcodestyle = i.barcodestyle });
+                        new AddOrEditBarcodeService().AddOrEditBarcodeScale(new { idx = "", name = i.name, style = i.barcodestyle, oldstyle = "" });
                     });
 
                 // The download time is saved only after every step above succeeded; any exception
