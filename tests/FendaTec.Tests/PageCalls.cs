@@ -50,6 +50,18 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
+        /// Everything written so far (answers and the pushes to the page).
+        /// </summary>
+        public static string Output
+        {
+            get
+            {
+                lock (output)
+                    return output.ToString();
+            }
+        }
+
+        /// <summary>
         /// A request of the page through the bound object DynamicNative, answered to the second screen.
         /// </summary>
         public static string Dynamic(string key, string taskid, string param = "null")
