@@ -83,8 +83,8 @@ namespace FendaTec.Tests
     }
 
     /// <summary>
-    /// A signed-in POS whose Device/ folder holds the printer converters, as the build lays it out; a build that leaves
-    /// Device.PrintDll.dll only in 014's output has it copied there.
+    /// A signed-in POS; the build puts the printer converters (Device.PrintDll.dll) into the Device/ folder the POS
+    /// loads them from.
     /// </summary>
     public sealed class PrintFixture : IDisposable
     {
@@ -92,12 +92,6 @@ namespace FendaTec.Tests
 
         public PrintFixture()
         {
-            var dll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device", "Device.PrintDll.dll");
-            if (!File.Exists(dll))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(dll));
-                File.Copy(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../014_Device/bin/Debug/Device.PrintDll.dll")), dll);
-            }
             LoginTests.AssertOk(LoginTests.SignIn());
         }
 
