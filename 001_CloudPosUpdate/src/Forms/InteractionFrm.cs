@@ -429,8 +429,9 @@ namespace CloudPosUpdate.Forms
         {
             Communication communication = new Communication();
             communication.SendEndUpdate();
+            // Closing the main form ends the application; Application.Exit here would raise
+            // FormClosing again (on Mono without end).
             this.notifyIcon1.Dispose();
-            Application.Exit();
         }
 
         /// <summary>

@@ -18,6 +18,14 @@ namespace FendaTec.Bizlogic
         }
 
         /// <summary>
+        /// 本机是否连网
+        /// </summary>
+        public static bool IsConnectInternet()
+        {
+            return NetworkInterface.GetIsNetworkAvailable();
+        }
+
+        /// <summary>
         /// 地址能否访问(服务器有应答即可)
         /// </summary>
         public static bool PingTxt(string url)
