@@ -16,6 +16,8 @@ using FendaTec.Forms;
 using FendaTec.Services;
 using FendaTec.Services.HttpListener;
 using FendaTec.Services.Network;
+using FendaTec.SplashScreen;
+using FendaTec.Utils;
 using SqlSugar;
 
 namespace FendaTec
@@ -46,6 +48,18 @@ namespace FendaTec
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Splash with the page package check, then updater pair A's start-up check. An
+            // incremental update is installed at once by CloudPosUpdate, which restarts the POS; a
+            // full one asks in its own window and closes the POS through CommunicateUtils.
+            SplasherHelper.InitLoading(true);
+            var communicate = new SelleVan.Bizlogic.CommunicateUtils
+            {
+                CloseFendaTec = Application.Exit,
+                Updating = () => LogHelper.Info("updating"),
+                EndUpdate = () => LogHelper.Info("update ended")
+            };
+            if (new SelleVan.Bizlogic.CheckUpdateBegin().CheckUpdate("0") && !"1".Equals(SelleVan.Bizlogic.UpdateInfo.Instance.updateInfo.invoking))
+                return;
             Application.Run(new MainForm());
         }
 

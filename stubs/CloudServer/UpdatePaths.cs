@@ -1,5 +1,6 @@
-// Stands in for the update server of the updaters (RalviLin's getNewest, the zip packages the
-// updater windows download): a static HTTP server over a folder on 127.0.0.1. RalviLin's hosts are
+// Stands in for the update server of the updaters (RalviLin's getNewest, SelleVan's map and version
+// files, the zip packages the updater windows download, the page packages): a static HTTP server over
+// a folder on 127.0.0.1, with HEAD and byte ranges (CloudPosUpdate sizes and resumes its download). RalviLin's hosts are
 // fixed, so it is reached as a proxy (http_proxy=http://127.0.0.1:PORT): a request names the
 // absolute URL, and only its path counts. HttpListener refuses requests for other hosts, so this one
 // answers on its own socket.
@@ -16,7 +17,8 @@ namespace CloudServer
     {
         /// <summary>
         /// With --update-port N --update-root DIR, serves DIR: the path "mt/pos/version/entry/getNewest"
-        /// is the file of that name under DIR, "pkg/x.zip" the package, and so on.
+        /// is the file of that name under DIR, "pkg/x.zip" the package, "update/dev/mapconfig.json"
+        /// SelleVan's map, and so on.
         /// </summary>
         public static void Start(string[] args)
         {
@@ -52,9 +54,15 @@ namespace CloudServer
             {
                 var reader = new StreamReader(stream, Encoding.ASCII);
                 string[] line = (reader.ReadLine() ?? "").Split(' ');
-                while (!string.IsNullOrEmpty(reader.ReadLine()))
+                string range = null;
+                string header;
+                while (!string.IsNullOrEmpty(header = reader.ReadLine()))
                 {
-                    // The headers change nothing.
+                    // Only "Range: bytes=a-" or "bytes=a-b" changes the answer.
+                    if (header.StartsWith("Range:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        range = header.Substring(6).Trim();
+                    }
                 }
                 if (line.Length < 3)
                 {
@@ -67,12 +75,37 @@ namespace CloudServer
                 string file = Path.GetFullPath(Path.Combine(root, path));
                 bool found = file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(file);
                 byte[] body = found ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes("not found: " + path);
-                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: {1}\r\nContent-Length: {2}\r\nConnection: close\r\n\r\n",
-                    found ? "200 OK" : "404 Not Found", found ? "application/octet-stream" : "text/plain", body.Length);
-                Console.WriteLine("{0} {1} -> {2}", line[0], target, found ? 200 : 404);
+                string status = found ? "200 OK" : "404 Not Found";
+                string extra = "";
+                if (found && range != null && range.StartsWith("bytes=", StringComparison.OrdinalIgnoreCase))
+                {
+                    string[] bounds = range.Substring(6).Split('-');
+                    long from = long.Parse(bounds[0]);
+                    long to = bounds[1].Length > 0 ? Math.Min(long.Parse(bounds[1]), body.Length - 1) : body.Length - 1;
+                    if (from > to)
+                    {
+                        status = "416 Range Not Satisfiable";
+                        extra = string.Format("Content-Range: bytes */{0}\r\n", body.Length);
+                        body = new byte[0];
+                    }
+                    else
+                    {
+                        status = "206 Partial Content";
+                        extra = string.Format("Content-Range: bytes {0}-{1}/{2}\r\n", from, to, body.Length);
+                        byte[] part = new byte[to - from + 1];
+                        Array.Copy(body, from, part, 0, part.Length);
+                        body = part;
+                    }
+                }
+                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: {1}\r\nContent-Length: {2}\r\n{3}Accept-Ranges: bytes\r\nConnection: close\r\n\r\n",
+                    status, found ? "application/octet-stream" : "text/plain", body.Length, extra);
+                Console.WriteLine("{0} {1} {2}-> {3}", line[0], target, range == null ? "" : range + " ", status.Split(' ')[0]);
                 byte[] headBytes = Encoding.ASCII.GetBytes(head);
                 stream.Write(headBytes, 0, headBytes.Length);
-                stream.Write(body, 0, body.Length);
+                if (line[0] != "HEAD")
+                {
+                    stream.Write(body, 0, body.Length);
+                }
             }
         }
     }
