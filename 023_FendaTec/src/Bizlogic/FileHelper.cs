@@ -183,13 +183,14 @@ namespace FendaTec.Bizlogic
         private static bool IsInsideDirectory(string baseDirectory, string path)
         {
             string basePath = Path.GetFullPath(baseDirectory);
-            // Both sides end in a backslash, so "C:\t2\a" does not count as inside "C:\t". The
+            // Both sides end in a separator, so "C:\t2\a" does not count as inside "C:\t". The
             // comparison ignores case, as Windows paths do.
-            if (!basePath.EndsWith("\\"))
-                basePath += "\\";
+            string separator = Path.DirectorySeparatorChar.ToString();
+            if (!basePath.EndsWith(separator))
+                basePath += separator;
             string fullPath = Path.GetFullPath(path);
-            if (!fullPath.EndsWith("\\"))
-                fullPath += "\\";
+            if (!fullPath.EndsWith(separator))
+                fullPath += separator;
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }
 

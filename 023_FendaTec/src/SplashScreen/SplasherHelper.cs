@@ -35,11 +35,11 @@ namespace FendaTec.SplashScreen
                 if (InternetHelper.IsConnectInternet())
                 {
                     dynamic obj = JsonConvert.DeserializeObject(ResolveJson("http://updates.example/windows/DynamicLoading/" + AppContext.Instance.Environment.ToLower() + "config.xml"));
-                    string md5 = obj.md5.Config;
-                    string url = obj.downloadurl.Config;
-                    string isdynamicloading = obj.truncheck.Config;
-                    string environment = obj.environment.Config;
-                    Version versionconfig = Version.Parse((string)(obj.verison.Config ?? "1.0"));
+                    string md5 = obj.Config.md5;
+                    string url = obj.Config.downloadurl;
+                    string isdynamicloading = obj.Config.truncheck;
+                    string environment = obj.Config.environment;
+                    Version versionconfig = Version.Parse((string)(obj.Config.verison ?? "1.0"));
 
                     if (isdynamicloading.Equals("true") && AppContext.Instance.Environment.ToLower().Equals(environment.ToLower()) && versionconfig > Version.Parse(AppContext.Instance.H5Version))
                     {
