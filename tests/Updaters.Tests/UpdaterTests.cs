@@ -123,6 +123,7 @@ namespace Updaters.Tests
         public static readonly byte[] Exe;
         public readonly string Url;
         public readonly string Md5;
+        public readonly byte[] Package;
         readonly Process server;
 
         static UpdateRig()
@@ -151,8 +152,9 @@ namespace Updaters.Tests
                 "<files><file fileName=\"readme.txt\" filePath=\"\"/><file fileName=\"a.js\" filePath=\"Html\\js\"/></files>");
             Directory.CreateDirectory(Path.Combine(srv, "pkg"));
             ZipFile.CreateFromDirectory(payload, Path.Combine(srv, "pkg", "inc-2.3.5.zip"));
+            Package = File.ReadAllBytes(Path.Combine(srv, "pkg", "inc-2.3.5.zip"));
             using (var md5 = System.Security.Cryptography.MD5.Create())
-                Md5 = string.Concat(md5.ComputeHash(File.ReadAllBytes(Path.Combine(srv, "pkg", "inc-2.3.5.zip"))).Select(b => b.ToString("x2")));
+                Md5 = string.Concat(md5.ComputeHash(Package).Select(b => b.ToString("x2")));
             Directory.CreateDirectory(Path.Combine(srv, "mt", "pos", "version", "entry"));
             File.WriteAllText(Path.Combine(srv, "mt", "pos", "version", "entry", "getNewest"),
                 "{\"success\":1,\"data\":{\"updateappname\":\"SilentUpdate.exe\",\"updateversionno\":\"2.3.5\",\"updateupgradetype\":\"1\"," +
@@ -184,7 +186,7 @@ namespace Updaters.Tests
             return dir;
         }
 
-        static int FreePort()
+        public static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
