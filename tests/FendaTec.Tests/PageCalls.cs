@@ -73,9 +73,9 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
-        /// Waits for the script line that answers taskid.
+        /// Waits for the script line that answers taskid (and holds with, for a service that reports more than once).
         /// </summary>
-        public static string Answer(string taskid, int timeout = 10000)
+        public static string Answer(string taskid, int timeout = 10000, string with = "")
         {
             var deadline = DateTime.Now.AddMilliseconds(timeout);
             while (DateTime.Now < deadline)
@@ -84,7 +84,7 @@ namespace FendaTec.Tests
                 lock (output)
                     text = output.ToString();
                 // Whole lines only: the writer gets a script a character at a time.
-                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
+                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\"") && l.Contains(with));
                 if (line != null)
                     return line.TrimEnd('\r');
                 Thread.Sleep(50);
