@@ -104,6 +104,14 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
+        /// Waits for the script line that answers taskid and holds with (a service that reports more than once).
+        /// </summary>
+        public static string Answer(string taskid, int timeout, string with)
+        {
+            return Answer(taskid, timeout, l => l.Contains(with));
+        }
+
+        /// <summary>
         /// Waits for the script line that answers taskid (the first that accept takes, for a service that reports progress).
         /// </summary>
         public static string Answer(string taskid, int timeout = 10000, Func<string, bool> accept = null)
