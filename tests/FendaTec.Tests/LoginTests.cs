@@ -111,7 +111,7 @@ namespace FendaTec.Tests
         /// <summary>
         /// A page call answered to the main page: the result of its asyncCallBack.
         /// </summary>
-        private static JObject Call(string key, object param)
+        internal static JObject Call(string key, object param)
         {
             var line = PageCalls.Main(key, "login" + Interlocked.Increment(ref task), param as string ?? JsonConvert.SerializeObject(param));
             Assert.NotNull(line);
@@ -119,7 +119,7 @@ namespace FendaTec.Tests
             return (JObject)JObject.Parse(Regex.Replace(js, @"\\(.)", m => m.Groups[1].Value))["result"];
         }
 
-        private static void AssertOk(JObject result)
+        internal static void AssertOk(JObject result)
         {
             Assert.True((string)result["success"] == "1", result.ToString());
         }
@@ -127,7 +127,7 @@ namespace FendaTec.Tests
         /// <summary>
         /// Merchant sign-in of cashier 0001 to shop 100001 (one branch), then the session opened with its access code.
         /// </summary>
-        private static JObject SignIn()
+        internal static JObject SignIn()
         {
             var login = Call("shoplogin", new { shopcode = "100001", username = "0001", password = "123456", devicetype = "1", deviceuniquecode = "POS-TEST-01", cashierrole = "0" });
             AssertOk(login);

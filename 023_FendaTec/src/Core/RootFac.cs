@@ -54,14 +54,19 @@ namespace FendaTec.Core
         }
 
         /// <summary>
-        /// 调用执行方法,参数按方法的参数个数补齐或截断,并转换为参数类型
+        /// 调用执行方法,参数按方法的参数个数补齐或截断,并转换为参数类型;
+        /// 页面以一个对象传入字符串参数时,按参数名(不分大小写)取对象的字段
         /// </summary>
         internal static object InvokeExecuter(object instance, MethodInfo method, object[] args)
         {
             var parameters = method.GetParameters();
+            var named = args.Length == 1 ? args[0] as JObject : null;
             var values = parameters.Select((p, i) =>
             {
                 object arg = i < args.Length ? args[i] : (p.HasDefaultValue ? p.DefaultValue : null);
+                var field = p.ParameterType == typeof(string) ? named?.Property(p.Name, StringComparison.OrdinalIgnoreCase) : null;
+                if (field != null)
+                    return field.Value.ToString();
                 if (arg == null || p.ParameterType.IsInstanceOfType(arg))
                     return arg;
                 if (p.ParameterType == typeof(string))

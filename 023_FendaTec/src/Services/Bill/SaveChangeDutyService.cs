@@ -189,9 +189,10 @@ namespace FendaTec.Services.Bill
                 {
                     dutyModels.ForEach(i =>
                     {
-                        // Records are sent only while CacheStable is 1. Skipped records keep their
-                        // status and are picked up by a later check.
-                        if (i.dutyjson != null && RuntimeContext.Instance.CacheStable == 1)
+                        // Records are sent only while the line is up (NetworkStatus "1"; CacheStable
+                        // was kept by the old NetworkJudge, which is not in the build). Skipped
+                        // records keep their status and are picked up by a later check.
+                        if (i.dutyjson != null && RuntimeContext.Instance.NetworkStatus == "1")
                         {
                             UploadDuty(i);
                         }

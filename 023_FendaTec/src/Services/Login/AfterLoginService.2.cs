@@ -117,6 +117,8 @@ namespace FendaTec.Services.Login
                 //初始化盘点商品内存池
                 GlobalContext.Instance.Tagno.InitTagPoolDuringLoginAfter();
                 GlobalContext.Instance.RecipeBizlogic.InitFromLocalCache();
+                // 初始化交接班班次号
+                RuntimeContext.Instance.ChangeDutyCode = new ChangeDutyManager().InitChangeDutyConfig();
                 RuntimeContext.Instance.IsMainPos = param.cashierrole == "1"; //主收银机 必须开启
                 if (RuntimeContext.Instance.IsMainPos)
                 {

@@ -147,7 +147,7 @@ namespace FendaTec.Services.LoginExpand
                                     userid = _dyc.userid,
                                     branchcode = _dyc.branchcode,
                                     fullname = _dyc.fullname,
-                                    branchname = _dyc.fullname,
+                                    branchname = _dyc.branchname,
                                     remark = model,                                                                                                                                  
                                 };
                                 // Anonymous types are internal, so dynamic member access from
@@ -172,7 +172,7 @@ namespace FendaTec.Services.LoginExpand
                             userid = _dyc.userid,
                             branchcode = _dyc.branchcode,
                             fullname = _dyc.fullname,
-                            branchname = _dyc.fullname,
+                            branchname = _dyc.branchname,
                             remark = model,                                                                                                                                    
                         };
                         // Here the open shift belongs to another shop, branch or user. The new

@@ -102,9 +102,10 @@ namespace FendaTec.Services.LoginExpand
                     {
                         strchangedutycode1 = strchangedutycode;
                     }
-                    // The anonymous summary is turned into a generic JSON object by this
-                    // serialize/deserialize round trip before being handed to the save service.
-                    var strJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(SummaryDuty(strchangedutycode1, entity)));
+                    // The save service takes the shift's handover list as handoverdata (local "1")
+                    // and the shift code as changedutyshopcode; the round trip turns the anonymous
+                    // object into a generic JSON object.
+                    var strJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(new { local = "1", changedutyshopcode = strchangedutycode1, handoverdata = SummaryDuty(strchangedutycode1, entity, 1) }));
 
 
                     serviceResult = new SaveChangeDutyService().Action(strJson);
@@ -121,9 +122,9 @@ namespace FendaTec.Services.LoginExpand
                             shopcode = entity.shopcode,
                             branchcode = entity.branchcode,
                             userid = entity.userid,
-                            exitdutytime = entity.creattime,
-                            entertime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                            cashiername = entity.fullname,
+                            creattime = entity.creattime,
+                            endtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                            fullname = entity.fullname,
                             branchname = entity.branchname
                         }));
                         // This result is only logged, and the result at 141 is not read, so a
@@ -134,9 +135,9 @@ namespace FendaTec.Services.LoginExpand
                             shopcode = dy.shopcode,
                             branchcode = dy.branchcode,
                             userid = dy.userid,
-                            exitdutytime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                            entertime = "",
-                            cashiername = dy.fullname,
+                            creattime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                            endtime = "",
+                            fullname = dy.fullname,
                             branchname = dy.branchname
                         }));
                         setDutyRecordService.Action(strJson2);
