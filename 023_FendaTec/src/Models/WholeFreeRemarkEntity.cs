@@ -15,5 +15,11 @@ namespace FendaTec.Models
 
         [SugarColumn(IsNullable = true)]
         public string branchcode { get; set; }
+
+        /// <summary>
+        /// The remark text, named like the whole-bill remark's (BillRemarkEntity.remark).
+        /// </summary>
+        [SugarColumn(IsNullable = true)]
+        public string remark { get; set; }
     }
 }
