@@ -1,9 +1,10 @@
 // Stands in for the cloud platform's sell-out ("gu-qing") stock paths (EvderiaManager.CreateStock,
-// UpdateStock, DeleteOneStock): it keeps the sell-out limit of each SKU of a branch as the POS sets,
-// changes and removes it.
+// UpdateStock, DeleteOneStock, and QueryAllSku, which the data load reads): it keeps the sell-out
+// limit of each SKU of a branch as the POS sets, changes and removes it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -16,9 +17,10 @@ namespace CloudServer
             paths["zl.bs.pos.stms.storagesellout.create.v5/1.0.0/action"] = r => Create(r, data);
             paths["zl.bs.pos.stms.storagesellout.update.v5/1.0.0/action"] = r => Update(r, data);
             paths["zl.bs.pos.stms.storagesellout.delete.v5/1.0.0/action"] = r => Delete(r, data);
+            paths["zl.bs.pos.stms.storagesellout.queryall.v5/1.0.0/action"] = r => QueryAll(r, data);
         }
 
-        /// <summary>The limits held, by shop, branch and SKU: {shopcode, branchcode, skucode, spucode, commodityname, selloutstorage}.</summary>
+        /// <summary>The limits held, by shop, branch and SKU: {shopcode, branchcode, skucode, spucode, commodityname, selloutstorage, timestamp}.</summary>
         static JObject Limits(CloudData data)
         {
             if (data.Seed["selloutstock"] == null)
@@ -75,6 +77,7 @@ namespace CloudServer
                 ["spucode"] = commodity["spucode"], ["commodityname"] = commodity["commodityname"], ["selloutstorage"] = "0"
             };
             limit["selloutstorage"] = (Quantity((string)limit["selloutstorage"]) + add).ToString(CultureInfo.InvariantCulture);
+            limit["timestamp"] = Stamp();
             Limits(data)[key] = limit;
             return CloudData.Ok(limit);
         }
@@ -89,6 +92,7 @@ namespace CloudServer
                 throw new CloudError("stock.changed", "估清数量已变更，请刷新后重试");
             }
             limit["selloutstorage"] = Quantity(req["newselloutstorage"]).ToString(CultureInfo.InvariantCulture);
+            limit["timestamp"] = Stamp();
             return CloudData.Ok(limit);
         }
 
@@ -99,6 +103,29 @@ namespace CloudServer
             var limit = Held(req, data);
             limit.Parent.Remove();
             return CloudData.Ok(null);
+        }
+
+        /// <summary>A GET: the limits of the session's branch, as data.list [{spucode, skucode, selloutstorage, timestamp}].</summary>
+        static JObject QueryAll(CloudRequest req, CloudData data)
+        {
+            req.Need("branchcode", "account_id", "mt_shop_id", "appcode", "_version");
+            var s = BranchSession(req, data);
+            if (req["branchcode"] != (string)s.Branch["branchcode"])
+            {
+                throw new CloudError("branch.no.permission", "门店与登录门店不符:" + req["branchcode"]);
+            }
+            var list = new JArray();
+            foreach (var limit in Limits(data).PropertyValues().Cast<JObject>().Where(l => (string)l["shopcode"] == (string)s.Shop["shopcode"] && (string)l["branchcode"] == req["branchcode"]))
+            {
+                list.Add(new JObject { ["spucode"] = limit["spucode"], ["skucode"] = limit["skucode"], ["selloutstorage"] = limit["selloutstorage"], ["timestamp"] = limit["timestamp"] });
+            }
+            return CloudData.Ok(new JObject { ["list"] = list });
+        }
+
+        /// <summary>Now, as the milliseconds the POS compares its pushes by.</summary>
+        static string Stamp()
+        {
+            return new DateTimeOffset(CloudData.Now).ToUnixTimeMilliseconds().ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>The limit of branchcode/skucode, which must be one of the session's shop.</summary>
