@@ -9,6 +9,7 @@ namespace FendaTec.Services.InnerService
     [ServiceMapper(Mapper = "InitTagPool")]
     public class InitTagPoolService
     {
+        [ServiceMethodExecuter]
         public ServiceResult Function(object p)
         {
             // Always reports success, because InitTagPool logs its own exceptions and does not

@@ -119,6 +119,7 @@ namespace FendaTec.Services.Login
                 GlobalContext.Instance.RecipeBizlogic.InitFromLocalCache();
                 // 初始化交接班班次号
                 RuntimeContext.Instance.ChangeDutyCode = new ChangeDutyManager().InitChangeDutyConfig();
+                Services.Bill.OrderNoService.GetCurrentOrderNo();
                 RuntimeContext.Instance.IsMainPos = param.cashierrole == "1"; //主收银机 必须开启
                 if (RuntimeContext.Instance.IsMainPos)
                 {
