@@ -265,9 +265,8 @@ namespace FendaTec.Dao
         }
         public int UpdatePayRecordDetailStatus_stable(dynamic obj)
         {
-            // At runtime obj must be convertible to List<PayRecordDetailEntity>, otherwise this
-            // conversion throws.
-            List<PayRecordDetailEntity> conLst = obj;
+            // The page's list arrives as a JSON array; anything else makes this conversion throw.
+            List<PayRecordDetailEntity> conLst = obj.ToObject<List<PayRecordDetailEntity>>();
             List<Dictionary<string, object>> dlst = new List<Dictionary<string, object>>();
             conLst.ForEach(i =>
             {
