@@ -1,0 +1,570 @@
+// Stands in for the cloud platform's restaurant paths (EvderiaManager: the table, area and table-category
+// lists, bookings list, refund reasons, getPosAllTableData, getMainTableDetail; saveTableOrder, saveShopCart,
+// saveOperationRecords, cancelBilling; table lock and unlock, turn, join and cancel join, pauses by time and
+// all, saveSuspendMainPos, updatePosTableConfigByNo, updateMianOrderStatus; the stock checks and the stock
+// occupation, merge and split of table orders; updateOrderForComTab). The tables are the seed shop's
+// "tables", changed in place; orders, locks, carts, records, pauses and stock occupation are kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CloudServer
+{
+    /// <summary>What a restaurant branch holds besides its seed lists.</summary>
+    class RestaurantState
+    {
+        /// <summary>Table orders by ticketcode, as the POS sent them, with the token of their last save.</summary>
+        public readonly Dictionary<string, JObject> Orders = new Dictionary<string, JObject>(StringComparer.Ordinal);
+        /// <summary>The device that holds each locked table.</summary>
+        public readonly Dictionary<string, string> Locks = new Dictionary<string, string>(StringComparer.Ordinal);
+        public readonly List<JObject> Carts = new List<JObject>();
+        public readonly List<JObject> Records = new List<JObject>();
+        public readonly List<JObject> Pauses = new List<JObject>();
+        /// <summary>Stock held by the open orders: ticketcode → skucode → amount.</summary>
+        public readonly Dictionary<string, Dictionary<string, decimal>> Occupied = new Dictionary<string, Dictionary<string, decimal>>(StringComparer.Ordinal);
+        public int Joins;
+    }
+
+    static class RestaurantPaths
+    {
+        static readonly Dictionary<string, RestaurantState> States = new Dictionary<string, RestaurantState>(StringComparer.Ordinal);
+
+        public static void Register(Dictionary<string, Func<CloudRequest, JObject>> paths, CloudData data)
+        {
+            paths["zl.bs.pos.com.queryPosRestaurantTableConfigListPage.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "tables"));
+            paths["zl.bs.pos.com.queryPosRestaurantTableAreaList.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "tableareas"));
+            paths["zl.bs.wxmsv5.pos.queryselectcategory.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "tablecategories"));
+            paths["zl.bs.pos.com.queryPosAdvanceTablePage.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "advancetables"));
+            paths["zl.bs.pos.dcms.return.reason.query.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "refundreasons"));
+            paths["zl.bs.pos.com.getMainTableDetail.v5/1.0.0/action"] = r => CloudData.Ok(Table(Branch(r, data), r.Value("tableno")));
+            paths["zl.bs.posmsv5.table.getPosAllTableData/1.0.0/action"] = r => AllTableData(r, data);
+            paths["zl.bs.pos.chashe.saveTableOrder.v5/1.0.0/action"] = r => SaveTableOrder(r, data);
+            paths["zl.bs.pos.chashe.saveShopCart.v5/1.0.0/action"] = r => Keep(r, data, s => s.Carts, "ticketcode", "tableno", "orderdata");
+            paths["zl.bs.posmsv5.table.saveOperationRecords.v5/1.0.0/action"] = r => Keep(r, data, s => s.Records, "ticketcode", "operatetype");
+            paths["zl.bs.pos.chashe.service.cancelBilling.v5/1.0.0/action"] = r => CancelBilling(r, data);
+            paths["zl.bs.pos.pomsv5.tableorder.locktablorder/1.0.0/action"] = r => Lock(r, data, true);
+            paths["zl.bs.pos.posmsv5.tableorder.unlocktableorder/1.0.0/action"] = r => Lock(r, data, false);
+            paths["zl.bs.pos.com.updatePosAdvanceTurnTable.v5/1.0.0/action"] = r => TurnTable(r, data);
+            paths["zl.bs.pos.com.savePosAdvanceJoinTable.v5/1.0.0/action"] = r => JoinTable(r, data);
+            paths["zl.bs.pos.com.updatePosAdvanceJoinTableCancel.v5/1.0.0/action"] = r => CancelJoin(r, data);
+            paths["zl.bs.posmsv5.table.suspend.reckon.by.time.v5/1.0.0/action"] = r => Keep(r, data, s => s.Pauses, "ticketcode", "starttime");
+            paths["zl.bs.posmsv5.table.suspend.reckon.by.all.v5/1.0.0/action"] = r => BatchPauses(r, data);
+            paths["zl.bs.posmsv5.pauses.saveSuspendMainPos/1.0.0/action"] = r => SuspendMainPos(r, data);
+            paths["zl.bs.pos.com.updatePosTableConfigByNo.v5/1.0.0/action"] = r => TableStatus(r, data);
+            paths["zl.bs.posmsv5.order.updateMianOrderStatus/1.0.0/action"] = r => MainOrderStatus(r, data);
+            paths["zl.bs.pos.stms.storage.checkquerysale.v5/1.0.0/action"] = r => CheckSale(r, data);
+            paths["zl.bs.pos.stms.storage.salecommodity.querybybranch.v5/1.0.0/action"] = r => QueryStorage(r, data);
+            paths["zl.bs.posmsv5.stms.storage.occupationreleasestorage.v5/1.0.0/action"] = r => OccupyRelease(r, data);
+            paths["zl.bs.stms.storage.mergeorder/1.0.0/action"] = r => MergeStorage(r, data);
+            paths["zl.bs.stms.storage.splitorder/1.0.0/action"] = r => SplitStorage(r, data);
+            paths["zl.bs.pays.billing.updateOrderForComTab.v5/1.0.0/action"] = r => OrderForComTab(r, data);
+        }
+
+        /// <summary>The session's branch, from access_code and mt_shop_id (sent in the body or the form).</summary>
+        public static Session Branch(CloudRequest req, CloudData data)
+        {
+            var s = data.SessionOf(req, "access_code", "mt_shop_id");
+            if (!string.IsNullOrEmpty(req["mt_shop_id"]) && req["mt_shop_id"] != s.Token)
+            {
+                throw new CloudError("token.invalid", "mt_shop_id与access_code不符");
+            }
+            if (s.Branch == null)
+            {
+                throw new CloudError("branch.not.selected", "未选择门店");
+            }
+            return s;
+        }
+
+        public static RestaurantState State(Session s)
+        {
+            string key = (string)s.Shop["shopcode"] + "/" + (string)s.Branch["branchcode"];
+            RestaurantState state;
+            if (!States.TryGetValue(key, out state))
+            {
+                States[key] = state = new RestaurantState();
+            }
+            return state;
+        }
+
+        /// <summary>The shop's seed list of that name, the rows of the session's branch (rows without a branch count for all).</summary>
+        public static List<JObject> List(Session s, string name)
+        {
+            var list = s.Shop[name] as JArray;
+            if (list == null)
+            {
+                s.Shop[name] = list = new JArray();
+            }
+            return list.Children<JObject>().Where(x => string.IsNullOrEmpty((string)x["branchcode"]) || (string)x["branchcode"] == (string)s.Branch["branchcode"]).ToList();
+        }
+
+        public static JObject Page(List<JObject> rows)
+        {
+            return CloudData.Ok(new JObject { ["list"] = new JArray(rows), ["totalRecords"] = rows.Count });
+        }
+
+        public static JObject Table(Session s, string tableno)
+        {
+            var table = List(s, "tables").FirstOrDefault(t => (string)t["tableno"] == tableno);
+            if (table == null)
+            {
+                throw new CloudError("table.not.exists", "桌台不存在:" + tableno);
+            }
+            return table;
+        }
+
+        static string Now()
+        {
+            return CloudData.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Frees a table: no order, no join, status 3 (free).</summary>
+        static void Free(JObject table)
+        {
+            table["appointmentStatus"] = "3";
+            table["tableTicketcode"] = "";
+            table["joincode"] = "";
+            table["joinno"] = "";
+            table["diningTime"] = "";
+            table["pausestatus"] = "";
+        }
+
+        /// <summary>The order and every table it stands on; a table with another order refuses it.</summary>
+        static JObject SaveTableOrder(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "billInfo");
+            var s = Branch(req, data);
+            var state = State(s);
+            var bill = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(req.Value("billInfo"))));
+            string ticketcode = (string)bill["ticketcode"];
+            if (string.IsNullOrEmpty(ticketcode))
+            {
+                throw new CloudError("param.missing", "缺少参数:ticketcode");
+            }
+            JObject old;
+            state.Orders.TryGetValue(ticketcode, out old);
+            if (old != null && (string)old["orderstatus"] == "10")
+            {
+                return CloudData.Fail("order.completed", "当前桌台已结算完成");
+            }
+            // The token handed out by the last save must come back, unless the POS skips the check.
+            if (old != null && (string)bill["skipchecktime"] != "1" && !string.IsNullOrEmpty((string)bill["checksaletime"]) && (string)bill["checksaletime"] != (string)old["checksaletime"])
+            {
+                return CloudData.Fail("the.current.order.has.been.processed.on.another.device", "当前订单已在其他设备操作");
+            }
+            var tables = ((string)bill["tableno"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(t => Table(s, t)).ToList();
+            foreach (var table in tables)
+            {
+                string other = (string)table["tableTicketcode"];
+                if (!string.IsNullOrEmpty(other) && other != ticketcode && string.IsNullOrEmpty((string)bill["joincode"]))
+                {
+                    return CloudData.Fail("table.occupied", "当前桌台已被开台:" + table["tableno"]);
+                }
+                string holder;
+                if (state.Locks.TryGetValue((string)table["tableno"], out holder) && holder != (string)bill["deviceuniquecode"])
+                {
+                    return CloudData.Fail("dynamic.anomaly", "当前订单正在其他设备结算！");
+                }
+            }
+            // The token is the save's time in milliseconds, later than the order's last one.
+            long token = Math.Max(new DateTimeOffset(CloudData.Now).ToUnixTimeMilliseconds(), old == null ? 0 : (long)old["checksaletime"] + 1);
+            bill["checksaletime"] = token.ToString(CultureInfo.InvariantCulture);
+            state.Orders[ticketcode] = bill;
+            foreach (var table in tables)
+            {
+                table["appointmentStatus"] = "1";
+                table["tableTicketcode"] = ticketcode;
+                table["diningTime"] = bill["orderStartTime"];
+                table["orderPrice"] = bill["orderPrice"];
+                table["eatnum"] = bill["eatnum"];
+                if (!string.IsNullOrEmpty((string)bill["joincode"])) table["joincode"] = bill["joincode"];
+            }
+            data.Upload("tableorder", bill);
+            return CloudData.Ok(token.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>The orders asked for, with their lines, pays, carts, records and pauses.</summary>
+        static JObject AllTableData(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "mt_shop_id");
+            var state = State(Branch(req, data));
+            var codes = new HashSet<string>(((JArray)req.Json["ticketcodes"] ?? new JArray()).Values<string>());
+            var orders = codes.Where(state.Orders.ContainsKey).Select(c => state.Orders[c]).ToList();
+            Func<JObject, string, JArray> lines = (o, name) => new JArray(((o[name] as JArray) ?? new JArray()).Children<JObject>().Select(l =>
+            {
+                var line = new JObject(l) { ["ticketcode"] = o["ticketcode"] };
+                if (name == "paydetails") { line["paycode"] = l["paytypecode"]; line["payname"] = l["paytypename"]; }
+                else line["barcodes"] = l["barcode"];
+                return line;
+            }));
+            var list = new JArray(orders.Select(o => { var b = new JObject(o); b.Remove("commoditys"); b.Remove("paydetails"); return b; }));
+            Func<List<JObject>, JArray> mine = rows => new JArray(rows.Where(x => codes.Contains((string)x["ticketcode"])));
+            return CloudData.Ok(new JObject
+            {
+                ["orderlist"] = list,
+                ["orderdetaillist"] = new JArray(orders.SelectMany(o => lines(o, "commoditys"))),
+                ["orderpaylist"] = new JArray(orders.SelectMany(o => lines(o, "paydetails"))),
+                ["orderdiscountdetaillist"] = new JArray(),
+                ["orderoperationrecordlist"] = mine(state.Records),
+                ["orderdeviceshopcartlist"] = new JArray(),
+                ["orderpausesdetaillist"] = mine(state.Pauses),
+                ["orderpauseslist"] = new JArray()
+            });
+        }
+
+        /// <summary>Keeps the request (shop cart, operation record, pause) among the branch's rows of that kind.</summary>
+        static JObject Keep(CloudRequest req, CloudData data, Func<RestaurantState, List<JObject>> rows, params string[] need)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id");
+            var state = State(Branch(req, data));
+            foreach (var key in need)
+            {
+                req.Value(key);
+            }
+            var row = (JObject)req.Json.DeepClone();
+            row["createtime"] = Now();
+            rows(state).Add(row);
+            return CloudData.Ok(null);
+        }
+
+        static JObject CancelBilling(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno");
+            var s = Branch(req, data);
+            var state = State(s);
+            var table = Table(s, req.Value("tableno"));
+            JObject order;
+            if (state.Orders.TryGetValue((string)table["tableTicketcode"] ?? "", out order))
+            {
+                order["orderstatus"] = "11";
+                order["cancelremark"] = req["cancelremark"];
+            }
+            state.Locks.Remove((string)table["tableno"]);
+            Free(table);
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Locks a table for the calling device, or lets it go; another device's lock refuses both.</summary>
+        static JObject Lock(CloudRequest req, CloudData data, bool take)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno");
+            var s = Branch(req, data);
+            var state = State(s);
+            string device = req["deviceid"] ?? req["devicecode"] ?? "";
+            foreach (var tableno in req.Value("tableno").Split(','))
+            {
+                Table(s, tableno);
+                string holder;
+                if (state.Locks.TryGetValue(tableno, out holder) && holder != device)
+                {
+                    return CloudData.Fail("table.locked", "桌台" + tableno + "已被其他设备锁定");
+                }
+            }
+            foreach (var tableno in req.Value("tableno").Split(','))
+            {
+                if (take) state.Locks[tableno] = device;
+                else state.Locks.Remove(tableno);
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Moves the order of one table to a free one.</summary>
+        static JObject TurnTable(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "fromtableno", "totableno");
+            var s = Branch(req, data);
+            var state = State(s);
+            JObject from = Table(s, req.Value("fromtableno")), to = Table(s, req.Value("totableno"));
+            string ticketcode = (string)from["tableTicketcode"];
+            if (string.IsNullOrEmpty(ticketcode))
+            {
+                return CloudData.Fail("table.not.open", "原桌台未开台");
+            }
+            if ((string)to["appointmentStatus"] != "3")
+            {
+                return CloudData.Fail("table.occupied", "目标桌台不是空闲状态");
+            }
+            foreach (var key in new[] { "appointmentStatus", "tableTicketcode", "diningTime", "orderPrice", "eatnum", "pausestatus" })
+            {
+                to[key] = from[key];
+            }
+            to["isturntable"] = "1";
+            Free(from);
+            JObject order;
+            if (state.Orders.TryGetValue(ticketcode, out order))
+            {
+                order["tableno"] = to["tableno"];
+                order["tablename"] = to["tablename"];
+            }
+            string holder;
+            if (state.Locks.TryGetValue((string)from["tableno"], out holder))
+            {
+                state.Locks.Remove((string)from["tableno"]);
+                state.Locks[(string)to["tableno"]] = holder;
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Opens one more order on a table in use: a join code and the number within the table.</summary>
+        static JObject JoinTable(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno");
+            var s = Branch(req, data);
+            var state = State(s);
+            var table = Table(s, req.Value("tableno"));
+            string joincode = (string)table["joincode"];
+            if (string.IsNullOrEmpty(joincode))
+            {
+                joincode = "J" + (string)s.Branch["branchcode"] + (++state.Joins).ToString("D4", CultureInfo.InvariantCulture);
+                table["joincode"] = joincode;
+                table["joinno"] = "0";
+            }
+            int joinno = int.Parse((string)table["joinno"] ?? "0", CultureInfo.InvariantCulture) + 1;
+            table["joinno"] = joinno.ToString(CultureInfo.InvariantCulture);
+            table["isjoin"] = "1";
+            return CloudData.Ok(new JObject { ["joincode"] = joincode, ["joinno"] = joinno.ToString(CultureInfo.InvariantCulture), ["tableno"] = table["tableno"] });
+        }
+
+        static JObject CancelJoin(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "joincode");
+            var s = Branch(req, data);
+            var tables = List(s, "tables").Where(t => (string)t["joincode"] == req.Value("joincode")).ToList();
+            if (tables.Count == 0)
+            {
+                return CloudData.Fail("join.not.exists", "拼台不存在");
+            }
+            foreach (var t in tables)
+            {
+                t["joincode"] = "";
+                t["joinno"] = "";
+                t["isjoin"] = "0";
+            }
+            return CloudData.Ok(null);
+        }
+
+        static JObject BatchPauses(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno");
+            var s = Branch(req, data);
+            var state = State(s);
+            var table = Table(s, req.Value("tableno"));
+            foreach (var p in ((JArray)req.Json["suspendList"] ?? new JArray()).Children<JObject>())
+            {
+                var row = new JObject(p) { ["tableno"] = table["tableno"], ["createtime"] = Now() };
+                row["ticketcode"] = row["ticketcode"] ?? req["ticketcode"] ?? table["tableTicketcode"];
+                state.Pauses.Add(row);
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>The offline pauses of an order, sent again when the line comes back: they replace the order's pauses.</summary>
+        static JObject SuspendMainPos(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "mt_shop_id");
+            var state = State(Branch(req, data));
+            foreach (var p in ((JArray)req.Json["pausesdetaillist"] ?? new JArray()).Children<JObject>())
+            {
+                state.Pauses.RemoveAll(x => (string)x["ticketcode"] == (string)p["ticketcode"] && (string)x["starttime"] == (string)p["starttime"]);
+                state.Pauses.Add(new JObject(p));
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Sets a table's status; status 3 (free) lets its order go.</summary>
+        static JObject TableStatus(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno", "appointmentStatus");
+            var s = Branch(req, data);
+            var table = Table(s, req.Value("tableno"));
+            string status = req.Value("appointmentStatus");
+            if (status == "3") Free(table);
+            else table["appointmentStatus"] = status;
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Sets the order's status; the table is freed when it is cleaned, else left to be cleaned (status 2).</summary>
+        static JObject MainOrderStatus(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "tableno", "iscleantable", "orderstatus");
+            var s = Branch(req, data);
+            var state = State(s);
+            JObject order;
+            if (state.Orders.TryGetValue(req.Value("ticketcode"), out order))
+            {
+                order["orderstatus"] = req["orderstatus"];
+            }
+            foreach (var tableno in req.Value("tableno").Split(','))
+            {
+                var table = Table(s, tableno);
+                state.Locks.Remove(tableno);
+                if (req["iscleantable"] == "1") Free(table);
+                else
+                {
+                    table["appointmentStatus"] = "2";
+                    table["tableTicketcode"] = "";
+                }
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>The request of the stock paths: the POS sends it as a JSON string holding the JSON object.</summary>
+        static JObject Inner(CloudRequest req)
+        {
+            var inner = req.Json != null && req.Json.Type == JTokenType.String ? JObject.Parse((string)req.Json) : req.Json as JObject;
+            if (inner == null)
+            {
+                throw new CloudError("param.missing", "缺少参数");
+            }
+            return inner;
+        }
+
+        static decimal Amount(JObject line)
+        {
+            var v = line["amount"] ?? line["salenum"] ?? line["num"];
+            return v == null ? 0 : decimal.Parse((string)v, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A SKU's stock: the seed's storage less what the open orders hold.</summary>
+        static JObject Stock(Session s, string skucode)
+        {
+            var row = List(s, "storages").FirstOrDefault(x => (string)x["skucode"] == skucode);
+            decimal storage = row == null ? 0 : decimal.Parse((string)row["storagenum"], CultureInfo.InvariantCulture);
+            decimal held = State(s).Occupied.Values.Sum(o => o.ContainsKey(skucode) ? o[skucode] : 0);
+            return new JObject { ["skucode"] = skucode, ["storagenum"] = storage.ToString(CultureInfo.InvariantCulture), ["occupynum"] = held.ToString(CultureInfo.InvariantCulture), ["availablenum"] = (storage - held).ToString(CultureInfo.InvariantCulture), ["storagemanage"] = row == null ? "0" : "1" };
+        }
+
+        /// <summary>Whether each line of the order is in stock (SKUs without stock management always are).</summary>
+        static JObject CheckSale(CloudRequest req, CloudData data)
+        {
+            var s = Branch(req, data);
+            var lines = ((JArray)Inner(req)["orderInfo"] ?? new JArray()).Children<JObject>().Select(l =>
+            {
+                var stock = Stock(s, (string)l["skucode"]);
+                stock["amount"] = l["amount"];
+                stock["isenough"] = (string)stock["storagemanage"] == "0" || decimal.Parse((string)stock["availablenum"], CultureInfo.InvariantCulture) >= Amount(l) ? "1" : "0";
+                return stock;
+            }).ToList();
+            return CloudData.Ok(new JObject { ["list"] = new JArray(lines), ["isenough"] = lines.All(l => (string)l["isenough"] == "1") ? "1" : "0" });
+        }
+
+        static JObject QueryStorage(CloudRequest req, CloudData data)
+        {
+            var s = Branch(req, data);
+            var asked = Inner(req)["skucodes"] as JArray;
+            var codes = asked != null ? asked.Values<string>() : List(s, "storages").Select(x => (string)x["skucode"]);
+            return Page(codes.Select(c => Stock(s, c)).ToList());
+        }
+
+        /// <summary>
+        /// businesstype 1: the order takes the lines' stock (refused when short); 2: it gives back the lines;
+        /// 3 or 4: it gives back all it holds.
+        /// </summary>
+        static JObject OccupyRelease(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "businesstype");
+            var s = Branch(req, data);
+            var state = State(s);
+            string ticketcode = req.Value("ticketcode");
+            Dictionary<string, decimal> held;
+            if (!state.Occupied.TryGetValue(ticketcode, out held))
+            {
+                state.Occupied[ticketcode] = held = new Dictionary<string, decimal>(StringComparer.Ordinal);
+            }
+            var lines = ((req.Json["commoditys"] as JArray) ?? new JArray()).Children<JObject>().ToList();
+            string type = req.Value("businesstype");
+            if (type == "1")
+            {
+                foreach (var l in lines)
+                {
+                    var stock = Stock(s, (string)l["skucode"]);
+                    if ((string)stock["storagemanage"] == "1" && decimal.Parse((string)stock["availablenum"], CultureInfo.InvariantCulture) < Amount(l))
+                    {
+                        return CloudData.Fail("storage.not.enough", "库存不足:" + l["skucode"]);
+                    }
+                }
+            }
+            foreach (var l in lines)
+            {
+                string sku = (string)l["skucode"];
+                decimal now = held.ContainsKey(sku) ? held[sku] : 0;
+                if (type == "1") held[sku] = now + Amount(l);
+                else if (type == "2") held[sku] = Math.Max(0, now - Amount(l));
+            }
+            if (type == "3" || type == "4")
+            {
+                state.Occupied.Remove(ticketcode);
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>The stock held by the merged orders goes to the order they merge into.</summary>
+        static JObject MergeStorage(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "originalorderinfo");
+            var state = State(Branch(req, data));
+            Dictionary<string, decimal> into;
+            if (!state.Occupied.TryGetValue(req.Value("ticketcode"), out into))
+            {
+                state.Occupied[req.Value("ticketcode")] = into = new Dictionary<string, decimal>(StringComparer.Ordinal);
+            }
+            foreach (var o in ((JArray)req.Json["originalorderinfo"]).Children<JObject>())
+            {
+                Dictionary<string, decimal> from;
+                if ((string)o["ticketcode"] == req["ticketcode"] || !state.Occupied.TryGetValue((string)o["ticketcode"], out from)) continue;
+                foreach (var kv in from)
+                {
+                    into[kv.Key] = (into.ContainsKey(kv.Key) ? into[kv.Key] : 0) + kv.Value;
+                }
+                state.Occupied.Remove((string)o["ticketcode"]);
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>Each new order takes its lines' stock from the order it is split from.</summary>
+        static JObject SplitStorage(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "orders");
+            var state = State(Branch(req, data));
+            Dictionary<string, decimal> from;
+            if (!state.Occupied.TryGetValue(req.Value("ticketcode"), out from))
+            {
+                state.Occupied[req.Value("ticketcode")] = from = new Dictionary<string, decimal>(StringComparer.Ordinal);
+            }
+            foreach (var o in ((JArray)req.Json["orders"]).Children<JObject>())
+            {
+                var to = new Dictionary<string, decimal>(StringComparer.Ordinal);
+                foreach (var l in ((o["commoditys"] as JArray) ?? new JArray()).Children<JObject>())
+                {
+                    string sku = (string)l["skucode"];
+                    decimal moved = Math.Min(from.ContainsKey(sku) ? from[sku] : 0, Amount(l));
+                    if (from.ContainsKey(sku)) from[sku] -= moved;
+                    to[sku] = (to.ContainsKey(sku) ? to[sku] : 0) + moved;
+                }
+                state.Occupied[(string)o["ticketcode"]] = to;
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>A table order merged into another: its ticket and order number become the new ones.</summary>
+        static JObject OrderForComTab(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "newticketcode");
+            var state = State(Branch(req, data));
+            JObject order;
+            if (!state.Orders.TryGetValue(req.Value("ticketcode"), out order))
+            {
+                return CloudData.Fail("order.not.exists", "订单不存在");
+            }
+            state.Orders.Remove(req["ticketcode"]);
+            order["oldticketcode"] = order["ticketcode"];
+            order["ticketcode"] = req.Value("newticketcode");
+            if (!string.IsNullOrEmpty(req["neworderno"])) order["orderno"] = req["neworderno"];
+            state.Orders[req["newticketcode"]] = order;
+            return CloudData.Ok(null);
+        }
+    }
+}
