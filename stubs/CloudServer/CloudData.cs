@@ -131,11 +131,35 @@ namespace CloudServer
             return null;
         }
 
+        /// <summary>
+        /// Where the tokens handed out are kept (--sessions FILE), one "token userid shopcode branchcode" line
+        /// each, so that they outlive a restart of the platform, as a line coming back finds its session.
+        /// </summary>
+        public static string SessionFile;
+
         public Session NewSession(JObject user, JObject shop, JObject branch)
         {
             var s = new Session { Token = Guid.NewGuid().ToString("N"), User = user, Shop = shop, Branch = branch };
             Sessions[s.Token] = s;
+            if (SessionFile != null)
+            {
+                File.AppendAllText(SessionFile, string.Join(" ", s.Token, user["userid"], shop?["shopcode"] ?? "-", branch?["branchcode"] ?? "-") + "\n");
+            }
             return s;
+        }
+
+        /// <summary>The sessions kept in SessionFile before this start.</summary>
+        public void LoadSessions()
+        {
+            if (SessionFile == null || !File.Exists(SessionFile))
+            {
+                return;
+            }
+            foreach (var f in File.ReadAllLines(SessionFile).Select(l => l.Split(' ')).Where(f => f.Length == 4))
+            {
+                var shop = Shop(f[2]);
+                Sessions[f[0]] = new Session { Token = f[0], User = Users.FirstOrDefault(u => (string)u["userid"] == f[1]), Shop = shop, Branch = shop == null ? null : Branch(shop, f[3]) };
+            }
         }
 
         /// <summary>The session of the first of these parameters that holds a token, or a refusal.</summary>

@@ -30,15 +30,17 @@ namespace CloudServer
             {
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
                 else if (args[i] == "--data") dataFile = args[i + 1];
+                else if (args[i] == "--sessions") CloudData.SessionFile = args[i + 1];
                 else if (args[i] == "--clock-offset") CloudData.ClockOffset = TimeSpan.FromMinutes(int.Parse(args[i + 1]));
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--update-port N --update-root DIR]");
+                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--sessions FILE] [--update-port N --update-root DIR]");
                 return 2;
             }
 
             var data = new CloudData(CloudData.LoadSeed(dataFile));
+            data.LoadSessions();
             // The line check asks for "http://<line>" itself before the POS counts a line as up.
             Paths[""] = r => CloudData.Ok(null);
             var registerArgs = new[] { typeof(Dictionary<string, Func<CloudRequest, JObject>>), typeof(CloudData) };

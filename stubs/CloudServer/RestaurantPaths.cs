@@ -51,7 +51,7 @@ namespace CloudServer
             paths["zl.bs.pos.com.updatePosAdvanceTurnTable.v5/1.0.0/action"] = r => TurnTable(r, data);
             paths["zl.bs.pos.com.savePosAdvanceJoinTable.v5/1.0.0/action"] = r => JoinTable(r, data);
             paths["zl.bs.pos.com.updatePosAdvanceJoinTableCancel.v5/1.0.0/action"] = r => CancelJoin(r, data);
-            paths["zl.bs.posmsv5.table.suspend.reckon.by.time.v5/1.0.0/action"] = r => Keep(r, data, s => s.Pauses, "ticketcode", "starttime");
+            paths["zl.bs.posmsv5.table.suspend.reckon.by.time.v5/1.0.0/action"] = r => Pause(r, data);
             paths["zl.bs.posmsv5.table.suspend.reckon.by.all.v5/1.0.0/action"] = r => BatchPauses(r, data);
             paths["zl.bs.posmsv5.pauses.saveSuspendMainPos/1.0.0/action"] = r => SuspendMainPos(r, data);
             paths["zl.bs.pos.com.updatePosTableConfigByNo.v5/1.0.0/action"] = r => TableStatus(r, data);
@@ -210,7 +210,16 @@ namespace CloudServer
                 ["orderdiscountdetaillist"] = new JArray(),
                 ["orderoperationrecordlist"] = mine(state.Records),
                 ["orderdeviceshopcartlist"] = new JArray(),
-                ["orderpausesdetaillist"] = mine(state.Pauses),
+                // The platform gives pause times as milliseconds.
+                ["orderpausesdetaillist"] = new JArray(mine(state.Pauses).Children<JObject>().Select(p =>
+                {
+                    var row = new JObject(p);
+                    foreach (var key in new[] { "starttime", "endtime" })
+                    {
+                        if (!string.IsNullOrEmpty((string)p[key])) row[key] = CloudData.Millis((string)p[key]);
+                    }
+                    return row;
+                })),
                 ["orderpauseslist"] = new JArray()
             });
         }
@@ -308,24 +317,22 @@ namespace CloudServer
             return CloudData.Ok(null);
         }
 
-        /// <summary>Opens one more order on a table in use: a join code and the number within the table.</summary>
+        /// <summary>Joins the tables under a new join code; the join number runs on within the branch.</summary>
         static JObject JoinTable(CloudRequest req, CloudData data)
         {
             req.Need("access_code", "appcode", "mt_shop_id", "tableno");
             var s = Branch(req, data);
             var state = State(s);
-            var table = Table(s, req.Value("tableno"));
-            string joincode = (string)table["joincode"];
-            if (string.IsNullOrEmpty(joincode))
+            var tables = req.Value("tableno").Split(',').Select(t => Table(s, t)).ToList();
+            int joinno = ++state.Joins;
+            string joincode = "J" + (string)s.Branch["branchcode"] + joinno.ToString("D4", CultureInfo.InvariantCulture);
+            foreach (var table in tables)
             {
-                joincode = "J" + (string)s.Branch["branchcode"] + (++state.Joins).ToString("D4", CultureInfo.InvariantCulture);
                 table["joincode"] = joincode;
-                table["joinno"] = "0";
+                table["joinno"] = joinno.ToString(CultureInfo.InvariantCulture);
+                table["isjoin"] = "1";
             }
-            int joinno = int.Parse((string)table["joinno"] ?? "0", CultureInfo.InvariantCulture) + 1;
-            table["joinno"] = joinno.ToString(CultureInfo.InvariantCulture);
-            table["isjoin"] = "1";
-            return CloudData.Ok(new JObject { ["joincode"] = joincode, ["joinno"] = joinno.ToString(CultureInfo.InvariantCulture), ["tableno"] = table["tableno"] });
+            return CloudData.Ok(new JObject { ["joincode"] = joincode, ["joinno"] = joinno });
         }
 
         static JObject CancelJoin(CloudRequest req, CloudData data)
@@ -346,6 +353,31 @@ namespace CloudServer
             return CloudData.Ok(null);
         }
 
+        /// <summary>status 1 starts a pause of the order (for pausestime minutes, or until ended); status 0 ends the running one.</summary>
+        static JObject Pause(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "status");
+            var state = State(Branch(req, data));
+            string ticketcode = req.Value("ticketcode");
+            var running = state.Pauses.FirstOrDefault(p => (string)p["ticketcode"] == ticketcode && (string)p["status"] == "1");
+            if (req.Value("status") == "1")
+            {
+                if (running != null)
+                {
+                    return CloudData.Fail("table.paused", "当前桌台已暂停");
+                }
+                state.Pauses.Add(new JObject { ["ticketcode"] = ticketcode, ["starttime"] = req.Value("starttime"), ["pausestime"] = req["pausestime"], ["endtime"] = "", ["orderterminal"] = req["orderterminal"], ["status"] = "1", ["createtime"] = Now() });
+                return CloudData.Ok(null);
+            }
+            if (running == null)
+            {
+                return CloudData.Fail("table.not.paused", "当前桌台未开始暂停");
+            }
+            running["endtime"] = string.IsNullOrEmpty(req["endtime"]) ? Now() : req["endtime"];
+            running["status"] = "0";
+            return CloudData.Ok(null);
+        }
+
         static JObject BatchPauses(CloudRequest req, CloudData data)
         {
             req.Need("access_code", "appcode", "mt_shop_id", "tableno");
@@ -354,7 +386,7 @@ namespace CloudServer
             var table = Table(s, req.Value("tableno"));
             foreach (var p in ((JArray)req.Json["suspendList"] ?? new JArray()).Children<JObject>())
             {
-                var row = new JObject(p) { ["tableno"] = table["tableno"], ["createtime"] = Now() };
+                var row = new JObject(p) { ["tableno"] = table["tableno"], ["status"] = "0", ["createtime"] = Now() };
                 row["ticketcode"] = row["ticketcode"] ?? req["ticketcode"] ?? table["tableTicketcode"];
                 state.Pauses.Add(row);
             }
@@ -411,13 +443,20 @@ namespace CloudServer
             return CloudData.Ok(null);
         }
 
-        /// <summary>The request of the stock paths: the POS sends it as a JSON string holding the JSON object.</summary>
-        static JObject Inner(CloudRequest req)
+        /// <summary>
+        /// The request of the stock checks: the POS sends the page's request as a JSON string holding the JSON
+        /// object; its access_code names the session.
+        /// </summary>
+        static JObject Inner(CloudRequest req, CloudData data, out Session s)
         {
             var inner = req.Json != null && req.Json.Type == JTokenType.String ? JObject.Parse((string)req.Json) : req.Json as JObject;
             if (inner == null)
             {
                 throw new CloudError("param.missing", "缺少参数");
+            }
+            if (!data.Sessions.TryGetValue((string)inner["access_code"] ?? (string)inner["mt_shop_id"] ?? "", out s) || s.Branch == null)
+            {
+                throw new CloudError("token.invalid", "登录已失效，请重新登录");
             }
             return inner;
         }
@@ -440,8 +479,8 @@ namespace CloudServer
         /// <summary>Whether each line of the order is in stock (SKUs without stock management always are).</summary>
         static JObject CheckSale(CloudRequest req, CloudData data)
         {
-            var s = Branch(req, data);
-            var lines = ((JArray)Inner(req)["orderInfo"] ?? new JArray()).Children<JObject>().Select(l =>
+            Session s;
+            var lines = ((JArray)Inner(req, data, out s)["orderInfo"] ?? new JArray()).Children<JObject>().Select(l =>
             {
                 var stock = Stock(s, (string)l["skucode"]);
                 stock["amount"] = l["amount"];
@@ -453,8 +492,8 @@ namespace CloudServer
 
         static JObject QueryStorage(CloudRequest req, CloudData data)
         {
-            var s = Branch(req, data);
-            var asked = Inner(req)["skucodes"] as JArray;
+            Session s;
+            var asked = Inner(req, data, out s)["skucodes"] as JArray;
             var codes = asked != null ? asked.Values<string>() : List(s, "storages").Select(x => (string)x["skucode"]);
             return Page(codes.Select(c => Stock(s, c)).ToList());
         }
@@ -549,21 +588,24 @@ namespace CloudServer
             return CloudData.Ok(null);
         }
 
-        /// <summary>A table order merged into another: its ticket and order number become the new ones.</summary>
+        /// <summary>A table order settled with another: its payments go to the other order.</summary>
         static JObject OrderForComTab(CloudRequest req, CloudData data)
         {
             req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "newticketcode");
             var state = State(Branch(req, data));
-            JObject order;
-            if (!state.Orders.TryGetValue(req.Value("ticketcode"), out order))
+            JObject from, to;
+            if (!state.Orders.TryGetValue(req.Value("ticketcode"), out from) || !state.Orders.TryGetValue(req.Value("newticketcode"), out to))
             {
                 return CloudData.Fail("order.not.exists", "订单不存在");
             }
-            state.Orders.Remove(req["ticketcode"]);
-            order["oldticketcode"] = order["ticketcode"];
-            order["ticketcode"] = req.Value("newticketcode");
-            if (!string.IsNullOrEmpty(req["neworderno"])) order["orderno"] = req["neworderno"];
-            state.Orders[req["newticketcode"]] = order;
+            var pays = (to["paydetails"] as JArray) ?? (JArray)(to["paydetails"] = new JArray());
+            foreach (var pay in ((from["paydetails"] as JArray) ?? new JArray()).Children<JObject>().ToList())
+            {
+                pay["ticketcode"] = to["ticketcode"];
+                pay["orderno"] = req["neworderno"];
+                pays.Add(pay);
+            }
+            from["paydetails"] = new JArray();
             return CloudData.Ok(null);
         }
     }

@@ -25,7 +25,7 @@ namespace FendaTec.Services.Restaurant
                 LogHelper.AddTableLog("updateMergerTableStorage", obj.ToString());
                 var model = JsonConvert.DeserializeObject<UpdateMergerTableStorageRequest>(obj.ToString());
                 var billmgr = new BillEntityManager(LoginUserManager.Instance.UserEntity);
-                BillEntity entity = billmgr.GetBillInfoByTicketCode(model.ticketcode);
+                BillEntity entity = billmgr.GetBillByTicketCode(model.ticketcode);
                 // If no bill matches the ticket code, nothing is updated and rs is returned as
                 // created.
                 if (entity != null)
