@@ -150,8 +150,11 @@ namespace CloudServer
             {
                 return CloudData.Fail("order.completed", "当前桌台已结算完成");
             }
-            // The token handed out by the last save must come back, unless the POS skips the check.
-            if (old != null && (string)bill["skipchecktime"] != "1" && !string.IsNullOrEmpty((string)bill["checksaletime"]) && (string)bill["checksaletime"] != (string)old["checksaletime"])
+            // The token is the time of a save (the platform's, or the POS's own for a save made offline): a bill
+            // that knows of no save as late as the last one here was changed elsewhere meanwhile, unless the POS
+            // skips the check.
+            long known;
+            if (old != null && (string)bill["skipchecktime"] != "1" && long.TryParse((string)bill["checksaletime"], out known) && known < (long)old["checksaletime"])
             {
                 return CloudData.Fail("the.current.order.has.been.processed.on.another.device", "当前订单已在其他设备操作");
             }
@@ -210,13 +213,13 @@ namespace CloudServer
                 ["orderdiscountdetaillist"] = new JArray(),
                 ["orderoperationrecordlist"] = mine(state.Records),
                 ["orderdeviceshopcartlist"] = new JArray(),
-                // The platform gives pause times as milliseconds.
+                // The platform gives pause times as seconds since 1970, as the POS sends them when it replays.
                 ["orderpausesdetaillist"] = new JArray(mine(state.Pauses).Children<JObject>().Select(p =>
                 {
                     var row = new JObject(p);
                     foreach (var key in new[] { "starttime", "endtime" })
                     {
-                        if (!string.IsNullOrEmpty((string)p[key])) row[key] = CloudData.Millis((string)p[key]);
+                        if (((string)p[key] ?? "").Contains("-")) row[key] = (long.Parse(CloudData.Millis((string)p[key])) / 1000).ToString(CultureInfo.InvariantCulture);
                     }
                     return row;
                 })),
