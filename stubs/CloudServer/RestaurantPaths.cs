@@ -1,5 +1,5 @@
 // Stands in for the cloud platform's restaurant paths (EvderiaManager: the table, area and table-category
-// lists, bookings list, refund reasons, getPosAllTableData, getMainTableDetail; saveTableOrder, saveShopCart,
+// lists, bookings list, getPosAllTableData, getMainTableDetail; saveTableOrder, saveShopCart,
 // saveOperationRecords, cancelBilling; table lock and unlock, turn, join and cancel join, pauses by time and
 // all, saveSuspendMainPos, updatePosTableConfigByNo, updateMianOrderStatus; the stock checks and the stock
 // occupation, merge and split of table orders; updateOrderForComTab). The tables are the seed shop's
@@ -39,7 +39,6 @@ namespace CloudServer
             paths["zl.bs.pos.com.queryPosRestaurantTableAreaList.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "tableareas"));
             paths["zl.bs.wxmsv5.pos.queryselectcategory.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "tablecategories"));
             paths["zl.bs.pos.com.queryPosAdvanceTablePage.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "advancetables"));
-            paths["zl.bs.pos.dcms.return.reason.query.v5/1.0.0/action"] = r => Page(List(Branch(r, data), "refundreasons"));
             paths["zl.bs.pos.com.getMainTableDetail.v5/1.0.0/action"] = r => CloudData.Ok(Table(Branch(r, data), r.Value("tableno")));
             paths["zl.bs.posmsv5.table.getPosAllTableData/1.0.0/action"] = r => AllTableData(r, data);
             paths["zl.bs.pos.chashe.saveTableOrder.v5/1.0.0/action"] = r => SaveTableOrder(r, data);
