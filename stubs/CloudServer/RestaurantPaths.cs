@@ -2,8 +2,10 @@
 // lists, bookings list, getPosAllTableData, getMainTableDetail; saveTableOrder, saveShopCart,
 // saveOperationRecords, cancelBilling; table lock and unlock, turn, join and cancel join, pauses by time and
 // all, saveSuspendMainPos, updatePosTableConfigByNo, updateMianOrderStatus; the stock checks and the stock
-// occupation, merge and split of table orders; updateOrderForComTab). The tables are the seed shop's
-// "tables", changed in place; orders, locks, carts, records, pauses and stock occupation are kept in memory.
+// occupation, merge and split of table orders; updateOrderForComTab; reservations, the member level's table
+// price, the reversal of a completed order, the orders a mobile device sends to the main till). The tables and
+// reservations are the seed shop's "tables" and "advancetables", changed in place; orders, locks, carts, records,
+// pauses and stock occupation are kept in memory. standin/restaurant/sendorder plays the mobile device.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,6 +29,8 @@ namespace CloudServer
         /// <summary>Stock held by the open orders: ticketcode → skucode → amount.</summary>
         public readonly Dictionary<string, Dictionary<string, decimal>> Occupied = new Dictionary<string, Dictionary<string, decimal>>(StringComparer.Ordinal);
         public int Joins;
+        /// <summary>Orders taken on a mobile device (4G) for the main till, by mainposorderid.</summary>
+        public readonly Dictionary<string, JObject> SentOrders = new Dictionary<string, JObject>(StringComparer.Ordinal);
     }
 
     static class RestaurantPaths
@@ -61,6 +65,15 @@ namespace CloudServer
             paths["zl.bs.stms.storage.mergeorder/1.0.0/action"] = r => MergeStorage(r, data);
             paths["zl.bs.stms.storage.splitorder/1.0.0/action"] = r => SplitStorage(r, data);
             paths["zl.bs.pays.billing.updateOrderForComTab.v5/1.0.0/action"] = r => OrderForComTab(r, data);
+            paths["zl.bs.pos.com.savePosAdvanceTable.v5/1.0.0/action"] = r => Reserve(r, data);
+            paths["zl.bs.pos.com.updatePosAdvanceTableById.v5/1.0.0/action"] = r => UpdateReservation(r, data);
+            paths["zl.bs.pos.com.getPosAdvanceTableList.v5"] = r => CloudData.Ok(Reservations(Branch(r, data), r.Value("reservecode")).FirstOrDefault());
+            paths["zl.bs.mbms.memberlevel.getMemberLevelInfo.v5/1.0.0/action"] = r => MemberLevel(r, data);
+            paths["zl.bs.posmsv5.salebill.offset.v5/1.0.0/action"] = r => Offset(r, data, false);
+            paths["zl.bs.pos.salebill.offset.v5/1.0.0/action"] = r => Offset(r, data, true);
+            paths["zl.bs.posmsv5.order.getSendMainPosOrderDetail.v5/1.0.0/action"] = r => CloudData.Ok(SentOrder(r, data));
+            paths["zl.bs.posmsv5.order.updatePosSendStatus.v5/1.0.0/action"] = r => { SentOrder(r, data)["sendstatus"] = "1"; return CloudData.Ok(null); };
+            paths["standin/restaurant/sendorder"] = r => SendOrder(r, data);
         }
 
         /// <summary>The session's branch, from access_code and mt_shop_id (sent in the body or the form).</summary>
@@ -423,6 +436,7 @@ namespace CloudServer
         /// <summary>Sets the order's status; the table is freed when it is cleaned, else left to be cleaned (status 2).</summary>
         static JObject MainOrderStatus(CloudRequest req, CloudData data)
         {
+            // A reversed order's status comes without its tables.
             req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "tableno", "iscleantable", "orderstatus");
             var s = Branch(req, data);
             var state = State(s);
@@ -431,7 +445,7 @@ namespace CloudServer
             {
                 order["orderstatus"] = req["orderstatus"];
             }
-            foreach (var tableno in req.Value("tableno").Split(','))
+            foreach (var tableno in req["tableno"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var table = Table(s, tableno);
                 state.Locks.Remove(tableno);
@@ -609,6 +623,146 @@ namespace CloudServer
             }
             from["paydetails"] = new JArray();
             return CloudData.Ok(null);
+        }
+
+        static List<JObject> Reservations(Session s, string reservecode)
+        {
+            return List(s, "advancetables").Where(a => (string)a["reservecode"] == reservecode).ToList();
+        }
+
+        /// <summary>A reservation of each table for the time asked; a table reserved for that start refuses it.</summary>
+        static JObject Reserve(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "tableno", "advanceStarttime");
+            var s = Branch(req, data);
+            var tables = req.Value("tableno").Split(',').Select(t => Table(s, t)).ToList();
+            string start = req.Value("advanceStarttime");
+            if (List(s, "advancetables").Any(a => (string)a["status"] == "1" && (string)a["advanceStarttime"] == start && tables.Any(t => (string)t["tableno"] == (string)a["tableno"])))
+            {
+                return CloudData.Fail("advance.time.occupied", "预订失败！该时间已被占用");
+            }
+            string reservecode = "R" + CloudData.Now.ToString("yyyyMMddHHmmssfff", CultureInfo.InvariantCulture);
+            foreach (var table in tables)
+            {
+                var row = (JObject)req.Json.DeepClone();
+                foreach (var key in new[] { "access_code", "account_id", "appcode", "mt_shop_id", "ismainpos", "page", "pageSize" })
+                {
+                    row.Remove(key);
+                }
+                row["id"] = reservecode + table["tableno"];
+                row["reservecode"] = reservecode;
+                row["shopcode"] = s.Shop["shopcode"];
+                row["branchcode"] = s.Branch["branchcode"];
+                row["tableno"] = table["tableno"];
+                row["tablename"] = table["tablename"];
+                row["status"] = string.IsNullOrEmpty(req["status"]) ? "1" : req["status"];
+                row["createTime"] = row["updateTime"] = Now();
+                ((JArray)s.Shop["advancetables"]).Add(row);
+            }
+            return CloudData.Ok(new JObject { ["reservecode"] = reservecode });
+        }
+
+        /// <summary>Changes a reservation (status 1) or cancels it (status -1).</summary>
+        static JObject UpdateReservation(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "reservecode", "status");
+            var rows = Reservations(Branch(req, data), req.Value("reservecode"));
+            if (rows.Count == 0)
+            {
+                return CloudData.Fail("advance.not.exists", "未找到该预定信息");
+            }
+            foreach (var row in rows)
+            {
+                foreach (var key in new[] { "status", "advanceStarttime", "advanceEndtime", "guest", "guestTel", "guestNum", "guestSex", "remark", "minPay", "usercode", "expiredtime" })
+                {
+                    if (req[key] != null && (key == "status" || req["status"] == "1")) row[key] = req[key];
+                }
+                row["updateTime"] = Now();
+            }
+            return CloudData.Ok(null);
+        }
+
+        /// <summary>A member level's table price rule: tablestrategy 1 takes tablediscount per cent of the charge.</summary>
+        static JObject MemberLevel(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "levelcode");
+            var level = List(Branch(req, data), "memberlevels").FirstOrDefault(l => (string)l["levelcode"] == req.Value("levelcode"));
+            if (level == null)
+            {
+                return CloudData.Fail("memberlevel.not.exists", "会员等级不存在");
+            }
+            return CloudData.Ok(new JObject
+            {
+                ["levelcode"] = level["levelcode"],
+                ["levelname"] = level["levelname"],
+                ["tablestrategy"] = level["tablestrategy"] ?? "0",
+                ["tablediscount"] = level["tablediscount"] ?? ""
+            });
+        }
+
+        /// <summary>
+        /// Reverses a completed table order under a new ticket code (salebill.offset); the till's side (pos.salebill.offset)
+        /// follows only a reversal the platform made.
+        /// </summary>
+        static JObject Offset(CloudRequest req, CloudData data, bool till)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "ticketcode", "newticketcode", "offsetreason");
+            var state = State(Branch(req, data));
+            JObject order;
+            if (!state.Orders.TryGetValue(req.Value("ticketcode"), out order))
+            {
+                return CloudData.Fail("order.not.exists", "订单不存在");
+            }
+            if (till)
+            {
+                if ((string)order["offsetticketcode"] != req.Value("newticketcode"))
+                {
+                    return CloudData.Fail("order.not.offset", "订单未冲销");
+                }
+                order["tilloffset"] = "1";
+                return CloudData.Ok(null);
+            }
+            if ((string)order["orderstatus"] != "10")
+            {
+                return CloudData.Fail((string)order["orderstatus"] == "20" ? "order.offset.repeat" : "order.not.completed", (string)order["orderstatus"] == "20" ? "订单已冲销" : "订单未结账，不能冲销");
+            }
+            order["orderstatus"] = "20";
+            order["offsetticketcode"] = req["newticketcode"];
+            order["offsetreason"] = req["offsetreason"];
+            data.Upload("salebilloffset", new JObject { ["ticketcode"] = req["ticketcode"], ["newticketcode"] = req["newticketcode"], ["offsetreason"] = req["offsetreason"] });
+            return CloudData.Ok(null);
+        }
+
+        static JObject SentOrder(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "appcode", "mt_shop_id", "mainposorderid");
+            JObject order;
+            if (!State(Branch(req, data)).SentOrders.TryGetValue(req.Value("mainposorderid"), out order))
+            {
+                throw new CloudError("order.not.exists", "送餐单不存在");
+            }
+            return order;
+        }
+
+        /// <summary>
+        /// A mobile device (4G) hands an order to the main till: the bill (ticketcode, tableno, billsource, lines) as the
+        /// JSON body, kept Base64 as the till fetches it. Answers its mainposorderid.
+        /// </summary>
+        static JObject SendOrder(CloudRequest req, CloudData data)
+        {
+            req.Need("access_code", "ticketcode", "tableno");
+            var state = State(data.SessionOf(req, "access_code"));
+            string id = "M" + (state.SentOrders.Count + 1).ToString("D6", CultureInfo.InvariantCulture);
+            state.SentOrders[id] = new JObject
+            {
+                ["mainposorderid"] = id,
+                ["ticketcode"] = req["ticketcode"],
+                ["tableno"] = req["tableno"],
+                ["billsource"] = req["billsource"] ?? "4",
+                ["billInfo"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(req.Json.ToString(Formatting.None))),
+                ["sendstatus"] = "0"
+            };
+            return CloudData.Ok(new JObject { ["mainposorderid"] = id });
         }
     }
 }

@@ -189,9 +189,7 @@ namespace FendaTec.Services.Restaurant
                         };
                         CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ss
 						MainPosEcho mainPosEcho = new MainPosEcho();
-                        // The same message goes out over the websocket as MSGCODE-203, although
-                        // its own service code is MSGCODE-202.
-                        mainPosEcho.TransferServiceWs("MSGCODE-203", JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ee
+                        mainPosEcho.TransferServiceWs("MSGCODE-202", JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ee
                         var CheckLocalBill = new NativeMethod();
                         CheckLocalBill.CheckLocalBill();
 

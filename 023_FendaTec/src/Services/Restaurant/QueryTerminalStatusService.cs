@@ -202,7 +202,7 @@ namespace FendaTec.Services.Restaurant
                             var wsMessage = CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(date));
 
                             //向cashier端转发一下
-                            new MainPosEcho().TransferServiceWs("MSGCODE-203", JsonConvert.SerializeObject(date));
+                            new MainPosEcho().TransferServiceWs("MSGCODE-202", JsonConvert.SerializeObject(date));
                             //向友柜机
                             if (fullbill.deviceuniquecode != EnvironmentCache.Instance.DeviceUniqueCode)
                             {
