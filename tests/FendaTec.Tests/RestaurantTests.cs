@@ -35,6 +35,8 @@ namespace FendaTec.Tests
             RestaurantTests.AssertOk(login);
             RestaurantTests.AssertOk(RestaurantTests.Call("loginAfterProcess", new { access_code = (string)login["data"]["access_code"], account_id = "", pwd = "123456", userLoginType = "merchant", servercode = "000000", cashierrole = "1", isRemember = "1", userConfig = new { } }));
             RestaurantTests.LineComesBack();
+            // The charge sets, as the data load brings them.
+            new Services.BasicCommodityData.LoadingPosChargesService().Func();
         }
 
         public void Dispose()
@@ -86,12 +88,12 @@ namespace FendaTec.Tests
         /// <summary>
         /// The saveTableOrder request of the page: the bill as Base64 JSON, two dishes, from this till.
         /// </summary>
-        private static object Order(string ticketcode, string tableno, string isneworder = "1", string checksaletime = "", string device = null)
+        private static object Order(string ticketcode, string tableno, string isneworder = "1", string checksaletime = "", string device = null, string orderstatus = "1")
         {
             var bill = new
             {
                 ticketcode, tableno, tablename = tableno, shopcode = "100007", branchcode = "100007001", billsource = "1", devicecode = "01",
-                deviceuniquecode = device ?? EnvironmentCache.Instance.DeviceUniqueCode, isneworder, eatnum = "2", orderstatus = "1", checksaletime,
+                deviceuniquecode = device ?? EnvironmentCache.Instance.DeviceUniqueCode, isneworder, eatnum = "2", orderstatus, checksaletime,
                 orderStartTime = StringHelper.ToDateTimeStr(DateTime.Now), saletime = StringHelper.ToDateTimeStr(DateTime.Now), orderPrice = "78.00", paytotal = "78.00",
                 commoditys = new[]
                 {
@@ -203,6 +205,98 @@ namespace FendaTec.Tests
             var token = (string)Call("queryTableOrder", new { ticketcode = "RT-OFFLINE" })["data"]["checksaletime"];
             Assert.NotEqual((string)saved["data"], token);
             AssertOk(Call("saveTableOrder", Order("RT-OFFLINE", "A05", "0", token)));
+        }
+
+        private static JObject Charge(string chargesCode, string start, string end, string ticketcode = "RT-NONE", string levelcode = null, string roomdiscount = null)
+        {
+            var charge = Call("countPosCharges", new { chargesCode, orderStartTime = "2026-01-10 " + start, orderEndTime = "2026-01-10 " + end, eatnum = "2", ticketcode, levelcode, roomdiscount });
+            AssertOk(charge);
+            return (JObject)charge["data"];
+        }
+
+        [Fact]
+        public void TimeChargesFollowRoundsWindowPausesAndMemberPrice()
+        {
+            // CH01: under 30 minutes the first round (10.00); then the round of the hours reached (1 h: 30.00, 3 h: 25.00) per
+            // hour, and the minutes left by 30-minute parts, a part counted from 10 minutes on.
+            Assert.Equal("10.00", (string)Charge("CH01", "12:00:00", "12:20:00")["bjftotal"]);
+            Assert.Equal("75.00", (string)Charge("CH01", "12:00:00", "14:10:00")["bjftotal"]);
+            Assert.Equal("87.50", (string)Charge("CH01", "12:00:00", "15:20:00")["bjftotal"]);
+            // CH02: a begun hour counts whole, capped at 200.00.
+            Assert.Equal("180.00", (string)Charge("CH02", "12:00:00", "14:10:00")["bjftotal"]);
+            Assert.Equal("200.00", (string)Charge("CH02", "12:00:00", "17:10:00")["bjftotal"]);
+            // The member level's table price (80 %) or the room discount (9 = 90 %) on the rounds.
+            Assert.Equal("60.00", (string)Charge("CH01", "12:00:00", "14:10:00", levelcode: "RL2")["discounttotal"]);
+            Assert.Equal("67.50", (string)Charge("CH01", "12:00:00", "14:10:00", roomdiscount: "9")["discounttotal"]);
+            // Time in the second-round window (02:00–06:00) goes uncharged by the rounds, and so do the order's pauses.
+            Assert.Equal("45.00", (string)Charge("CH01", "04:00:00", "07:10:00")["bjftotal"]);
+            AssertOk(Call("tableBatchPausesTime", new { ticketcode = "RT-PAUSED", tableno = "A04", suspendList = new[] { new { starttime = "2026-01-10 04:30:00", endtime = "2026-01-10 04:50:00", orderterminal = "1" } } }));
+            Assert.Equal("30.00", (string)Charge("CH01", "04:00:00", "07:10:00", "RT-PAUSED")["bjftotal"]);
+
+            // Several lines at once: each line has its own member price.
+            var item = new { chargesCode = "CH01", orderStartTime = "2026-01-10 12:00:00", orderEndTime = "2026-01-10 14:10:00", ticketcode = "RT-NONE", levelcode = (string)null };
+            var list = Call("newCountPosChargesList", new { chargescountlist = new[] { new { item.chargesCode, item.orderStartTime, item.orderEndTime, item.ticketcode, levelcode = "RL2" }, item } });
+            AssertOk(list);
+            Assert.Equal(new[] { "60.00", "75.00" }, list["data"].Select(c => (string)c["discounttotal"]));
+        }
+
+        private void Customer(string apiordercode)
+        {
+            using (var web = new WebClient())
+                web.DownloadString($"http://{fixture.SignIn.Cloud.Line}/standin/terminal/confirm?apiordercode={apiordercode}");
+        }
+
+        private static object Pay(string ticketcode, string apiordercode, string paytypecode, string amount)
+        {
+            return new { ticketcode, apiordercode, paytypecode, paytypename = paytypecode == "60000" ? "现金" : "微信支付", codetype = paytypecode == "60000" ? "2" : "1", billsource = "1", payamount = amount, paytotal = amount, isprepay = "0", deviceid = EnvironmentCache.Instance.DeviceUniqueCode };
+        }
+
+        [Fact]
+        public void TerminalPayWaitsForTheCustomerAndCompletesTheBill()
+        {
+            AssertOk(Call("saveTableOrder", Order("RT-PAY", "A06", orderstatus: "0")));
+            var pay = Call("terminalpay", Pay("RT-PAY", "AP-PAY", "60301", "78.00"));
+            AssertOk(pay);
+            Assert.Equal("1", (string)pay["data"]["orderstatus"]);
+            Assert.Equal("0", (string)Call("queryTerminalStatus", Pay("RT-PAY", "AP-PAY", "60301", "78.00"))["data"]["ispay"]);
+            Assert.NotEqual("10", (string)Call("findOrderNo", new { ticketcode = "RT-PAY" })["data"]["orderstatus"]);
+
+            Customer("AP-PAY");
+            var paid = Call("queryTerminalStatus", Pay("RT-PAY", "AP-PAY", "60301", "78.00"));
+            AssertOk(paid);
+            Assert.Equal(new[] { "1", "5" }, new[] { (string)paid["data"]["ispay"], (string)paid["data"]["orderstatus"] });
+            Assert.StartsWith("TR", (string)paid["data"]["tradeno"]);
+            Assert.Equal("10", (string)Call("findOrderNo", new { ticketcode = "RT-PAY" })["data"]["orderstatus"]);
+            Assert.NotEqual("1", (string)Table("A06")["appointmentStatus"]);
+        }
+
+        [Fact]
+        public void CancelledTerminalPayIsClosedAtTheTerminal()
+        {
+            AssertOk(Call("saveTableOrder", Order("RT-CANCEL", "A07", orderstatus: "0")));
+            AssertOk(Call("terminalpay", Pay("RT-CANCEL", "AP-CANCEL", "60301", "78.00")));
+            AssertOk(Call("cancelTerminalPay", new { ticketcode = "RT-CANCEL", apiordercode = "AP-CANCEL", cancelapiordercode = "AP-CANCEL-C" }));
+            Assert.Equal("订单不存在", (string)Call("queryTerminalStatus", Pay("RT-CANCEL", "AP-CANCEL", "60301", "78.00"))["errorMsg"]);
+            // The customer can no longer pay it.
+            using (var web = new WebClient())
+                Assert.Contains("支付单不在等待支付", web.DownloadString($"http://{fixture.SignIn.Cloud.Line}/standin/terminal/confirm?apiordercode=AP-CANCEL"));
+        }
+
+        [Fact]
+        public void CashPaidBillIsCompletedLocallyAndReversedOnce()
+        {
+            AssertOk(Call("saveTableOrder", Order("RT-CASH", "A08", orderstatus: "0")));
+            Assert.Equal("5", (string)Call("terminalpay", Pay("RT-CASH", "AP-CASH", "60000", "78.00"))["data"]["orderstatus"]);
+            AssertOk(Call("queryTerminalStatus", Pay("RT-CASH", "AP-CASH", "60000", "78.00")));
+            var bill = Call("findOrderNo", new { ticketcode = "RT-CASH" })["data"];
+            Assert.Equal("10", (string)bill["orderstatus"]);
+
+            var reversal = new { ticketcode = "RT-CASH", newticketcode = "RT-CASH-R", orderno = (string)bill["orderno"], offsetreason = "顾客要求", branchcode = "100007001" };
+            AssertOk(Call("saleBillOffset", reversal));
+            Assert.Equal("20", (string)Call("findOrderNo", new { ticketcode = "RT-CASH" })["data"]["orderstatus"]);
+            var reversed = Call("queryTableOrder", new { ticketcode = "RT-CASH-R" })["data"];
+            Assert.Equal(new[] { "15", "1", "RT-CASH" }, new[] { (string)reversed["orderstatus"], (string)reversed["salebilloffsetflag"], (string)reversed["offsetticketcode"] });
+            Assert.Equal("订单已冲销", (string)Call("saleBillOffset", new { reversal.ticketcode, newticketcode = "RT-CASH-S", reversal.orderno, reversal.offsetreason, reversal.branchcode })["errorMsg"]);
         }
     }
 }

@@ -34,7 +34,6 @@ namespace FendaTec.Services.Restaurant
             try
             {
                 CountPosChargesListRequest req = JsonConvert.DeserializeObject<CountPosChargesListRequest>(obj.ToString());
-                CountPosChargesService countPosChargesService = new CountPosChargesService();
                 List<CountPosChargesResponse> posChargesResponselist = new List<CountPosChargesResponse>();
                 var tasks = new List<Task>();
                 // Items run one after another in request order, so the response list lines up
@@ -44,7 +43,8 @@ namespace FendaTec.Services.Restaurant
                     // Each item is turned back into JSON because CountPosChargesService.Fun takes
                     // the same string input as a single call. A null Data is added as a null
                     // entry, and any other non-matching type throws.
-                    var data = countPosChargesService.Fun(JsonConvert.SerializeObject(item)).Data;
+                    // One service per item: it keeps the member's table price of the item it counted.
+                    var data = new CountPosChargesService().Fun(JsonConvert.SerializeObject(item)).Data;
                     posChargesResponselist.Add((CountPosChargesResponse)data);
                 }
                 ret.Data = posChargesResponselist;

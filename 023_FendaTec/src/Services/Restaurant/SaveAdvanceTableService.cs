@@ -186,8 +186,10 @@ namespace FendaTec.Services.Restaurant
                     // was no sync, so a rejected booking never lands on the till.
                     advanceTableManager.SaveOrUpdate(advance_entities);
                 }
+                // Setting Data marks the result successful: a refusal of the back office is kept.
+                var saved = sr.IsSuccess;
                 sr.Data = new { reservecode = advance_entities[0].reservecode };
-                sr.IsSuccess = sr.IsSuccess;
+                sr.IsSuccess = saved;
                 return sr;
             }
             catch (Exception e)
