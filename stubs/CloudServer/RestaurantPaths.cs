@@ -649,7 +649,6 @@ namespace CloudServer
                 {
                     row.Remove(key);
                 }
-                row["id"] = reservecode + table["tableno"];
                 row["reservecode"] = reservecode;
                 row["shopcode"] = s.Shop["shopcode"];
                 row["branchcode"] = s.Branch["branchcode"];
@@ -753,13 +752,15 @@ namespace CloudServer
             req.Need("access_code", "ticketcode", "tableno");
             var state = State(data.SessionOf(req, "access_code"));
             string id = "M" + (state.SentOrders.Count + 1).ToString("D6", CultureInfo.InvariantCulture);
+            var bill = (JObject)req.Json.DeepClone();
+            bill.Remove("access_code");
             state.SentOrders[id] = new JObject
             {
                 ["mainposorderid"] = id,
                 ["ticketcode"] = req["ticketcode"],
                 ["tableno"] = req["tableno"],
                 ["billsource"] = req["billsource"] ?? "4",
-                ["billInfo"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(req.Json.ToString(Formatting.None))),
+                ["billInfo"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(bill.ToString(Formatting.None))),
                 ["sendstatus"] = "0"
             };
             return CloudData.Ok(new JObject { ["mainposorderid"] = id });

@@ -298,5 +298,62 @@ namespace FendaTec.Tests
             Assert.Equal(new[] { "15", "1", "RT-CASH" }, new[] { (string)reversed["orderstatus"], (string)reversed["salebilloffsetflag"], (string)reversed["offsetticketcode"] });
             Assert.Equal("订单已冲销", (string)Call("saleBillOffset", new { reversal.ticketcode, newticketcode = "RT-CASH-S", reversal.orderno, reversal.offsetreason, reversal.branchcode })["errorMsg"]);
         }
+
+        [Fact]
+        public void OrderSentByAMobileDeviceIsTakenByTheMainTill()
+        {
+            var line = fixture.SignIn.Cloud.Line;
+            var access = LoginUserManager.Instance.UserEntity.access_code;
+            var order = JObject.FromObject(new
+            {
+                access_code = access, ticketcode = "RT-4G", tableno = "A09", tablename = "A09", billsource = "4", deviceuniquecode = "PAD-4G", isneworder = "1", orderstatus = "0",
+                orderStartTime = StringHelper.ToDateTimeStr(DateTime.Now), paytotal = "2.00",
+                commoditys = new[] { new { ticketcode = "RT-4G", detailcode = "1", skucode = "RK0002", commodityname = "米饭", salenums = "1", paysaleprice = "2.00" } }
+            });
+            string id;
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                id = (string)JObject.Parse(web.UploadString($"http://{line}/standin/restaurant/sendorder", order.ToString()))["data"]["mainposorderid"];
+            }
+            // The platform's MSGCODE-200 push, as the main till's message handler receives it.
+            var extras = JsonConvert.SerializeObject(new { mainposorderid = id, ticketcode = "RT-4G", tableno = "A09" });
+            Services.Restaurant.SyncOnlineService.GetLine4GOrderInfo(JsonConvert.SerializeObject(new { messageservicecode = "MSGCODE-200", messageextras = extras }));
+
+            Assert.Equal("米饭", (string)Call("queryTableOrder", new { ticketcode = "RT-4G" })["data"]["commoditys"][0]["commodityname"]);
+            Assert.Equal("RT-4G", (string)Table("A09")["tableTicketcode"]);
+            Assert.Equal("A09", (string)Platform("RT-4G")["orderlist"][0]["tableno"]);
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                var sent = web.DownloadString($"http://{line}/zl.bs.posmsv5.order.getSendMainPosOrderDetail.v5/1.0.0/action?access_code={access}&mt_shop_id={access}&appcode=stableposv5_h5-1&mainposorderid={id}");
+                Assert.Equal("1", (string)JObject.Parse(sent)["data"]["sendstatus"]);
+            }
+        }
+
+        [Fact]
+        public void ReservationTakesItsTimeOnThePlatform()
+        {
+            var start = DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:00:00");
+            var reservation = new { shopcode = "100007", branchcode = "100007001", tableno = "B01", tablename = "牡丹厅", advanceStarttime = start, expiredtime = DateTime.Now.AddHours(3).ToString("yyyy-MM-dd HH:00:00"), guest = "王先生", guestTel = "13900000002", guestNum = "6" };
+            var saved = Call("saveAdvanceTable", reservation);
+            AssertOk(saved);
+            var code = (string)saved["data"]["reservecode"];
+            Assert.Contains(code, Call("queryAdvanceTableList", new { page = 1, pageSize = 20, status = "1" })["data"]["data"].Select(a => (string)a["reservecode"]));
+            Assert.Equal("预订失败！该时间已被占用", (string)Call("saveAdvanceTable", reservation)["errorMsg"]);
+
+            // Another till of the branch reserved B01 at a time this till does not know: the platform refuses it.
+            var access = LoginUserManager.Instance.UserEntity.access_code;
+            var other = DateTime.Now.AddHours(4).ToString("yyyy-MM-dd HH:00:00");
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                web.UploadString($"http://{fixture.SignIn.Cloud.Line}/zl.bs.pos.com.savePosAdvanceTable.v5/1.0.0/action", JsonConvert.SerializeObject(new { access_code = access, mt_shop_id = access, appcode = "stableposv5_h5-1", tableno = "B01", advanceStarttime = other, guest = "赵女士" }));
+            }
+            var refused = Call("saveAdvanceTable", new { reservation.shopcode, reservation.branchcode, reservation.tableno, reservation.tablename, advanceStarttime = other, reservation.guest, reservation.guestNum });
+            Assert.Equal(new[] { "0", "advance.time.occupied" }, new[] { (string)refused["success"], (string)refused["errorCode"] });
+
+            AssertOk(Call("saveAdvanceTable", new { reservecode = code, status = "-1", advanceStarttime = start }));
+            Assert.DoesNotContain(code, Call("queryAdvanceTableList", new { page = 1, pageSize = 20, status = "1" })["data"]["data"].Select(a => (string)a["reservecode"]));
+        }
     }
 }
