@@ -4,7 +4,9 @@
 // "pong" and takes the till's acknowledgements (the message id, or {messageid, messagepid, messagestatu}).
 // It pushes to every till of a shop (or of one branch) the messages its data changes cause: a change through
 // standin/admin/data of the goods (spus, skus) sends MSGCODE-102, of the stock (stocks: its records are the
-// message's messageextras) MSGCODE-154, of the sale activities MSGCODE-169. standin/push sends any message:
+// message's messageextras) MSGCODE-154, of the sale activities MSGCODE-169; a table a till changes (a table
+// order saved, a bill cancelled, a table turned, a table's status set) sends its branch MSGCODE-206 with
+// {"tableno"} as messageextras, after which a main till reads the table's detail. standin/push sends any message:
 // code (the msgtype: MSGCODE-…, changeduty, act, …), shopcode, branchcode (empty: every branch), title,
 // extras (messageextras, text) and content (messageecontent); it answers how many tills it reached.
 using System;
@@ -37,8 +39,15 @@ namespace CloudServer
             ["spus"] = "MSGCODE-102", ["skus"] = "MSGCODE-102", ["stocks"] = "MSGCODE-154", ["saleactivities"] = "MSGCODE-169"
         };
 
-        /// <summary>Called once every path is registered: the admin path's changes push.</summary>
-        public static void Start(string[] args, Dictionary<string, Func<CloudRequest, JObject>> paths)
+        /// <summary>The restaurant paths that change tables.</summary>
+        static readonly string[] TablePaths =
+        {
+            "zl.bs.pos.chashe.saveTableOrder.v5/1.0.0/action", "zl.bs.pos.chashe.service.cancelBilling.v5/1.0.0/action",
+            "zl.bs.pos.com.updatePosAdvanceTurnTable.v5/1.0.0/action", "zl.bs.pos.com.updatePosTableConfigByNo.v5/1.0.0/action"
+        };
+
+        /// <summary>Called once every path is registered: the admin path's and the table paths' changes push.</summary>
+        public static void Start(string[] args, Dictionary<string, Func<CloudRequest, JObject>> paths, CloudData data)
         {
             int i = Array.IndexOf(args, "--push-port");
             paths["standin/push"] = r => CloudData.Ok(new JObject
@@ -61,6 +70,26 @@ namespace CloudServer
                     return answer;
                 };
             }
+            foreach (var path in TablePaths)
+            {
+                Func<CloudRequest, JObject> change;
+                if (!paths.TryGetValue(path, out change))
+                    continue;
+                paths[path] = r =>
+                {
+                    var answer = change(r);
+                    if ((string)answer["success"] == "1")
+                    {
+                        var session = data.SessionOf(r, "access_code", "mt_shop_id");
+                        foreach (var tableno in Tables(r))
+                        {
+                            Push("MSGCODE-206", (string)session.Shop["shopcode"], (string)session.Branch["branchcode"], "桌台变更:" + tableno,
+                                new JObject { ["tableno"] = tableno }.ToString(Formatting.None), tableno);
+                        }
+                    }
+                    return answer;
+                };
+            }
             if (i < 0 || i + 1 >= args.Length)
             {
                 return;
@@ -75,6 +104,15 @@ namespace CloudServer
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>The tables a request names (a table order's own in its billInfo).</summary>
+        static IEnumerable<string> Tables(CloudRequest r)
+        {
+            string bill = r["billInfo"];
+            string ordered = string.IsNullOrEmpty(bill) ? null : (string)JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(bill)))["tableno"];
+            return new[] { r["tableno"], r["fromtableno"], r["totableno"], ordered }.Where(t => !string.IsNullOrEmpty(t))
+                .SelectMany(t => t.Split(',')).Distinct();
         }
 
         /// <summary>Sends a message to the shop's tills (of the branch, if one is given): how many got it.</summary>

@@ -50,6 +50,18 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
+        /// Everything written so far (answers and the pushes to the page).
+        /// </summary>
+        public static string Output
+        {
+            get
+            {
+                lock (output)
+                    return output.ToString();
+            }
+        }
+
+        /// <summary>
         /// A request of the page through the bound object DynamicNative, answered to the second screen.
         /// </summary>
         public static string Dynamic(string key, string taskid, string param = "null")
@@ -92,9 +104,17 @@ namespace FendaTec.Tests
         }
 
         /// <summary>
-        /// Waits for the script line that answers taskid.
+        /// Waits for the script line that answers taskid and holds with (a service that reports more than once).
         /// </summary>
-        public static string Answer(string taskid, int timeout = 10000)
+        public static string Answer(string taskid, int timeout, string with)
+        {
+            return Answer(taskid, timeout, l => l.Contains(with));
+        }
+
+        /// <summary>
+        /// Waits for the script line that answers taskid (the first that accept takes, for a service that reports progress).
+        /// </summary>
+        public static string Answer(string taskid, int timeout = 10000, Func<string, bool> accept = null)
         {
             var deadline = DateTime.Now.AddMilliseconds(timeout);
             while (DateTime.Now < deadline)
@@ -103,7 +123,7 @@ namespace FendaTec.Tests
                 lock (output)
                     text = output.ToString();
                 // Whole lines only: the writer gets a script a character at a time.
-                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\""));
+                var line = text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n').FirstOrDefault(l => l.Contains("\"taskid\":\"" + taskid + "\"") && (accept == null || accept(l)));
                 if (line != null)
                     return line.TrimEnd('\r');
                 Thread.Sleep(50);

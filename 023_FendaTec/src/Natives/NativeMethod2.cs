@@ -229,12 +229,12 @@ namespace FendaTec.Natives
             //重新加载商品
             WebSocketHost.Instance.LoadCommodityFunc += (msg,isWS) =>
             {
-                // Passes the host's isWS value through, while the inner dispatcher always
+                // Passes the host's isWebSocket value through, while the inner dispatcher always
                 // sends false.
                 Call<CommodityService>(new
                 {
                     isAll = 0,
-                    isLoadUserInfo = "0",
+                    isLoadUserInfo = "1",
                     msg,
                     isWS
                 });
