@@ -164,11 +164,12 @@ namespace FendaTec.Tests
         public void WeighingBarcodeIsParsedByTheStoredStyle()
         {
             SignInAndLoad();
-            // Department 27, a five-digit goods code, the amount in five digits with two decimals, a check digit.
-            const string style = "F227W500E520C100";
+            // Department 29 (27 is the print tests' weight style), a five-digit goods code, the amount in five
+            // digits with two decimals, a check digit.
+            const string style = "F229W500E520C100";
             if (!RootFac.Root.GetService<ILinkMaps>().HasBarcodeStyle(style))
                 LoginTests.AssertOk(LoginTests.Call("addOrEditBarcodeStyle", new { style, name = "称重码", oldstyle = "" }));
-            var scanned = LoginTests.Call("querycommoditybybarcode", new { barcode = "2710001012805" });
+            var scanned = LoginTests.Call("querycommoditybybarcode", new { barcode = "2910001012805" });
             LoginTests.AssertOk(scanned);
             Assert.Equal("S0004", (string)scanned["data"]["spuList"][0]["spucode"]);
             Assert.Equal("K0005", (string)scanned["data"]["skuPricelist"][0]["skucode"]);
