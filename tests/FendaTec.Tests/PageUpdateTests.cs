@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace FendaTec.Tests
@@ -53,11 +54,20 @@ namespace FendaTec.Tests
                 $"<package_name>main-1.1.0.zip</package_name><md5>{md5}</md5><cover_path>Html/main</cover_path><roll_backup>true</roll_backup></update>");
         }
 
+        /// <summary>
+        /// The page's call as the browser makes it, from a thread of its own: WebClient raises the download's
+        /// completion on the caller's synchronization context, and a test thread may carry one nothing pumps.
+        /// </summary>
+        static void Call(string taskid)
+        {
+            Task.Run(() => PageCalls.Main("UpdateWeb", taskid, "{\"type\":\"stablepos_h5\"}")).Wait();
+        }
+
         [Fact]
         public void UpdateWeb_ReplacesPageFiles()
         {
             Serve(null);
-            PageCalls.Main("UpdateWeb", "web1", "{\"type\":\"stablepos_h5\"}");
+            Call("web1");
             Assert.NotNull(PageCalls.Answer("web1", 20000, "\"progress\":400"));
             Assert.Equal("page 1.1.0", File.ReadAllText(Path.Combine(html, "index.html")));
             Assert.Contains("1.1.0", File.ReadAllText(Path.Combine(html, "web_file_config.xml")));
@@ -67,7 +77,7 @@ namespace FendaTec.Tests
         public void UpdateWeb_WrongMd5_LeavesPageFiles()
         {
             Serve(new string('0', 32));
-            PageCalls.Main("UpdateWeb", "web2", "{\"type\":\"stablepos_h5\"}");
+            Call("web2");
             Assert.Contains("\"success\":\"0\"", PageCalls.Answer("web2", 20000, "文件下载失败"));
             Assert.Equal("page 1.0.0", File.ReadAllText(Path.Combine(html, "index.html")));
         }
