@@ -33,15 +33,17 @@ namespace CloudServer
             {
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
                 else if (args[i] == "--data") dataFile = args[i + 1];
+                else if (args[i] == "--sessions") CloudData.SessionFile = args[i + 1];
                 else if (args[i] == "--clock-offset") CloudData.ClockOffset = TimeSpan.FromMinutes(int.Parse(args[i + 1]));
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--update-port N --update-root DIR]");
+                Console.Error.WriteLine("usage: mono CloudServer.exe --port N [--data seed.json] [--clock-offset MINUTES] [--sessions FILE] [--update-port N --update-root DIR] [--push-port N]");
                 return 2;
             }
 
             var data = new CloudData(CloudData.LoadSeed(dataFile));
+            data.LoadSessions();
             // The line check asks for "http://<line>" itself before the POS counts a line as up.
             Paths[""] = r => CloudData.Ok(null);
             var registerArgs = new[] { typeof(Dictionary<string, Func<CloudRequest, JObject>>), typeof(CloudData) };
@@ -51,6 +53,7 @@ namespace CloudServer
                 register?.Invoke(null, new object[] { Paths, data });
             }
             UpdatePaths.Start(args);
+            PushChannel.Start(args, Paths, data);
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -102,7 +105,8 @@ namespace CloudServer
             }
             Console.WriteLine("{0} {1} -> {2} {3} {4}", ctx.Request.HttpMethod, path, status, answer["success"], answer["errorCode"]);
 
-            byte[] body = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
+            // A file a path hands out (not an answer of the platform) comes as {"$body": content}.
+            byte[] body = Encoding.UTF8.GetBytes((answer["$body"] ?? answer).ToString(Formatting.None));
             var res = ctx.Response;
             res.StatusCode = status;
             res.ContentType = "application/json;charset=UTF-8";

@@ -22,8 +22,6 @@ namespace FendaTec.Tests
         {
             if (RootFac.Root.GetService<IAction>() == null)
                 RootFac.Root.Register<IAction, ServiceExecuter>(Lifetime.Root);
-            if (RootFac.Root.GetService<AutoMapper.MapperConfiguration>() == null)
-                RootFac.Root.Register(Services.Kds.KdsMapping.Configuration);
             CefCoreServices.Engine.MainBrowser = new ChromiumWebBrowser("about:blank") { Name = "main" };
             CefCoreServices.Engine.SecondScreenBrowser = new ChromiumWebBrowser("about:blank") { Name = "second" };
             Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
@@ -48,6 +46,18 @@ namespace FendaTec.Tests
                 lock (output)
                     output.Write(value);
                 next.Write(value);
+            }
+        }
+
+        /// <summary>
+        /// Everything written so far (answers and the pushes to the page).
+        /// </summary>
+        public static string Output
+        {
+            get
+            {
+                lock (output)
+                    return output.ToString();
             }
         }
 
@@ -91,6 +101,14 @@ namespace FendaTec.Tests
                 Thread.Sleep(50);
             }
             return null;
+        }
+
+        /// <summary>
+        /// Waits for the script line that answers taskid and holds with (a service that reports more than once).
+        /// </summary>
+        public static string Answer(string taskid, int timeout, string with)
+        {
+            return Answer(taskid, timeout, l => l.Contains(with));
         }
 
         /// <summary>
