@@ -22,6 +22,8 @@ namespace FendaTec.Tests
         {
             if (RootFac.Root.GetService<IAction>() == null)
                 RootFac.Root.Register<IAction, ServiceExecuter>(Lifetime.Root);
+            if (RootFac.Root.GetService<AutoMapper.MapperConfiguration>() == null)
+                RootFac.Root.Register(Services.Kds.KdsMapping.Configuration);
             CefCoreServices.Engine.MainBrowser = new ChromiumWebBrowser("about:blank") { Name = "main" };
             CefCoreServices.Engine.SecondScreenBrowser = new ChromiumWebBrowser("about:blank") { Name = "second" };
             Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
