@@ -28,7 +28,7 @@ namespace FendaTec.Dao
             // Saveable inserts or updates by primary key.
             return Db.Saveable<Employee>(e).ExecuteCommand();
         }
-        public int SaveOrUpdateEmployee(List<Models.Employee> lst)
+        public int SaveOrUpdateEmployee(List<Employee> lst)
         {
             return Db.Saveable<Employee>(lst).ExecuteCommand();
         }

@@ -1,7 +1,6 @@
 using FendaTec.Core;
 using FendaTec.Services;
 using Microsoft.Win32;
-using SQLite.CodeFirst;
 using FendaTec.Dao;
 using FendaTec.Entity;
 using FendaTec.Core.Container;

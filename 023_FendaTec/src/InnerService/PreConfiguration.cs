@@ -3,7 +3,6 @@ using FendaTec.Core;
 using FendaTec.Services;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SQLite.CodeFirst;
 using FendaTec.Actions;
 using FendaTec.Common;
 using FendaTec.Dao;

@@ -1,7 +1,5 @@
 using FendaTec.Bean;
-using FendaTec.Core.Abstract;
 using FendaTec.Core.InterFaces;
-using FendaTec.Core.LoadDataImplements;
 using FendaTec.Dao;
 using FendaTec.Models;
 
