@@ -11,5 +11,13 @@ namespace FendaTec.Core
         protected static ILog logger = LogManager.GetLogger(typeof(BasicModule));
 
         public IAction Actions { get; set; }
+
+        /// <summary>
+        /// The current line's address ("http://host:port"), read at each call; the callers append the path.
+        /// </summary>
+        public string GetEnvUrlHead()
+        {
+            return "http://" + Common.RuntimeContext.Instance.CurrentNetworkLine;
+        }
     }
 }
