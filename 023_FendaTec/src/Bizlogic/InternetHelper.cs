@@ -22,7 +22,7 @@ namespace FendaTec.Bizlogic
         /// </summary>
         public static bool IsConnectInternet()
         {
-            return NetworkInterface.GetIsNetworkAvailable();
+            return InternetGetConnectedState(0, 0);
         }
 
         /// <summary>
