@@ -121,7 +121,7 @@ namespace SilentUpdate
                     try
                     {
                         Process p = new Process();
-                        p.StartInfo.FileName = UpdateInfo.Instance.updateInfo.rootPath + @"\FendaTec.exe";
+                        p.StartInfo.FileName = System.IO.Path.Combine(UpdateInfo.Instance.updateInfo.rootPath, "FendaTec.exe");
                         p.StartInfo.WorkingDirectory = UpdateInfo.Instance.updateInfo.rootPath;
                         p.Start();
                         logger.Info("运行程序");

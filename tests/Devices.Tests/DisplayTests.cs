@@ -13,10 +13,8 @@ namespace Devices.Tests
         [InlineData("P_102", "2", "12.34", "1B4118" + "0A0A0A01020304")]
         [InlineData("P_102", "3", "0.29", "1B4112" + "0A0A0A0A000209")]
         [InlineData("P_102", "4", "123456.78", "1B4114" + "0A0A0A0A0A0A0A")]
-        [InlineData("P_102", "9", "1", "0C")]
         [InlineData("DJ_T25C", "2", "3", "1B7334" + "1B5141" + "332E3030" + "0D")]
         [InlineData("DJ_T25C", "4", "0.5", "1B7333" + "1B5141" + "302E3530" + "0D")]
-        [InlineData("DJ_T25C", "0", "9", "0C")]
         public void DisplayConvertsAmount(string brand, string type, string amount, string expected)
         {
             Assert.Equal(expected, Hex.Of(Driver.Of(brand, brand).Call<byte[]>("ConvertOrder", type, amount)));

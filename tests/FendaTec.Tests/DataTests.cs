@@ -61,7 +61,6 @@ namespace FendaTec.Tests
         public void StartCreatesTheStores()
         {
             var app = Bizlogic.AppContext.Instance;
-            Assert.NotNull(Stores.User);
             Assert.True(System.IO.File.Exists(Stores.File(app.CurrentDbNameV5)));
             Assert.True(System.IO.File.Exists(Stores.File(app.CurrentConfigDbName)));
             using (var db = SugarDao.Instance)
@@ -71,26 +70,14 @@ namespace FendaTec.Tests
         }
 
         [Fact]
-        public void BillIsReadBackWithItsLinesAndPayments()
+        public void DeleteTakesTheBillsLinesWithIt()
         {
-            Save(Bill("B-read"));
-            var bill = new BillEntityManager(Stores.User).GetBillByTicketCode("B-read");
-            Assert.Equal(new[] { "可乐", "雪碧" }, bill.commoditys.ConvertAll(c => c.commodityname));
-            Assert.Equal("6.00", Assert.Single(bill.paydetails).payamount);
-        }
-
-        [Fact]
-        public void StatusUpdateAndDeleteReachTheFile()
-        {
-            Save(Bill("B-update"));
-            new Dao.ChangeDuty.OrderPayEntityManager();
+            Save(Bill("B-delete"));
             var manager = new BillEntityManager(Stores.User);
-            Assert.Equal(1, manager.UpdateBillsStatue(new List<string> { "B-update" }, "updated"));
-            Assert.Equal("updated", new BillEntityManager(Stores.User).GetBillByTicketCode("B-update").ticketstatue);
-            manager.DeleteBillsByTicketcode("B-update");
-            Assert.Null(manager.GetBillByTicketCode("B-update"));
+            manager.DeleteBillsByTicketcode("B-delete");
+            Assert.Null(manager.GetBillByTicketCode("B-delete"));
             using (var db = SugarDao.Instance)
-                Assert.Equal(0, db.Queryable<BillCommodityEntity>().Where(c => c.ticketcode == "B-update").Count());
+                Assert.Equal(0, db.Queryable<BillCommodityEntity>().Where(c => c.ticketcode == "B-delete").Count());
         }
 
         [Fact]

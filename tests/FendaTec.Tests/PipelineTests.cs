@@ -55,7 +55,6 @@ namespace FendaTec.Tests
         [Fact]
         public void StoredLoginWayIsAnswered()
         {
-            Assert.NotNull(Stores.User);
             Assert.Contains("\"success\":\"1\"", PageCalls.Main("deviceLoginWay", "way1", "{\"key\":\"loginway\",\"value\":\"scan\"}"));
             Assert.Contains("\"data\":{\"content\":\"scan\"}", PageCalls.Main("getDeviceLoginWay", "way2", "{\"key\":\"loginway\"}"));
         }

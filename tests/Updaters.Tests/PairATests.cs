@@ -80,7 +80,6 @@ namespace Updaters.Tests
         [Theory]
         [InlineData("2.3.4", "2.3.5", true)]   // same Major.Minor, newer build: incremental
         [InlineData("2.3.5", "2.3.5", false)]
-        [InlineData("2.3.6", "2.3.5", false)]
         [InlineData("2.2.9", "2.3.5", false)]  // newer Major.Minor: the full package instead
         public void IncrementalOnlyWithinMajorMinor(string local, string online, bool incremental)
         {

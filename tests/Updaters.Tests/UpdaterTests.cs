@@ -96,7 +96,7 @@ namespace Updaters.Tests
 
         /// <summary>
         /// updateInfo.xml as RalviLin writes it for the incremental package, the updater released beside
-        /// it, and a POS (a script that notes the folder it starts in) to be restarted.
+        /// it, and a POS (a program that notes the folder it runs from) to be restarted.
         /// </summary>
         Process StartUpdater(string key)
         {
@@ -106,8 +106,12 @@ namespace Updaters.Tests
                 new XElement("packagename", "inc-2.3.5.zip"), new XElement("versiondesc", "fixes"), new XElement("hWnd", "0"))
                 .Save(Path.Combine(Upgrade, "updateInfo.xml"));
             File.WriteAllBytes(Path.Combine(Upgrade, "SilentUpdate.exe"), UpdateRig.Exe);
-            File.WriteAllText(Path.Combine(pos, "FendaTec.exe"), "#!/bin/sh\npwd > restarted\n");
-            Process.Start("chmod", "+x " + Path.Combine(pos, "FendaTec.exe")).WaitForExit();
+            // The POS: a program that notes, in its own folder, the folder it runs from (where it finds its assemblies).
+            var program = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(pos, "FendaTec.exe") },
+                "class Pos { static void Main() { var dir = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');"
+                + " System.IO.File.WriteAllText(System.IO.Path.Combine(dir, \"restarted\"), dir); } }");
+            Assert.Empty(program.Errors);
             return Process.Start(new ProcessStartInfo("mono", Path.Combine(Upgrade, "SilentUpdate.exe")) { UseShellExecute = false, WorkingDirectory = pos });
         }
     }

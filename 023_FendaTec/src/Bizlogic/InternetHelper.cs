@@ -26,6 +26,11 @@ namespace FendaTec.Bizlogic
         }
 
         /// <summary>
+        /// 本机是否有可用的网络连接(旧网络层 NetworkWrapper 的写法)
+        /// </summary>
+        public static bool IsConnected => InternetGetConnectedState(0, 0);
+
+        /// <summary>
         /// 地址能否访问(服务器有应答即可)
         /// </summary>
         public static bool PingTxt(string url)

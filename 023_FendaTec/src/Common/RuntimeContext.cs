@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FendaTec.Algorithm;
 using FendaTec.Cache;
 using FendaTec.Services.Network;
@@ -31,6 +32,16 @@ namespace FendaTec.Common
         /// 线路号→host:port
         /// </summary>
         public Dictionary<int, string> HostList { get; set; } = new Dictionary<int, string>();
+
+        /// <summary>
+        /// 线路号→线路(旧网络层 NetworkWrapper 用),由 HostList 得出
+        /// </summary>
+        public Dictionary<int, PingStruct> map => HostList.ToDictionary(t => t.Key, t => new PingStruct { Name = "线路" + t.Key, HostNameOrAddress = t.Value, Timeout = Timeout });
+
+        /// <summary>
+        /// 切换线路(旧线路检查 NetworkJudge 用):重查全部线路,当前线路改为第一条通的
+        /// </summary>
+        public void SwitchLine() => NetworkService.GetAllLineStatus();
 
         public bool LanStatus { get; set; }
 

@@ -1,6 +1,7 @@
 using SqlSugar;
 using System;
 using System.Collections.Generic;
+using FendaTec.Models;
 using FendaTec.ModelsOld;
 
 namespace FendaTec.Dao
@@ -119,16 +120,16 @@ namespace FendaTec.Dao
                 if (!db.DbMaintenance.IsAnyTable(typeof(SupplierEntity).Name, false))
                     db.CodeFirst.InitTables(typeof(SupplierEntity));
 
-                if (!db.DbMaintenance.IsAnyTable(typeof(UnitEntity).Name, false))
-                    db.CodeFirst.InitTables(typeof(UnitEntity));
+                if (!db.DbMaintenance.IsAnyTable(typeof(ModelsOld.UnitEntity).Name, false))
+                    db.CodeFirst.InitTables(typeof(ModelsOld.UnitEntity));
 
                 if (!db.DbMaintenance.IsAnyTable(typeof(UserEntity).Name, false))
                     db.CodeFirst.InitTables(typeof(UserEntity));
 
-                // Employee comes from FendaTec.Models, not ModelsOld, so both initialisers produce
+                // Employee comes from FendaTec.Dao, not ModelsOld, so both initialisers produce
                 // the same Employee table.
-                if (!db.DbMaintenance.IsAnyTable(typeof(Models.Employee).Name, false))
-                    db.CodeFirst.InitTables(typeof(Models.Employee));
+                if (!db.DbMaintenance.IsAnyTable(typeof(Employee).Name, false))
+                    db.CodeFirst.InitTables(typeof(Employee));
 
 
             }

@@ -54,11 +54,11 @@ namespace FendaTec.Device
                     iPrintTransform._Graphics = g;
                     driveDrawEntities.ForEach(i =>
                     {
-                        // Types other than String and Bitmap are skipped. Content is cast with as,
+                        // Types other than Text and Bitmap are skipped. Content is cast with as,
                         // so a mismatched type passes null on.
                         switch ((DriveModelTypeEnums)i.type)
                         {
-                            case DriveModelTypeEnums.String:
+                            case DriveModelTypeEnums.Text:
                                 // Text is laid out in the rectangle built from xpos, ypos, width
                                 // and height, then rotated by angle.
                                 iPrintTransform.DrawString(i.content as string, i.font, i.brush, new RectangleF(new PointF(i.xpos, i.ypos), new SizeF(i.width, i.height)), i.stringFormat, i.angle);

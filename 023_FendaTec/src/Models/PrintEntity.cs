@@ -16,6 +16,11 @@ namespace FendaTec.Models
         public int widthLevel { get; set; }
 
         /// <summary>
+        /// 高度倍数(ESC/POS 字号的高半字节)
+        /// </summary>
+        public int heightLevel { get; set; }
+
+        /// <summary>
         /// 0左1中2右
         /// </summary>
         public string layout { get; set; }

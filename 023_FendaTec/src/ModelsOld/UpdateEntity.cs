@@ -1,4 +1,5 @@
 using System;
+using FendaTec.Services.Common;
 
 namespace FendaTec.ModelsOld
 {

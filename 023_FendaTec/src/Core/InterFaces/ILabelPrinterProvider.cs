@@ -1,0 +1,9 @@
+namespace FendaTec.Core.InterFaces
+{
+    /// <summary>
+    /// 标签打印提供者(LabelPrinterProvider)的类型标记: 无成员经由它调用
+    /// </summary>
+    public interface ILabelPrinterProvider
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using FendaTec.Actions;
+
+namespace FendaTec.Services.Login
+{
+    public partial class AfterLoginService : ServiceSupplyLogic
+    {
+    }
+}
