@@ -60,6 +60,7 @@ namespace FendaTec.Tests
         [Fact]
         public void StartCreatesTheStores()
         {
+            _ = Stores.User; // sets up the stores of this run first
             var app = Bizlogic.AppContext.Instance;
             Assert.True(System.IO.File.Exists(Stores.File(app.CurrentDbNameV5)));
             Assert.True(System.IO.File.Exists(Stores.File(app.CurrentConfigDbName)));

@@ -55,6 +55,7 @@ namespace FendaTec.Tests
         [Fact]
         public void StoredLoginWayIsAnswered()
         {
+            _ = Stores.User; // the stores of this run hold the setting
             Assert.Contains("\"success\":\"1\"", PageCalls.Main("deviceLoginWay", "way1", "{\"key\":\"loginway\",\"value\":\"scan\"}"));
             Assert.Contains("\"data\":{\"content\":\"scan\"}", PageCalls.Main("getDeviceLoginWay", "way2", "{\"key\":\"loginway\"}"));
         }
