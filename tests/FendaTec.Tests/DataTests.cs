@@ -74,6 +74,9 @@ namespace FendaTec.Tests
         public void DeleteTakesTheBillsLinesWithIt()
         {
             Save(Bill("B-delete"));
+            // The delete reaches the shift's payments too; their table is made by their manager, which the POS's
+            // shift services create at its start.
+            new Dao.ChangeDuty.OrderPayEntityManager();
             var manager = new BillEntityManager(Stores.User);
             manager.DeleteBillsByTicketcode("B-delete");
             Assert.Null(manager.GetBillByTicketCode("B-delete"));
