@@ -128,16 +128,15 @@ namespace FendaTec.Device
        }
 
         /// <summary>
-        /// Connects, starts the reader and the heartbeat, then does a ping/pong handshake. It
-        /// returns true only on an exact "pong" reply, and false on any exception.
+        /// Connects, starts the heartbeat, does a ping/pong handshake, then starts the reader (started
+        /// before the handshake, it could take the "pong"). It returns true only on an exact "pong"
+        /// reply, and false on any exception.
         /// </summary>
         public bool OpenDevice()
         {
             try
             {
                 _sock.Connect(_ed); //连接KDS
-
-                BuildReciver();  //创建监听线程
 
                 // SendPing creates a timer only when none exists, so repeated opens do not stack
                 // heartbeats.
@@ -153,6 +152,7 @@ namespace FendaTec.Device
                     //接受pong
                     var buffer = new byte[1024];
                     var length = _sock.Receive(buffer);
+                    BuildReciver();  //创建监听线程
                     var revString = Encoding.Default.GetString(buffer, 0, length);
                     if (revString == "pong")
                     {
