@@ -22,9 +22,9 @@ namespace CloudPosUpdate.Bizlogic
             bool flag = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
-            // cbData is always 12, the length of "CloseFendaTec"; for the shorter strings in the
-            // other senders it still reads 12, so keep it in step with the text.
-            mydata.cbData = 12;
+            // cbData is the number of bytes copied to the till: the 13 ANSI characters of
+            // "CloseFendaTec" plus the terminating null up to which the receiver's LPStr reads.
+            mydata.cbData = 14;
             mydata.lpData = "CloseFendaTec";
             try
             {

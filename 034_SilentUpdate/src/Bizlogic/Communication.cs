@@ -20,7 +20,7 @@ namespace SilentUpdate.Bizlogic
             Boolean isSend = false;
             MsgHandler.COPYDATASTRUCT cds;
             cds.dwData = (IntPtr)Convert.ToInt16(0);
-            cds.cbData = 12;
+            cds.cbData = 14;
             cds.lpData = "CloseFendaTec";
             try
             {
