@@ -304,6 +304,7 @@ namespace CloudPosUpdate.Forms
             // that case restarts the update from the check step.
             if (isDownload)
             {
+                isDownload = false;
                 this.labelErrMsg.Text = "";
                 this.btContinue.Visible = false;
                 this.btExit.Visible = false;
