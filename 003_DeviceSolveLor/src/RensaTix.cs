@@ -134,8 +134,9 @@ namespace Device.RensaTixDll
                         // The frame is expected to hold 0x0A, then 13 (CR), then five ASCII weight
                         // characters. For example LF CR "012.5" gives "012.5".
                         var i0aIndex = data.FindIndex(i => i == 0x0A);
-                        // If no 0x0A is found, the index is -1 and this reads data[0]. If 0x0A is
-                        // the last byte, this throws and the exception goes to ErrorListener.
+                        // A missing 0x0A, or one in the last byte, leaves no CR to check: the
+                        // frame is dropped.
+                        if (i0aIndex < 0 || i0aIndex + 1 >= data.Count) return;
                         var bufferLast = data[i0aIndex + 1];
                         // Frames without CR right after LF are dropped silently.
                         if (bufferLast == 13)

@@ -98,7 +98,11 @@ namespace Device.RensaTixDll
                 return new { weight = "-1", DeviceName = "RensaTix" };
             }
             var i0aIndex = data.FindIndex(i => i == 0x0A);
-            // A missing 0x0A gives index -1, so this checks byte 0 instead.
+            // A missing 0x0A, or one in the last byte, leaves no CR to check.
+            if (i0aIndex < 0 || i0aIndex + 1 >= data.Count)
+            {
+                return null;
+            }
             var bufferLast = data[i0aIndex + 1];
             if (bufferLast == 13)
             {
