@@ -15,6 +15,7 @@ namespace Device.RensaTixDll
     public class RensaTix
     {
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
 
         /// <summary>
         /// Busy flags polled by CloseCom. They are plain fields, and the waits spin the UI message
@@ -79,8 +80,8 @@ namespace Device.RensaTixDll
         }
 
         /// <summary>
-        /// Each call adds another anonymous DataReceived handler that is never removed. Calling it
-        /// twice reports every frame twice.
+        /// The handler attached by an earlier call is removed first, so each frame is reported
+        /// once.
         /// </summary>
         public virtual void GetWeightLoop()
         {
@@ -103,7 +104,9 @@ namespace Device.RensaTixDll
             {
                 Opening = false;
             }
-            _SerialPort.DataReceived += delegate (object sender, SerialDataReceivedEventArgs args)
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = delegate (object sender, SerialDataReceivedEventArgs args)
             {
 
                 try
@@ -161,6 +164,7 @@ namespace Device.RensaTixDll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>

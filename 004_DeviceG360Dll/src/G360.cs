@@ -43,6 +43,7 @@ namespace Device.G360Dll
         /// 错误
         /// </summary>
         private Action<Exception> _ErrorListener;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
         /*
          *  仪表延时
          *  如果设备网通道连接成功，但采集不成功，那么仪表协议可能存在延时
@@ -123,9 +124,9 @@ namespace Device.G360Dll
             }
             catch (Exception ss) { ErrorListener?.Invoke(ss); }
             finally { this.Opening = false; }
-            // Each call adds another handler to the same port, so calling this twice makes every
-            // frame be parsed and reported twice.
-            this._SerialPort.DataReceived += (sender, args) =>
+            // The handler added by an earlier call is removed first, so the port has only one.
+            this._SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = (sender, args) =>
             {
                 try
                 {
@@ -182,6 +183,7 @@ namespace Device.G360Dll
                     this.Listening = false;
                 }
             };
+            this._SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>

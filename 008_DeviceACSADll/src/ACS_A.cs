@@ -17,6 +17,7 @@ namespace Device.ACS_ADll
         public bool Initing = false;
         public bool Opening = false;
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
         private Action<object> _Listener;
         private Action<Exception> _ErrorListener;
         private int _ReceivedBytes = 22;
@@ -68,8 +69,8 @@ namespace Device.ACS_ADll
         }
 
         /// <summary>
-        /// Opens the port if needed and subscribes a reading handler. Each call adds another
-        /// handler, so calling it twice delivers every reading twice.
+        /// Opens the port if needed and subscribes a reading handler. The handler of an earlier
+        /// call is removed first, so each reading is delivered once.
         /// </summary>
         public virtual void GetWeightLoop()
         {
@@ -96,7 +97,9 @@ namespace Device.ACS_ADll
             }
             // Runs on a thread-pool thread, so Listener and ErrorListener are invoked off the UI
             // thread.
-            _SerialPort.DataReceived += delegate (object sender, SerialDataReceivedEventArgs args)
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = delegate (object sender, SerialDataReceivedEventArgs args)
             {
                 try
                 {
@@ -131,6 +134,7 @@ namespace Device.ACS_ADll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>

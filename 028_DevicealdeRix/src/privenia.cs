@@ -16,6 +16,7 @@ namespace Device.priveniaDll
         private int _ReceivedBytes = 64;
         private int _PortTimeout = 5000;
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
         private Action<Object> _Listener;
         private Action<Exception> _ErrorListener;
         /// <summary>
@@ -96,9 +97,10 @@ namespace Device.priveniaDll
             {
                 Opening = false;
             }
-            // The handler is attached on every call and never removed, so each call adds another
-            // subscriber to the same port; frames are read once per subscriber.
-            _SerialPort.DataReceived += (sender, args) =>
+            // The handler attached by an earlier call is removed first, so frames are read once.
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = (sender, args) =>
             {
                 try
                 {
@@ -164,6 +166,7 @@ namespace Device.priveniaDll
                     Listening = false;  //设置 正在侦听数据 为false
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>

@@ -71,9 +71,11 @@ namespace Device.QuanotraDll
             {
                 Opening = false;
             }
-            // Every call adds another handler without removing earlier ones, so repeated calls
-            // give repeated callbacks per frame.
-            _SerialPort.DataReceived += delegate (System.Object sender, SerialDataReceivedEventArgs args)
+            // The handler attached by an earlier call is removed first, so each frame gives one
+            // callback.
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = delegate (System.Object sender, SerialDataReceivedEventArgs args)
             {
                 try
                 {
@@ -125,6 +127,7 @@ namespace Device.QuanotraDll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
         /// <summary>
         ///打开设备

@@ -14,6 +14,7 @@ namespace Device.QuanotraDll
         /// in GetWeightLoop stays with the instance it was attached to.
         /// </summary>
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
         private Action<object> _Listener;
         private Action<Exception> _ErrorListener;
         /// <summary>
