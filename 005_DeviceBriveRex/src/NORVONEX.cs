@@ -58,6 +58,7 @@ namespace Device.NORVONEXDll
             set { _Listener = value; }
         }
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
 
 
         //设备接收/发送超时
@@ -147,9 +148,11 @@ namespace Device.NORVONEXDll
                 Opening = false;
             }
 
-            // A new handler is attached on every call, so calling this more than once makes each
-            // frame raise Listener once per call.
-            _SerialPort.DataReceived += new SerialDataReceivedEventHandler(delegate(object sender, SerialDataReceivedEventArgs args)
+            // Any handler attached by an earlier call is removed first, so each frame raises
+            // Listener once.
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = new SerialDataReceivedEventHandler(delegate(object sender, SerialDataReceivedEventArgs args)
             {
                 try
                 {
@@ -224,6 +227,7 @@ namespace Device.NORVONEXDll
                 }
 
             });
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>
