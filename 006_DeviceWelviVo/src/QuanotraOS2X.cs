@@ -46,6 +46,8 @@ namespace Device.QuanotraOS2XDll
         /// </summary>
         public SerialPort _SerialPort;
 
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
+
         /// <summary>
         /// 回调
         /// </summary>
@@ -150,9 +152,8 @@ namespace Device.QuanotraOS2XDll
                 }
             }
 
-            // Clearing Receiveing lets GetWeightLoop run again, but the handler it attached before
-            // is not removed, so each reopen adds one more handler and frames are decoded once per
-            // attached handler.
+            // Clearing Receiveing lets GetWeightLoop run again; it removes the handler it attached
+            // before and attaches a single new one.
             Receiveing = false;
             Closing = false;
         }
@@ -184,9 +185,11 @@ namespace Device.QuanotraOS2XDll
             }
             catch (Exception e)
             {
-                // An open or write failure is reported but does not stop the method; the handler
-                // is still attached and Receiveing is still set.
+                // An open or write failure is reported; when the port could not be opened the
+                // method stops without attaching the handler or setting Receiveing.
                 ErrorListener?.Invoke(e);
+                if (!_SerialPort.IsOpen)
+                    return;
             }
             finally
             {
@@ -194,7 +197,9 @@ namespace Device.QuanotraOS2XDll
             }
 
             Receiveing = true;
-            _SerialPort.DataReceived += (sender, args) =>
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = (sender, args) =>
             {
                 try
                 {
@@ -300,6 +305,7 @@ namespace Device.QuanotraOS2XDll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>
@@ -327,6 +333,10 @@ namespace Device.QuanotraOS2XDll
                         {
                             _SerialPort.Close();
                         }
+                        if (_DataReceivedHandler != null)
+                            _SerialPort.DataReceived -= _DataReceivedHandler;
+                        _SerialPort.Dispose();
+                        Receiveing = false;
                     }
                     // Parity and StopBits must be enum names such as "None" or "One"; Enum.Parse
                     // throws on anything else, and that is reported with a false result.
