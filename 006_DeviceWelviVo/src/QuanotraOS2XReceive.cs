@@ -126,6 +126,7 @@ namespace Device.QuanotraOS2XDll
         /// </summary>
         private int readTimeOut = 2000;//读超时
         private int writeTimeOut = 2000;//写超时
+        private readonly List<byte> pendingBytes = new List<byte>();
 
         public object DataReceived(object sender, SerialDataReceivedEventArgs es)
         {
@@ -143,9 +144,37 @@ namespace Device.QuanotraOS2XDll
             byte[] readBuffer = new byte[receiveBufferSize];
             //通过缓冲区读数据
             int count = port.Read(readBuffer, 0, receiveBufferSize);
-            // The count returned by Read is not used, so a short read leaves zero bytes in the
-            // tail and those are passed to ResolveData.
-            return ResolveData(readBuffer.ToList());
+            // Only the bytes actually read are appended; an unfinished frame is kept for the next event.
+            pendingBytes.AddRange(readBuffer.Take(count));
+            // Every whole frame held is decoded and dropped, and the last reading is returned, so
+            // unread frames do not pile up and the reading stays current.
+            object result = null;
+            int before;
+            do
+            {
+                before = pendingBytes.Count;
+                object one;
+                try
+                {
+                    one = ResolveData(pendingBytes);
+                }
+                finally
+                {
+                    TrimPending();
+                }
+                if (one != null)
+                    result = one;
+            }
+            while (pendingBytes.Count > 0 && pendingBytes.Count < before);
+            return result;
+        }
+
+        private void TrimPending()
+        {
+            if (pendingBytes.Count == 0 || pendingBytes[0] != 0xAB) { pendingBytes.Clear(); return; }
+            if (pendingBytes.Count < 13) return;
+            int len = (pendingBytes[10] << 8) | pendingBytes[11];
+            if (pendingBytes.Count >= 15 + len) pendingBytes.RemoveRange(0, 15 + len);
         }
 
         /// <summary>
