@@ -142,14 +142,15 @@ namespace Device.QuanotraOS2XDll
             // Stops an earlier loop first so only one polling task owns the port.
             CloseCom();//防止开始多次
             cts = new CancellationTokenSource();
-            task = new Task(() => WeightThread(), cts.Token);
+            var token = cts.Token;
+            task = new Task(() => WeightThread(token), token);
             task.Start();
         }
         /// <summary>
         /// Runs until cancelled; the cancellation exception ends the task without reaching
         /// Listener.
         /// </summary>
-        private void WeightThread()
+        private void WeightThread(CancellationToken token)
         {
             if (_SerialPort == null)
                 throw new Exception("设备未初始化,请检查是否调用SetDevice方法");
@@ -157,7 +158,7 @@ namespace Device.QuanotraOS2XDll
                 _SerialPort.Open();
             while (true)
             {
-                cts.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 // Listener receives null when no valid frame was read, so it must handle null.
                 Listener?.Invoke(GetWeight());
                 Thread.Sleep(_Interval);

@@ -78,10 +78,12 @@ namespace Device.DigiDll
         /// </summary>
         public virtual void GetWeightLoop()
         {
-            // Each call creates a new token source and starts another polling task, and only the
-            // latest one can be cancelled.
+            // An earlier loop is cancelled first, and each task keeps its own token, so only one
+            // polling task runs.
+            CloseCom();
             cts = new CancellationTokenSource();
-            var task = new Task(() => WeightThread(), cts.Token);
+            var token = cts.Token;
+            var task = new Task(() => WeightThread(token), token);
             task.Start();
         }
 
@@ -90,12 +92,12 @@ namespace Device.DigiDll
         /// thrown here, which ends the loop and leaves the task in the canceled state. Each cycle
         /// blocks for the driver read plus _Interval milliseconds.
         /// </summary>
-        private void WeightThread()
+        private void WeightThread(CancellationToken token)
         {
             while (true)
             {
                 
-                cts.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 // The listener gets null whenever the read fails or the text does not parse, so
                 // callbacks must accept null.
                 if (_Listener != null) _Listener(GetWeight());
