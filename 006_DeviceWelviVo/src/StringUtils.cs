@@ -115,7 +115,7 @@ namespace Device.QuanotraOS2XDll
             for (int i = 0; i < c1.Length; i++)
             {
                 H = Convert.ToByte(H ^ c1[i]);
-                for (int j = 0; j < 7; j++)
+                for (int j = 0; j < 8; j++)
                 {
                     byte T = L;  //反复之用
                     byte T1 = H;
