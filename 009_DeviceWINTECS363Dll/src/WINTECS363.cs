@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
@@ -32,6 +33,7 @@ namespace Device.WINTECS363Dll
             set { _ReceivedBytes = value; }
         }
         public SerialPort _SerialPort;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
         private Action<object> _Listener;
         private Action<Exception> _ErrorListener;
 
@@ -109,9 +111,10 @@ namespace Device.WINTECS363Dll
                 }
             }
             Opening = false;
-            // Each call adds another handler, so calling this twice on the same port reports every
-            // line twice.
-            _SerialPort.DataReceived += new SerialDataReceivedEventHandler((sender, args) =>
+            // The handler attached by an earlier call is removed first, so each line is reported once.
+            if (_DataReceivedHandler != null)
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = new SerialDataReceivedEventHandler((sender, args) =>
             {
                 string content = null;
                 try
@@ -127,7 +130,7 @@ namespace Device.WINTECS363Dll
                     // Takes the six characters starting at index 5 of the line as a decimal
                     // reading and scales by 1000 to whole grams, e.g. "   +  1.2345" gives 1.2345
                     // and "1235"; a shorter line throws and goes to ErrorListener.
-                    content = (Convert.ToInt32(Convert.ToDouble(weightFormat.Substring(5, 6)) * 1000)).ToString() ?? "";
+                    content = (Convert.ToInt32(Convert.ToDouble(weightFormat.Substring(5, 6), CultureInfo.InvariantCulture) * 1000)).ToString() ?? "";
                     // Runs on the serial port's event thread, so the delay holds back the next
                     // reading as well.
                     if (Delaytime > 0) Thread.Sleep(Delaytime);
@@ -164,6 +167,7 @@ namespace Device.WINTECS363Dll
                     Listening = false;
                 }
             });
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace Device.WINTECS363Dll
             // Same conversion as WINTECS363: the six characters from index 5 parsed as a decimal
             // and multiplied by 1000 to whole grams; a line under 11 characters throws to the
             // caller.
-            var content = (Convert.ToInt32(Convert.ToDouble(result.Substring(5, 6)) * 1000)).ToString() ?? "";
+            var content = (Convert.ToInt32(Convert.ToDouble(result.Substring(5, 6), System.Globalization.CultureInfo.InvariantCulture) * 1000)).ToString() ?? "";
             // Port holds a fixed device name, not the serial port name, so callers can tell which
             // scale sent it.
             var weight_object = new { Content = content, Port = "WINTECS363" };
