@@ -50,6 +50,10 @@ namespace Device.BARSITDll
         /// </summary>
         public static SerialPort _SerialPort;
         /// <summary>
+        /// 当前挂在串口上的数据接收处理器
+        /// </summary>
+        private static SerialDataReceivedEventHandler _DataReceivedHandler;
+        /// <summary>
         /// 延时读取
         /// </summary>
         public int Delaytime { get => _Delaytime; set => _Delaytime = value; }
@@ -152,9 +156,10 @@ namespace Device.BARSITDll
             {
                 Opening = false;
             }
-            // Each call adds another handler to the same static port, so calling this twice makes
-            // every frame get parsed and reported twice.
-            _SerialPort.DataReceived += (sender, args) =>
+            // A handler attached by an earlier call is removed first, so the port keeps only one
+            // handler and every frame is parsed and reported once.
+            if (_DataReceivedHandler != null) _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = (sender, args) =>
             {
                 try
                 {
@@ -241,6 +246,7 @@ namespace Device.BARSITDll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         /// <summary>
