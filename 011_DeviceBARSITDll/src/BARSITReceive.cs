@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.IO.Ports;
 
@@ -11,6 +12,11 @@ namespace Device.BARSITDll
         /// Holds the same byte value that BARSIT writes after opening the port.
         /// </summary>
         private byte[] initOrder = new byte[] { 0X16 };
+
+        /// <summary>
+        /// Bytes received so far that do not yet form a whole frame.
+        /// </summary>
+        private readonly List<byte> pending = new List<byte>();
 
         public int GetReadTimeOut()
         {
@@ -99,13 +105,32 @@ namespace Device.BARSITDll
             // The event sender must be the SerialPort that raised DataReceived.
             SerialPort sp = (SerialPort)sender;
             byte[] buffer = new byte[receiveBufferSize];
-            // If fewer than receiveBufferSize bytes arrive, the rest of the buffer stays zero.
-            sp.Read(buffer, 0, receiveBufferSize);
-            string revMsg = Encoding.ASCII.GetString(buffer);
+            // Only the bytes actually read are kept; a frame that is not complete yet waits for
+            // the rest.
+            int count = sp.Read(buffer, 0, receiveBufferSize);
+            for (int i = 0; i < count; i++) pending.Add(buffer[i]);
+            // Every whole 26-byte frame (0x01 0x02 ... 0x04) is decoded and dropped, and the last
+            // reading is returned. A 0x01 that does not start such a frame (a stable reading's
+            // status byte is 0x01 too) is skipped by itself, so the next real header is found.
+            object last = null;
+            while (true)
+            {
+                int start = pending.IndexOf(0x01);
+                if (start < 0) { pending.Clear(); break; }
+                pending.RemoveRange(0, start);
+                if (pending.Count < 26) break;
+                if (pending[1] != 0x02 || pending[25] != 0x04) { pending.RemoveAt(0); continue; }
+                byte[] frame = pending.GetRange(0, 26).ToArray();
+                pending.RemoveRange(0, 26);
+                last = ResolveFrame(frame) ?? last;
+            }
+            return last;
+        }
 
-            int header = revMsg.IndexOf(Convert.ToChar(0x01));
-            // If there is no 0x01 header, header is -1. Any index past the buffer throws to the
-            // caller, because this method catches nothing.
+        private object ResolveFrame(byte[] buffer)
+        {
+            string revMsg = Encoding.ASCII.GetString(buffer);
+            int header = 0;
             if (revMsg[header + 1] == Convert.ToChar(0x02) && revMsg[header + 25] == Convert.ToChar(0x04))
             {
                 //10  00 00 80 CE 39  -S    0.00 kg 
