@@ -93,18 +93,24 @@ namespace Device.BARSITDll
             // port.
             CloseCom();
             cts = new CancellationTokenSource();
-            task = new Task(() => WeightThread(), cts.Token);
+            CancellationToken token = cts.Token;
+            task = new Task(() => WeightThread(token), token);
             task.Start();
         }
 
         private void WeightThread()
+        {
+            WeightThread(cts.Token);
+        }
+
+        private void WeightThread(CancellationToken token)
         {
             // This throw happens inside the task, so the caller of GetWeightLoop does not see it.
             if (_SerialPort == null) throw new Exception("设备未初始化,请检查是否调用SetDevice方法");
             if (!_SerialPort.IsOpen) _SerialPort.Open();
             while (true)
             {
-                cts.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 //发送读取重量值指令
                 Listener?.Invoke(GetWeight());
                 // Sleeps at least 50 ms between polls, because SetDevice enforces that minimum.
