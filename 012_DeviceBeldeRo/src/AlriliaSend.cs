@@ -89,11 +89,11 @@ namespace Device.AlriliaDll
             // one polling task is active at a time.
             CloseCom();
             cts = new CancellationTokenSource();
-
-            Task task = new Task(() => WeightThread(), cts.Token);
+            var token = cts.Token;
+            Task task = new Task(() => WeightThread(token), token);
             task.Start();
         }
-        private void WeightThread()
+        private void WeightThread(CancellationToken token)
         {
             if (_SerialPort == null) throw new Exception("设备未初始化,请检查是否调用SetDevice方法");
             if (!_SerialPort.IsOpen) _SerialPort.Open();
@@ -101,7 +101,7 @@ namespace Device.AlriliaDll
             {
                 // Cancelling only stops the loop at this check or inside Read; a Listener call
                 // already running is allowed to finish.
-                cts.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 // A failed or unreadable reply still reaches the listener, as null.
                 Listener?.Invoke(GetWeight());
                 Thread.Sleep(_Interval);
@@ -156,6 +156,7 @@ namespace Device.AlriliaDll
                     if (_SerialPort != null)
                     {
                         if (!_SerialPort.IsOpen) _SerialPort.Open();
+                        _SerialPort.DiscardInBuffer();
                         _SerialPort.Write(_WeightOrder, 0, _WeightOrder.Length);
 
                         var weight = new List<byte>();
@@ -163,7 +164,7 @@ namespace Device.AlriliaDll
                         // up to the 1000 ms ReadTimeout, and a timeout ends this read with null.
                         while (weight.Count < 11)
                         {
-                            cts.Token.ThrowIfCancellationRequested();
+                            cts?.Token.ThrowIfCancellationRequested();
                             weight.Add((byte)_SerialPort.ReadByte());
                         }
 
