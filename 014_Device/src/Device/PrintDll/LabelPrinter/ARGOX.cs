@@ -108,7 +108,7 @@ namespace Device.PrintDll.LabelPrinter
                 DeviceName = new byte[lenName];
                 DevicePath = new byte[lenPath];
 
-                B_EnumUSB(RecBuf);
+                B_EnumUSB(new byte[nbufferLen]);
                 // The driver overwrites lenName and lenPath with the real lengths, so the path
                 // below is decoded from only the bytes it filled.
                 B_GetUSBDeviceInfo(1, DeviceName, out lenName, DevicePath, out lenPath);
@@ -160,6 +160,8 @@ namespace Device.PrintDll.LabelPrinter
             B_WriteData(0, ascii.GetBytes(sznop2), sznop2.Length);	//Note:Default is sznop.When you need to enter sznop or other char, please enter --> sznop + "\n";
             B_WriteData(1, ascii.GetBytes(sznop1), sznop1.Length);
 
+            try
+            {
             LabelModel labelModel = obj.ToObject<LabelModel>();
             List<LabelTemplate> listContent = labelModel.content;
 
@@ -192,7 +194,11 @@ namespace Device.PrintDll.LabelPrinter
                 B_Print_Out(Convert.ToInt32(content.printTicketNums));	//print out label
             }
 
-            B_ClosePrn();
+            }
+            finally
+            {
+                B_ClosePrn();
+            }
             return true;
         }
     }
