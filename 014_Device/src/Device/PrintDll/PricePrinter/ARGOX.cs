@@ -98,7 +98,7 @@ namespace Device.PrintDll.PricePrinter
                 bytesName = new byte[intLenght];
                 bytesPath = new byte[intPathLen];
 
-                B_EnumUSB(readheadbuf);
+                B_EnumUSB(new byte[usbBufferLen]);
                 // Only device 1 is queried, so with several printers attached the first one found
                 // is used. The out parameters replace the 128-byte capacities with the actual
                 // lengths.
@@ -138,6 +138,8 @@ namespace Device.PrintDll.PricePrinter
                 return false;
             }
 
+            try
+            {
             B_Set_DebugDialog(1);
             B_Set_Originpoint(0, 0);
             B_Select_Option(2);
@@ -199,7 +201,11 @@ namespace Device.PrintDll.PricePrinter
                 // by printTicketNums.
                 B_Print_Out(Convert.ToInt32(item.printTicketNums));
             }
-            B_ClosePrn();
+            }
+            finally
+            {
+                B_ClosePrn();
+            }
             return true;
         }
 
