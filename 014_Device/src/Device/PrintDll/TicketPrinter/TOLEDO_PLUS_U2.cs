@@ -66,6 +66,12 @@ namespace Device.PrintDll.TicketPrinter
             {
                 Directory.CreateDirectory(imgPath);
             }
+            // The BMP files of earlier tickets are removed before this ticket writes its own, so
+            // the folder does not grow; a file still in use is left for a later ticket.
+            foreach (var file in Directory.GetFiles(imgPath, "*.bmp"))
+            {
+                DeleteTempFile(file);
+            }
 
             return null;
         }
@@ -182,7 +188,7 @@ namespace Device.PrintDll.TicketPrinter
                     }
                 }
                 // A fresh GUID file name each call, so saved files never collide. Nothing here
-                // deletes them, so the directory grows with every image printed.
+                // deletes them; ConvertModel removes them before the next ticket.
                 var imgPathS = imgPath + "\\" + Guid.NewGuid().ToString() + ".bmp";
                 Bitmap bmp = new Bitmap(ms);
                 if (isZoom == "1")
@@ -310,6 +316,21 @@ namespace Device.PrintDll.TicketPrinter
             return bitmap;
         }
         private string imgPath = "";
+        private void DeleteTempFile(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return;
+            try
+            {
+                File.Delete(path);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+        }
         private string PrintCenter(string input, int length, char paddingChar = ' ')
         {
             // Half of the display width, rounded up, is added to the target, so the text ends at
