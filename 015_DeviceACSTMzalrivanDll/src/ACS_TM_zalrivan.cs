@@ -130,12 +130,14 @@ namespace Device.ACS_TM_zalrivanDll
 
                         udpClient.Send(bytes, bytes.Length);
                         // The current value is zero-based, so the last report carries total minus
-                        // one. intervaltime is never read here, so packets are sent back to back.
+                        // one. Each packet is followed by a pause of intervaltime milliseconds.
                         ProcessListener?.Invoke(new
                         {
                             current = i,
                             total = ListCount,
                         });
+                        if (intervaltime > 0)
+                            Thread.Sleep(intervaltime);
                     }
                 }
             }
