@@ -82,6 +82,7 @@ namespace RalviLin
         {
 
             try {
+                UpdateInfo.Instance.updateInfo.url = "";
                 this.CheckUpdater(_Env, version);
                 String url = UpdateInfo.Instance.updateInfo.url;
 
@@ -89,9 +90,9 @@ namespace RalviLin
                 String upgradetype = UpdateInfo.Instance.updateInfo.upgradetype;
                 String fileName = Path.GetFileName(url);
                 logger.Info("url: " + url + " filename: " + fileName + " packagename: " +packagename);
-                // Both the non-empty URL and a file name matching packagename are required; when
-                // the check found nothing, the info keeps whatever earlier values it had, so stale
-                // values can still pass this test.
+                // Both the non-empty URL and a file name matching packagename are required; the
+                // url is cleared before the check, so when the check found nothing or an updater
+                // is still running, values from an earlier check cannot pass this test.
                 if (!"".Equals(url) && fileName.Equals(packagename))
                 {
                     
@@ -147,6 +148,7 @@ namespace RalviLin
             bool Flag = false;
             try
             {
+                UpdateInfo.Instance.updateInfo.url = "";
                 CheckUpdate(_Env, version);
                 String url = UpdateInfo.Instance.updateInfo.url;
                 String packagename = UpdateInfo.Instance.updateInfo.packagename;
