@@ -20,6 +20,7 @@ namespace Device.LORBETRODll
         private int _ReceivedBytes = 64;
         private Action<object> _Listener = null;
         private Action<Exception> _ErrorListener = null;
+        private SerialDataReceivedEventHandler _DataReceivedHandler = null;
 
         public int Delaytime { get => _Delaytime; set => _Delaytime = value; }
         public int ReceivedBytes { get => _ReceivedBytes; set => _ReceivedBytes = value; }
@@ -93,9 +94,13 @@ namespace Device.LORBETRODll
                 ErrorListener?.Invoke(ex);
             }
             Opening = false;
-            // Each call adds another handler, so calling this twice makes every frame get reported
+            // The previous handler is removed first, so calling this again does not report frames
             // twice.
-            _SerialPort.DataReceived += (object sender, SerialDataReceivedEventArgs args) =>
+            if (_DataReceivedHandler != null)
+            {
+                _SerialPort.DataReceived -= _DataReceivedHandler;
+            }
+            _DataReceivedHandler = (object sender, SerialDataReceivedEventArgs args) =>
             {
                 try
                 {
@@ -155,6 +160,7 @@ namespace Device.LORBETRODll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         public virtual bool SetDevice(string port, string baudrate, string parity, string databits, string stopbite)
