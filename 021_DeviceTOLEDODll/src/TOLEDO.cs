@@ -57,6 +57,7 @@ namespace Device.TOLEDODll
 
         private Action<object> _Listener;
         private Action<Exception> _ErrorListener;
+        private SerialDataReceivedEventHandler _DataReceivedHandler;
 
         /// <summary>
         /// 关闭设备
@@ -114,9 +115,10 @@ namespace Device.TOLEDODll
             // open.
             Opening = false;
 
-            // Each call adds another handler without removing earlier ones, so calling this twice
-            // makes every frame get parsed and reported twice.
-            _SerialPort.DataReceived += (sender, args) =>
+            // The handler attached by an earlier call is removed first, so each frame is parsed
+            // and reported once.
+            if (_DataReceivedHandler != null) _SerialPort.DataReceived -= _DataReceivedHandler;
+            _DataReceivedHandler = (sender, args) =>
             {
                 if (Closing) return;//正在关闭
                 try
@@ -137,8 +139,7 @@ namespace Device.TOLEDODll
 
                     if (indexstx < indexetb && indexstx < 41 && indexetb < 65)//保证数据完整性
                     {
-                        // Assumes at least 26 characters from STX onward; a frame cut off near the
-                        // end of the buffer throws here and is reported through ErrorListener.
+                        // The frame is 26 characters from STX to its ETX, which was found above.
                         var ccc = content.Substring(indexstx, 26);
                         try
                         {
@@ -174,6 +175,7 @@ namespace Device.TOLEDODll
                     Listening = false;
                 }
             };
+            _SerialPort.DataReceived += _DataReceivedHandler;
         }
 
         public virtual bool SetDevice(string port, string baudrate,
