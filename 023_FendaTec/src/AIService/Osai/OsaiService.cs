@@ -57,6 +57,10 @@ namespace FendaTec.AIService.Osai
                     if (!FileHelper.HttpDownload(downloadUrl, filepath))
                     {
                         logger.Error(downloadUrl + "下载异常", new Exception(downloadUrl + "下载异常"));
+                        if (File.Exists(filepath))
+                        {
+                            File.Delete(filepath);
+                        }
                         ret.code = 9998;
                         ret.msg = "AI组件下载失败";
                         return ret;
@@ -77,6 +81,8 @@ namespace FendaTec.AIService.Osai
             catch (Exception ex)
             {
                 logger.Info("AI初始化(Download)异常：" + ex?.ToString());
+                ret.code = 9998;
+                ret.msg = "AI初始化(Download)异常：" + ex.Message;
             }
 
             return ret;
@@ -436,7 +442,10 @@ namespace FendaTec.AIService.Osai
             {
                 using (var ms = new MemoryStream(wc.DownloadData(url)))
                 {
-                    return Image.FromStream(ms);
+                    using (var img = Image.FromStream(ms))
+                    {
+                        return new Bitmap(img);
+                    }
                 }
             }
         }

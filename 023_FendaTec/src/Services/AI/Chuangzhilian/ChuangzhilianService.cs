@@ -50,6 +50,7 @@ namespace FendaTec.Services.AI.Chuangzhilian
                     }
                     if (!FileHelper.HttpDownload(httpPath, targetFile))
                     {
+                        File.Delete(targetFile);
                         ret.IsSuccess = false;
                         ret.ErrorMessge = "AI组件下载失败";
                         return ret;
