@@ -90,6 +90,7 @@ namespace FendaTec.AIService
                 if (!FileHelper.HttpDownload(url, path))
                 {
                     logger.Error(url + "下载异常", new Exception(url + "下载异常"));
+                    File.Delete(path);
                     response.code = 9998;
                     response.msg = "AI组件下载失败";
                     return response;
