@@ -711,10 +711,11 @@ namespace FendaTec.Bizlogic
                     };
                 }
                 entity.configuration = JsonConvert.SerializeObject(lst, Formatting.None, set);
-                // A row from another branch gets its id cleared before saving.
+                // A row from another branch gets its id cleared and its branch code replaced before saving.
                 if (entity.branchcode != _UserEntity.branchcode)
                 {
                     entity.id = 0;
+                    entity.branchcode = _UserEntity.branchcode;
                 }
                 dao.SaveOrUpdate(entity);
             }
