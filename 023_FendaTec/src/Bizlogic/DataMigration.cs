@@ -579,7 +579,7 @@ namespace FendaTec.Bizlogic
                             // the merged set.
                             if (CheckDevice(_DeviceInfoDic.Values.ToList(), i) == 1)
                             {
-                                if ("4".Equals(i.devicetype))
+                                if ("4".Equals(i.devicetype) && !GetAllOldBarcodeStyle().Contains(i.barcodestyle))
                                 {
                                     i = EditBarcodestyle(i);
                                 }
