@@ -72,7 +72,7 @@ namespace InUpdate.Bizlogic
         {
             try
             {
-                FileStream stream = new FileStream(fileName, FileMode.Open);
+                FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 MD5 md = new MD5CryptoServiceProvider();
                 byte[] buffer = md.ComputeHash(stream);
                 stream.Close();

@@ -113,7 +113,7 @@ namespace CloudPosUpdate.Utils
             try
             {
                 //打开文件
-                using (FileStream file = new FileStream(fileName, FileMode.Open))
+                using (FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     MD5 md5 = new MD5CryptoServiceProvider();
 

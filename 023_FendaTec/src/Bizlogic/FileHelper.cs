@@ -28,7 +28,7 @@ namespace FendaTec.Bizlogic
         {
             try
             {
-                FileStream file = new FileStream(fileName, FileMode.Open);
+                FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 MD5 md5 = new MD5CryptoServiceProvider();
                 // The 16-byte digest becomes 32 lowercase hex characters. "x2" pads each byte, so
                 // 0x0A becomes "0a".
@@ -148,9 +148,9 @@ namespace FendaTec.Bizlogic
                     if (!IsInsideDirectory(TargetDirectory, TargetDirectory + directoryName + fileName))
                         continue;
 
-                    // The existing file is deleted first, so the test below always finds it
-                    // missing and the file is rewritten whatever OverWrite says.
-                    if (File.Exists(TargetDirectory + directoryName + fileName))
+                    // When OverWrite is true the existing file is deleted first, so the test below
+                    // finds it missing and the file is rewritten.
+                    if (OverWrite && File.Exists(TargetDirectory + directoryName + fileName))
                     {
                         File.Delete(TargetDirectory + directoryName + fileName);
                     }
@@ -262,9 +262,8 @@ namespace FendaTec.Bizlogic
                 if (pathList.Contains(Path.Combine(logPath, dateStr + ".log")))
                 {
                     pathList.Remove(Path.Combine(logPath, dateStr + ".log"));
-                    // Copy does not overwrite here. A leftover copy in the staging folder makes it
-                    // throw and the method return false.
-                    File.Copy(Path.Combine(logPath, dateStr + ".log"), Path.Combine(tempPath, dateStr + ".log"));
+                    // Copy overwrites here, so a leftover copy in the staging folder is replaced.
+                    File.Copy(Path.Combine(logPath, dateStr + ".log"), Path.Combine(tempPath, dateStr + ".log"), true);
                     pathList.Add(Path.Combine(tempPath, dateStr + ".log"));
                 }
                 string baseDBPath = Path.Combine(root, "DataBase", "zlCloudPos.db");
@@ -293,7 +292,7 @@ namespace FendaTec.Bizlogic
                 if (File.Exists(deviceJson))
                 {
                     var outdevice = Path.Combine(tempPath, "device.json");
-                    File.Copy(deviceJson, outdevice);
+                    File.Copy(deviceJson, outdevice, true);
                     pathList.Add(outdevice);
                 }
                 return ZipHelper.ZipFile(pathList, filepath);
