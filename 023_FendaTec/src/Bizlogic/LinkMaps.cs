@@ -576,7 +576,7 @@ namespace FendaTec.Bizlogic
         {
             // Only codes already in the stored list are reset, each to its attribute's default
             // value. Other codes in edits are ignored.
-            var remove = _Settings.shortcutkey.FindAll(i => edits.Contains(i.configcode));
+            var remove = _Settings.shortcutkey.FindAll(i => edits.Contains(i.configcode) && Enum.IsDefined(typeof(ShortcutKeyCodeEnums), i.configcode));
             remove.ForEach(i =>
             {
                 ShortcutKeyCodeEnums code = (ShortcutKeyCodeEnums)Enum.Parse(typeof(ShortcutKeyCodeEnums), i.configcode);
