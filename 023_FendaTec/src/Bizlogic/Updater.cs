@@ -49,6 +49,10 @@ namespace FendaTec.Bizlogic
                             return false;
                         }
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 return true;
             }
@@ -91,6 +95,10 @@ namespace FendaTec.Bizlogic
                         {
                             return false;
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 return true;
