@@ -216,9 +216,17 @@ namespace FendaTec.Bizlogic
                                 cts.Token.ThrowIfCancellationRequested();
                             }
 
-                            if (WS != null)
+                            var ws = WS;
+                            if (ws != null && ws.ReadyState == WebSocketState.Open)
                             {
-                                WS.Send("ping");
+                                try
+                                {
+                                    ws.Send("ping");
+                                }
+                                catch (Exception ex)
+                                {
+                                    LogHelper.Error("ws ping err", ex);
+                                }
                             }
                         }
                     }, cts.Token);
