@@ -76,22 +76,25 @@ namespace FendaTec.Common
             }
             catch (Exception ex)
             {
-                // On failure response.data stays null, so the finally block below reads
-                // CurrentNetworkStatus as null.
+                // On failure response.data stays null, and the finally block below then leaves the
+                // last published status in place.
                 logger.Error("GetLineStatus err", ex);
             }
             finally
             {
                 //每次获取网络状态后，将状态带到运行状态类里面，便于openHandler处理。
-                RuntimeContext.Instance.CurrentNetworkStatus = response.data as GetLineStatusResponse;
-                // Line number "0" means automatic, so the host lookup falls back to line 1.
-                if(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber == "0")
+                if (response.data is GetLineStatusResponse)
                 {
-                    RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber = "1";
+                    RuntimeContext.Instance.CurrentNetworkStatus = response.data as GetLineStatusResponse;
+                    // Line number "0" means automatic, so the host lookup falls back to line 1.
+                    if(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber == "0")
+                    {
+                        RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber = "1";
+                    }
+                    // The looked-up key must exist in map; a missing key yields a default entry
+                    // instead of a configured host.
+                    RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.map.FirstOrDefault(t => t.Key == Convert.ToInt32(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)).Value.HostNameOrAddress;
                 }
-                // The looked-up key must exist in map; a missing key yields a default entry
-                // instead of a configured host.
-                RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.map.FirstOrDefault(t => t.Key == Convert.ToInt32(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)).Value.HostNameOrAddress;
             }
 
             return response;
@@ -205,12 +208,15 @@ namespace FendaTec.Common
             finally
             {
                 //每次获取网络状态后，将状态带到运行状态类里面，便于openHandler处理。
-                RuntimeContext.Instance.CurrentNetworkStatus = response.data as GetLineStatusResponse;
-                if (RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber == "0")
+                if (response.data is GetLineStatusResponse)
                 {
-                    RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber = "1";
+                    RuntimeContext.Instance.CurrentNetworkStatus = response.data as GetLineStatusResponse;
+                    if (RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber == "0")
+                    {
+                        RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber = "1";
+                    }
+                    RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.map.FirstOrDefault(t => t.Key == Convert.ToInt32(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)).Value.HostNameOrAddress;
                 }
-                RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.map.FirstOrDefault(t => t.Key == Convert.ToInt32(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)).Value.HostNameOrAddress;
             }
 
             return response;
@@ -238,9 +244,9 @@ namespace FendaTec.Common
             }
             networkManager.Save(networkEntity);
             ResponseEntity responseBack = new ResponseEntity { code = Config.ResponseCode.SUCCESS };
-            // Reuses the last probe result, so the line statuses may be stale; a null status here
-            // throws before the front end is notified.
-            var callBackStatus = RuntimeContext.Instance.CurrentNetworkStatus;  //取运行时的网络状态值，而不用重新获取网络状态值，因为不知道那个耗费时间
+            // Reuses the last probe result, so the line statuses may be stale; without one an
+            // empty status is used.
+            var callBackStatus = RuntimeContext.Instance.CurrentNetworkStatus ?? new GetLineStatusResponse { CurrentLineNumber = "1", CurrentLineType = "0", LineStatus = new List<LineStatusModel>() };  //取运行时的网络状态值，而不用重新获取网络状态值，因为不知道那个耗费时间
             callBackStatus.CurrentLineNumber = request.SelectedLine.ToString();
             callBackStatus.CurrentLineType = request.SelectedLine == 0 ? "0" : "1";
             if (request.SelectedLine == 0)
@@ -254,9 +260,8 @@ namespace FendaTec.Common
                 }
                 else
                 {
-                    // With an empty LineStatus list this leaves CurrentLineNumber null, and
-                    // Convert.ToInt32(null) below gives 0.
-                    callBackStatus.CurrentLineNumber = callBackStatus.LineStatus.OrderBy(t => t.LineId).FirstOrDefault()?.LineId.ToString();
+                    // With an empty LineStatus list line 1 is used, as for automatic mode elsewhere.
+                    callBackStatus.CurrentLineNumber = callBackStatus.LineStatus.OrderBy(t => t.LineId).FirstOrDefault()?.LineId.ToString() ?? "1";
                 }
             }
             responseBack.data = callBackStatus;
