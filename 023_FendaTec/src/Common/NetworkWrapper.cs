@@ -92,12 +92,8 @@ namespace FendaTec.Common
                         entry.Value.TasksID.Wait();
                         entry.Value.Reply = entry.Value.TasksID.Result;
 
-                        // Isable is only ever set to true here, except in the catch block. A line
-                        // that returns a non-success reply keeps its earlier value.
-                        if (entry.Value.Reply.Status == IPStatus.Success)
-                        {
-                            entry.Value.Isable = true;
-                        }
+                        // Isable follows the reply status here, and the catch block sets it to false.
+                        entry.Value.Isable = entry.Value.Reply.Status == IPStatus.Success;
                     }
                 }
                 catch(Exception e)
@@ -175,11 +171,11 @@ namespace FendaTec.Common
         {
             foreach (KeyValuePair<int, PingStruct> entry in map)
             {
-                // These Ping objects are never disposed. LoopPing never returns, so only the first
-                // map entry is ever reached.
+                // These Ping objects are never disposed. LoopPing never returns, so each map entry
+                // runs it on its own task.
                 Ping pingSender = new Ping();
 
-                LoopPing(ref pingSender, entry.Value.HostNameOrAddress,
+                Task.Run(() => LoopPing(ref pingSender, entry.Value.HostNameOrAddress,
                     (s, e) =>
                     {
 
@@ -202,14 +198,13 @@ namespace FendaTec.Common
                         }
 
                         
-                         // This sets Isable to false when both the stored reply and the new reply
-                         // succeeded.
-                         if( entry.Value .Reply  != null && entry.Value.Reply.Status  == IPStatus.Success && e.Reply.Status  == IPStatus.Success)
+                         // This sets Isable from the new reply when the ping completed.
+                         if (!e.Cancelled && e.Error == null)
                             {
-                                entry.Value.Isable = false;
+                                entry.Value.Isable = e.Reply.Status == IPStatus.Success;
                             }
                     }
-                    , 5000);
+                    , 5000));
 
             }
         }
@@ -224,6 +219,7 @@ namespace FendaTec.Common
             //创建事件，此次初始定义为non-signaled，不可用 ，在异步ping中用于捕获异常
 
             pingSender.PingCompleted += pingCompletedEventHandler;
+            pingSender.PingCompleted += (s, e) => waiter.Set();
 
             // Set options for transmission:
             // The data can go through 64 gateways or routers
@@ -243,15 +239,16 @@ namespace FendaTec.Common
 
             int num = 0;
             // This loop never exits. Sending again on a Ping whose earlier SendAsync is still
-            // pending throws InvalidOperationException, so sleepTime must be longer than a round
-            // trip, which can take up to the 12 second timeout.
+            // pending throws InvalidOperationException, so each send waits for its completion.
             while (true)//这里可以换成条件判断
             {
                 // Send the ping asynchronously.
                 // Use the waiter as the user token.
                 // When the callback completes, it can wake up this thread.
                 Thread.Sleep(sleepTime);
+                waiter.Reset();
                 pingSender.SendAsync(hostNameOrAddress2, timeout, buffer, options, waiter);
+                waiter.WaitOne();
                 num++;
             }
         }
