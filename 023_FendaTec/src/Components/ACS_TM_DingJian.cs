@@ -43,6 +43,8 @@ namespace FendaTec.Components
             };
             ThreadPool.QueueUserWorkItem(state =>
             {
+                try
+                {
                 sendMessage("SOCKET_OPENING", 0);
                 // A fresh GUID folder for every run keeps concurrent syncs from sharing task
                 // files.
@@ -94,6 +96,12 @@ namespace FendaTec.Components
                 sdk.ExecTask();
                 sdk.FinalizeSDK();
                 sendMessage("PLU_SYNCED", 0);
+                }
+                catch (Exception et)
+                {
+                    logger.Info("SyncCommoditytoBarcodeScale异常>>" + et.Message + et.StackTrace);
+                    sendMessage("SOCKET_ERR", 0);
+                }
             });
         }
 
