@@ -22,7 +22,7 @@ namespace FendaTec.Components
         private static readonly ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
         /// After SOCKET_OPENING, the only status sent is PLU_SYNCED or SOCKET_ERR, decided by
-        /// QueryTask. The page gets no cleaning or progress updates.
+        /// QueryTask or an exception. The page gets no cleaning or progress updates.
         /// </summary>
         public void SyncCommoditytoBarcodeScale(string ss)
         {
@@ -44,6 +44,8 @@ namespace FendaTec.Components
 
             ThreadPool.QueueUserWorkItem(state =>
             {
+              try
+              {
                 sendMessage("SOCKET_OPENING", 0);
                 string tempPath = Application.StartupPath + "\\temp\\" + Guid.NewGuid().ToString();
                 if (!System.IO.Directory.Exists(tempPath))
@@ -87,6 +89,12 @@ namespace FendaTec.Components
                 {
                     sendMessage("SOCKET_ERR", 0);
                 }
+              }
+              catch (Exception et)
+              {
+                  logger.Error("SyncCommoditytoBarcodeScale异常>>" + et.Message + et.StackTrace);
+                  sendMessage("SOCKET_ERR", 0);
+              }
 
             });
         }
