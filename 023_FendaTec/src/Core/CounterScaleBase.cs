@@ -182,6 +182,8 @@ namespace FendaTec.Core
                     OnCreated(_runworkEventArgs);
                     Trace.TraceInformation("Running");
                     OnRunning(_runworkEventArgs);
+                    if (_SingleTaskRunner != null && _SingleTaskRunner.Status == TaskStatus.Created)
+                        _SingleTaskRunner.RunSynchronously();
                     // CancellationPending has no setter and is never assigned, so it stays false.
                     // Succeed is then always true and only Completed fires.
                     if (!CancellationPending)
@@ -331,7 +333,10 @@ namespace FendaTec.Core
                     waitAllTask.Catch().Cancel();
                 Trace.TraceInformation("任务执行结束");
 
-                OnCompleted(_runworkEventArgs);
+                if (token.IsCancellationRequested)
+                    OnCancelled(_runworkEventArgs);
+                else
+                    OnCompleted(_runworkEventArgs);
             }, _CancellationtokenSource.Token);           //返回Task
         }
         private void ya(Task i)
