@@ -87,7 +87,7 @@ namespace FendaTec.Core.LoadDataImplements
             dic.Add("shopcode", user.shopcode);
             dic.Add("lastrequesttime", "");
 
-            string url = new BasicModule().GetEnvUrlHead() + "/zl.bs.zl.pos.data.getallreciperelationuid/1.0.0/action";
+            string url = new BasicModule().GetEnvUrlHead() + "/mt/pos/zl.bs.zl.pos.data.getallreciperelationuid/1.0.0/action";
             string data = new ResponseBlz().RequestData(url, dic);
 
             dynamic json = JsonConvert.DeserializeObject(data);
