@@ -92,7 +92,7 @@ namespace FendaTec.Core.LoadDataImplements
                 );
                 // The uidnum values arrive as strings; a non-numeric one makes int.Parse throw
                 // here.
-                if (int.Parse(spuuidsnum) != inCreaseSpuuids.Count && int.Parse(increaseskuuidsnum) != inCreaseSkuuids.Count)
+                if (int.Parse(spuuidsnum) != inCreaseSpuuids.Count || int.Parse(increaseskuuidsnum) != inCreaseSkuuids.Count)
                 {
                     ResponseBlz.logger.Error("增量商品uids与实际商品uids数量不匹配");
                     return;
