@@ -28,6 +28,7 @@ namespace FendaTec.Core.LoadDataImplements
             var loginUser = _LoginUserManager.UserEntity;
             dic.Add("access_code", loginUser.access_code);
             dic.Add("shopcode", loginUser.shopcode);
+            dynamic obj;
             using (SqlSugarClient db = SugarDao.Instance)
             {
                 string lastIndateTime = "";
@@ -53,8 +54,15 @@ namespace FendaTec.Core.LoadDataImplements
                 {
                     dic.Add("lastrequesttime", lastIndateTime);
                 }
+                // Any success value other than "1" aborts with the server's errorMsg, before anything
+                // is deleted or saved.
+                obj = JsonConvert.DeserializeObject(RequestData(state as string, dic));
+                if (!"1".Equals(obj.success.ToString()))
+                {
+                    throw new Exception(obj.errorMsg.ToString());
+                }
                 // An empty cursor means full sync, so this shop's local recipes and their contents
-                // are cleared before the download.
+                // are cleared once the download has succeeded.
                 if (string.IsNullOrEmpty(dic["lastrequesttime"]))
                 {
                     //不是增量的情况下 删除本地做法 , 全量
@@ -62,13 +70,6 @@ namespace FendaTec.Core.LoadDataImplements
                     db.Ado.ExecuteCommand("DELETE from RecipesContentEntity where shopcode = @shopcode", new SugarParameter("@shopcode", _LoginUserManager.UserEntity.shopcode));
                 }
                 _LoginUserManager.lastrequesttime = dic["lastrequesttime"];
-            }
-            // Any success value other than "1" aborts with the server's errorMsg, before anything
-            // is saved.
-            dynamic obj = JsonConvert.DeserializeObject(RequestData(state as string, dic));
-            if (!"1".Equals(obj.success.ToString()))
-            {
-                throw new Exception(obj.errorMsg.ToString());
             }
             //重置
             string allrecipeuids = obj.data.allrecipeuids;
