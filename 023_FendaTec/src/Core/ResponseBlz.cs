@@ -26,8 +26,8 @@ namespace FendaTec.Core
             string data = string.Empty;
 
           
-            // Pairs are joined in key order as given, without URL encoding; {a:1, b:2} gives
-            // "?a=1&b=2". A value containing & or = therefore changes the query.
+            // Pairs are joined in key order as given, with values URL-encoded; {a:1, b:2} gives
+            // "?a=1&b=2". A value containing & or = is escaped and does not change the query.
             if (parameters != null && parameters.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
@@ -36,11 +36,11 @@ namespace FendaTec.Core
                 {
                     if (idx > 0)
                     {
-                        sb.AppendFormat("&{0}={1}", key, parameters[key]);
+                        sb.AppendFormat("&{0}={1}", key, System.Uri.EscapeDataString(parameters[key] ?? ""));
                     }
                     else
                     {
-                        sb.AppendFormat("{0}={1}", key, parameters[key]);
+                        sb.AppendFormat("{0}={1}", key, System.Uri.EscapeDataString(parameters[key] ?? ""));
                     }
                     idx++;
                 }
