@@ -26,11 +26,11 @@ namespace FendaTec.Core
                 {
                     if (index > 0)
                     {
-                        sDiscountInfo.AppendFormat("&{0}={1}", item, parameters[item]);
+                        sDiscountInfo.AppendFormat("&{0}={1}", item, System.Uri.EscapeDataString(parameters[item] ?? ""));
                     }
                     else
                     {
-                        sDiscountInfo.AppendFormat("{0}={1}", item, parameters[item]);
+                        sDiscountInfo.AppendFormat("{0}={1}", item, System.Uri.EscapeDataString(parameters[item] ?? ""));
                     }
                     index++;
                 }
@@ -96,8 +96,8 @@ namespace FendaTec.Core
             // Same manual gzip handling as the GET request.
             httpreq.Headers.Add("Accept-Encoding", "gzip");
 
-            // A body is written only when parameters exist, built the same unescaped way as the
-            // GET query. Without parameters the POST has no body.
+            // A body is written only when parameters exist, joined unescaped: the platform reads
+            // form bodies byte for byte. Without parameters the POST has no body.
             if (parameters != null && parameters.Count > 0)
             {
                 var sDiscountInfo = new StringBuilder();
