@@ -181,6 +181,10 @@ namespace FendaTec.Tests
             Assert.DoesNotContain(paidOnly, b => (string)b["ticketcode"] == open);
             string orderno = (string)History(open)["orderno"];
             Assert.Contains(Call("GetSaleBillsByParams", new { page = "1", pagesize = "100", ticketstatue = "", orderstatus = "", searchtype = "orderno", keyword = orderno })["data"]["list"], b => (string)b["ticketcode"] == open);
+            // A ticket code search finds the bill by its order number too, and the total counts every bill listed.
+            var byTicket = Call("GetSaleBillsByParams", new { page = "1", pagesize = "100", ticketstatue = "", orderstatus = "", searchtype = "ticketcode", keyword = orderno })["data"];
+            Assert.Contains(byTicket["list"], b => (string)b["ticketcode"] == open);
+            Assert.Equal(byTicket["list"].Sum(b => decimal.Parse((string)b["paytotal"])), decimal.Parse((string)byTicket["sum"]));
             var past = Call("GetSaleBillsByParams", new { page = "1", pagesize = "100", ticketstatue = "", orderstatus = "", starttime = "2020-01-01 00:00:00", endtime = "2020-01-02 00:00:00" });
             Assert.Empty(past["data"]["list"]);
             Assert.Equal("0", (string)Call("queryBillInfoByTicketCode", new { ticketcode = "NO-SUCH-TICKET" })["success"]);
