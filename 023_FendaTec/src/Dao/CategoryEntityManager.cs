@@ -30,7 +30,7 @@ namespace FendaTec.Dao
         {
             return Db.Queryable<CategoryEntity>()
                 .In("categorycode", categorycodes)
-                .Where(i => i.shopcode == _UserEntity.shopcode && i.branchcode == _UserEntity.shopcode)
+                .Where(i => i.shopcode == _UserEntity.shopcode && i.branchcode == _UserEntity.branchcode)
                 .ToList();
         }
 
@@ -59,6 +59,7 @@ namespace FendaTec.Dao
             else
             {
                 categorycodes.Add(c.category2code);
+                categorycodes.Add(c.category1code);
             }
 
             var categories = GetCategoryEntityByCategoryCode(categorycodes);
