@@ -355,10 +355,9 @@ namespace FendaTec.Dao.ChangeDuty
         public OrderSummaryEntity GetOrderSummaryEntity(string changedutycode,string billsource="")
         {
             var userModel = LoginUserManager.Instance.UserEntity;
-            // Matched on handover code and billsource only; the user's shop and branch are not
-            // applied here.
+            // Matched on handover code and billsource within the user's shop and branch.
             var list = Db.Queryable<OrderSummaryEntity > ()
-                .Where(it => it.changedutycode==changedutycode).WhereIF(!string.IsNullOrEmpty(billsource),it=>it.billsource==billsource).ToList();
+                .Where(it => it.shopcode == userModel.shopcode && it.branchcode == userModel.branchcode && it.changedutycode==changedutycode).WhereIF(!string.IsNullOrEmpty(billsource),it=>it.billsource==billsource).ToList();
             if (list != null && list.Count > 0)
                 return list.FirstOrDefault() ?? new OrderSummaryEntity ();
 
