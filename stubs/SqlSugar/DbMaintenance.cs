@@ -43,6 +43,14 @@ namespace SqlSugar
             return client.Ado.Use(c => ReadColumns(c, tableName));
         }
 
+        /// <summary>
+        /// Whether the table has the column (names compare case-insensitively, as SQLite's do).
+        /// </summary>
+        public bool IsAnyColumn(string tableName, string column, bool isCache = true)
+        {
+            return GetColumnInfosByTableName(tableName, isCache).Any(c => string.Equals(c.DbColumnName, column, StringComparison.OrdinalIgnoreCase));
+        }
+
         internal static List<DbColumnInfo> ReadColumns(SQLiteConnection connection, string tableName)
         {
             var list = new List<DbColumnInfo>();

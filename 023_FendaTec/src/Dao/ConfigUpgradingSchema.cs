@@ -31,6 +31,8 @@ namespace FendaTec.Dao
 
                     foreach (var item in newColumns)
                     {
+                        if (db.DbMaintenance.IsAnyColumn(tableName, item))
+                            continue;
                         if (string.IsNullOrEmpty(addSql))
                             addSql = string.Concat("alter table ", tableName, " add column  ", item, " VARCHAR(100)");
                         else

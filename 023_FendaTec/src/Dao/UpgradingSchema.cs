@@ -14,8 +14,9 @@ namespace FendaTec.Dao
 
         /// <summary>
         /// Adds each name as a VARCHAR(100) column of the table named after T, all in one
-        /// transaction. A missing table is left alone; a column that exists already ("duplicate
-        /// column name") rolls the batch back without a report, other errors are logged and sent.
+        /// transaction. A missing table is left alone and a column that exists already is skipped;
+        /// a failure rolls the batch back, and errors other than "duplicate column name" are logged
+        /// and sent.
         /// </summary>
         public static void UpgradingVersionAddColumn<T>(string[] newColumns) where T : class, new()
         {
@@ -31,6 +32,8 @@ namespace FendaTec.Dao
 
                     foreach (var item in newColumns)
                     {
+                        if (db.DbMaintenance.IsAnyColumn(tableName, item))
+                            continue;
                         if (string.IsNullOrEmpty(addSql))
                             addSql = string.Concat("alter table ", tableName, " add column  ", item, " VARCHAR(100)");
                         else
