@@ -58,11 +58,10 @@ namespace FendaTec.Dao.Contexts
                 }).ExecuteCommandAsync();
                 return;
             }
-            // This update carries no shop filter or key, so which rows it writes depends on
-            // SqlSugar's handling of the private id.
+            // This update is limited to the current shop's row.
             Db.Updateable<RecipeRelationEntity>(
                 new RecipeRelationEntity() { reciperelation = reciperelationStr, updatetime = DateTime.Now.ToString() }
-                ).UpdateColumns(i => new { i.reciperelation, i.updatetime }).ExecuteCommandAsync();
+                ).UpdateColumns(i => new { i.reciperelation, i.updatetime }).Where(i => i.shopcode == user.shopcode).ExecuteCommandAsync();
         }
 
         /// <summary>
