@@ -57,10 +57,10 @@ namespace FendaTec.Dao.Contexts
                 }).ExecuteCommandAsync();
                 return;
             }
-            // Writes only recipes and updatetime, with no shop filter.
-            Db.Updateable<RecipesEntity>(
-                new RecipesEntity() { recipes = recipesStr,updatetime= DateTime.Now.ToString() }
-                ).UpdateColumns(i => new {i.recipes,i.updatetime }).ExecuteCommandAsync();
+            // Writes only recipes and updatetime, for this shop's row.
+            Db.Updateable<RecipesEntity>().SetColumns(
+                i => new RecipesEntity() { recipes = recipesStr,updatetime= DateTime.Now.ToString() }
+                ).Where(i => i.shopcode == user.shopcode).ExecuteCommandAsync();
         }
 
         /// <summary>
