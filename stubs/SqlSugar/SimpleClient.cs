@@ -14,11 +14,11 @@ namespace SqlSugar
         }
 
         /// <summary>
-        /// The rows whose primary key is id (none or one).
+        /// The row whose primary key is id, or null.
         /// </summary>
-        public List<T> GetById(object id)
+        public T GetById(object id)
         {
-            return context.Queryable<T>().In(new List<object> { id }).ToList();
+            return context.Queryable<T>().In(new List<object> { id }).ToList().Find(i => true);
         }
 
         public List<T> GetList()

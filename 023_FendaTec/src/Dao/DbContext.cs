@@ -154,7 +154,8 @@ namespace FendaTec.Dao
         public virtual List<T> GetById(dynamic id)
         {
             // The id is dynamic, so the call is bound at runtime through Microsoft.CSharp.
-            return CurrentDb.GetById(id);
+            T item = CurrentDb.GetById(id);
+            return new List<T> { item };
         }
         //数据示例            
         public virtual List<T> GetList()
@@ -192,7 +193,7 @@ namespace FendaTec.Dao
         /// <returns></returns>
         public virtual int UpdateColumn(string searchname, string searchvalue, string columnname, string columnvalue)
         {
-            return Db.Updateable<T>(new Dictionary<string, Object>() { { searchname, searchvalue }, { columnname, columnvalue } }).ExecuteCommand();
+            return Db.Updateable<T>(new Dictionary<string, Object>() { { searchname, searchvalue }, { columnname, columnvalue } }).WhereColumns(new string[] { searchname }).ExecuteCommand();
         }
 
         /// <summary>
