@@ -76,7 +76,7 @@ namespace FendaTec.Dao.DbContexts
         {
             var user = LoginUserManager.Instance.UserEntity;
 
-            return Db.Deleteable<SaleActivityBasicShotEntity>().In(t => t.actid, exceptIds).ExecuteCommand(); 
+            return Db.Deleteable<SaleActivityBasicShotEntity>().In(t => t.actid, exceptIds).Where(t => t.shopcode == user.shopcode && t.branchcode == user.branchcode).ExecuteCommand(); 
         }
     }
 }
