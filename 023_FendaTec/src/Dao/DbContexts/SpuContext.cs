@@ -43,7 +43,7 @@ namespace FendaTec.Dao.DbContexts
         {
             var user = LoginUserManager.Instance.UserEntity;
 
-            return Db.Queryable<SPUEntity>().Where(i => i.spucode == spucode).ToArray();
+            return Db.Queryable<SPUEntity>().Where(i => i.spucode == spucode && i.shopcode == user.shopcode && i.branchcode == user.branchcode).ToArray();
         }
 
         /// <summary>
