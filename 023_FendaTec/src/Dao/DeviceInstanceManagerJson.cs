@@ -16,6 +16,8 @@ namespace FendaTec.Dao
         /// </summary>
         private string filepath = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "device.json");
 
+        private bool loadFailed;
+
         public DeviceInstanceManagerJson()
         {
             // An empty file is created so Load can open it; empty text deserializes to null and
@@ -258,8 +260,9 @@ namespace FendaTec.Dao
         private List<DeviceInstance> Load()
         {
             // Any read or parse error is swallowed and gives an empty list, and a later Save then
-            // rewrites the file from that list.
+            // refuses to rewrite the file from that list.
             List<DeviceInstance> lista = new List<DeviceInstance>();
+            loadFailed = false;
             try
             {
                 string json = string.Empty;
@@ -271,6 +274,7 @@ namespace FendaTec.Dao
             }
             catch (System.Exception)
             {
+                loadFailed = true;
             }
 
             return lista;
@@ -283,6 +287,10 @@ namespace FendaTec.Dao
         {
             // The file is always fully overwritten in createtime order. UTF8 writes a byte order
             // mark, which File.OpenText reads back.
+            if (loadFailed)
+            {
+                throw new InvalidDataException("device.json could not be read and was left unchanged.");
+            }
             devices = devices.OrderBy(i => i.createtime).ToList();
             using (var writer = new StreamWriter(filepath, false, UTF8Encoding.UTF8))
             {
