@@ -238,7 +238,14 @@ namespace FendaTec.Dao
                     list = xz.Deserialize(dr) as List<DeviceInstance>;
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                // An empty file holds no devices yet; any other read failure is not an empty list.
+                if (File.Exists(filepath) && new FileInfo(filepath).Length > 0)
+                {
+                    throw;
+                }
+            }
             return list;
         }
     }
