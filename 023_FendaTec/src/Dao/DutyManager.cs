@@ -132,7 +132,7 @@ namespace FendaTec.Dao
         private void SavePaytype(DutyCacheEntity duty, string ordertype, string tradetype, DutyPayTotalEntity paytype, float paytotal)
         {
             var tmpService = new DutyPayTotalManager(paytype);
-            if ("1".Equals(tradetype))
+            if ("1".Equals(tradetype) || "2".Equals(tradetype))
             {
                 // paytypenum counts sale payment lines, not tickets, so a sale paid with two
                 // methods adds 2.
@@ -151,7 +151,7 @@ namespace FendaTec.Dao
             }
             else
             {
-                // Any tradetype other than "1" is treated as a return. The amount is added as it
+                // Any tradetype other than "1" or "2" is treated as a return. The amount is added as it
                 // stands, so returntotal and totalpay only fall if the caller passes a negative
                 // paytotal.
                 if ("1".Equals(ordertype) || "2".Equals(ordertype))//商品销售
