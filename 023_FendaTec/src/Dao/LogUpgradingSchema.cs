@@ -39,6 +39,10 @@ namespace FendaTec.Dao
                     }
                     foreach (var column in newColumns)
                     {
+                        if (LogDb.DbMaintenance.IsAnyColumn(tableName, column, false))
+                        {
+                            continue;
+                        }
                         if (string.IsNullOrEmpty(sql))
                         {
                             // Example: {"a","b"} on LogX gives "alter table LogX add column  a
@@ -54,8 +58,8 @@ namespace FendaTec.Dao
                     {
                         try
                         {
-                            // The batch runs in one transaction. If any name already exists, the
-                            // rollback also undoes the other columns in the same batch.
+                            // The batch runs in one transaction. Names that already exist are skipped
+                            // above; if any statement still fails, the rollback undoes the whole batch.
                             LogDb.Ado.BeginTran();
                             LogDb.Ado.ExecuteCommand(sql);
                             LogDb.Ado.CommitTran();
