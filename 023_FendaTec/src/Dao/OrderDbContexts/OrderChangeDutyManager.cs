@@ -56,7 +56,7 @@ namespace FendaTec.Dao.OrderDbContexts
         {
             var customer = FendaTec.Manager.LoginUserManager.Instance.UserEntity;
             var ds = this.OrderDb.Queryable<OrderChangeDutyEntity>().Where(i => i.shopcode == customer.shopcode && i.branchcode == customer.branchcode).Where(i => i.status == 0).Count();
-            return 0;
+            return ds;
         }
         /// <summary>
         /// Changes obj in place before writing, so the caller's object matches the stored row.
