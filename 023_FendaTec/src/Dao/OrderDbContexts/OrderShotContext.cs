@@ -50,7 +50,7 @@ namespace FendaTec.Dao.OrderDbContexts
         {
             var customer = FendaTec.Manager.LoginUserManager.Instance.UserEntity;
             var ds = this.OrderDb.Queryable<OrderShotEntity>().Where(i => i.shopcode == customer.shopcode && i.branchcode == customer.branchcode).Where(i => i.status == 0).Count();
-            return 0;
+            return ds;
         }
         /// <summary>
         /// Unlike the other queues, status is not changed here. The caller sets it on obj first,
