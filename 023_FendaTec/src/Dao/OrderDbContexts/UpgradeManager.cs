@@ -54,7 +54,7 @@ namespace FendaTec.Dao.OrderDbContexts
         {
             var customer = FendaTec.Manager.LoginUserManager.Instance.UserEntity;
             var datas = this.OrderDb.Queryable<UpgradeEntity>().Where(i => i.shopcode == customer.shopcode && i.branchcode == customer.branchcode).Where(i => i.status == 0).Count();
-            return 0;
+            return datas;
         }
         public void UpdateStatus(UpgradeEntity obj)
         {
