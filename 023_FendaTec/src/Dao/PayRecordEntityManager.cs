@@ -83,7 +83,7 @@ namespace FendaTec.Dao
             long endDateTime = DateUtils.TimeString2Long(endtime);
             string shopcode =obj.shopcode;
                 string branchcode = obj.branchcode;
-                List<string> ticketcodelstraw = Db.Queryable<PayRecordEntity>().Where(p=>p.shopcode ==shopcode && p.branchcode == branchcode && p.cashierid == cashierid && p.saletimel >= startDateTime && p.saletimel <= endDateTime).Select(p=>p.ticketcode).ToList();
+                List<string> ticketcodelstraw = Db.Queryable<PayRecordEntity>().Where(p=>p.shopcode ==shopcode && p.branchcode == branchcode && p.cashierid == cashierid && p.saletimel >= startDateTime && p.saletimel <= endDateTime).Select(p=>p.ticketcode).ToList().Distinct().ToList();
                 List<List<string>> ticketcodelst = new List<List<string>>();
                 // Ticket codes are queried in batches of at most 400 to bound each IN list. For
                 // example, 950 codes give batches of 400, 400 and 150, and no codes give an empty
