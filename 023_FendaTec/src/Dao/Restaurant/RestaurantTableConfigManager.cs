@@ -67,7 +67,7 @@ namespace FendaTec.Dao.Restaurant
             // counts as empty, which lists tables in every state.
             return this.Db.Queryable<RestaurantTableConfigEntity>().Where(it => it.shopcode == user.shopcode && it.branchcode == user.branchcode).
                 WhereIF(!String.IsNullOrEmpty(request.isjoin) && request.isjoin == "1", (t => t.isjoin == request.isjoin)).
-                WhereIF(!String.IsNullOrEmpty(request.keyword), (t => request.keyword.Contains(t.isjoin))).
+                WhereIF(!String.IsNullOrEmpty(request.keyword), (t => t.tableno.Contains(request.keyword) || t.tablename.Contains(request.keyword))).
                 WhereIF(!String.IsNullOrEmpty(request.areaid), (t => t.tablearea == request.areaid)).
                 WhereIF(!String.IsNullOrEmpty(request.categorycode), (t => t.categorycode == request.categorycode)).
                 WhereIF(!String.IsNullOrEmpty(request.appointmentstatus) && request.appointmentstatus != "0", (t => t.appointmentStatus == request.appointmentstatus)).
