@@ -88,6 +88,7 @@ namespace FendaTec.Dao
                 // The order matters. Back up before dropping, and drop before DBCheck, which only
                 // creates absent tables. Otherwise rows are lost or the old schema stays.
                 BackupTable(tablenames.ToArray());
+                tablenames = GetBackTable(tablenames.ToArray());
                 DeleteTableWithoutBackup(tablenames.ToArray());
                 DBCheck(modelnamespaceold, tablenames);
                 // CommodityInfoVM is copied by named columns rather than select *, because the
@@ -102,10 +103,10 @@ namespace FendaTec.Dao
                         db.Ado.ExecuteCommand("INSERT into CommodityInfoVM(shopcode,requesttime,templete58,templete80,branchcode,cashiergrant,isbranchpay,type,mbcreditrule,mbcreditrange,mbcreditrate,mbcreditpay,mbmsisrecharge,mbisrecharge,promotion,mbconfigmap,roundamount,comboactivityBasic,servertel,applypaytype,posoversell,forcedsuccession,isdiscount) select shopcode,requesttime,templete58,templete80,branchcode,cashiergrant,isbranchpay,type,mbcreditrule,mbcreditrange,mbcreditrate,mbcreditpay,mbmsisrecharge,mbisrecharge,promotion,mbconfigmap,roundamount,comboactivityBasic,servertel,applypaytype,posoversell,forcedsuccession,isdiscount  FROM CommodityInfoVM" + RestoreBackupErrorTable.backup);
 
                     }
+                    DeleteBackupTable(new string[] { "CommodityInfoVM" });
                 }
                 // Backups are dropped only after their rows have been copied back.
                 RestoreBackupTable(tablenames.ToArray());
-                DeleteBackupTable(tablenames.ToArray());
 
 
             }
@@ -191,7 +192,6 @@ namespace FendaTec.Dao
                     DeleteBackupTable(new string[] { "CommodityInfoVM" });
                 }
                 RestoreBackupTable(allOldTable.ToArray());
-                DeleteBackupTable(allOldTable.ToArray());
             }
             catch (Exception e)
             {
@@ -243,11 +243,15 @@ namespace FendaTec.Dao
             }
 
         }
+        /// <summary>
+        /// Each backup is dropped as soon as its rows are back. A table whose copy fails keeps its
+        /// backup, and the other tables are still restored.
+        /// </summary>
         static void RestoreBackupTable(string[] tableNameLst)
         {
-            try
+            foreach (string table in tableNameLst)
             {
-                foreach (string table in tableNameLst)
+                try
                 {
                     // Needs both tables. The select * insert relies on the backup and the rebuilt
                     // table having the same column count and order.
@@ -255,14 +259,14 @@ namespace FendaTec.Dao
                     {
                         DB.Ado.ExecuteCommand("DELETE FROM " + table);
                         DB.Ado.ExecuteCommand("INSERT into " + table + " select * FROM " + table + backup);
+                        DeleteBackupTable(new string[] { table });
                     }
                 }
+                catch (Exception e)
+                {
+                    logger.Info("RestoreBackupTable err", e);
+                }
             }
-            catch (Exception e)
-            {
-                logger.Info("RestoreBackupTable err", e);
-            }
-
         }
         /// <summary>
         /// Exceptions are dropped silently. A table that fails to drop keeps its old schema,
