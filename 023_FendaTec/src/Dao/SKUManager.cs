@@ -292,6 +292,8 @@ namespace FendaTec.Dao
             // Takes the first parent product returned; the variant list is then cut down to that
             // spucode.
             SPUEntity spuModel = spuList.FirstOrDefault();
+            if (spuModel == null)
+                return null;
 
             List<SKUEntity> templi = skuList.Where(p => p.spucode == spuModel.spucode)?.ToList() ?? new List<SKUEntity>();
 
