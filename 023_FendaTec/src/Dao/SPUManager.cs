@@ -221,10 +221,10 @@ namespace FendaTec.Dao
                                             // of 20 gives 3. A unitrule of zero makes the decimal
                                             // division throw.
                                             decimal bigPrice = Convert.ToDecimal(daSalePrice) / Convert.ToDecimal(daRule);
-                                            // The list needs an entry with unittype "0"; its name
+                                            // The name of the entry with unittype "0", if any,
                                             // picks the weight rate applied to the base-unit
                                             // price.
-                                            double rate = unitStr(unitSmall.unitname, item.unitlevel);
+                                            double rate = unitStr(unitSmall?.unitname, item.unitlevel);
                                             // Continuing the example, a base unit of 斤 gives 3 × 2
                                             // = 6.00 per kilogram, rounded half away from zero.
                                             item.price = Math.Round(Convert.ToDecimal(bigPrice) * Convert.ToDecimal(rate), 2, MidpointRounding.AwayFromZero).ToString();
@@ -264,7 +264,15 @@ namespace FendaTec.Dao
                 // The returned SPU carries only the requested SKU in recskulist, not its other
                 // variants. Both lookups are scoped to the current shop and branch.
                 var sku = Db.Queryable<SKUEntity>().Where(i => i.shopcode == this._UserEntity.shopcode && i.branchcode == this._UserEntity.branchcode && i.skucode == skucode).First();
+                if (sku == null)
+                {
+                    return json;
+                }
                 var lst = Db.Queryable<SPUEntity>().Where(i => i.shopcode == this._UserEntity.shopcode && i.branchcode == this._UserEntity.branchcode && i.spucode == sku.spucode).First();
+                if (lst == null)
+                {
+                    return json;
+                }
                 lst.recskulist = new List<SKUEntity> { sku };
                 json = JsonConvert.SerializeObject(lst);
             }
@@ -292,6 +300,10 @@ namespace FendaTec.Dao
                 {
                     i.recskulist = Db.Queryable<SKUEntity>().Where(sku => sku.shopcode == this._UserEntity.shopcode && sku.branchcode == this._UserEntity.branchcode && sku.spucode == i.spucode && sku.commodityclassify != "3").ToList();
                 }).First();
+                if (lst == null)
+                {
+                    return json;
+                }
                 // Recipes are loaded after the SPU query, using its spucode.
                 lst.recipecontexts = GlobalContext.Instance.RecipeBizlogic.QueryRecipeContexts(lst.spucode);
                 json = JsonConvert.SerializeObject(lst);
