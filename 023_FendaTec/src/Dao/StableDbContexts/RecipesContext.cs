@@ -50,7 +50,7 @@ namespace FendaTec.Dao.StableDbContexts
                    {
                        recipes = recipesStr,
                        updatetime = DateTime.Now.ToString()
-                   }).UpdateColumns(i => new { recipes = i.recipes, updatetime = i.updatetime }).ExecuteCommandAsync();
+                   }).UpdateColumns(i => new { recipes = i.recipes, updatetime = i.updatetime }).Where(i => i.shopcode == user.shopcode).ExecuteCommandAsync();
         }
 
         /// <summary>
