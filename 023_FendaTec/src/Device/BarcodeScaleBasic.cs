@@ -398,7 +398,7 @@ namespace FendaTec.Device
                         sbP.Append(HexUtils.Format(false, "0", 4));
                     }
                     //类型
-                    sbP.Append(HexUtils.Integer2HexString(Convert.ToInt32(pluMessageEntity.type)));
+                    sbP.Append(HexUtils.Integer2HexString(Convert.ToInt32(string.IsNullOrEmpty(pluMessageEntity.type) ? "0" : pluMessageEntity.type)));
                     sbP.Append("00");
                     sbP.Append("00");
                     sbP.Append("00");
