@@ -79,6 +79,7 @@ namespace FendaTec.Device.Controller
                     // as gives null when the linked device is of another type, and opening the
                     // drawer then throws.
                     Printer = prop as PrinterController;
+                    _Event -= PrinterOpenBox;
                     _Event += PrinterOpenBox;
                     ret =  true;
                 }
