@@ -300,6 +300,7 @@ namespace FendaTec.Device.Controller
                 // head list so it is not printed again. HasMorePages stays false, so the document
                 // ends.
                 LogHelper.Error("DoPrint err", ex);
+                currentpage = 0;
                 this._Queue.Dequeue();
             }
         }
@@ -417,13 +418,13 @@ namespace FendaTec.Device.Controller
         public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format, string backgroundcolor, int drawline, float angle = 0, Pen p = null)
         {
             RotateGraphics(angle, new PointF(layoutRectangle.Left, layoutRectangle.Top));
-            _Graphics.DrawString(s, font, brush, layoutRectangle, format);
             // Accepts anything ColorTranslator.FromHtml can read, such as "#FF0000" or a color
             // name. Null or empty skips the fill.
             if (!string.IsNullOrEmpty(backgroundcolor))
             {
                 _Graphics.FillRectangle(new SolidBrush(ColorTranslator.FromHtml(backgroundcolor)), layoutRectangle);
             }
+            _Graphics.DrawString(s, font, brush, layoutRectangle, format);
             // Without a pen, no lines are drawn whatever drawline holds.
             if (p != null)
             {
@@ -496,7 +497,6 @@ namespace FendaTec.Device.Controller
         {
             PointF point = new PointF(xpos, ypos);
             RotateGraphics(angle, point);
-            _Graphics.DrawString(s, font, brush, point, format);
             // The box for the background and lines is measured from the text and anchored at
             // point. For example, text measuring 60 by 14 at (10,20) gives a box from (10,20) to
             // (70,34).
@@ -506,6 +506,7 @@ namespace FendaTec.Device.Controller
             {
                 _Graphics.FillRectangle(new SolidBrush(ColorTranslator.FromHtml(backgroundcolor)), layoutRectangle);
             }
+            _Graphics.DrawString(s, font, brush, point, format);
             if (p != null)
             {
                 int t = drawline;
