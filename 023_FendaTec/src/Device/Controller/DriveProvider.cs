@@ -185,6 +185,7 @@ namespace FendaTec.Device.Controller
             // until the last page. After that the job is dequeued and the counter reset to 0.
             try
             {
+                if (!_Queue.Any()) return;
                 var lst = _Queue.Peek();
                 var g = new DriveGraphics(e.Graphics);
                 if (lst.Any())
@@ -233,7 +234,7 @@ namespace FendaTec.Device.Controller
             catch (Exception ex)
             {
                 LogHelper.Error("DoPrint err", ex);
-                _Queue.Dequeue();
+                if (_Queue.Any()) _Queue.Dequeue();
             }
         }
 
@@ -621,7 +622,10 @@ namespace FendaTec.Device.Controller
             Bitmap image;
             using (var ms = new System.IO.MemoryStream(Convert.FromBase64String(base64string)))
             {
-                image = new Bitmap(ms);
+                using (var source = new Bitmap(ms))
+                {
+                    image = new Bitmap(source);
+                }
                 // GDI+ sizes an image drawn without a target size from its resolution. Matching
                 // the printer's DPI gives one image pixel per printer dot.
                 image.SetResolution(_PrintDocument.DefaultPageSettings.PrinterResolution.X, _PrintDocument.DefaultPageSettings.PrinterResolution.Y);
