@@ -17,7 +17,8 @@ namespace FendaTec.Device.Controller
             switch (conntype)
             {
                 case "1":
-                    break;
+                    LogHelper.Info("链接不匹配");
+                    return false;
                 case "5":
                     _kds = new KdsProvider();
                     break;
