@@ -383,7 +383,7 @@ namespace FendaTec.Device.Controller
         /// <returns></returns>
         public List<DriveDrawEntity> HeadToModel(string alignment, List<DriveDrawEntity> entitys, string width, out float y)
         {
-            float canuse = paperWidth - float.Parse(width) >= 0 ? float.Parse(width) : 0;
+            float canuse = paperWidth - float.Parse(width) >= 0 ? paperWidth - float.Parse(width) : 0;
             float initxpos = 0;
 
             if ("1".Equals(alignment))
@@ -398,11 +398,13 @@ namespace FendaTec.Device.Controller
             float ypos = 0;
             List<DriveDrawEntity> list = new List<DriveDrawEntity>();
             Queue<DriveDrawEntity> queue = new Queue<DriveDrawEntity>();
+            float queuedwidth = 0;
             for (int i = 0; i < entitys.Count; i++)
             {
-                if (xpos + entitys[i].width < paperWidth)
+                if (queue.Count == 0 || xpos + queuedwidth + entitys[i].width < paperWidth)
                 {
                     queue.Enqueue(entitys[i]);
+                    queuedwidth += entitys[i].width;
                     continue;
                 }
                 float maxheight = queue.Max(entity => entity.height);
@@ -419,6 +421,8 @@ namespace FendaTec.Device.Controller
                 } while (queue.Count > 0);
                 ypos += maxheight;
                 xpos = initxpos;
+                queue.Enqueue(entitys[i]);
+                queuedwidth = entitys[i].width;
             }
             if (queue.Count > 0)
             {
