@@ -122,7 +122,10 @@ namespace FendaTec.Device
                         List<TemplatePropertyEntity> template = i;
                         this._PrintQueue.Enqueue(template);
                     });
-                    this._PrintDocument.Print();
+                    if (this._PrintQueue.Count > 0)
+                    {
+                        this._PrintDocument.Print();
+                    }
                 }
             }
         }
