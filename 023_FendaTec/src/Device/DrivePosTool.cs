@@ -55,8 +55,15 @@ namespace FendaTec.Device
         public List<List<DriveDrawEntity>> ConvertModel(DriveTicketTemplate template)
         {
             float pagecount = PaperCount(template, paperHeight, paperWidth);
+            this.reeserveheight = pagecount;
             // The loop ends once printed reaches the number of body elements whose section is "1".
             count = template.body.FindAll(i => i.section == "1").Count();
+            // Header and footer repeat on every page; with no room left below them no body element
+            // could ever be placed and pages would be added forever.
+            if (count > 0 && pagecount >= paperHeight)
+            {
+                throw new Exception("纸张高度过小，无法打印");
+            }
             List<List<DriveDrawEntity>> lists = new List<List<DriveDrawEntity>>();
             // The check comes after the call, so there is always at least one page.
             do
@@ -92,21 +99,22 @@ namespace FendaTec.Device
                 if (!addinterval)
                 {
                     y += float.Parse(model.topinterval ?? "0");
+                    reeserveheight -= float.Parse(model.topinterval ?? "0");
                     addinterval = true;
                 }
                 if ("4".Equals(model.modeltype))
                 {
                     var table = model.content as TableEntity;
                     var tableheight = float.Parse(model.tableheight);
-                    // tableheight is the height of one row. A row taller than the paper could
-                    // never be placed.
-                    if (tableheight > paperHeight)
+                    // tableheight is the height of one row. A row taller than the room left under
+                    // header and footer could never be placed.
+                    if (tableheight > paperHeight - this.reeserveheight)
                     {
                         throw new Exception("纸张高度过小，无法打印");
                     }
-                    // When column names are drawn only at the table start, the header and at least
-                    // one row must fit together, so the paper must hold two row heights.
-                    if ("1".Equals(model.isdrawcolumnname) && paperHeight < 2 * tableheight)
+                    // When column names are drawn, the header and at least one row must fit
+                    // together, so the paper must hold two row heights.
+                    if (("1".Equals(model.isdrawcolumnname) || ("2".Equals(model.isdrawcolumnname) && table.head != null)) && paperHeight - this.reeserveheight < 2 * tableheight)
                     {
                         throw new Exception("纸张高度过小，无法打印");
                     }
@@ -122,7 +130,14 @@ namespace FendaTec.Device
                     printheight = tableheight;
                     // With "2" the column names are drawn each time the table is resumed on a
                     // page. With "1" they are drawn only before the first row.
-                    if (("2".Equals(model.isdrawcolumnname) && table.head != null) || ("1".Equals(model.isdrawcolumnname) && rowcount == 0))
+                    bool drawhead = ("2".Equals(model.isdrawcolumnname) && table.head != null) || ("1".Equals(model.isdrawcolumnname) && rowcount == 0);
+                    // The column names need room for themselves and one row, or they wait for the
+                    // next page.
+                    if (drawhead && reeserveheight < 2 * tableheight)
+                    {
+                        break;
+                    }
+                    if (drawhead)
                     {
                         table.head.ForEach(cell =>
                         {
@@ -168,7 +183,7 @@ namespace FendaTec.Device
                     var height = GetBitmapHeight(bitmap);
                     var bitmpaWidth = GetBitmapWidth(bitmap);
                     printheight = height;
-                    if (height > paperHeight)
+                    if (height > paperHeight - this.reeserveheight)
                     {
                         throw new Exception("纸张高度过小，无法打印");
                     }
@@ -209,6 +224,10 @@ namespace FendaTec.Device
                     {
                         var row = rows[stringcount];
                         printheight = row.Max(i => i.height);
+                        if (printheight > paperHeight - this.reeserveheight)
+                        {
+                            throw new Exception("纸张高度过小，无法打印");
+                        }
                         if (reeserveheight < printheight)
                         {
                             break;
@@ -277,6 +296,7 @@ namespace FendaTec.Device
                     break;
                 }
             }
+            lst.AddRange(Draw(template.footer, y, out float footery));
 
             return lst;
         }
@@ -321,7 +341,7 @@ namespace FendaTec.Device
                 {
                     x = paperWidth - tablewidth;
                 }
-                if ("1".Equals(model.isdrawcolumnname) && table.head != null)
+                if (("1".Equals(model.isdrawcolumnname) || "2".Equals(model.isdrawcolumnname)) && table.head != null)
                 {
                     table.head.ForEach(cell =>
                     {
@@ -477,8 +497,8 @@ namespace FendaTec.Device
                     throw new Exception("纸张高度过小，无法打印");
                 }
                 var tablewidth = float.Parse(table.tablewidth);
-                // Here the column-name row is counted for isdrawcolumnname "2".
-                if ("2".Equals(model.isdrawcolumnname) && table.head != null)
+                // Here the column-name row is counted for isdrawcolumnname "1" and "2".
+                if (("1".Equals(model.isdrawcolumnname) || "2".Equals(model.isdrawcolumnname)) && table.head != null)
                 {
                     height += tableheight;
                 }
@@ -596,6 +616,12 @@ namespace FendaTec.Device
                             rowstrings = new List<StringEntity>();
                         }
                         strlength -= startindex;
+                    }
+                    if (countcell == cellcount && rowstrings.Count > 0)
+                    {
+                        rows.Add(rowstrings);
+                        rowswidth = paperWidth;
+                        rowstrings = new List<StringEntity>();
                     }
                     countcell++;
                 });
