@@ -109,8 +109,11 @@ namespace FendaTec.Device
             {
                 List<PaperSize> paperSizes = _PrintDocument.PrinterSettings.PaperSizes.Cast<PaperSize>().ToList();
                 // FirstOrDefault yields null when no paper name matches exactly (the match is
-                // case-sensitive), and that null is assigned as is.
-                _PrintDocument.PrinterSettings.DefaultPageSettings.PaperSize = paperSizes.FirstOrDefault(i => i.PaperName == name);
+                // case-sensitive), and that case is reported as a failure.
+                PaperSize paperSize = paperSizes.FirstOrDefault(i => i.PaperName == name);
+                if (paperSize == null)
+                    throw new ArgumentException("Paper not found: " + name);
+                _PrintDocument.DefaultPageSettings.PaperSize = paperSize;
                 responseEntity.code = ResponseCode.SUCCESS;
                 if (listener != null)
                     listener(responseEntity);
