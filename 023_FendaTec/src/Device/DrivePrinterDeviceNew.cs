@@ -164,8 +164,11 @@ namespace FendaTec.Device
             try
             {
                 List<PaperSize> paperSizes = _PrintDocument.PrinterSettings.PaperSizes.Cast<PaperSize>().ToList();
-                // If no name matches exactly (case-sensitive), null is assigned.
-                _PrintDocument.PrinterSettings.DefaultPageSettings.PaperSize = paperSizes.FirstOrDefault(i => i.PaperName == name);
+                // If no name matches exactly (case-sensitive), this is reported as a failure.
+                PaperSize paperSize = paperSizes.FirstOrDefault(i => i.PaperName == name);
+                if (paperSize == null)
+                    throw new ArgumentException("Paper not found: " + name);
+                _PrintDocument.DefaultPageSettings.PaperSize = paperSize;
                 responseEntity.code = ResponseCode.SUCCESS;
                 if (listener != null)
                     listener(responseEntity);
