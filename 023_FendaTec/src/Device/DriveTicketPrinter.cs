@@ -112,20 +112,22 @@ namespace FendaTec.Device
                     if (!addinterval)
                     {
                         // The top interval is added once per body block, not once per page.
-                        y += float.Parse(model.topinterval ?? "0");
+                        float interval = float.Parse(model.topinterval ?? "0");
+                        y += interval;
+                        paperHeight -= interval;
                         addinterval = true;
                     }
                     if ("4".Equals(model.modeltype))
                     {
                         var table = model.content as TableEntity;
                         float tableheight = float.Parse(model.tableheight);
-                        // One row must fit on a full page. If the column names count, two rows
-                        // must fit.
-                        if (tableheight > pageHeight)
+                        // One row must fit between header and footer. If the column names count,
+                        // two rows must fit.
+                        if (tableheight > pageHeight - reeserveheight)
                         {
                             throw new Exception("纸张高度过小，无法打印");
                         }
-                        if ("1".Equals(model.isdrawcolumnname) && tableheight * 2 > pageHeight)
+                        if (("1".Equals(model.isdrawcolumnname) || ("2".Equals(model.isdrawcolumnname) && table.head != null)) && tableheight * 2 > pageHeight - reeserveheight)
                         {
                             throw new Exception("纸张高度过小，无法打印");
                         }
@@ -183,11 +185,11 @@ namespace FendaTec.Device
                         // The bitmap takes the printer's resolution before its size is measured.
                         bitmap.SetResolution(_PrintDocument.DefaultPageSettings.PrinterResolution.X, _PrintDocument.DefaultPageSettings.PrinterResolution.Y);
                         float height = GetBitmapHeight(bitmap);
-                        float width = GetBitmapHeight(bitmap);
+                        float width = height * (bitmap.Width / bitmap.HorizontalResolution) / (bitmap.Height / bitmap.VerticalResolution);
                         printheight = height;
-                        // An image taller than a whole page can never print. A shorter one that
+                        // An image taller than the space between header and footer can never print. A shorter one that
                         // does not fit waits for the next page.
-                        if (height > pageHeight)
+                        if (height > pageHeight - reeserveheight)
                         {
                             throw new Exception("纸张高度过小，无法打印");
                         }
@@ -231,11 +233,11 @@ namespace FendaTec.Device
                             if (!string.IsNullOrEmpty(model.paperwidth)) xpos = (paperWidth - float.Parse(model.paperwidth)) / 2;
                             if ("1".Equals(model.alignment))
                             {
-                                xpos = (paperwidth - rowwidth) / 2;
+                                xpos += (paperwidth - rowwidth) / 2;
                             }
                             if ("2".Equals(model.alignment))
                             {
-                                xpos = paperwidth - rowwidth;
+                                xpos += paperwidth - rowwidth;
                             }
                             // Alignment values map to StringAlignment: 0 Near, 1 Center, 2 Far.
                             var stringFormat = new StringFormat()
@@ -342,13 +344,14 @@ namespace FendaTec.Device
                 {
                     x = paperWidth - tablewidth;
                 }
-                if ("1".Equals(model.isdrawcolumnname) && table.head != null)
+                if (("1".Equals(model.isdrawcolumnname) || "2".Equals(model.isdrawcolumnname)) && table.head != null)
                 {
                     table.head.ForEach(cell =>
                     {
                         float xpos = x + cell.xpos;
                         gt.DrawTableCell(cell, xpos, y, float.Parse(model.angle));
                     });
+                    y += tableheight;
                 }
                 table.body.ForEach(cells =>
                 {
@@ -366,8 +369,8 @@ namespace FendaTec.Device
             {
                 var bitmap = model.content as Bitmap;
                 float height = GetBitmapHeight(bitmap);
-                float width = GetBitmapHeight(bitmap);
-                printheight = height;
+                float width = height * (bitmap.Width / bitmap.HorizontalResolution) / (bitmap.Height / bitmap.VerticalResolution);
+                float printheight = height;
                 float xpos = 0;
                 
                 if ("1".Equals(model.alignment))
@@ -436,7 +439,7 @@ namespace FendaTec.Device
                     throw new Exception("纸张高度过小，无法打印");
                 }
                 float tablewidth = float.Parse(table.tablewidth);
-                if ("2".Equals(model.isdrawcolumnname) && table.head != null)
+                if (("1".Equals(model.isdrawcolumnname) || "2".Equals(model.isdrawcolumnname)) && table.head != null)
                 {
                     y += tableheight;
                 }
@@ -497,8 +500,14 @@ namespace FendaTec.Device
                     _PrintQueue.Enqueue(template);
                     // Print raises PrintPage for every page before it returns, so the template is
                     // dequeued only after the whole job.
-                    _PrintDocument.Print();
-                    _PrintQueue.Dequeue();
+                    try
+                    {
+                        _PrintDocument.Print();
+                    }
+                    finally
+                    {
+                        _PrintQueue.Dequeue();
+                    }
                 }
             }
         }
