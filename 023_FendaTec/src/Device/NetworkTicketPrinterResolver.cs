@@ -49,9 +49,9 @@ namespace FendaTec.Device
                         logger.Info("usbprint:" + printEntities[i].content);
                         int hSize = printEntities[i].heightLevel;
                         int wSize = printEntities[i].widthLevel;
-                        // Height goes in the high nibble and width in the low. Height 1 and width
+                        // Width goes in the high nibble and height in the low. Width 1 and height
                         // 1 give 0x11. Values above 15 spill into the other nibble.
-                        byte level = (byte)((hSize << 4) + wSize & 0xFF);
+                        byte level = (byte)((wSize << 4) + hSize & 0xFF);
                         bytes.AddRange(new byte[] { 0x1D, 0x21, level });
                         bytes.AddRange(Encoding.Default.GetBytes(printEntities[i].content + "\n"));
                     }

@@ -48,9 +48,8 @@ namespace FendaTec.Device
 
                         int hSize = printEntities[i].heightLevel;
                         int wSize = printEntities[i].widthLevel;
-                        // Height goes in the high nibble and width in the low. Height 1 and width
-                        // 0 give 0x10.
-                        byte level = (byte)((hSize << 4) + wSize & 0xFF);
+                        // Width goes in the high nibble and height in the low.
+                        byte level = (byte)((wSize << 4) + hSize & 0xFF);
                         bytes.AddRange(new byte[] { 0x1D, 0x21, level });
                         bytes.AddRange(Encoding.Default.GetBytes(printEntities[i].content + "\n"));
                     }
