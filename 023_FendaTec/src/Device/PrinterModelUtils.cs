@@ -101,7 +101,7 @@ namespace FendaTec.Device
                     ClosePrinterModel(p.modeltype);
                 using (ContainerFac containerFac = RootFac.Root.CreateChild().Register<DbContext<PrinterModel>, PrinterModelManager>())
                 {
-                    (containerFac.GetService<DbContext<PrinterModel>>() as FendaTec.Dao.ConfigDbManagers.NewPrintModelManager).InsertModel(p);
+                    (containerFac.GetService<DbContext<PrinterModel>>() as PrinterModelManager).Db.Insertable(p).ExecuteCommand();
                 }
                 bo = true;
             }
