@@ -118,6 +118,10 @@ namespace FendaTec.Device
                             default:
                                 responseEntity.code = ResponseCode.Failed;
                                 responseEntity.msg = "蓝牙类型不可用";
+                                if (webCallback != null)
+                                {
+                                    webCallback(responseEntity);
+                                }
                                 break;
                         }
                         break;
