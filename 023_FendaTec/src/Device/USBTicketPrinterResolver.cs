@@ -51,9 +51,9 @@ namespace FendaTec.Device
 
                         int hSize = printEntities[i].heightLevel;
                         int wSize = printEntities[i].widthLevel;
-                        // GS ! takes height in the high nibble and width in the low one. Height 1
+                        // GS ! takes width in the high nibble and height in the low one. Height 1
                         // and width 1 give 0x11. Values above 15 spill into the other nibble.
-                        byte level = (byte)((hSize << 4) + wSize & 0xFF);
+                        byte level = (byte)((wSize << 4) + hSize & 0xFF);
                         bytes.AddRange(new byte[] { 0x1D, 0x21, level });
                         bytes.AddRange(Encoding.Default.GetBytes(printEntities[i].content + "\n"));
                     }
