@@ -356,7 +356,7 @@ namespace FendaTec.ElectronicBalances
 				string weight1 = int.Parse(StringUtils.ByteArrayToHexString(new byte[] { list[22], list[23], list[24] }), System.Globalization.NumberStyles.HexNumber).ToString();
 				weight1 = maozonghao + weight1;
 
-				return JsonConvert.SerializeObject(new { weight = weight2, tare = weight1, type = canshu.ToString(), line = ling, brand = "ChangWang" });
+				return JsonConvert.SerializeObject(new { weight = weight1, tare = weight2, type = canshu.ToString(), line = ling, brand = "ChangWang" });
 			}
 			else if (canshu == 0)
 			{
