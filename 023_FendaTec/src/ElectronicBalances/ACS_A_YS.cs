@@ -201,6 +201,10 @@ namespace FendaTec.ElectronicBalances
             {
                 this.Init();
             }
+            if (_SerialPort == null)
+            {
+                return;
+            }
             if (_SerialPort.IsOpen)
             {
                 _SerialPort.Write(str, 0, str.Length);

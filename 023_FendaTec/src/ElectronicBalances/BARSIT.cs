@@ -203,6 +203,10 @@ namespace FendaTec.ElectronicBalances
 			{
 				Init();
 			}
+			if (_SerialPort == null)
+			{
+				return;
+			}
 			if (_SerialPort.IsOpen)
 			{
 				_SerialPort.Write(str, 0, str.Length);

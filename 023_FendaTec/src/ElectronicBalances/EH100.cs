@@ -176,6 +176,10 @@ namespace FendaTec.ElectronicBalances
 			{
 				Init();
 			}
+			if (_SerialPort == null)
+			{
+				return;
+			}
 			if (_SerialPort.IsOpen)
 			{
 				_SerialPort.Write(str, 0, str.Length);

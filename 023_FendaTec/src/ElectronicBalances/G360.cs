@@ -197,6 +197,7 @@ namespace FendaTec.ElectronicBalances
         public override void WriteCom(byte[] str)
         {
             if (_SerialPort == null) Init();
+            if (_SerialPort == null) return;
             if (_SerialPort.IsOpen)
             {
                 _SerialPort.Write(str, 0, str.Length);
