@@ -99,6 +99,7 @@ namespace FendaTec.ElectronicBalances
                         // to 40 bytes. Bytes that are not read stay zero.
                         System.Threading.Thread.Sleep(150);
                         _SerialPort.Read(sData, 0, 40);
+                        _SerialPort.DiscardInBuffer();
                         string s = System.Text.Encoding.Default.GetString(sData);
                         // The raw text is compared first, so an identical frame is not parsed
                         // again.
