@@ -102,7 +102,7 @@ namespace FendaTec.ElectronicBalances
 							// Weight is the 7 chars from 3 past char 1, scaled by 1000 but not
 							// rounded, e.g. "  0.125" gives "125".
 							string text = @string.Substring(@string.IndexOf(Convert.ToChar(1)) + 3, 7);
-							text = Convert.ToDouble(text) * 1000.0 + "";
+							text = Convert.ToDouble(text, System.Globalization.CultureInfo.InvariantCulture) * 1000.0 + "";
 							// Repeats are filtered on the converted text only; the raw block is
 							// not compared.
 							if (!text.Equals(sscache))

@@ -101,7 +101,7 @@ namespace FendaTec.ElectronicBalances
                                 // multiplied by 1000 and rounded to a whole number. For example,
                                 // "001.250" becomes "1250".
                                 string weght = str.Substring(str.IndexOf(Convert.ToChar(0x1)) + 3, 7);
-                                weght = Convert.ToInt32(Convert.ToDouble(weght) * 1000).ToString();
+                                weght = Convert.ToInt32(Convert.ToDouble(weght, System.Globalization.CultureInfo.InvariantCulture) * 1000).ToString();
                                 // sscache holds the last converted value, so an unchanged weight
                                 // is not sent again.
                                 if (!weght.Equals(sscache))

@@ -108,7 +108,7 @@ namespace FendaTec.ElectronicBalances
                                 // The weight is the 7 characters starting 3 past code 1, reported
                                 // in thousandths. For example, "  1.250" gives 1250.
                                 string ss = s.Substring(s.IndexOf(Convert.ToChar(1)) + 3, 7);
-                                ss = Convert.ToInt32(Convert.ToDouble(ss) * 1000).ToString() ?? "";
+                                ss = Convert.ToInt32(Convert.ToDouble(ss, System.Globalization.CultureInfo.InvariantCulture) * 1000).ToString() ?? "";
                                 // Only changed weights reach the listener. Parse errors are logged
                                 // here and do not end the handler.
                                 if (!ss.Equals(sscache))
