@@ -142,7 +142,7 @@ namespace FendaTec.ElectronicBalances
                         //找出起始位置
                         int start = buff.ToList().FindIndex(i => i == 0xAB);
                         //尾字节
-                        int end = buff.ToList().FindIndex(start + 1, i => i == 0xAB);
+                        int end = buff.ToList().FindIndex(start + 2, i => i == 0xAB);
 
                         var bstring = Encoding.Default.GetString(buff);
                         sBuffer = bstring;
