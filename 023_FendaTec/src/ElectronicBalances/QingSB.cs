@@ -61,6 +61,7 @@ namespace FendaTec.ElectronicBalances
                 {
                     _SerialPort.Close();
                     _SerialPort.Dispose();
+                    _SerialPort = null;
                 }
             }
             Closing = false;

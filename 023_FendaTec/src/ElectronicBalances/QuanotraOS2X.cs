@@ -59,6 +59,7 @@ namespace FendaTec.ElectronicBalances
                 {
                     _SerialPort.Close();
                     _SerialPort.Dispose();
+                    _SerialPort = null;
                 }
             }
             Closing = false;

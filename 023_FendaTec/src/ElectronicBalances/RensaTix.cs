@@ -62,6 +62,7 @@ namespace FendaTec.ElectronicBalances
                     // Disposed after closing, so the next Init builds a fresh port instead of
                     // reopening this one.
                     _SerialPort.Dispose();
+                    _SerialPort = null;
                 }
             }
             Closing = false;

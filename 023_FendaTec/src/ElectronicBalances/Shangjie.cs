@@ -55,6 +55,7 @@ namespace FendaTec.ElectronicBalances
 				if (_SerialPort.IsOpen)
 				{
 					_SerialPort.Close(); _SerialPort.Dispose();
+					_SerialPort = null;
 				}
 			}
 

@@ -60,6 +60,7 @@ namespace FendaTec.ElectronicBalances
                 {
                     _SerialPort.Close();
                     _SerialPort.Dispose();
+                    _SerialPort = null;
                 }
             }
 
