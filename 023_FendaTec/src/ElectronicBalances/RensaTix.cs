@@ -103,11 +103,12 @@ namespace FendaTec.ElectronicBalances
                         var buffers = sData.ToList();
                         var count = buffers.Count(i => i == 32);
                         // A block made only of byte 32 (spaces) is reported as "0" every time. The
-                        // cache is not updated, so the next real weight is still compared with the
-                        // last one.
+                        // cache is set to "0", so the next real weight is compared with what was
+                        // last reported.
                         if (count == buflength)
                         {
                             logger.Info(string.Format("空格数量:{0}", count));
+                            sscache = "0";
                             Listener?.Invoke("0");
                         }
                         else
