@@ -83,7 +83,7 @@ namespace FendaTec.ElectronicBalances
                         string s = _SerialPort.ReadLine();
                         // Characters 5 to 10 of the line are a decimal weight, reported in
                         // thousandths. For example, "01.250" gives 1250.
-                        s = Convert.ToInt32(Convert.ToDouble(s.Substring(5, 6)) * 1000).ToString() ?? "";
+                        s = Convert.ToInt32(Convert.ToDouble(s.Substring(5, 6), System.Globalization.CultureInfo.InvariantCulture) * 1000).ToString() ?? "";
                         if (!sBuffer.Equals(s))
                         {
                             logger.Info("s(SerialPort.ReadLine ) =>" + s);
@@ -184,7 +184,7 @@ namespace FendaTec.ElectronicBalances
         /// </summary>
         public override void WriteCom(byte[] str)
         {
-            if (_SerialPort == null) Init();
+            if (_SerialPort == null && !Init()) return;
             if (_SerialPort.IsOpen)
             {
                 _SerialPort.Write(str, 0, str.Length);
