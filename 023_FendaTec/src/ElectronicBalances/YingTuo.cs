@@ -100,7 +100,8 @@ namespace FendaTec.ElectronicBalances
                             return;
                         Listening = true;
                         var buffer = new byte[10];
-                        _SerialPort.Read(buffer, 0, 10);
+                        var read = _SerialPort.Read(buffer, 0, 10);
+                        Array.Resize(ref buffer, read);
                         lastbyte.AddRange(buffer);
                         // Frames start with 0x55. Dropping a non-header first byte, then trimming
                         // up to the next 0x55, resynchronises after a partial or corrupt frame.
@@ -119,8 +120,8 @@ namespace FendaTec.ElectronicBalances
                         if (lastbyte.Count >= 10)
                         {
                             // Byte 2 picks the frame length: 0x07 means a 10-byte frame without
-                            // tare, 0x0F means an 18-byte frame with tare. Any other value leaves
-                            // the bytes buffered until later reads shift the 0x55 alignment.
+                            // tare, 0x0F means an 18-byte frame with tare. Any other value drops
+                            // the header byte so a later 0x55 can start the next frame.
                             if (lastbyte[2] == 0x07)//不带去皮
                             {
                                 string readCal = ResolveWithoutTare(lastbyte);
@@ -150,6 +151,10 @@ namespace FendaTec.ElectronicBalances
                                     sscache = readCal;
                                     Listener?.Invoke(readCal);
                                 }
+                            }
+                            else
+                            {
+                                lastbyte.RemoveRange(0, 1);
                             }
                         }
                     }
