@@ -193,7 +193,7 @@ namespace FendaTec.ElectronicBalances
         /// </summary>
         public override void WriteCom(byte[] str)
         {
-            if (_SerialPort == null) Init();
+            if (_SerialPort == null && !Init()) return;
             if (_SerialPort.IsOpen)
             {
                 _SerialPort.Write(str, 0, str.Length);
