@@ -11,6 +11,6 @@ namespace FendaTec.Enums
         NotSave = 0,          //不保存
         SaveInDB = 0x10000,   //保存数据库
         SaveInDisk = 0x20000, //保存磁盘文件
-        SaveInCloud = 0x30000 //保存文件服务器
+        SaveInCloud = 0x40000 //保存文件服务器
     }
 }
