@@ -62,7 +62,7 @@ namespace FendaTec.Enums
 
         [Actions.ConfigCenter(name = "全退现金 ", value ="F8")]
         sckey_refund_cash, // 全退现金
-        [Actions.ConfigCenter(name = "全退现金 ", value ="F12")]
+        [Actions.ConfigCenter(name = "重打订单", value ="F12")]
         sckey_reprint_order, // 重打订单
 
         [Actions.ConfigCenter(name = "会员", value = "F6")]
