@@ -58,6 +58,10 @@ namespace FendaTec.Device
                     if (model.isBarCode == 1 && !string.IsNullOrEmpty(model.text))
                     {
                         string[] strs = model.text.Split(',');
+                        if (string.IsNullOrEmpty(model.barcodesize))
+                        {
+                            model.barcodesize = "2,2";
+                        }
 
                         for (int i = 0; i < rowCount; i++)
                         {
@@ -137,6 +141,10 @@ namespace FendaTec.Device
                     if (model.isBarCode == 1 && !string.IsNullOrEmpty(model.text))
                     {
                         string[] strs = model.text.Split(',');
+                        if (string.IsNullOrEmpty(model.barcodesize))
+                        {
+                            model.barcodesize = "2,2";
+                        }
 
                         for (int i = 0; i < rowCount; i++)
                         {

@@ -51,7 +51,7 @@ namespace FendaTec.LabelPrinter
         /// <returns></returns>
         public bool Connect_Printer()
         {
-            // Tries every found port index in order. isConnected is overwritten on each pass, so
+            // Tries the found port indexes in order until one links. isConnected is overwritten on each pass, so
             // the result is that of the last index tried. A failed index triggers a rescan before
             // the next one.
             bool isConnected = false;
@@ -67,6 +67,10 @@ namespace FendaTec.LabelPrinter
             foreach (string i in usblist)
             {
                 isConnected = NewUsb.LinkUSB(Convert.ToInt32(i));
+                if (isConnected)
+                {
+                    break;
+                }
 
                 if (!isConnected)
                 {
@@ -122,8 +126,8 @@ namespace FendaTec.LabelPrinter
             try
             {
                 // All numeric arguments arrive as strings and are parsed here. A non-numeric
-                // value, bad JSON or a failed write ends the whole job in the empty catch, with
-                // nothing reported. Commands already written stay at the printer.
+                // value, bad JSON or a failed write ends the whole job in the catch, which logs
+                // the error. Commands already written stay at the printer.
                 int labelWidth = int.Parse(width);
                 int labelInterval = int.Parse(labelinterval);
                 int labelRow = int.Parse(labelrow);
@@ -194,8 +198,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BQPrintTemplet : print failed", ex);
             }
         }
 
@@ -204,7 +209,7 @@ namespace FendaTec.LabelPrinter
             try
             {
                 // Same layout as the overload above, but written to the given device handle. Here
-                // an empty barcodesize is sent as it is rather than defaulting to "2,2".
+                // an empty barcodesize also defaults to "2,2".
                 int labelWidth = int.Parse(width);
                 int labelInterval = int.Parse(labelinterval);
                 int labelRow = int.Parse(labelrow);
@@ -230,6 +235,10 @@ namespace FendaTec.LabelPrinter
                         if (p.isBarCode == 1 && !string.IsNullOrEmpty(p.text))
                         {
                             string[] bar = p.text.Split(',');
+                            if (string.IsNullOrEmpty(p.barcodesize))
+                            {
+                                p.barcodesize = "2,2";
+                            }
                             for (var i = 0; i < labelRow; i++)
                             {
                                 sentBackList.Add("BARCODE " + ((int.Parse(p.directionX) + i * (labelInterval + labelWidth)) * 8).ToString() + "," + (int.Parse(p.directionY) * 8).ToString() + ",\"128\"," + (int.Parse(p.height)).ToString() + ",1," + p.angle + "," + p.barcodesize + ",\"" + bar[0] + "\"");
@@ -256,8 +265,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BQPrintTemplet : print failed", ex);
             }
         }
 
@@ -294,6 +304,10 @@ namespace FendaTec.LabelPrinter
                         if (p.isBarCode == 1 && !string.IsNullOrEmpty(p.text))
                         {
                             string[] bar = p.text.Split(',');
+                            if (string.IsNullOrEmpty(p.barcodesize))
+                            {
+                                p.barcodesize = "2,2";
+                            }
                             for (var i = 0; i < labelRow; i++)
                             {
                                 sentBackList.Add("BARCODE " + ((int.Parse(p.directionX) + i * (labelInterval + labelWidth)) * 8).ToString() + "," + (int.Parse(p.directionY) * 8).ToString() + ",\"128\"," + (int.Parse(p.height)).ToString() + ",1," + p.angle + "," + p.barcodesize + ",\"" + bar[0] + "\"");
@@ -324,8 +338,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BQPrintTempletDocument : print failed", ex);
             }
         }
 
@@ -386,8 +401,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BJQPrintTemplet : print failed", ex);
             }
         }
 
@@ -440,8 +456,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BJQPrintTemplet : print failed", ex);
             }
         }
 
@@ -498,8 +515,9 @@ namespace FendaTec.LabelPrinter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("BJQPrintTempletDocument : print failed", ex);
             }
         }
 

@@ -115,6 +115,11 @@ namespace Device.PrintDll.LabelPrinter
         public virtual List<string> GetBarcode(string barcode, string directionX, string directionY, string height, string angle, string barcodesize)
         {
             List<string> result = new List<string>();
+            // A barcode with no size falls back to "2,2".
+            if (string.IsNullOrEmpty(barcodesize))
+            {
+                barcodesize = "2,2";
+            }
             // Coordinates are scaled by 8, so "10" becomes 80. int.Parse throws on a non-integer
             // or null coordinate.
             result.Add($"BARCODE {int.Parse(directionX) * 8},{int.Parse(directionY) * 8},\"{this.BarcodeStyle}\",{height},1,{angle},{barcodesize},\"{barcode}\"");
