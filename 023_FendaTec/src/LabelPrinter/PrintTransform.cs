@@ -222,6 +222,12 @@ namespace FendaTec.LabelPrinter
                         //打印总长缩减
                         length -= temp;
                     }
+                    if (countcell == cellcount && rowstrings.Count > 0)
+                    {
+                        rowstringslist.Add(rowstrings);
+                        rowswidth = paperWidth;
+                        rowstrings = new List<StringEntity>();
+                    }
                     countcell++;
                 });
 
