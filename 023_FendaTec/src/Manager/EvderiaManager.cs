@@ -735,7 +735,7 @@ namespace FendaTec.Manager
         {
             UserEntity userEntity = LoginUserManager.Instance.UserEntity;
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("shopcode", LoginUserManager.Instance.UserEntity.account_id);
+            dic.Add("shopcode", userEntity.shopcode);
             // lastrequesttime is always sent empty.
             dic.Add("lastrequesttime", "");
             dic.Add("access_code", userEntity.access_code);
@@ -1544,7 +1544,7 @@ namespace FendaTec.Manager
             dic.Add("mt_shop_id", userEntity.access_code);
             dic.Add("ticketcode", ticketcode);
             dic.Add("apiordercode", apiordercode);
-            dic.Add("deviceid  ", EnvironmentCache.Instance.DeviceUniqueCode);
+            dic.Add("deviceid", EnvironmentCache.Instance.DeviceUniqueCode);
             return HttpHelper.Post(string.Format(EnvironmentCache.Instance.EnvUrlHead ?? "", "/zl.bs.zl.pos.pay.queryterminalstatus.v5/1.0.0/action"), dic);
         }
         /// <summary>
@@ -1937,7 +1937,7 @@ namespace FendaTec.Manager
             dic.Add("account_id", LoginUserManager.Instance.UserEntity.account_id);
             dic.Add("appcode", "stableposv5_h5-1");
             dic.Add("mt_shop_id", userEntity.access_code);
-            dic.Add("ismianpos ", "1");   
+            dic.Add("ismainpos", "1");   
             return HttpHelper.Post(string.Format(EnvironmentCache.Instance.EnvUrlHead ?? "", "/zl.bs.pos.com.queryPosAdvanceTablePage.v5/1.0.0/action"), dic);
         }
 
