@@ -55,6 +55,8 @@ namespace FendaTec.Natives
                 request, tokenSource2.Token)
                     .ContinueWith(result =>
                     {
+                        try
+                        {
                         ServiceResult serviceResult = null;
                         var jsonArgument = result.Result;
                         // Keys match after trimming and lower-casing, so "
@@ -117,12 +119,17 @@ namespace FendaTec.Natives
                             // Returning here keeps a handled request from also reaching Executer3.
                             return;
                         }
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Error("NativeMethod2.Invoke err request:" + request, ex);
+                        }
                         // Unknown keys, and known services that returned null, fall through here
                         // with the original request text.
                         Actions.Executer3(request);
                     },
                     tokenSource2.Token,
-                    TaskContinuationOptions.OnlyOnRanToCompletion,
+                    TaskContinuationOptions.None,
                     TaskScheduler.Default
                         );
             }
