@@ -65,10 +65,10 @@ namespace OSSDemo
                         OssClient client = new OssClient(endpoint, accesskeyId, accessKeySecret, securityToken);
                         try
                         {
-                            // File.Open with only a mode opens for read and write with no sharing,
-                            // so this throws if the file is missing or another handle, such as a
-                            // log writer, still holds it.
-                            using (var fs = File.Open(localFilename, FileMode.Open))
+                            // File.Open opens for reading and shares read and write access, so a
+                            // log writer may keep the file open; this still throws if the file is
+                            // missing.
+                            using (var fs = File.Open(localFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                             {
                                 var putObjectRequest = new PutObjectRequest(bucketName, key, fs);
                                 putObjectRequest.StreamTransferProgress += streamProgressCallback;
