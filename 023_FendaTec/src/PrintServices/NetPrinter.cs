@@ -264,7 +264,7 @@ namespace FendaTec.PrintServices
                                 }
                                 int heightLevelrate = list[i].heightLevel;
                                 int widthLevelrate = list[i].widthLevel;
-                                byte rate = (byte)((heightLevelrate << 4) + widthLevelrate);
+                                byte rate = (byte)((widthLevelrate << 4) + heightLevelrate);
                                 socket.Send(new byte[] { 0x1D, 0x21, rate });
                                 TicketPrinter.logger.Info("port print:" + list[i].content + "\n");
                                 socket.Send(Encoding.GetEncoding("gb18030").GetBytes(list[i].content + "\n"));
