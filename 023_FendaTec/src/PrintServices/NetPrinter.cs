@@ -248,6 +248,10 @@ namespace FendaTec.PrintServices
                             {
                                 socket.Send(HexUtils.HexStringToByte(MIDDLE_ALIGN));
                             }
+                            else if ("2".Equals(list[i].layout))
+                            {
+                                socket.Send(HexUtils.HexStringToByte(RIGHT_ALIGN));
+                            }
                             else
                             {
                                 socket.Send(HexUtils.HexStringToByte(LEFT_ALIGN));

@@ -79,11 +79,15 @@ namespace FendaTec.PrintServices
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    // Only layout "1" centers. Every other value, "2" included, prints
+                    // Layout "1" centers and "2" right-aligns. Every other value prints
                     // left-aligned.
                     if ("1".Equals(list[i].layout))
                     {//0左对齐，1，中间对齐，2右对齐
                         PrintHexStringTxt(MIDDLE_ALIGN);
+                    }
+                    else if ("2".Equals(list[i].layout))
+                    {
+                        PrintHexStringTxt(RIGHT_ALIGN);
                     }
                     else
                     {
