@@ -30,7 +30,7 @@ namespace FendaTec.Printers
 
         private object obj = new object();
 
-        private static PrintDocument _PrintDocument { get; set; }
+        private PrintDocument _PrintDocument { get; set; }
 
         private static Queue<List<ImpactPrintEntity>> _PrintQueue = new Queue<List<ImpactPrintEntity>>();
         /// <summary>
@@ -70,13 +70,13 @@ namespace FendaTec.Printers
         private int printingtablerow;
 
         /// <summary>
-        /// Subscribes DoPrint2 to the static shared document and measures the printable area once,
-        /// here, so later paper size changes are not seen.
+        /// Subscribes DoPrint2 to this instance's own document and measures the printable area
+        /// once, here, so later paper size changes are not seen.
         /// </summary>
         public DrivePrinterImpact(String printerName)
         {
 
-            DrivePrinterImpact._PrintDocument = new PrintDocument();
+            this._PrintDocument = new PrintDocument();
             _PrintDocument.PrinterSettings.PrinterName = printerName;
             _PrintDocument.PrintPage += new PrintPageEventHandler(DoPrint2);
             PTop = 3;
@@ -148,7 +148,7 @@ namespace FendaTec.Printers
                             {
                                 titleWith += titleWidth[o];
                             }
-                            int titlecols = (this.PWidth - tableWith) / 2;//表格的起始点
+                            int titlecols = (this.PWidth - titleWith) / 2;//表格的起始点
                             if (i.isDrawHeadName)
                             {
                                 int titleheight = Convert.ToInt32(headfont.Height * i.HeadUnit);//表格名称y轴距离
@@ -159,6 +159,7 @@ namespace FendaTec.Printers
                             for (int m = 0; m < i.dataTable.Rows.Count; m++)
                             {
                                 DataRow dataRow = i.dataTable.Rows[m];
+                                titlecols = (this.PWidth - titleWith) / 2;
                                 for (int n = 0; n <= i.dataTable.Columns.Count - 1; n++)
                                 {
                                     g.DrawString(dataRow[n].ToString().Trim(), TableFont, DrawBrush, new Rectangle(titlecols, y, titleWidth[n], null_cell), i.stringFormat);
@@ -171,8 +172,8 @@ namespace FendaTec.Printers
 
                     }
 
-                    // The table name is drawn once per ticket. printtablehead is only reset when
-                    // the ticket finishes.
+                    // The table name is drawn once per ticket. printtablehead is reset when the
+                    // ticket finishes or a page fails.
                     if (impactPrintEntity.isDrawHeadName && printtablehead)
                     {
                         int headheight = Convert.ToInt32(headfont.Height * impactPrintEntity.HeadUnit);//表格名称y轴距离
@@ -226,7 +227,7 @@ namespace FendaTec.Printers
                             printcolumnName = false;
 
                         }
-                        else//打印正文
+                        else if (printingtablerow < rowscount)//打印正文
                         {
                             DataRow dataRow = impactPrintEntity.dataTable.Rows[printingtablerow];
                             for (int m = 0; m <= impactPrintEntity.dataTable.Columns.Count - 1; m++)
@@ -299,6 +300,13 @@ namespace FendaTec.Printers
             catch (Exception e1)
             {
                 logger.Error("针式打印机驱动打印异常" + e1);
+                tablerowcount = 0;
+                this.pagecount = 1;
+                ticketTablecount = 0;
+                ticketrows = 0;
+                printcolumnName = true;
+                printtablehead = true;
+                printingtablerow = 0;
                 // Drops the failing ticket so the next job does not start from it. HasMorePages
                 // stays false, which ends this job.
                 _PrintTicketQueue.Dequeue();
