@@ -41,6 +41,7 @@ namespace FendaTec.Printers
                 {
                     DrivePrinterImpact drivePrinterImpact = new DrivePrinterImpact(printerConfigEntity.printerName);
                     drivePrinterImpact.printerName = printerConfigEntity.printerName;
+                    drivePrinterImpact.isImpact = isImpact;
                     // Init and the Drive type are set only after the printer was built.
                     PrinterManager.Instance.Init = true;
                     PrinterManager.Instance.PrinterTypeEnum = Enums.PrinterTypeEnum.Drive;
