@@ -110,12 +110,12 @@ namespace FendaTec.Printers
                             logger.Info("print:" + printList[i].content);
                             int headinfo = printList[i].heightLevel;
                             int widthinfo = printList[i].widthLevel;
-                            // Height goes in the high nibble and width in the low nibble of the GS
+                            // Width goes in the high nibble and height in the low nibble of the GS
                             // ! size byte, so each level must fit in four bits. For example,
-                            // height 1 and width 1 give (1 << 4) + 1 = 0x11, which is double
+                            // width 1 and height 1 give (1 << 4) + 1 = 0x11, which is double
                             // height and double width; a width of 16 would carry into the height
                             // bits.
-                            byte info = (byte)(((headinfo << 4) + (widthinfo)) & 0xFF);
+                            byte info = (byte)(((widthinfo << 4) + (headinfo)) & 0xFF);
                             listc.AddRange(new byte[] { 0x1D, 0x21, info });                                                 //设置为普通文本类型
                             listc.AddRange(Encoding.Default.GetBytes(printList[i].content + "\n"));//内容加入打印列表
                         }
@@ -192,7 +192,7 @@ namespace FendaTec.Printers
                         logger.Info("blooth print:" + printList[i].content);
                         int headinfo = printList[i].heightLevel;
                         int widthinfo = printList[i].widthLevel;
-                        byte info = (byte)(((headinfo << 4) + (widthinfo)) & 0xFF);
+                        byte info = (byte)(((widthinfo << 4) + (headinfo)) & 0xFF);
                         listc.AddRange(new byte[] { 0x1D, 0x21, info });                                                 //设置为普通文本类型
                         listc.AddRange(Encoding.Default.GetBytes(printList[i].content + "\n"));//内容加入打印列表
                     }
@@ -882,7 +882,7 @@ namespace FendaTec.Printers
                     for (int index = 0; index < int.Parse(printcount) * int.Parse(template.printTicketNums); index++)
                     {
                         List<string> plist = new List<string>();
-                        plist.Add("SIZE " + (temp.width) + " mm," + temp.height + " mm");
+                        plist.Add("SIZE " + (size) + " mm," + temp.height + " mm");
                         // BLINE is sent only for direction "1".
                         if ("1".Equals(direction))
                         {
@@ -970,9 +970,9 @@ namespace FendaTec.Printers
                 foreach (TemplateEntity template in contentList)
                 {
                     List<TemplatePropertyEntity> imageInside = JsonConvert.DeserializeObject<List<TemplatePropertyEntity>>(JsonConvert.SerializeObject(template.labelTemplate));
-                    List<TemplatePropertyEntity> list = new List<TemplatePropertyEntity>();
                     for (int p = 0; p < printcount * int.Parse(template.printTicketNums); p++)
                     {
+                        List<TemplatePropertyEntity> list = new List<TemplatePropertyEntity>();
                         foreach (var line in imageInside)
                         {
                             for (int i = 0; i < row; i++)
@@ -1035,7 +1035,7 @@ namespace FendaTec.Printers
                         logger.Info("print:" + printList[i].content);
                         int headinfo = printList[i].heightLevel;
                         int widthinfo = printList[i].widthLevel;
-                        byte info = (byte)(((headinfo << 4)+(widthinfo)) & 0xFF);
+                        byte info = (byte)(((widthinfo << 4)+(headinfo)) & 0xFF);
                         listc.AddRange(new byte[] { 0x1D, 0x21, info });    //设置为普通文本类型
                         listc.AddRange(Encoding.Default.GetBytes(printList[i].content+"\n"));//内容加入打印列表
                     }
