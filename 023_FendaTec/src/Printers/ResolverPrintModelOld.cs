@@ -59,11 +59,11 @@ namespace FendaTec.Printers
                         logger.Info("print:" + prints[i].content);
                         int heightLevel = prints[i].heightLevel;//高
                         int widthLevel = prints[i].widthLevel;//宽
-                        // `+` binds tighter than `&`, so this is ((h << 4) + w) & 0xFF. The high
-                        // nibble is the height multiplier and the low nibble the width, so h=1,
-                        // w=1 gives 0x11 (double height and width). Values above 15 spill into the
+                        // `+` binds tighter than `&`, so this is ((w << 4) + h) & 0xFF. The high
+                        // nibble is the width multiplier and the low nibble the height, so w=1,
+                        // h=1 gives 0x11 (double height and width). Values above 15 spill into the
                         // other nibble.
-                        byte level = (byte)((heightLevel << 4) + widthLevel & 0xFF);
+                        byte level = (byte)((widthLevel << 4) + heightLevel & 0xFF);
                         listByte.AddRange(new byte[] { 0x1D, 0x21, level });
                         listByte.AddRange(Encoding.Default.GetBytes(prints[i].content + "\n"));
 
@@ -124,7 +124,7 @@ namespace FendaTec.Printers
                         logger.Info("usb print:" + prints[i].content);
                         int heightLevel = prints[i].heightLevel;//高
                         int widthLevel = prints[i].widthLevel;//宽
-                        byte level = (byte)((heightLevel << 4) + widthLevel & 0xFF);
+                        byte level = (byte)((widthLevel << 4) + heightLevel & 0xFF);
                         listByte.AddRange(new byte[] { 0x1D, 0x21, level });
 
                         listByte.AddRange(Encoding.Default.GetBytes(prints[i].content + "\n"));
@@ -236,7 +236,7 @@ namespace FendaTec.Printers
                         logger.Info("usb print:" + prints[i].content);
                         int heightLevel = prints[i].heightLevel;//高
                         int widthLevel = prints[i].widthLevel;//宽
-                        byte level = (byte)((heightLevel << 4) + widthLevel & 0xFF);
+                        byte level = (byte)((widthLevel << 4) + heightLevel & 0xFF);
                         listByte.AddRange(new byte[] { 0x1D, 0x21, level });
 
                         listByte.AddRange(Encoding.Default.GetBytes(prints[i].content + "\n"));
@@ -245,10 +245,10 @@ namespace FendaTec.Printers
                     {
                         string strHex = StringUtils.StringToHex16String(prints[i].content);
 
-                        // The argument after "4C06" is the data byte count as a low byte, with a
-                        // high byte fixed at 00. The count is half the hex length, so 20 bytes of
+                        // The argument after "4C06" is the data byte count as a low byte followed
+                        // by a high byte. The count is half the hex length, so 20 bytes of
                         // content gives "14" "00".
-                        byte[] qrByte = StringUtils.HexToByte("1D5A021B5A034C06" + string.Format("{0:X}", (strHex.Length / 2)) + "00" + strHex);
+                        byte[] qrByte = StringUtils.HexToByte("1D5A021B5A034C06" + string.Format("{0:X2}{1:X2}", (strHex.Length / 2) % 256, (strHex.Length / 2) / 256) + strHex);
                         listByte.AddRange(qrByte);
                     }
                 }
