@@ -178,14 +178,14 @@ namespace FendaTec.Printers
                     }
                     else if (b == count - 1)//当长度等于厚度-1时以下情况
                     {
-                        if (i + 1 == s.Length)//已经是最后一位了
+                        if (i + 1 == s.Length)//已经是最后一位了,整串放得下
                         {
-                            if (!rx.IsMatch(s[i + 1].ToString()))
-                            {
-                                sb.Append(s[i].ToString());
-                                sb.Append(s[i + 1].ToString());//截取最后一位
-                                return sb.ToString();
-                            }
+                            return sb.ToString();
+                        }
+                        if (!rx.IsMatch(s[i + 1].ToString()))
+                        {
+                            sb.Append(s[i + 1].ToString());//截取最后一位(s[i]已加入)
+                            return sb.ToString();
                         }
                         sb.Append("..");
                         return sb.ToString();
@@ -201,14 +201,16 @@ namespace FendaTec.Printers
                     }
                     else if (b == count - 1)
                     {
-                        if (i + 1 == s.Length)//已经是最后一位了
+                        if (i + 1 == s.Length)//已经是最后一位了,整串放得下
                         {
-                            if (!rx.IsMatch(s[i + 1].ToString()))
-                            {
-                                sb.Append(s[i].ToString());
-                                sb.Append(s[i + 1].ToString());//截取最后一位
-                                return sb.ToString();
-                            }
+                            sb.Append(s[i].ToString());
+                            return sb.ToString();
+                        }
+                        if (!rx.IsMatch(s[i + 1].ToString()))
+                        {
+                            sb.Append(s[i].ToString());
+                            sb.Append(s[i + 1].ToString());//截取最后一位
+                            return sb.ToString();
                         }
                         sb.Append("..");
                         return sb.ToString();
