@@ -57,7 +57,6 @@ namespace FendaTec.Services.AI
                                 if (File.Exists(filePath))
                                 {
                                     result = new AiDetectService().AiImport(filePath);
-                                    result.IsSuccess = true;
                                 }
                                 else
                                 {
