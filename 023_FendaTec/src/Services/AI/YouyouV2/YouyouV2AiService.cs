@@ -47,6 +47,7 @@ namespace FendaTec.Services.AI.YouyouV2
                     }
                     var ret = FileHelper.HttpDownload(downloadUrl, filePath);
                     if (!ret) {
+                        File.Delete(filePath);
                         result.IsSuccess = false;
                         result.ErrorMessge = "AI组件下载失败";
                         return result;
@@ -558,8 +559,7 @@ namespace FendaTec.Services.AI.YouyouV2
             try
             {
                 string filePath = Path.Combine(Application.StartupPath) + "\\YouyouV2";
-                StartProcessServer(AppName, filePath);
-                return true;
+                return StartProcessServer(AppName, filePath);
             }
             catch (Exception ex)
             {
