@@ -25,7 +25,7 @@ namespace FendaTec.Services
             {
                 return new ServiceResult { IsSuccess = false, ErrorMessge = "条码格式为空或不存在" };
             }
-            if (RootFac.Root.GetService<ILinkMaps>().HasBarcodeStyle(style))
+            if (style != oldstyle && RootFac.Root.GetService<ILinkMaps>().HasBarcodeStyle(style))
             {
                 return new ServiceResult { IsSuccess = false, ErrorMessge = "该条码格式已存在" };
             }
