@@ -125,7 +125,8 @@ namespace FendaTec.Services.BasicCommodityData
             return result;
         }
         /// <summary>
-        /// Only "0" and "" stop the killer. Any other value, including null, starts a new loop.
+        /// Only "0" and "" stop the killer. Any other value, including null, starts the loop
+        /// unless one is already running.
         /// </summary>
         public void CheckKillProcess(string isOpen)
         {
@@ -138,13 +139,20 @@ namespace FendaTec.Services.BasicCommodityData
             }
             else
             {
+                var oldToken = GlobalContext.Instance.KillProcessToken;
+                if (oldToken != null && !oldToken.IsCancellationRequested)
+                {
+                    return;
+                }
+                oldToken?.Dispose();
                 BlackListService blackListService = new BlackListService();
-                GlobalContext.Instance.KillProcessToken = new CancellationTokenSource();
+                var killToken = new CancellationTokenSource();
+                GlobalContext.Instance.KillProcessToken = killToken;
                 _ = Task.Factory.StartNew(() =>
                 {
                     // Cancellation is checked only between passes, so a stop takes effect after
                     // the current pass and its 10-second sleep.
-                    while (!GlobalContext.Instance.KillProcessToken.IsCancellationRequested)
+                    while (!killToken.IsCancellationRequested)
                     {
                         // A failing pass is swallowed so one error does not end the loop.
                         try
@@ -157,7 +165,7 @@ namespace FendaTec.Services.BasicCommodityData
 
                         System.Threading.Thread.Sleep(10000);
                     }
-                }, GlobalContext.Instance.KillProcessToken.Token);
+                }, killToken.Token);
             }
         }
         public class AntIpLugInInfoResult
