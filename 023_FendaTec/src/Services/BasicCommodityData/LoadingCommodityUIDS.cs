@@ -104,7 +104,7 @@ namespace FendaTec.Services.BasicCommodityData
                     Task.WaitAll(t1, t2);
                     // The uidnum values are parsed here, so a non-numeric count throws a
                     // FormatException rather than failing the check.
-                    if (int.Parse(increaseSpuuidsNum) != inCreaseSpuuids.Count && int.Parse(inCreaseSkuuidsNum) != inCreaseSkuuids.Count)
+                    if (int.Parse(increaseSpuuidsNum) != inCreaseSpuuids.Count || int.Parse(inCreaseSkuuidsNum) != inCreaseSkuuids.Count)
                     {
                         LogHelper.Error("增量商品uids与实际商品uids数量不匹配");
                         throw new Exception("增量商品uids与实际商品uids数量不匹配");

@@ -78,7 +78,7 @@ namespace FendaTec.Services.BasicCommodityData
                 // Both lists must be complete before the counts are compared; a failure inside a
                 // task surfaces here as an AggregateException.
                 Task.WaitAll(spTask, skTask);
-                if (int.Parse(spuuidNum) != inCreaseSpuuids.Count &&
+                if (int.Parse(spuuidNum) != inCreaseSpuuids.Count ||
                     int.Parse(skuuidNum) != inCreaseSkuuids.Count)
                 {
                     LogHelper.Error("增量商品uids与实际商品uids数量不匹配");
