@@ -70,7 +70,7 @@ namespace FendaTec.Services.BasicCommodityData.Restaurant
                                     var configItem = serverList.FirstOrDefault(t => t.tableno == table.tableno);
                                     // Sends "1" when the locally stored table has
                                     // appointmentStatus "3", otherwise "0".
-                                    SyncOnlineService.UpdateMianOrderStatus(table.tableTicketcode, table.tableno, configItem.appointmentStatus == "3" ? "1" : "0");
+                                    SyncOnlineService.UpdateMianOrderStatus(table.tableTicketcode, table.tableno, configItem?.appointmentStatus == "3" ? "1" : "0");
                                 }
                             }
                         }
