@@ -80,6 +80,12 @@ namespace FendaTec.Services
                 {
                     foreach (SPUIndexEntity item in spulist)
                     {
+                        // A row for an SPU without SKU carries no uid and cannot be indexed.
+                        if (item.uid == null)
+                        {
+                            continue;
+                        }
+
                         // uid must be unique. Add throws on a repeat, which ends the whole build
                         // in the catch and leaves the page status at 0.
                         spuUidKeyList.Add(item.uid, item);
@@ -88,16 +94,20 @@ namespace FendaTec.Services
 
                         // A code maps to every uid carrying it, in row order, so a barcode shared
                         // by several rows yields several uids.
-                        if (barCodeKeyList.ContainsKey(item.barcode))
+                        // Goods without a barcode are not indexed by it; a null key would throw.
+                        if (item.barcode != null)
                         {
-                            //自定义码
-                            var s = barCodeKeyList[item.barcode];
-                            s.Add(item.uid);
-                            barCodeKeyList[item.barcode] = s;
-                        }
-                        else
-                        {
-                            barCodeKeyList.Add(item.barcode, new List<string> { item.uid });
+                            if (barCodeKeyList.ContainsKey(item.barcode))
+                            {
+                                //自定义码
+                                var s = barCodeKeyList[item.barcode];
+                                s.Add(item.uid);
+                                barCodeKeyList[item.barcode] = s;
+                            }
+                            else
+                            {
+                                barCodeKeyList.Add(item.barcode, new List<string> { item.uid });
+                            }
                         }
 
                         //扩展条码
@@ -143,15 +153,19 @@ namespace FendaTec.Services
 
                         #region  ======构建助记码缓存=======
 
-                        if (mnemonicKeyList.ContainsKey(item.mnemonic))
+                        // Goods without a mnemonic are not indexed by it; a null key would throw.
+                        if (item.mnemonic != null)
                         {
-                            var s = mnemonicKeyList[item.mnemonic];
-                            s.Add(item.uid);
-                            mnemonicKeyList[item.mnemonic] = s;
-                        }
-                        else
-                        {
-                            mnemonicKeyList.Add(item.mnemonic, new List<string> { item.uid });
+                            if (mnemonicKeyList.ContainsKey(item.mnemonic))
+                            {
+                                var s = mnemonicKeyList[item.mnemonic];
+                                s.Add(item.uid);
+                                mnemonicKeyList[item.mnemonic] = s;
+                            }
+                            else
+                            {
+                                mnemonicKeyList.Add(item.mnemonic, new List<string> { item.uid });
+                            }
                         }
 
                         #endregion
