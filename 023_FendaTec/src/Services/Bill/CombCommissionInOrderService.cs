@@ -64,9 +64,8 @@ namespace FendaTec.Services.Bill
                     foreach (var item in _bill.commoditys)
                     {
                         var exist = searchData.Where(p => p.ticketcode == item.ticketcode && p.detailcode == item.detailcode).FirstOrDefault();
-                        // A line without a saved row gets a blank entity, so its extension fields
-                        // are overwritten with that entity's defaults rather than kept.
-                        if (exist == null) exist = new CommissionEntity();
+                        // A line without a saved row keeps its incoming extension fields.
+                        if (exist == null) continue;
 
                         if (exist != null)
                         {
