@@ -98,9 +98,9 @@ namespace FendaTec.Services.Bill
                 // Runs after the name remap above; from here on the rows carry the mapped code.
                 childAll.Where(m => dic.ContainsKey(m.paycode)).Select(m => m.paycode = dic[m.paycode]?.suppaytypecode ?? m.paycode).ToList();
                 // Grouping after the remap merges every source code that maps to the same target
-                // into one row, for example two codes both mapped to one target become one row
+                // into one row per order type, for example two codes both mapped to one target become one row
                 // with summed amounts. Name and ordertype come from the first row of each group.
-                childAll = childAll.GroupBy(m => m.paycode).Select(n =>
+                childAll = childAll.GroupBy(m => new { m.ordertype, m.paycode }).Select(n =>
                  {
                      return new paydetail
                      {
