@@ -31,8 +31,8 @@ namespace FendaTec.Services.Bill
                 // If startnum does not parse, ToInt is given 0 as the fallback.
                 start = StringHelper.ToInt(orderNoRule.startnum, 0);
             }
-            // After a reset, the first number handed out is the start number.
-            if (currentNo == 0)
+            // After a reset, the first number handed out is the start number, unless that is zero.
+            if (currentNo == 0 && start != 0)
             {
                 return start;
             }
