@@ -72,7 +72,7 @@ namespace FendaTec.Services.Bill
                             ,
                             cashiername = loginInfo.fullname
                             ,
-                            starttime = dutyEntity.creattime
+                            starttime = dutyEntity != null ? dutyEntity.creattime : default
                             ,
                             saletotal = "0"
                             ,
@@ -134,7 +134,8 @@ namespace FendaTec.Services.Bill
                 {
                     // The handover JSON must be a top-level array, because each element is read
                     // for the shopcode, branchcode and cashierid of one cashier.
-                    dynamic data = JsonConvert.DeserializeObject<List<dynamic>>(jsonResult);
+                    // With no shift record the handover JSON is empty and deserializes to null.
+                    dynamic data = JsonConvert.DeserializeObject<List<dynamic>>(jsonResult) ?? new List<dynamic>();
                     foreach (var item in data)
                     {
                         if (item != null && item.shopcode != null && item.branchcode != null && item.cashierid != null)
