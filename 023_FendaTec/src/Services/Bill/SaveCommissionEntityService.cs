@@ -106,15 +106,15 @@ namespace FendaTec.Services.Bill
                         }
                     }
 
-                    // Inserts run before updates. When both lists are non-empty, the update
-                    // overwrites isResult, so the return value then reflects only the update.
+                    // Inserts run before updates. When both lists are non-empty, the return value
+                    // is true only if both the insert and the update succeed.
                     if (adddata != null && adddata.Count > 0)
                     {
                         isResult = billCommodityExpand.SaveBillCommodityExpand(adddata) > 0;
                     }
                     if (updatedata != null && updatedata.Count > 0)
                     {
-                        isResult = billCommodityExpand.UpdateBillCommodityExpand(updatedata) > 0;
+                        isResult = billCommodityExpand.UpdateBillCommodityExpand(updatedata) > 0 && (adddata.Count == 0 || isResult);
                     }
                 }
                 else
@@ -124,10 +124,9 @@ namespace FendaTec.Services.Bill
             }
             catch (System.Exception ex)
             {
-                // The value returned is whatever was reached before the exception. It is false
-                // unless an insert had already succeeded.
+                // Any exception makes the save count as failed.
                 LogHelper.Error("SaveBillCommodityExpand:异常", ex);
-                return isResult;
+                return false;
             }
         }
     }
