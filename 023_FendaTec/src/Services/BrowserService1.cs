@@ -46,7 +46,6 @@ namespace FendaTec.Services
             // below.
             if (blankstr.Equals("1"))
             {
-                Browser.ExecuteScriptAsync($"window.open({JsonConvert.ToString(u.ToString())},'hello','height={User32API.DESKTOP.Height}, width={User32API.DESKTOP.Width}, top=0, left=0, toolbar=no, menubar=no, scrollbars=no, resizable=no,location=no, status=no, fullscreen=yes');");
                 return new ServiceResult { Data = "url is load", IsSuccess = true };
             }
             else
