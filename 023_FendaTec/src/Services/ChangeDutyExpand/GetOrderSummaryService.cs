@@ -22,12 +22,12 @@ namespace FendaTec.Services.ChangeDutyExpand
         public ServiceResult GetOrderSummary(dynamic dyc)
         {
             ServiceResult serviceResult = new ServiceResult();
-            // This is read before the try, so an exception raised while reading changedutycode is
-            // not turned into the failure result by the catch below.
-            string changedutycode = dyc.changedutycode.ToString();
 
             try
             {
+                // This is read inside the try, so an exception raised while reading changedutycode is
+                // turned into the failure result by the catch below.
+                string changedutycode = dyc.changedutycode?.ToString();
                 if (string.IsNullOrEmpty(changedutycode))
                 {
                     serviceResult.IsSuccess = false;
