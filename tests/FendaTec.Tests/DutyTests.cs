@@ -110,6 +110,10 @@ namespace FendaTec.Tests
             var opened = LoginTests.Call("GetLastDutyRecord", new { })["data"];
             Assert.Equal("", (string)opened["endtime"]);
             Assert.Empty(LoginTests.Call("getchangeduty", new { changeDutyCode = next })["data"]["countdetail"] ?? new JArray());
+            // A refund of goods the shift has not sold, sent with signed figures, counts once as a refund.
+            LoginTests.AssertOk(LoginTests.Call("savepayrecord", Order("T4", "2", new object[] { new { payname = "现金", paycode = "1", paytotal = "-3", tradetype = "2" } }, new object[] { new { skucode = "S3", commodityname = "桃", salenums = "-1", paysubtotal = "-3" } })));
+            var refund = LoginTests.Call("getchangeduty", new { changeDutyCode = next })["data"]["skulst"].Single();
+            Assert.Equal("S3:-1:1", refund["skucode"] + ":" + refund["salenum"] + ":" + refund["refundnum"]);
         }
 
         [Fact]

@@ -137,9 +137,11 @@ namespace FendaTec.Services.ChangeDutyExpand
                         orderEntity.tradetype = item.tradetype;         //来往账类型
                         orderEntity.tradeid = item.tradeid;           //客户代码或供应商代码
                         orderEntity.paycodeexpand = GetPayCode(orderEntity.paycode);//扩展专用的支付方式自定义码
-                        // Matching is by substring, and the first pay type whose code contains
-                        // this paycode supplies the name. With no match the name is empty.
-                        orderEntity.paynameexpand = (payTypeList.Where(p => p.paytypecode.Contains(orderEntity.paycode)).FirstOrDefault()?.name) ?? "";//扩展专用的支付方式自定义名称
+                        // An exact code match supplies the name; only without one does the first
+                        // pay type whose code contains this paycode supply it, as in
+                        // GetChangeDutyServive. With no match the name is empty.
+                        orderEntity.paynameexpand = payTypeList.Where(p => p.paytypecode == orderEntity.paycode).FirstOrDefault()?.name
+                            ?? payTypeList.Where(p => p.paytypecode.Contains(orderEntity.paycode)).FirstOrDefault()?.name ?? "";//扩展专用的支付方式自定义名称
                         // A JSON null overrides the model default, so the default is applied again
                         // here.
                         orderEntity.salebilloffsetflag = model.salebilloffsetflag ?? "0";//是否冲销
@@ -245,18 +247,18 @@ namespace FendaTec.Services.ChangeDutyExpand
                             //如果是退款的话
                             if (model.paytype == "2")
                             {
-                                // A refund inserted as a new row is stored with a leading minus
-                                // sign, so "3" becomes "-3". Its refundnum and refundtotal stay
+                                // A refund inserted as a new row is stored negative, so "3" or
+                                // "-3" becomes "-3". Its refundnum and refundtotal stay
                                 // positive.
-                                itemSku.salenum = "-" + item.salenums;
-                                itemSku.paysubtotal = "-" + item.paysubtotal;
+                                itemSku.salenum = (0 - Math.Abs(GetDouble(item.salenums))).ToString();
+                                itemSku.paysubtotal = (0 - Math.Abs(GetDouble(item.paysubtotal))).StringFloatFormat();
 
                                 // Refund counters grow only when the offset flag is empty or "0".
                                 // A reversal lowers the sale figures without counting as a refund.
                                 if (string.IsNullOrEmpty(model.salebilloffsetflag) || model.salebilloffsetflag == "0")
                                 {
-                                    itemSku.refundnum = item.salenums;
-                                    itemSku.refundtotal = item.paysubtotal;
+                                    itemSku.refundnum = Math.Abs(GetDouble(item.salenums)).ToString();
+                                    itemSku.refundtotal = Math.Abs(GetDouble(item.paysubtotal)).StringFloatFormat();
                                 }
                             }
 
