@@ -39,9 +39,11 @@ namespace FendaTec.Services.Commodity
                 SKUEntity skuEntity = skuDao.GetskuEntity(skucode);
                 if (skuEntity != null)
                 {
-                    // The SKU's own price is always changed, even when a unit-code price is also
-                    // updated.
-                    skuEntity.saleprice = nowPrice;
+                    // The SKU's own price is changed only when the price is not for a unit code.
+                    if (unitLevel != "1")
+                    {
+                        skuEntity.saleprice = nowPrice;
+                    }
                     //如果改价的商品是单位码类型的，则先查询出当前单位码的信息，修改该单位码的销售价格并保存
                     if (skuEntity != null && 
                         unitLevel=="1" && //判断是单位码
