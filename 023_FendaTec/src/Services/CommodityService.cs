@@ -578,11 +578,10 @@ namespace FendaTec.Services
                         );
                     });
 
-                    // Each batch of uids loads on its own task. Exceptions from the wait are
-                    // swallowed, so a failed batch only changes the reported progress and does not
-                    // abort the load.
+                    // Each batch of uids loads on its own task. A failed batch is reported in the
+                    // progress and then aborts the load.
                     var task = taskFac.ContinueWhenAll(tasks.ToArray(),
-                        ts => { LogHelper.Info("加载商品数据成功"); });
+                        ts => { Task.WaitAll(ts); LogHelper.Info("加载商品数据成功"); });
                     try
                     {
                         task.Wait();
@@ -597,7 +596,7 @@ namespace FendaTec.Services
                             break;
                         case TaskStatus.Faulted:
                             Report(370, "商品数据加载失败");
-                            break;
+                            throw task.Exception;
                         default:
                             Report(380);
                             break;
@@ -813,6 +812,7 @@ namespace FendaTec.Services
 
                     var task = taskFac.ContinueWhenAll(tasks.ToArray(), ts =>
                     {
+                        Task.WaitAll(ts);
                         LogHelper.Info("加载套餐外商品数据成功");
                     });
                     try
@@ -829,7 +829,7 @@ namespace FendaTec.Services
                             break;
                         case TaskStatus.Faulted:
                             Report(510, "套餐额外数据加载失败");
-                            break;
+                            throw task.Exception;
                         default:
                             Report(520);
                             break;

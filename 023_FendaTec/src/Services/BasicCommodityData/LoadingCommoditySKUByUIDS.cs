@@ -17,8 +17,8 @@ namespace FendaTec.Services.BasicCommodityData
     public class LoadingCommoditySKUByUIDS :ServiceSupplyLogic 
     {
         /// <summary>
-        /// Any failure, including a reply whose success is not "1", is only logged here and never
-        /// reaches the caller.
+        /// Any failure, including a reply whose success is not "1", is logged and rethrown, so the
+        /// load fails and is tried again.
         /// </summary>
         [ServiceMethodExecuter]
         public void GetLoadingCommoditySKUByUIDS(Dictionary<string, string> skuuid, int isall) 
@@ -54,6 +54,7 @@ namespace FendaTec.Services.BasicCommodityData
             catch (Exception err)
             {
                 LogHelper.Error("GetLoadingCommoditySKUByUIDS Error:", err, "", false);
+                throw;
             }
          
         }

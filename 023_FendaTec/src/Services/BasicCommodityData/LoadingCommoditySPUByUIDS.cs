@@ -18,7 +18,7 @@ namespace FendaTec.Services.BasicCommodityData
     {
         /// <summary>
         /// Same flow as the SKU download but without incremental logging; any error, including a
-        /// success other than "1", is only logged.
+        /// success other than "1", is logged and rethrown.
         /// </summary>
         [ServiceMethodExecuter]
         public void GetLoadingCommoditySPUByUIDS(Dictionary<string, string> spuuid)
@@ -45,6 +45,7 @@ namespace FendaTec.Services.BasicCommodityData
             catch (Exception err)
             {
                 LogHelper.Error("GetLoadingCommoditySPUByUIDS Error:", err, "", false);
+                throw;
             }
             return;
 
