@@ -18,7 +18,7 @@ namespace FendaTec.Services.Common
         public FendaTec.Entity.ServiceResult ResetLocalSettings(dynamic obj)
         {
             string settingType = obj.type;
-            List<string> reKeys = (obj.resetkeys).ToObject<List<string>>();
+            List<string> reKeys = obj.resetkeys == null ? new List<string>() : (obj.resetkeys).ToObject<List<string>>();
 
             var upLoadKeys = new List<string>();
             // A non-empty key list takes priority: only those shortcut keys are reset and type is
