@@ -91,13 +91,13 @@ namespace FendaTec.Services
             if (!string.IsNullOrEmpty(usescene))
             {
                 string[] usescenelst = usescene.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                deviceInfoList = deviceInfoList.FindAll(i => i.usescene == usescene).ToList();
+                deviceInfoList = deviceInfoList.FindAll(i => usescenelst.Contains(i.usescene)).ToList();
             }
 
             if (!string.IsNullOrEmpty(barcodestyle))
             {
                 string[] barcodestylelst = barcodestyle.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                deviceInfoList = deviceInfoList.FindAll(i => i.barcodestyle == barcodestyle).ToList();
+                deviceInfoList = deviceInfoList.FindAll(i => barcodestylelst.Contains(i.barcodestyle)).ToList();
             }
 
             if (!string.IsNullOrEmpty(brand))
