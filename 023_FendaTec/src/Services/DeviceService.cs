@@ -225,6 +225,15 @@ namespace FendaTec.Services
             string filepath = Application.StartupPath + "\\Downloads";
             try
             {
+                Uri uri;
+                if (fileName != Path.GetFileName(fileName)
+                    || !Uri.TryCreate(request, UriKind.Absolute, out uri)
+                    || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+                {
+                    result.errorCode = ErrorCode.SysError.GetHashCode().ToString();
+                    result.IsSuccess = false;
+                    return result;
+                }
                 lock (Lock)
                 {
                     if (!Directory.Exists(filepath))
