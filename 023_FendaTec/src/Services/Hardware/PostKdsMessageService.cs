@@ -32,7 +32,10 @@ namespace FendaTec.Services.Hardware
                 // An unknown guid is skipped without any log entry.
                 if (kdsDevice!=null)
                 {
-                    (kdsDevice as KdsController).PrintContent(message.message);
+                    if ((kdsDevice as KdsController).PrintContent(message.message))
+                    {
+                        return new ServiceResult() { Data = new object(), IsSuccess = true };
+                    }
                 }
             }
             catch(Exception e)
@@ -40,8 +43,8 @@ namespace FendaTec.Services.Hardware
                 //异常则记录本地日志
                 LogHelper.Error("kds error :"+message.guid, e);
             }
-            // Reports success even when no device matched or printing threw.
-            return new ServiceResult() { Data = new object(), IsSuccess = true };
+            // Reports failure when no device matched, the display took nothing or printing threw.
+            return new ServiceResult() { Data = new object(), IsSuccess = false };
         }
     }
 }
