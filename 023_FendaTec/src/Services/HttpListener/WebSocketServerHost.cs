@@ -181,7 +181,12 @@ namespace FendaTec.Services.HttpListener
             try
             {
                 UserEntity user = LoginUserManager.Instance.UserEntity;
-                foreach (KeyValuePair<string, DateTime> kvp in DeviceDic)
+                List<KeyValuePair<string, DateTime>> snapshot;
+                lock (DeviceDic)
+                {
+                    snapshot = DeviceDic.ToList();
+                }
+                foreach (KeyValuePair<string, DateTime> kvp in snapshot)
                 {
                     var entity = deviceInfoManager.GetDeviceInfoByIp(kvp.Key);
                     
@@ -230,6 +235,7 @@ namespace FendaTec.Services.HttpListener
                         {
                             Context.WebSocket.Close(CloseStatusCode.InvalidData); 
                         }
+                        return;
                     }
 
                     if (e.Data == "ping")
@@ -244,10 +250,13 @@ namespace FendaTec.Services.HttpListener
                         Context.UserEndPoint.ToString().LastIndexOf(':'));
                     
                     //接收设备心跳包，并判断设备是否已经断开链接，并刷新设备的在线状态
-                    if (!DeviceDic.ContainsKey(clientip))
-                        DeviceDic.Add(clientip, DateTime.Now);
-                    else
-                        DeviceDic[clientip] = DateTime.Now;
+                    lock (DeviceDic)
+                    {
+                        if (!DeviceDic.ContainsKey(clientip))
+                            DeviceDic.Add(clientip, DateTime.Now);
+                        else
+                            DeviceDic[clientip] = DateTime.Now;
+                    }
                     
                     if (e.Data.Contains("login"))
                     {
@@ -307,6 +316,7 @@ namespace FendaTec.Services.HttpListener
                         {
                             Context.WebSocket.Close(CloseStatusCode.InvalidData); 
                         }
+                        return;
                     }
 
                     if (WebSocketServerHost.webSocket.WebSocketServices.Count > 10)
@@ -333,10 +343,13 @@ namespace FendaTec.Services.HttpListener
                     LogoutIpList.Remove(clientip);
                     CancelBindList.Remove(clientip);
                     
-                    if (!DeviceDic.ContainsKey(clientip))
-                        DeviceDic.Add(clientip, DateTime.Now);
-                    else
-                        DeviceDic[clientip] = DateTime.Now;
+                    lock (DeviceDic)
+                    {
+                        if (!DeviceDic.ContainsKey(clientip))
+                            DeviceDic.Add(clientip, DateTime.Now);
+                        else
+                            DeviceDic[clientip] = DateTime.Now;
+                    }
                 }
                 catch (Exception e)
                 {
