@@ -38,7 +38,7 @@ namespace FendaTec.Services.InnerService
         
         private int _startPos = 1;
         private int _endPos = 1000;
-        private List<int> _usedTags;
+        private List<int> _usedTags = new List<int>();
         private int _current;
         private int _cap;
 
