@@ -144,7 +144,6 @@ namespace FendaTec.Services.Login
                     res.ErrorMessge = "磁盘空间不足请清理磁盘空间！";
                     LogHelper.Error($"LoginAfterProcess 磁盘空间不足请清理磁盘空间");
                     res.IsSuccess = true;
-                    return res;
                 }
 
                 Task.Factory.StartNew(() =>
