@@ -50,8 +50,6 @@ namespace FendaTec.Services.LoginExpand
                     return serviceResult;
                 }
 
-                loginFreeManager.UpdateLoginFreeList(reqobj);
-
                 //修改白名单密码
                 var ud = new LoginEntity();
                 ud.password = reqobj.oldpassword;//密码
@@ -65,6 +63,17 @@ namespace FendaTec.Services.LoginExpand
 
 
                 List<AccountEntity> accountEntities = accountManager.GetUserEntitiesList(ud);//更新账户表
+                var users = userEntityManager.GetUserEntities(ud);//更新UserEntity
+                if (!(lt == "phoneLogin" || lt == "yzmLogin")
+                    && (accountEntities == null || accountEntities.Count == 0) && (users == null || users.Count() == 0))
+                {
+                    serviceResult.ErrorMessge = "原密码错误";
+                    serviceResult.IsSuccess = false;
+                    LogHelper.Error("原密码错误", "UpdateNewPwd");
+                    return serviceResult;
+                }
+
+                loginFreeManager.UpdateLoginFreeList(reqobj);
                 if (accountEntities != null && accountEntities.Count > 0)
                 {
                     foreach (var accountEntity in accountEntities)
@@ -81,7 +90,6 @@ namespace FendaTec.Services.LoginExpand
                     accountManager.UpdateAccountEntityList(accountEntities);
                 }
 
-                var users = userEntityManager.GetUserEntities(ud);//更新UserEntity
                 if (users != null&&users.Count()>0)
                 {
                     foreach (var user in users)
