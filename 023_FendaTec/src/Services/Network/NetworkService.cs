@@ -140,7 +140,7 @@ namespace FendaTec.Services.Network
             {
                 // The finally block also runs after each early return, so RuntimeContext always
                 // receives the response that was built.
-                RuntimeContext.Instance.CurrentNetworkStatus = serviceResult.Data as GetLineStatusResponse;
+                RuntimeContext.Instance.CurrentNetworkStatus = serviceResult.Data as GetLineStatusResponse ?? response;
                 // Line "0" is never published. For example, a stored lineid of 0 with every line
                 // down ends up published as line "1".
                 if (RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber == "0")
@@ -150,7 +150,7 @@ namespace FendaTec.Services.Network
                 var oldNetworkStatus = RuntimeContext.Instance.NetworkStatus;
                 // NetworkStatus takes the Status of the published current line. CurrentNetworkLine
                 // is set to the matching host from HostList.
-                RuntimeContext.Instance.NetworkStatus = RuntimeContext.Instance.CurrentNetworkStatus.LineStatus.FirstOrDefault(t=>t.LineId== RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber).Status;
+                RuntimeContext.Instance.NetworkStatus = RuntimeContext.Instance.CurrentNetworkStatus.LineStatus.FirstOrDefault(t=>t.LineId== RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)?.Status ?? "-1";
                 RuntimeContext.Instance.CurrentNetworkLine = RuntimeContext.Instance.HostList.FirstOrDefault(t=>t.Key== Convert.ToInt32(RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)).Value;
                 // The socket server is touched only when the status changes and only on the main
                 // till. Repeated polls with the same result neither reopen nor reclose it.
@@ -163,7 +163,7 @@ namespace FendaTec.Services.Network
                         WebSocketServerHost.Open();
                         new LoadingRestaurantTableConfig().Func();
                     }
-                    if(RuntimeContext.Instance.NetworkStatus=="0" && RuntimeContext.Instance.IsMainPos)
+                    if(RuntimeContext.Instance.NetworkStatus=="-1" && RuntimeContext.Instance.IsMainPos)
                     {
                         WebSocketServerHost.Close();
                     }
