@@ -22,16 +22,18 @@ namespace FendaTec.Services.Network
             {
                 if (networkStatus != null)
                 {
-                    // Data must be a GetLineStatusResponse with an entry for the current line
-                    // number, or the cast or the Status read throws.
-                    string oldStatus = ((GetLineStatusResponse)networkStatus.Data).LineStatus
-                        .FirstOrDefault(t => t.LineId == RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber)
-                        .Status;
+                    // Data must be a GetLineStatusResponse; an event without data or without an
+                    // entry for the current line number is skipped.
+                    var currentLine = (networkStatus.Data as GetLineStatusResponse)?.LineStatus
+                        ?.FirstOrDefault(t => t.LineId == RuntimeContext.Instance.CurrentNetworkStatus.CurrentLineNumber);
+                    if (currentLine == null)
+                        return;
+                    string oldStatus = currentLine.Status;
 
                     // The report goes out for every event, even when the status has not changed.
                     Report(networkStatus);
                     // Connections are opened or closed only when the status changes. A value other
-                    // than "1" or "0" is stored but starts nothing.
+                    // than "1" or "-1" is stored but starts nothing.
                     if (RuntimeContext.Instance.NetworkStatus != oldStatus)
                     {
                         RuntimeContext.Instance.NetworkStatus = oldStatus;
@@ -46,7 +48,7 @@ namespace FendaTec.Services.Network
                                 Call<Services.BasicCommodityData.Restaurant.LoadingRestaurantTableConfig>();
                             }
                         }
-                        if (RuntimeContext.Instance.NetworkStatus == "0" && RuntimeContext.Instance.IsMainPos)
+                        if (RuntimeContext.Instance.NetworkStatus == "-1" && RuntimeContext.Instance.IsMainPos)
                         {
                             Services.HttpListener.WebSocketServerHost.Close();
                         }
