@@ -279,10 +279,10 @@ namespace FendaTec.Services
             PrintLogManager printLogManager = new PrintLogManager();
             List<PrintLogEntity> printlogList = printLogManager.GetPrintFaildAndNoReadList();
 
-            if (printlogList.Count == 0)
+            if (printlogList.Count == 0 && !printLogManager.GetPrintFaildAndPinttingList().Any(t => t.status == 1))
             {
-                // With no unread failures left, the poller stops. newfail = 0 below only refreshes
-                // the count on the screen.
+                // With no unread failures and no printing rows left, the poller stops. newfail = 0
+                // below only refreshes the count on the screen.
                 GlobalContext.Instance.PrintTaskToken?.Cancel();
             }
 
