@@ -56,6 +56,7 @@ namespace FendaTec.Services.Restaurant
                         {
                             serviceResult.ErrorMessge = "当前桌台已进入结账状态";
                             serviceResult.IsSuccess = false;
+                            bill = null;
                             return serviceResult;
                         }
                     }
@@ -124,8 +125,8 @@ namespace FendaTec.Services.Restaurant
             }
             finally
             {
-                // Finally runs after every exit once a bill was found, including the lock refusal
-                // above, so MSGCODE-203 is always pushed.
+                // Finally runs after every exit once a bill was found; the lock refusal above
+                // clears the bill, so MSGCODE-203 is pushed on every other exit.
                 if (bill != null)
                 {
                     var extrasBean = new { request.deviceid, bill.ticketcode, bill.tableno, request.totablename, request.ordermsgtype, bill.billsource };
