@@ -207,9 +207,9 @@ namespace FendaTec.Tests
             AssertOk(Call("saveTableOrder", Order("RT-OFFLINE", "A05", "0", token)));
         }
 
-        private static JObject Charge(string chargesCode, string start, string end, string ticketcode = "RT-NONE", string levelcode = null, string roomdiscount = null)
+        private static JObject Charge(string chargesCode, string start, string end, string ticketcode = "RT-NONE", string levelcode = null, string roomdiscount = null, string iscurrent = null)
         {
-            var charge = Call("countPosCharges", new { chargesCode, orderStartTime = "2026-01-10 " + start, orderEndTime = "2026-01-10 " + end, eatnum = "2", ticketcode, levelcode, roomdiscount });
+            var charge = Call("countPosCharges", new { chargesCode, orderStartTime = "2026-01-10 " + start, orderEndTime = "2026-01-10 " + end, eatnum = "2", ticketcode, levelcode, roomdiscount, iscurrent });
             AssertOk(charge);
             return (JObject)charge["data"];
         }
@@ -232,6 +232,10 @@ namespace FendaTec.Tests
             Assert.Equal("45.00", (string)Charge("CH01", "04:00:00", "07:10:00")["bjftotal"]);
             AssertOk(Call("tableBatchPausesTime", new { ticketcode = "RT-PAUSED", tableno = "A04", suspendList = new[] { new { starttime = "2026-01-10 04:30:00", endtime = "2026-01-10 04:50:00", orderterminal = "1" } } }));
             Assert.Equal("30.00", (string)Charge("CH01", "04:00:00", "07:10:00", "RT-PAUSED")["bjftotal"]);
+            // A bill printed during a pause is charged up to the pause's start.
+            AssertOk(Call("saveTableOrder", Order("RT-RUNNING", "B01")));
+            AssertOk(Call("tablePausesTime", new { ticketcode = "RT-RUNNING", tableno = "B01", status = "1", starttime = "2026-01-10 13:00:00", orderterminal = "1" }));
+            Assert.Equal("30.00", (string)Charge("CH01", "12:00:00", "14:10:00", "RT-RUNNING", iscurrent: "1")["bjftotal"]);
 
             // Several lines at once: each line has its own member price.
             var item = new { chargesCode = "CH01", orderStartTime = "2026-01-10 12:00:00", orderEndTime = "2026-01-10 14:10:00", ticketcode = "RT-NONE", levelcode = (string)null };

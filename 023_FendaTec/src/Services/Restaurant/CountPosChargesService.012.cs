@@ -118,8 +118,8 @@ namespace FendaTec.Services.Restaurant
                 else if (!string.IsNullOrEmpty(request.levelcode))
                 {
                     var levelinfo = new EvderiaManager().GetMemberLevelInfo(request.levelcode).Result;
-                    dynamic levelinfo_json = Newtonsoft.Json.JsonConvert.DeserializeObject(levelinfo);
-                    if (!"1".Equals(levelinfo_json.success.ToString()))
+                    dynamic levelinfo_json = string.IsNullOrEmpty(levelinfo) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject(levelinfo);
+                    if (levelinfo_json != null && !"1".Equals(levelinfo_json.success.ToString()))
                     {
                         LogHelper.Error(string.Format("GetMemberLevelInfo异常： {0} ", (object)levelinfo_json.errorMsg.ToString()), "【查询会员等级权益】", false);
                     }
@@ -374,6 +374,12 @@ namespace FendaTec.Services.Restaurant
             int trueMinutes = 0;
             BjfTotalMinutes bjfresult = new BjfTotalMinutes();
             int FreeMinutes = StringHelper.ToInt(pcsModel.secondRoundInterval, 0); //服务前两轮计时时长
+            //继续按钮到现在结账时间：正在暂停时，计费截止到暂停开始
+            var tbpModel = pausesList.FirstOrDefault(t => t.status == "1");
+            if (tbpModel != null && StringHelper.ToDateTime(tbpModel.starttime) < StringHelper.ToDateTime(endTime))
+            {
+                endTime = StringHelper.ToDateTime(tbpModel.starttime) > StringHelper.ToDateTime(startTime) ? tbpModel.starttime : startTime;
+            }
             //在时段内的
             if ((StringHelper.ToDateTime(startTime) <= applystartDate && StringHelper.ToDateTime(endTime) <= applystartDate) ||
                 (StringHelper.ToDateTime(startTime) >= applyendDate && StringHelper.ToDateTime(endTime) >= applyendDate)
@@ -401,21 +407,14 @@ namespace FendaTec.Services.Restaurant
             if (useFreeMinutes < FreeMinutes && trueMinutes > 0)
             {
                 //扣除免费的时间
-                if (trueMinutes > FreeMinutes || (trueMinutes + useFreeMinutes) >= FreeMinutes)
+                if (trueMinutes > FreeMinutes - useFreeMinutes)
                 {
-                    trueMinutes = FreeMinutes;
-                }
-                if ((trueMinutes + useFreeMinutes) < FreeMinutes)
-                {
-                    trueMinutes += useFreeMinutes;
+                    trueMinutes = FreeMinutes - useFreeMinutes;
                 }
             }
-            //继续按钮到现在结账时间
-            var tbpModel = pausesList.FirstOrDefault(t => t.status == "1");
-            if (tbpModel != null)
+            else if (FreeMinutes > 0)
             {
-                startTime = tbpModel.starttime;
-                var current_time = RestaurantUtils.TimeDifferenceFroSeconds(tbpModel.starttime, StringHelper.ToDateTimeStr(DateTime.Now));
+                trueMinutes = 0;
             }
             var order_time = RestaurantUtils.TimeDifferenceFroSeconds(startTime, endTime);
             //暂停时段
@@ -463,6 +462,12 @@ namespace FendaTec.Services.Restaurant
             }
             int FreeMinutes = StringHelper.ToInt(pcsModel.secondRoundInterval, 0); //服务前两轮计时时长
             int trueMinutes = 0;
+            //继续按钮到现在结账时间：正在暂停时，计费截止到暂停开始
+            var tbpModel = pausesList.FirstOrDefault(t => t.status == "1");
+            if (tbpModel != null && StringHelper.ToDateTime(tbpModel.starttime) < StringHelper.ToDateTime(endTime))
+            {
+                endTime = StringHelper.ToDateTime(tbpModel.starttime) > StringHelper.ToDateTime(startTime) ? tbpModel.starttime : startTime;
+            }
             //判断开始日期在  第二段开始时间 做大于  判断结束时间 大于 第二段开始时间 小于 第一段结束（跨天）24:00 
             //在时段内的
             if (StringHelper.ToDateTime(startTime) < applyendDate && useFreeMinutes < FreeMinutes)
@@ -472,7 +477,7 @@ namespace FendaTec.Services.Restaurant
                 {
                     if (tmpMinutes > FreeMinutes || (tmpMinutes + useFreeMinutes) >= FreeMinutes)
                     {
-                        trueMinutes = FreeMinutes;
+                        trueMinutes = FreeMinutes - useFreeMinutes;
                     }
                     if ((tmpMinutes + useFreeMinutes) < FreeMinutes)
                     {
@@ -488,20 +493,13 @@ namespace FendaTec.Services.Restaurant
                 {
                     if (tmpMinutes > FreeMinutes || (tmpMinutes + useFreeMinutes) >= FreeMinutes)
                     {
-                        trueMinutes = FreeMinutes;
+                        trueMinutes = FreeMinutes - useFreeMinutes;
                     }
                     if ((tmpMinutes + useFreeMinutes) < FreeMinutes)
                     {
                         trueMinutes += tmpMinutes;
                     }
                 }
-            }
-            //继续按钮到现在结账时间
-            var tbpModel = pausesList.FirstOrDefault(t => t.status == "1");
-            if (tbpModel != null)
-            {
-                startTime = tbpModel.starttime;
-                var current_time = RestaurantUtils.TimeDifferenceFroSeconds(tbpModel.starttime, StringHelper.ToDateTimeStr(DateTime.Now));
             }
             var order_time = RestaurantUtils.TimeDifferenceFroSeconds(startTime, endTime);
             //暂停时段
@@ -550,13 +548,13 @@ namespace FendaTec.Services.Restaurant
             if (pcsModel.remainChargeUnit == "1")
             {
                 //小于1的费用
-                roundModel = pcsrList.FirstOrDefault(t => StringHelper.ToInt(t.intervalTime, 0) == 1);
+                roundModel = pcsrList.FirstOrDefault(t => StringHelper.ToInt(t.intervalTime, 0) == 1) ?? pcsrList.OrderBy(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault() ?? new PosChargesSetRoundEntity();
 
                 if (hours > 0)
                 {
                     //获取折扣金额
 
-                    roundModel = pcsrList.Where(t => StringHelper.ToInt(t.intervalTime, 0) <= hours).OrderByDescending(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault();
+                    roundModel = pcsrList.Where(t => StringHelper.ToInt(t.intervalTime, 0) <= hours).OrderByDescending(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault() ?? roundModel;
                     totalAmount += StringHelper.ToDecimal(roundModel.intervalAmount) * hours;
                 }
                 if (fttModel.Minutes > 0)
@@ -579,7 +577,7 @@ namespace FendaTec.Services.Restaurant
                 {
                     hours++;
                 }
-                roundModel = pcsrList.Where(t => StringHelper.ToInt(t.intervalTime, 0) <= hours).OrderByDescending(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault();
+                roundModel = pcsrList.Where(t => StringHelper.ToInt(t.intervalTime, 0) <= hours).OrderByDescending(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault() ?? pcsrList.OrderBy(t => StringHelper.ToInt(t.intervalTime, 0)).FirstOrDefault() ?? new PosChargesSetRoundEntity();
                 totalAmount += StringHelper.ToDecimal(roundModel.intervalAmount) * hours;
             }
             discountTotalAmount = totalAmount;
@@ -742,7 +740,10 @@ namespace FendaTec.Services.Restaurant
                     totalAmount += tmpModel.totalAmount;
                     discountTotalAmount += tmpModel.discountTotalAmount;
                     discounttotal += tmpModel.discounttotal;
-                    tmpModel.bjfList[0].twousetime = useFreeMinutes + "";
+                    if (tmpModel.bjfList.Count > 0)
+                    {
+                        tmpModel.bjfList[0].twousetime = useFreeMinutes + "";
+                    }
                     bjfList.AddRange(tmpModel.bjfList);
                 }
 
@@ -885,26 +886,28 @@ namespace FendaTec.Services.Restaurant
                         roundendTime = StringHelper.ToDateTimeStr(endDate);
                     }
                     int pausedtime = 0;
+                    DateTime pauseStartDate = StringHelper.ToDateTime(startTime);
+                    DateTime pauseEndDate = StringHelper.ToDateTime(roundendTime);
                     //判断暂停信息 在日期之间的
                     foreach (TableBillPausesTimeEntity tbpModel in pausesList.Where(t => t.status == "0"))
                     {
-                        if (StringHelper.ToDateTime(tbpModel.endtime) >= startDate && StringHelper.ToDateTime(tbpModel.starttime) <= endDate)
+                        if (StringHelper.ToDateTime(tbpModel.endtime) >= pauseStartDate && StringHelper.ToDateTime(tbpModel.starttime) <= pauseEndDate)
                         {
-                            if (StringHelper.ToDateTime(tbpModel.starttime) >= startDate && StringHelper.ToDateTime(tbpModel.endtime) <= endDate)
+                            if (StringHelper.ToDateTime(tbpModel.starttime) >= pauseStartDate && StringHelper.ToDateTime(tbpModel.endtime) <= pauseEndDate)
                             {
                                 pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(tbpModel.starttime, tbpModel.endtime); //秒钟
                             }
-                            else if (StringHelper.ToDateTime(tbpModel.starttime) >= startDate && StringHelper.ToDateTime(tbpModel.endtime) >= endDate)
+                            else if (StringHelper.ToDateTime(tbpModel.starttime) >= pauseStartDate && StringHelper.ToDateTime(tbpModel.endtime) >= pauseEndDate)
                             {
-                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(tbpModel.starttime, StringHelper.ToDateTimeStr(endDate));
+                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(tbpModel.starttime, StringHelper.ToDateTimeStr(pauseEndDate));
                             }
-                            else if (StringHelper.ToDateTime(tbpModel.starttime) < startDate && StringHelper.ToDateTime(tbpModel.endtime) <= endDate)
+                            else if (StringHelper.ToDateTime(tbpModel.starttime) < pauseStartDate && StringHelper.ToDateTime(tbpModel.endtime) <= pauseEndDate)
                             {
-                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(StringHelper.ToDateTimeStr(startDate), tbpModel.endtime);
+                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(StringHelper.ToDateTimeStr(pauseStartDate), tbpModel.endtime);
                             }
-                            else if (StringHelper.ToDateTime(tbpModel.starttime) < startDate && StringHelper.ToDateTime(tbpModel.endtime) >= endDate)
+                            else if (StringHelper.ToDateTime(tbpModel.starttime) < pauseStartDate && StringHelper.ToDateTime(tbpModel.endtime) >= pauseEndDate)
                             {
-                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(StringHelper.ToDateTimeStr(startDate), StringHelper.ToDateTimeStr(endDate));
+                                pausedtime += RestaurantUtils.TimeDifferenceFroSeconds(StringHelper.ToDateTimeStr(pauseStartDate), StringHelper.ToDateTimeStr(pauseEndDate));
                             }
                         }
 
