@@ -65,7 +65,7 @@ namespace FendaTec.Services.Restaurant
                 dynamic dao = JsonConvert.DeserializeObject(ret.Result);
                 // A failed terminal query is only logged and the flow goes on. If the response
                 // carries no data, the cashier's choice is applied without a terminal check.
-                if (!"1".Equals(dao.success.ToString()))
+                if (dao != null && !"1".Equals(dao.success.ToString()))
                 {
                     FendaTec.Utils.LogHelper.Error(string.Format("Terminalpay异常： {0} ", dao.errorMsg.ToString()), "【支付】");
                 }
@@ -187,7 +187,9 @@ namespace FendaTec.Services.Restaurant
                             messageservicecode = "MSGCODE-202",
                             messageextras = JsonConvert.SerializeObject(payresult)
                         };
-                        CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ss
+                        var forwardData = CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ss
+                        string script = "msgCallback('" + forwardData + "');";
+                        CefCoreServices.Engine.EvaluateScriptAsync(script);
 						MainPosEcho mainPosEcho = new MainPosEcho();
                         mainPosEcho.TransferServiceWs("MSGCODE-202", JsonConvert.SerializeObject(forwardMsg));// 多端通知处理订单的指令 mantis11171-ee
                         var CheckLocalBill = new NativeMethod();
