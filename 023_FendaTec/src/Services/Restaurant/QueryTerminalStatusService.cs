@@ -54,18 +54,23 @@ namespace FendaTec.Services.Restaurant
                         so.ErrorMessge = "订单不存在";
                         return so;
                     }
-                    // An already-paid record returns at once, so repeated polling never re-runs
-                    // the closing steps. The status "5" is set only on the returned object and is
-                    // not saved here.
+                    // An already-paid record returns at once when the bill is no longer open (0, 7
+                    // or 15) or would not close, so repeated polling does not re-run the closing steps.
+                    // Otherwise it goes on to the closing steps with its status "5".
                     if (payDetail.ispay == Constant.Ispay_1)
                     {
                         payDetail.orderstatus = "5";
-                        so.Data = payDetail;
-                        so.IsSuccess = true;
-                        return so;
+                        var paidBill = bll.GetFullBillByTicketCode(result.ticketcode);
+                        if (paidBill == null || !(paidBill.orderstatus == "0" || paidBill.orderstatus == "7" || paidBill.orderstatus == "15") || payDetail.isprepay == "1"
+                            || pd.GetPaySuccessList(result.ticketcode).Sum(t => StringHelper.ToDecimal(t.payamount)) < StringHelper.ToDecimal(paidBill.paytotal))
+                        {
+                            so.Data = payDetail;
+                            so.IsSuccess = true;
+                            return so;
+                        }
                     }
                     // These records are marked paid locally with no terminal query.
-                    if (payDetail.codetype == "2" || payDetail.paytypecode == "60000")
+                    else if (payDetail.codetype == "2" || payDetail.paytypecode == "60000")
                     {
                         payDetail.ispay = Constant.Ispay_1;
                         payDetail.paytime = StringHelper.ToDateTimeStr(DateTime.Now);
@@ -76,7 +81,7 @@ namespace FendaTec.Services.Restaurant
                         var rsp = new EvderiaManager().QueryTerminalStatus(result.ticketcode, result.apiordercode);
                         LogHelper.Info("queryTerminalStatus rsp:" + rsp.Result);
                         dynamic terminalpay = JsonConvert.DeserializeObject(rsp.Result);
-                        if (!"1".Equals(terminalpay.success.ToString()))
+                        if (terminalpay != null && !"1".Equals(terminalpay.success.ToString()))
                         {
                             LogHelper.Error(string.Format("Terminalpay异常： {0} ", terminalpay.errorMsg.ToString()), "【支付】");
                         }
