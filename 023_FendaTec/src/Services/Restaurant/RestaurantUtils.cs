@@ -76,7 +76,7 @@ namespace FendaTec.Services.Restaurant
                     minute = 0;
                 }
             }
-            if (minute == 0 && second > 0)
+            else if (minute == 0 && second > 0)
             {
                 minute = 1;
             }
