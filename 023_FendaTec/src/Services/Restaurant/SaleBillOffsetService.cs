@@ -118,6 +118,7 @@ namespace FendaTec.Services.Restaurant
                     result = new SaveTableOrderService().Fun(JsonConvert.SerializeObject(tableSaveOrderRequest));
                     if (!result.IsSuccess)
                     {
+                        new FendaTec.Services.Bill.SaveOneSaleBillService().SaveSaleBill(JsonConvert.SerializeObject(bill));
                         result.Data = bill.checksaletime;
                         return result;
                     }
