@@ -78,6 +78,7 @@ namespace FendaTec.Services.Restaurant
                 }
                 else//新存
                 {
+                    string newReservecode = GetReserveCode();
                     foreach (var item in request.tableno.Split(','))
                     {
                         // Each table gets its own entity read from the raw payload, so the rows
@@ -91,7 +92,7 @@ namespace FendaTec.Services.Restaurant
                         advance_entitie.advancetime = StringHelper.ToDateTimeStr(DateTime.Now);
                         advance_entitie.createTime = StringHelper.ToDateTimeStr(DateTime.Now);
                         advance_entitie.updateTime = StringHelper.ToDateTimeStr(DateTime.Now);
-                        advance_entitie.reservecode = GetReserveCode();
+                        advance_entitie.reservecode = newReservecode;
                         advance_entities.Add(advance_entitie);
 
                     }
@@ -167,7 +168,7 @@ namespace FendaTec.Services.Restaurant
                         {
                             dynamic obj2 = sr.Data;
                             // Online, every table row of a new booking takes the one reservecode
-                            // the back office returns, replacing the per-row codes made locally.
+                            // the back office returns, replacing the code made locally.
                             advance_entities.ForEach(t => t.reservecode = obj2.reservecode);
                         }
                     }
