@@ -98,11 +98,6 @@ namespace Device.BARSITDll
             task.Start();
         }
 
-        private void WeightThread()
-        {
-            WeightThread(cts.Token);
-        }
-
         private void WeightThread(CancellationToken token)
         {
             // This throw happens inside the task, so the caller of GetWeightLoop does not see it.
