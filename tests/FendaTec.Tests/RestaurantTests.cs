@@ -150,6 +150,8 @@ namespace FendaTec.Tests
             Assert.Equal("the.current.order.has.been.processed.on.another.device", (string)stale["errorCode"]);
             // A new order cannot open a table in use.
             Assert.Equal("当前桌台已被开台，请注意开台信息", (string)Call("saveTableOrder", Order("RT-OTHER", "A01"))["errorMsg"]);
+            // A deposit order carries no table, and is saved all the same.
+            AssertOk(Call("saveTableOrder", Order("RT-DEPOSIT", null)));
         }
 
         [Fact]

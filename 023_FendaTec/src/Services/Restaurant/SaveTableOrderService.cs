@@ -58,7 +58,7 @@ namespace FendaTec.Services.Restaurant
 
                 // Each comma-separated table number gets its own config update. For example,
                 // "A1,A2" gives two entries.
-                var tableList = billInfo.tableno.Split(',').ToList();
+                var tableList = billInfo.tableno == null ? new List<string>() : billInfo.tableno.Split(',').ToList();
 
                 BillEntity oldbillInfo = billDao.GetBillByTicketCode(billInfo.ticketcode);
                 if (oldbillInfo == null)
