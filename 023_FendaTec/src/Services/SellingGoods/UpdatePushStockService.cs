@@ -118,12 +118,13 @@ namespace FendaTec.Services.SellingGoods
                                 }
                                  // Type "4" forces quantity "0" and status "2"; any other type
                                  // stores selloutstorage with status "1". The push's timestamp is
-                                 // stored, so any later push stamped earlier than it is rejected
-                                 // by the check above.
+                                 // stored unless it is older than the stored one, so any later push
+                                 // stamped earlier than it is rejected by the check above.
                                  stockResult.updatetime = DateTime.Now;
                                  stockResult.sellclearstorage = itemreult.type=="4"? "0":itemreult.selloutstorage;
                                  stockResult.stockstatus = itemreult.type == "4" ? "2" : "1";
-                                 stockResult.timestamp = itemreult.timestamp;
+                                 if (requesttimestamp >= stockTimestamp)
+                                     stockResult.timestamp = itemreult.timestamp;
                                  resultNum = stockManager.UpdateStockEntity(stockResult);
                                 StockLogEntity stockLogEntity = new StockLogEntity();
                                 stockLogEntity.shopcode = LoginUserManager.Instance.UserEntity.shopcode;
