@@ -19,6 +19,7 @@ namespace FendaTec.Update
         public byte[] DownloadData(Uri address)
         {
             byte[] data = null;
+            Exception error = null;
 
             client = CreateWebClient();
 
@@ -37,13 +38,20 @@ namespace FendaTec.Update
                     {
                         data = e.Result;
                     }
+                    else
+                    {
+                        error = e.Error;
+                    }
                     wHander.Set();
                 };
                 client.DownloadDataAsync(address);
                 wHander.WaitOne();
             }
 
-            if (data.Length > 2 && BitConverter.ToInt32(data, 0) != 0x6D783F3C && BitConverter.ToInt32(data, 0) != 0x3CBFBBEF)
+            if (error != null)
+                throw error;
+
+            if (data != null && data.Length > 3 && BitConverter.ToInt32(data, 0) != 0x6D783F3C && BitConverter.ToInt32(data, 0) != 0x3CBFBBEF)
             {
                 Trace.TraceInformation("正在执行解压缩");
                 data = data.Decompress();
