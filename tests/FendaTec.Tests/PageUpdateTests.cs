@@ -80,6 +80,10 @@ namespace FendaTec.Tests
             Call("web2");
             Assert.Contains("\"success\":\"0\"", PageCalls.Answer("web2", 20000, "文件下载失败"));
             Assert.Equal("page 1.0.0", File.ReadAllText(Path.Combine(html, "index.html")));
+            // A package missing from the server is a failed download, told to the page too.
+            File.Delete(Path.Combine(root, "h5web", "html", "stablepos_h5", "pro", "main-1.1.0.zip"));
+            Call("web3");
+            Assert.Contains("\"success\":\"0\"", PageCalls.Answer("web3", 20000, "文件下载失败"));
         }
 
         public void Dispose()

@@ -135,8 +135,22 @@ namespace FendaTec.Update
                 }
                
             };
+            httpDown.client.DownloadProgressChanged += (s, e) =>
+            {
+                httpDown.Handler?.Invoke(e.ProgressPercentage, e.BytesReceived, e.TotalBytesToReceive);
+            };
             httpDown.client.DownloadFileCompleted += (s, e) =>
             {
+                if (e.Error != null)
+                {
+                    Trace.TraceError("升级包下载失败：" + e.Error.Message);
+                    listener?.Invoke(new ServiceResult()
+                    {
+                        IsSuccess = false,
+                        ErrorMessge = "文件下载失败",
+                        errorCode = ErrorCode.HtmlUpdate_md5checkfail.GetHashCode().ToString()
+                    });
+                }
                 if (e.Error == null)
                 {
                     context.DownloadFile = Path.Combine(context.TempPath, context.UpdateInfo.package_name);
