@@ -28,7 +28,7 @@ namespace FendaTec.Utils
             using (MemoryStream ms = new MemoryStream())
             {
                 b.Save(ms, ImageFormat.Bmp);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
         }
 
@@ -40,7 +40,11 @@ namespace FendaTec.Utils
         {
             try {
                 MemoryStream ms = new MemoryStream(Convert.FromBase64String(inputStr));
-                Bitmap bmp = new Bitmap(ms);
+                Bitmap bmp;
+                using (Bitmap tmp = new Bitmap(ms))
+                {
+                    bmp = new Bitmap(tmp);
+                }
                 ms.Close();
                 return bmp;
             }catch(Exception e) {
