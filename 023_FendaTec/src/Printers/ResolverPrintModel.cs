@@ -708,10 +708,10 @@ namespace FendaTec.Printers
                     // TemplatePropertyEntity objects. Defaults written to line.barcodesize
                     // therefore change only these copies, not temp.
                     List<TemplatePropertyEntity> imageInside = JsonConvert.DeserializeObject<List<TemplatePropertyEntity>>(JsonConvert.SerializeObject(template.labelTemplate));
-                    // The printer gets printnumber x printTicketNums command blocks, and each
-                    // block ends with PRINT printnumber. For example, 2 and 3 give 6 blocks of 2
-                    // labels each, which is 12 labels.
-                    for (int p = 0; p < int.Parse(printcount) * int.Parse(template.printTicketNums); p++)
+                    // The printer gets printTicketNums command blocks, and each block ends with
+                    // PRINT printnumber. For example, 2 and 3 give 3 blocks of 2 labels each,
+                    // which is 6 labels.
+                    for (int p = 0; p < int.Parse(template.printTicketNums); p++)
                     {
                         ///换行
                         byte[] next = new byte[] { 0x0A };
@@ -783,7 +783,7 @@ namespace FendaTec.Printers
                 foreach (TemplateEntity template in contentList)
                 {
                     List<TemplatePropertyEntity> imageInside = JsonConvert.DeserializeObject<List<TemplatePropertyEntity>>(JsonConvert.SerializeObject(template.labelTemplate));
-                    for (int p = 0; p < int.Parse(printcount) * int.Parse(template.printTicketNums); p++)
+                    for (int p = 0; p < int.Parse(template.printTicketNums); p++)
                     {
                         ///换行
                         string gap = "GAP 2 mm,0 mm";
@@ -879,7 +879,7 @@ namespace FendaTec.Printers
                 foreach (TemplateEntity template in contentList)
                 {
                     List<TemplatePropertyEntity> imageInside = JsonConvert.DeserializeObject<List<TemplatePropertyEntity>>(JsonConvert.SerializeObject(template.labelTemplate));
-                    for (int index = 0; index < int.Parse(printcount) * int.Parse(template.printTicketNums); index++)
+                    for (int index = 0; index < int.Parse(template.printTicketNums); index++)
                     {
                         List<string> plist = new List<string>();
                         plist.Add("SIZE " + (size) + " mm," + temp.height + " mm");

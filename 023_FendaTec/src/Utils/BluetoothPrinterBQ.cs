@@ -138,7 +138,7 @@ namespace FendaTec.Utils
                     // it was read in, into a typed property list.
                     List<TemplatePropertyEntity> labelTemplate = JsonConvert.DeserializeObject<List<TemplatePropertyEntity>>(JsonConvert.SerializeObject(entity.labelTemplate));
                     var builder = new StringBuilder();
-                    for (int j = 0; j < int.Parse(number) * int.Parse(entity.printTicketNums); j++)
+                    for (int j = 0; j < int.Parse(entity.printTicketNums); j++)
                     {
                         string per = "GAP 2 mm,0 mm";
                         byte[] CommandArray = new byte[1];
