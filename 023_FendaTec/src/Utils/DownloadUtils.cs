@@ -82,7 +82,15 @@ namespace FendaTec.Utils
                     // 设置断点续传的开始位置
                     req.AddRange(startPos);
                 }
-                using (Stream responseStream = req.GetResponse().GetResponseStream())
+                HttpWebResponse rsp = (HttpWebResponse)req.GetResponse();
+                if (startPos > 0 && rsp.StatusCode == HttpStatusCode.OK)
+                {
+                    // 服务器返回完整内容，从头重新写入
+                    writeStream.SetLength(0);
+                    writeStream.Seek(0, SeekOrigin.Begin);
+                    currentRealLen = 0;
+                }
+                using (Stream responseStream = rsp.GetResponseStream())
                 {
                     // Each read waits at most 5 seconds, then throws.
                     responseStream.ReadTimeout = 5000;
