@@ -170,7 +170,7 @@ namespace FendaTec.Utils
                     }
                     else if (clientIP.IndexOf(",") != -1)
                     {
-                        clientIP = clientIP.Replace(" ", "").Replace("", "");
+                        clientIP = clientIP.Replace(" ", "");
                         string[] forwardedIps = clientIP.Split(",;".ToCharArray());
                         for (int i = 0; i < forwardedIps.Length; i++)
                         {
@@ -185,6 +185,7 @@ namespace FendaTec.Utils
                                 return forwardedIps[i];
                             }
                         }
+                        clientIP = null;
                     }
                     else
                     {
