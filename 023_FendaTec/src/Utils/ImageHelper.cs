@@ -124,6 +124,7 @@ namespace FendaTec.Utils
                 filesize = (int)fs.Length; //get total bytes in file 
                 Byte[] data = new Byte[filesize];  //Fill buffer
                 fs.Read(data, 0, filesize);
+                fs.Position = 0;
                 System.Drawing.Image.FromStream(fs);
 
                 fs.Close();
