@@ -34,8 +34,8 @@ namespace FendaTec.Utils
         /// <returns></returns>
         public static Bitmap ShrinkSize(this Bitmap bitmap)
         {
-            // Halves only the width: 200x100 becomes 100x100. A width of 1 gives 0 and throws.
-            return bitmap.ScaleToSize(bitmap.Size.Width / 2, bitmap.Size.Height);
+            // Halves both sides: 200x100 becomes 100x50. A side of 1 gives 0 and throws.
+            return bitmap.ScaleToSize(bitmap.Size.Width / 2, bitmap.Size.Height / 2);
         }
         /// <summary>
         /// 放大图片的尺寸
