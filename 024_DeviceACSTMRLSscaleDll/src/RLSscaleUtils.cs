@@ -79,8 +79,8 @@ namespace Device.ACS_TM_RLSscaleDll
         }
 
         /// <summary>
-        /// XML variant: unlike the list variant, i advances in finally even for a failed item, so
-        /// the slot holds stale or default data and is still sent.
+        /// XML variant: like the list variant, i advances only for an item that parsed, so a
+        /// failed item's slot is reused by the next item.
         /// </summary>
         public void ExecTask(XElement element, int barcodeStyle, int departmentnum, Action<XElement> listener)
         {
@@ -116,6 +116,7 @@ namespace Device.ACS_TM_RLSscaleDll
                         plu[i].MultiLabel = 0;
                         plu[i].Rebate = 0;
                         plu[i].Account = 0;
+                        i++;
                     }
                     catch (Exception)
                     {
@@ -123,13 +124,13 @@ namespace Device.ACS_TM_RLSscaleDll
                     }
                     finally
                     {
-                        i++; count++;
+                        count++;
                     }
                     // The last batch is flushed when every item is counted, even if fewer than
                     // four slots were filled in this round.
                     if (i == 4 || count == lst.Count)
                     {
-                        rtscaleTransferPLUCluster(plu);
+                        if (i > 0) rtscaleTransferPLUCluster(plu);
                         i = 0;
                     }
                 });
@@ -196,7 +197,7 @@ namespace Device.ACS_TM_RLSscaleDll
                 // last batch.
                 if (i == 4 || count == list.Count)
                 {
-                    rtscaleTransferPLUCluster(plu);
+                    if (i > 0) rtscaleTransferPLUCluster(plu);
                     i = 0;
                     // success is the number of items processed so far, failures included; for
                     // example 10 items report 4, 8, then 10.
