@@ -181,6 +181,7 @@ namespace Device.ACS_TM_weltedorDll
                     // across every instance in the process.
                     list.ForEach(i =>
                     {
+                        token.ThrowIfCancellationRequested();
                         lock (Lock)
                         {
                             WeltedorUtils.TPlu tplu = new WeltedorUtils.TPlu();
