@@ -89,15 +89,12 @@ namespace Device.ACS_TM_TOLEDODll
                 }
                 ToledoUtils utils = new ToledoUtils(ipaddress.ToString(), portnum.ToString(), tempPath, flag,
                     typeName);
-                var weightt = "";
-                var montt = "";
-                var countt = "";
                 // For "W500E520C100" this gives barcode "AAAAABBBBBC" and amount "0", with weight
                 // and count null. With department "21" the layout sent is "21AAAAABBBBBC".
                 var barcodeentity = new BarcodeResolve().Resolvestyle(barcodestyle);
-                var amount = string.IsNullOrEmpty(barcodeentity.amount) ? "0" : weightt;
-                var weight = string.IsNullOrEmpty(barcodeentity.weight) ? "0" : montt;
-                var count = string.IsNullOrEmpty(barcodeentity.count) ? "0" : countt;
+                var amount = string.IsNullOrEmpty(barcodeentity.amount) ? "0" : barcodeentity.amount;
+                var weight = string.IsNullOrEmpty(barcodeentity.weight) ? "0" : barcodeentity.weight;
+                var count = string.IsNullOrEmpty(barcodeentity.count) ? "0" : barcodeentity.count;
                 utils.ChangeBarcodeStyle(departmentnum + barcodeentity.barcode, amount, weight, count);
                 this.barcodestyle = barcodestyle;
                 return true;

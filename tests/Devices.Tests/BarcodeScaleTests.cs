@@ -167,7 +167,7 @@ namespace Devices.Tests
                 var sync = new Sync(dll);
                 dll.Call("ClearCommodity", CancellationToken.None);
                 Assert.Equal(synced, dll.Call<bool>("SyncCommodity", Goods, CancellationToken.None, sync.Fail));
-                Assert.Equal("TYPE,bPlus\r\nSTYLE,21AAAAABBBBBC,,0,0\r\nEND\r\n" +
+                Assert.Equal("TYPE,bPlus\r\nSTYLE,21AAAAABBBBBC,0,0,0\r\nEND\r\n" +
                     "TYPE,bPlus\r\nCLEAR\r\nPLU,12,1234567,12.5,0,Apple,7,0\r\nPLU,13,42,3,1,Pear,0,50\r\nEND\r\n",
                     Encoding.ASCII.GetString(scale.Received));
                 Assert.Equal(1, sync.Failed);
