@@ -94,7 +94,7 @@ namespace Device.priveniaDll
             // TimeoutException to the caller.
             var input = com.ReadLine();
             //=     10.60,     00.00KGS,N,G,S,40<CR><LF>
-            string cmd = @"^=(?<Tare>(\-|\+)?\d{3}\.\d{3}?)\,(?<Net>(\-|\+)?\d{3}\.\d{3}?)(?<Unit>[a-zA-Z]{2}?)\,(?<Zero>(N|Z)?)\,(?<Gross>(G|N)?)\,(?<Stab>(S|N)?)\,\d{2}[\r|\r\n]$";
+            string cmd = @"^=\s*(?<Tare>(\-|\+)?\d+\.\d+)\,\s*(?<Net>(\-|\+)?\d+\.\d+)(?<Unit>[a-zA-Z]+)\,(?<Zero>(N|Z)?)\,(?<Gross>(G|N)?)\,(?<Stab>(S|N)?)\,\d{2}[\r|\r\n]$";
             Regex re = new Regex(cmd);
             var match = re.Match(input);
             if (match.Success)

@@ -48,6 +48,8 @@ namespace Devices.Tests
             "{ Weight = 1235, Tare = 100, IsStable = 1, IsGross = 0, tag = privenia }", "", "540D0A" + "5A0D0A")]
         [InlineData("privenia", "priveniaReceive", "t:=000.100,001.235KG,N,N,S,40\r\n",
             "{ Weight = 1235, Tare = 100, IsStable = 1, IsGross = 1, tag = privenia }", "", "510D0A" + "5A0D0A")]
+        [InlineData("privenia", "priveniaReceive", "t:=     00.10,     01.25KGS,N,G,S,40\r\n",
+            "{ Weight = 1250, Tare = 100, IsStable = 1, IsGross = 0, tag = privenia }", "", "540D0A" + "5A0D0A")]
         [InlineData("Quanotra", "QuanotraReceive", QuanotraFrame, "{ Weight = 1235, Name = Quanotra }", "3C50423E09" + "AB0000000080010A0000000036", "")]
         public void ReceiveClassParsesPushedFrames(string brand, string cls, string frame, string expected, string startOrders, string tareZeroOrders)
         {
