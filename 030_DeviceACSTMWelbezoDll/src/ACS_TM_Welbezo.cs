@@ -101,6 +101,7 @@ namespace Device.ACS_TM_WelbezoDll
                 var bts = Encoding.UTF8.GetBytes(sbr.ToString());
                 sw.Write(Encoding.UTF8.GetString(bts));
             }
+            WelbezoUtils.WritePrivateProfileString("1", "RESULT", "", folderpath + "\\ScaleAddress.ini");
             Process.Start(welbezopath + "\\" + WelbezoUtils.WelbezoExeName, string.Format("SyncCommodity-{0}-{1}", ipaddress, file));
 
             return WelbezoUtils.QueryTask(folderpath);
@@ -137,10 +138,10 @@ namespace Device.ACS_TM_WelbezoDll
 
             BarcodeResolve barcodeRe = new BarcodeResolve();
             var bar = barcodeRe.Resolvestyle(barcodestyle);
-            string sbr = "1,1,0,0,0,0,0," + department + bar.barcode;
+            string sbr = "1,1,0,0,0,0,0," + departmentnum + bar.barcode;
             if (bar.barcode.Length == 16)
             {
-                sbr = "1,3,0,0,0,0,0," + department + bar.barcode;
+                sbr = "1,3,0,0,0,0,0," + departmentnum + bar.barcode;
             }
 
             string file = "barcodestyle.txt";

@@ -181,8 +181,8 @@ namespace Devices.Tests
         /// <summary>
         /// Through the transfer program (stubs/WelbezoScale) and the kernel32 INI functions: the driver
         /// writes the job's file and ScaleAddress.ini, starts the program and waits for RESULT.
-        /// SyncCommodity does not clear an earlier RESULT, so it may return before the program is done:
-        /// what the scale holds is awaited instead.
+        /// SyncCommodity clears RESULT before it starts the program, but the ClearCommodity run may still
+        /// be writing its own RESULT then, so SyncCommodity may return early: what the scale holds is awaited.
         /// </summary>
         [Fact]
         public void WelbezoHandsFilesToItsTransferProgram()
