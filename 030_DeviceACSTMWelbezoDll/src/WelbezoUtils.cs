@@ -109,6 +109,16 @@ namespace Device.ACS_TM_WelbezoDll
             }
             catch (Exception)
             {
+                try
+                {
+                    if (File.Exists(tempFile))
+                    {
+                        File.Delete(tempFile);
+                    }
+                }
+                catch (Exception)
+                {
+                }
                 return false;
             }
 
