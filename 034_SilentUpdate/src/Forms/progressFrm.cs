@@ -57,21 +57,25 @@ namespace SilentUpdate.Forms
 
         private void SetLabelErrMsg(string msg)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<string>(SetLabelErrMsg), msg); return; }
             labelErrMsg.Text = msg;
         }
 
         private void SetLabelDownloadMsg(string msg)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<string>(SetLabelDownloadMsg), msg); return; }
             labelDownloadMsg.Text = msg;
         }
 
         private void SetLabelPackageMsg(string msg)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<string>(SetLabelPackageMsg), msg); return; }
             labelPackageMsg.Text = msg;
         }
 
         private void ShowGiveupbt(bool isShow)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<bool>(ShowGiveupbt), isShow); return; }
             btGiveup.Visible = isShow;
         }
 
@@ -81,6 +85,7 @@ namespace SilentUpdate.Forms
         /// </summary>
         private void ShowControls(int i)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<int>(ShowControls), i); return; }
             switch (i)
             {
                 case 1:
@@ -130,6 +135,7 @@ namespace SilentUpdate.Forms
 
         private void ExitMsg(string msg)
         {
+            if (InvokeRequired) { BeginInvoke(new Action<string>(ExitMsg), msg); return; }
             labelInstallMsg.Text = msg;
             progressBarInstall.Visible = false;
         }
