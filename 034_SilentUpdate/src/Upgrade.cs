@@ -103,10 +103,16 @@ namespace SilentUpdate
                     }
 
                 }
+                else
+                {
+                    ShowControlsPanelEvent(7);
+                    logger.Error("SendExit failed");
+                }
             }
             catch (Exception e)
             {
                 logger.Error("Install err " + e);
+                ShowControlsPanelEvent(5);
             }
 
         }
