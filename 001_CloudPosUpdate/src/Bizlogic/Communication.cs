@@ -55,9 +55,8 @@ namespace CloudPosUpdate.Bizlogic
             bool flag = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
-            // Fixed at 12 while "Updating" is 8 characters.
-            mydata.cbData = 12;
             mydata.lpData = "Updating";
+            mydata.cbData = System.Text.Encoding.Default.GetBytes(mydata.lpData).Length + 1;
             try
             {
                 var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
@@ -81,9 +80,8 @@ namespace CloudPosUpdate.Bizlogic
             bool flag = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
-            // Fixed at 12 while "EndUpdate" is 9 characters.
-            mydata.cbData = 12;
             mydata.lpData = "EndUpdate";
+            mydata.cbData = System.Text.Encoding.Default.GetBytes(mydata.lpData).Length + 1;
             try
             {
                 var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));

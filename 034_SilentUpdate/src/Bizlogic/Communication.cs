@@ -20,8 +20,8 @@ namespace SilentUpdate.Bizlogic
             Boolean isSend = false;
             MsgHandler.COPYDATASTRUCT cds;
             cds.dwData = (IntPtr)Convert.ToInt16(0);
-            cds.cbData = 14;
             cds.lpData = "CloseFendaTec";
+            cds.cbData = System.Text.Encoding.Default.GetBytes(cds.lpData).Length + 1;
             try
             {
 
@@ -39,8 +39,8 @@ namespace SilentUpdate.Bizlogic
             Boolean isSend = false;
             MsgHandler.COPYDATASTRUCT cds;
             cds.dwData = (IntPtr)Convert.ToInt16(0);
-            cds.cbData = 12;
             cds.lpData = "Updating";
+            cds.cbData = System.Text.Encoding.Default.GetBytes(cds.lpData).Length + 1;
             try
             {
 
@@ -60,8 +60,8 @@ namespace SilentUpdate.Bizlogic
             Boolean isSend = false;
             MsgHandler.COPYDATASTRUCT cds;
             cds.dwData = (IntPtr)Convert.ToInt16(0);
-            cds.cbData = 12;
             cds.lpData = "EndUpdate";
+            cds.cbData = System.Text.Encoding.Default.GetBytes(cds.lpData).Length + 1;
             try
             {
 
