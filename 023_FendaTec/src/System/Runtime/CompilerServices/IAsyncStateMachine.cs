@@ -1,33 +1,19 @@
-using System.Security;
-
 namespace System.Runtime.CompilerServices {
-
     //
     // 摘要:
-    //     Represents an operation that schedules continuations when it completes.
-    internal interface INotifyCompletion {
+    //     Represents a state machine for an asynchronous method.
+    internal interface IAsyncStateMachine {
         //
         // 摘要:
-        //     Schedules the continuation action to be invoked when the instance completes.
-        //
-        // 参数:
-        //   continuation:
-        //     The action to invoke when the operation completes.
-        void OnCompleted(Action continuation);
-    }
-
-    //
-    // 摘要:
-    //     Represents an awaiter that schedules continuations when an await operation completes.
-    internal interface ICriticalNotifyCompletion : INotifyCompletion {
+        //     Moves the state machine to its next state.
+        void MoveNext();
         //
         // 摘要:
-        //     Schedules the continuation action that's invoked when the instance completes.
+        //     Configures the state machine with a heap-allocated replica.
         //
         // 参数:
-        //   continuation:
-        //     The action to invoke when the operation completes.
-        [SecurityCritical]
-        void UnsafeOnCompleted(Action continuation);
+        //   stateMachine:
+        //     The heap-allocated replica.
+        void SetStateMachine(IAsyncStateMachine stateMachine);
     }
 }

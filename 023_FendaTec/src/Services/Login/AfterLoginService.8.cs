@@ -1,8 +1,0 @@
-using FendaTec.Actions;
-
-namespace FendaTec.Services.Login
-{
-    public partial class AfterLoginService : ServiceSupplyLogic
-    {
-    }
-}
