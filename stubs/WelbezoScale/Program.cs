@@ -1,5 +1,5 @@
 // Stands in for WelbezoScale.exe, the transfer program of the Welbezo label scale that the driver
-// (030) starts as "<job>-<ip>-<file>" and then waits on. Like the program, it works in the folder
+// (Device.ACS_TM_WelbezoDll) starts as "<job>-<ip>-<file>" and then waits on. Like the program, it works in the folder
 // <its own folder>/<ip>: it reads the scale's address from ScaleAddress.ini ([1] IP), hands the job's
 // file to the scale, and writes RESULT into the ini (0 = done, 1 = failed), through the kernel32 INI
 // functions. The scale is the stand-in device folder $DEVSTUB_DIR (stubs/native/devstub.h): its

@@ -101,7 +101,7 @@ namespace FendaTec.Tests
                 // A vendor-library scale (stubs/native pos_ad) with 1240 g on its pan.
                 var bin = AppDomain.CurrentDomain.BaseDirectory;
                 Directory.CreateDirectory(Path.Combine(bin, "Device"));
-                File.Copy(Path.Combine(bin, "../../../../020_DeviceTOLEDOPlusU2Dll/bin/Debug/Device.TOLEDO_Plus_U2Dll.dll"), Path.Combine(bin, "Device/Device.TOLEDO_Plus_U2Dll.dll"), true);
+                File.Copy(Path.Combine(bin, "../../../../Device.TOLEDO_Plus_U2Dll/bin/Debug/Device.TOLEDO_Plus_U2Dll.dll"), Path.Combine(bin, "Device/Device.TOLEDO_Plus_U2Dll.dll"), true);
                 dev.Pan("05", 1240);
                 var scale = LoginTests.Call("addOrEditScale", new { devicetype = "3", brand = "TOLEDO_Plus_U2", name = "AI秤", weightmode = "1", port = "AI-" + Guid.NewGuid().ToString("N"), baudrate = "9600", parity = "None", databits = "8", stopbite = "One", stabletime = "300" });
                 AssertOk(scale);
