@@ -110,7 +110,7 @@ namespace Device.ACS_ADll
                     Listening = true;
                     // Blocks until a newline or PortTimeout milliseconds; a timeout closes the
                     // port below.
-                    string text = (string)_SerialPort.ReadLine();
+                    string text = _SerialPort.ReadLine();
                     if (Delaytime > 0)
                     {
                         Thread.Sleep(Delaytime);

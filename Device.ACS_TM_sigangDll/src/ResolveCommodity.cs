@@ -152,9 +152,9 @@ namespace Device.ACS_TM_sigangDll
         /// <returns></returns>
         private static byte[] ConvertStringToBytesForSigang(String plu, String status, String name)
         {
-            byte[] pluByte = String2Byte((String)plu);
+            byte[] pluByte = String2Byte(plu);
 
-            byte[] statusByte = String2Byte((String)status);
+            byte[] statusByte = String2Byte(status);
 
             char[] chaArr = name.ToCharArray();
 

@@ -53,7 +53,7 @@ namespace Device.ACS_TM_weltedorDll
             if (!string.IsNullOrEmpty(portnum)) this.portnum = int.Parse(portnum);
 
 
-            ipaddress = IPAddress.Parse((string)ipadress);
+            ipaddress = IPAddress.Parse(ipadress);
             if (!string.IsNullOrEmpty(typeName))
                 this.typeName = typeName;
             // SetBarcodestyle checks ipaddress, so the address must already be parsed when it
@@ -97,7 +97,7 @@ namespace Device.ACS_TM_weltedorDll
 
                     // Fixed clear command, sent as is.
                     var data = new byte[] { 0x03, 0x00, 0x00, 0x00, 0x00, 0x00, 0x0A, 0x90, 0x0A, 00, 00, 00, 00, 00, 00, 0xA4, 0x04 };
-                    socket.Send((byte[])data);
+                    socket.Send(data);
 
                     // Holds the connection open for 20 one-second steps, checking the token each
                     // second, so the scale has time to finish clearing before the socket closes.
@@ -251,7 +251,7 @@ namespace Device.ACS_TM_weltedorDll
         {
             if (ipaddress == null) throw new Exception("请先初始化设备，先调用SetDevice方法");
             if (!string.IsNullOrEmpty(department)) departmentnum = department;
-            if (Enum.GetNames(typeof(BarcodeStyleEnums)).ToList().Contains((string)barcodestyle))
+            if (Enum.GetNames(typeof(BarcodeStyleEnums)).ToList().Contains(barcodestyle))
             {
                 this.barcodestyle = barcodestyle;
                 return true;

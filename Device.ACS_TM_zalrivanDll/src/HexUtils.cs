@@ -69,11 +69,11 @@ namespace Device.ACS_TM_zalrivanDll
             // empty string, which changes the packet length.
             if (data.Length > 2)
             {
-                int num = (int)data[0];
+                int num = data[0];
                 for (int i = 1; i < data.Length; i++)
                 {
                     // The result always fits in one byte, so it is always two hex digits.
-                    num ^= (int)data[i];
+                    num ^= data[i];
                 }
                 result = Integer2HexString(num);
             }
@@ -135,7 +135,7 @@ namespace Device.ACS_TM_zalrivanDll
                 // Only upper-case 0-9 and A-F decode correctly. Any other character gives IndexOf
                 // -1, which casts to 0xFF and corrupts the byte. An odd trailing character is
                 // ignored.
-                array[i] = (byte)((int)toByte(array2[num2]) << 4 | (int)toByte(array2[num2 + 1]));
+                array[i] = (byte)(toByte(array2[num2]) << 4 | toByte(array2[num2 + 1]));
             }
             return array;
         }
@@ -166,7 +166,7 @@ namespace Device.ACS_TM_zalrivanDll
         private static int toByte(char c)
         {
             byte b = (byte)"0123456789ABCDEF".IndexOf(c);
-            return (int)b;
+            return b;
         }
     }
 }

@@ -143,17 +143,17 @@ namespace Device.LORBETRODll
                         }
                         catch (Exception ex)
                         {
-                            ErrorListener?.Invoke((Exception)ex);
+                            ErrorListener?.Invoke(ex);
                         }
                     }
                 }
                 catch (TimeoutException ex)
                 {
-                    ErrorListener?.Invoke((Exception)ex);
+                    ErrorListener?.Invoke(ex);
                 }
                 catch (Exception ex)
                 {
-                    ErrorListener?.Invoke((Exception)ex);
+                    ErrorListener?.Invoke(ex);
                 }
                 finally
                 {

@@ -213,7 +213,7 @@ namespace FendaTec.Bizlogic
                     {
                         int size1 = 0;
                         byte[] by = new byte[10240];
-                        int osize = st.Read(by, 0, (int)by.Length);
+                        int osize = st.Read(by, 0, by.Length);
                         while ((osize > 0))
                         {
                             fs.Write(by, 0, osize);
@@ -225,7 +225,7 @@ namespace FendaTec.Bizlogic
                                 if (action != null)
                                     action((int)(((double)size1 / (double)totalDownloadedByte) * 1000));
                             }
-                            osize = st.Read(by, 0, (int)by.Length);
+                            osize = st.Read(by, 0, by.Length);
                         }
                         return true;
                     }

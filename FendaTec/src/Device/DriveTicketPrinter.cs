@@ -101,8 +101,7 @@ namespace FendaTec.Device
                 }
                 if (template.header != null)
                 {
-                    template.header.ForEach((Action<PrintModelEntity>)
-                        (i => { var value = PrintUtil(i, paperWidth, gt, y, g); y = value; }));
+                    template.header.ForEach(i => { y = PrintUtil(i, paperWidth, gt, y, g); });
                 }
                 // The body loop stops when the remaining height no longer exceeds what the pending
                 // block needs.
@@ -272,8 +271,7 @@ namespace FendaTec.Device
                 }
                 if (template.footer != null || template.footer.Count > 0)
                 {
-                    template.footer.ForEach((Action<PrintModelEntity>)
-                        (i => { var value = PrintUtil(i, paperWidth, gt, y, g); y = value; }));
+                    template.footer.ForEach(i => { y = PrintUtil(i, paperWidth, gt, y, g); });
                 }
                 // PrintDocument keeps calling PrintPage while HasMorePages is true. page then
                 // grows past 1, so the reserve is not recomputed.

@@ -49,7 +49,7 @@ namespace FendaTec.Device
                     bytes = HexUtils.HexStringToByte(this.cashbox.order);
                 }
             }
-            this.Print((object)bytes);
+            this.Print(bytes);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace FendaTec.Device
 
         public void PrintTest()
         {
-            this.Print((object)Encoding.Default.GetBytes("串口打印机连接成功\n\n\n"));
+            this.Print(Encoding.Default.GetBytes("串口打印机连接成功\n\n\n"));
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace FendaTec.Services
                     {
                         // The JSON round trip turns the device, whatever its runtime type, into a
                         // DeviceInstance.
-                        dynamic deviceJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject((object)i.device));
+                        dynamic deviceJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(i.device));
                         DeviceInstance up = deviceJson.ToObject<DeviceInstance>();
                         DeviceFactory deviceFac = new DeviceFactory();
                         deviceFac.SetDevice(up);

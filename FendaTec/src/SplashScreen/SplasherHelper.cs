@@ -136,7 +136,7 @@ namespace FendaTec.SplashScreen
             {
                 using (FileStream fs = new FileStream(realfile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
                 {
-                    using (Stream ns = (WebRequest.Create(url) as HttpWebRequest).GetResponse().GetResponseStream() as Stream)
+                    using (Stream ns = (WebRequest.Create(url) as HttpWebRequest).GetResponse().GetResponseStream())
                     {
                         byte[] bufferbyte = new byte[1024];
                         int n = ns.Read(bufferbyte, 0, bufferbyte.Length);

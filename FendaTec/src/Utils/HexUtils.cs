@@ -67,10 +67,10 @@ namespace FendaTec.Utils
             // empty string.
             if (data.Length > 2)
             {
-                int num = (int)data[0];
+                int num = data[0];
                 for (int i = 1; i < data.Length; i++)
                 {
-                    num ^= (int)data[i];
+                    num ^= data[i];
                 }
                 result = Integer2HexString(num);
             }
@@ -127,7 +127,7 @@ namespace FendaTec.Utils
                 int num2 = i * 2;
                 // Only upper-case 0-9 and A-F decode correctly; any other character counts as
                 // 0xFF. An odd trailing character is ignored.
-                array[i] = (byte)((int)toByte(array2[num2]) << 4 | (int)toByte(array2[num2 + 1]));
+                array[i] = (byte)(toByte(array2[num2]) << 4 | toByte(array2[num2 + 1]));
             }
             return array;
         }
@@ -168,7 +168,7 @@ namespace FendaTec.Utils
         private static int toByte(char c)
         {
             byte b = (byte)"0123456789ABCDEF".IndexOf(c);
-            return (int)b;
+            return b;
         }
     }
 }

@@ -54,21 +54,21 @@ namespace SelleVan.Bizlogic
                 logger.Info(stringData);
                 if (m.LParam != null)
                 {
-                    if (((string)stringData).Equals("CloseFendaTec"))
+                    if (stringData.Equals("CloseFendaTec"))
                     {
                         CloseFendaTec();
                     }
                 }
                 if (m.LParam != null)
                 {
-                    if (((string)stringData).Equals("Updating"))
+                    if (stringData.Equals("Updating"))
                     {
                         Updating();
                     }
                 }
                 if (m.LParam != null)
                 {
-                    if (((string)stringData).Equals("EndUpdate"))
+                    if (stringData.Equals("EndUpdate"))
                     {
                         EndUpdate();
                     }

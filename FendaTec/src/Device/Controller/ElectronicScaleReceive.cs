@@ -79,11 +79,11 @@ namespace FendaTec.Device.Controller
                 }
                 // Brand settings come back as object. Null falls back to the default, and a value
                 // that is not a boxed int throws on the cast.
-                var recvcount = _Device.Operation("GetReceiveBufferSize", null) ?? (object)64;
+                var recvcount = _Device.Operation("GetReceiveBufferSize", null) ?? 64;
                 _SerialPort.ReceivedBytesThreshold = (int)recvcount;
-                var readtimeout = _Device.Operation("GetReadTimeOut", null) ?? (object)5000;
+                var readtimeout = _Device.Operation("GetReadTimeOut", null) ?? 5000;
                 _SerialPort.ReadTimeout = (int)readtimeout;
-                var writetimeout = _Device.Operation("GetWriteTimeOut", null) ?? (object)5000;
+                var writetimeout = _Device.Operation("GetWriteTimeOut", null) ?? 5000;
                 _SerialPort.WriteTimeout = (int)writetimeout;
                 _SerialPort.DataReceived += DoReceive;
                 var initorder = _Device.Operation("GetInitOrder", null);

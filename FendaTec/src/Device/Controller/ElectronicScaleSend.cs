@@ -50,7 +50,7 @@ namespace FendaTec.Device.Controller
                     this.cache = new Models.EScaleReceiveCacheEntity();
                     this.DeviceInfo = device;
 
-                    _Device = deviceDllServices as DeviceDllServices;
+                    _Device = deviceDllServices;
                 }
                 return ret;
             }

@@ -27,7 +27,7 @@ namespace FendaTec.Services.BasicCommodityData
             {
                 var json = obj.data.groups !=null? obj.data.groups.ToObject<List<FendaTec.Entity.Groups>>():null;
                 GroupTree tree = new GroupTree();
-                tree.Init((dynamic)json);
+                tree.Init(json);
                 RuntimeContext.Instance.Group = tree;
             }
             else {

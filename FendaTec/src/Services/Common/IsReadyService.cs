@@ -16,11 +16,11 @@ namespace FendaTec.Services.Common
 
             // The socket is opened on a background task so this returns at once; success does not
             // mean the socket is open.
-            Task.Factory.StartNew((Action)(() =>
+            Task.Factory.StartNew(() =>
             {
                 WebSocketHost.Instance.Open();
 
-            }));
+            });
 
 
             return new ServiceResult() { IsSuccess = true };

@@ -30,7 +30,7 @@ namespace FendaTec.Services.Common
             // config upload further down.
             var isloginmodify = ((string) obj.isloginmodify)??"";
 
-            var settingList =((List<SckeyRev>)((dynamic)obj.setkeys).ToObject<List<SckeyRev>>());
+            var settingList =((List<SckeyRev>)obj.setkeys.ToObject<List<SckeyRev>>());
 
             LogHelper.Info("UpdateLocalSetting " + Newtonsoft.Json.JsonConvert.SerializeObject(settingList), "UpdateLocalSetting", false);
 
