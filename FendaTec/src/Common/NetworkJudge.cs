@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
 using FendaTec.Bean;
+using FendaTec.Config;
 using FendaTec.Core;
 using FendaTec.Utils;
 
@@ -147,7 +148,7 @@ namespace FendaTec.Common
                             RuntimeContext.Instance.Fluctuating = false;
                             // Notifies the web page through the registered "lineStatueCallBack"
                             // with the new cached state as "0" or "1".
-                            CefCoreServices.Engine.ExecuteCallback<ResponseEntity>("lineStatueCallBack", new ResponseEntity() { code = 200, data = RuntimeContext.Instance.CacheStable.ToString() });
+                            CefCoreServices.Engine.ExecuteCallback<ResponseEntity>("lineStatueCallBack", new ResponseEntity() { code = ResponseCode.SUCCESS, data = RuntimeContext.Instance.CacheStable.ToString() });
                         }
                     }
                     catch (Exception exception)

@@ -1,8 +1,7 @@
 namespace FendaTec.Config
 {
     /// <summary>
-    /// Values of ResponseEntity.code. SUCCESS is 200, the value the network check also writes as a
-    /// literal for a good line status.
+    /// Values of ResponseEntity.code.
     /// </summary>
     public class ResponseCode
     {
