@@ -69,13 +69,13 @@ namespace Device.ACS_TM_zalrivanDll
             // empty string, which changes the packet length.
             if (data.Length > 2)
             {
-                int num = data[0];
+                int checksum = data[0];
                 for (int i = 1; i < data.Length; i++)
                 {
                     // The result always fits in one byte, so it is always two hex digits.
-                    num ^= data[i];
+                    checksum ^= data[i];
                 }
-                result = Integer2HexString(num);
+                result = Integer2HexString(checksum);
             }
 
             return result;
@@ -109,14 +109,14 @@ namespace Device.ACS_TM_zalrivanDll
         public static string SmallPort(string hexString)
         {
             byte[] array = HexStringToByte(hexString);
-            byte[] array2 = new byte[array.Length];
+            byte[] reversedBytes = new byte[array.Length];
             for (int i = 0; i < array.Length; i++)
             {
                 // The byte order is reversed, turning the big-endian hex into little-endian. For
                 // example, "00000BB8" becomes "B80B0000".
-                array2[array.Length - 1 - i] = array[i];
+                reversedBytes[array.Length - 1 - i] = array[i];
             }
-            return ByteArrayToHexString(array2);
+            return ByteArrayToHexString(reversedBytes);
         }
 
         /// <summary>
@@ -126,16 +126,16 @@ namespace Device.ACS_TM_zalrivanDll
         /// <returns></returns>
         public static byte[] HexStringToByte(string hex)
         {
-            int num = hex.Length / 2;
-            byte[] array = new byte[num];
-            char[] array2 = hex.ToCharArray();
-            for (int i = 0; i < num; i++)
+            int byteCount = hex.Length / 2;
+            byte[] array = new byte[byteCount];
+            char[] hexChars = hex.ToCharArray();
+            for (int i = 0; i < byteCount; i++)
             {
-                int num2 = i * 2;
+                int charIndex = i * 2;
                 // Only upper-case 0-9 and A-F decode correctly. Any other character gives IndexOf
                 // -1, which casts to 0xFF and corrupts the byte. An odd trailing character is
                 // ignored.
-                array[i] = (byte)(toByte(array2[num2]) << 4 | toByte(array2[num2 + 1]));
+                array[i] = (byte)(toByte(hexChars[charIndex]) << 4 | toByte(hexChars[charIndex + 1]));
             }
             return array;
         }

@@ -26,7 +26,7 @@ namespace CloudPosUpdate.Utils
         /// <returns></returns>
         public static bool Decompression(String strZipPath, String strUnZipPath, Boolean overWrite)
         {
-            bool flag = false;
+            bool extracted = false;
             try
             {
                 if (ChangeFIPS())
@@ -65,16 +65,16 @@ namespace CloudPosUpdate.Utils
                                 }
                             }
                         }
-                        flag = true;
+                        extracted = true;
                     }
                     else
                     {
-                        flag = false;
+                        extracted = false;
                     }
                 }
                 else
                 {
-                    flag = false;
+                    extracted = false;
                 }
             }
             catch (Exception ex)
@@ -83,7 +83,7 @@ namespace CloudPosUpdate.Utils
             }
             //解压完成后删除压缩包
             File.Delete(strZipPath);
-            return flag;
+            return extracted;
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace CloudPosUpdate.Utils
         {
             string oldFIPSStr = "SYSTEM\\CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy";
             string xpFIPSStr = "SYSTEM\\CurrentControlSet\\Control\\Lsa";
-            bool flag = false;
+            bool fipsChanged = false;
             //Window版本
             Version version = System.Environment.OSVersion.Version;
             string windowsVersion = version.Major.ToString() + "." + version.Minor.ToString();
@@ -177,12 +177,12 @@ namespace CloudPosUpdate.Utils
                         SetRegistryData(Registry.LocalMachine, xpFIPSStr, "fipsalgorithmpolicy", 0);
                     }
                     hkml.Close();
-                    flag = true;
+                    fipsChanged = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS err", ex);
-                    flag = false;
+                    fipsChanged = false;
                 }
 
             }
@@ -212,16 +212,16 @@ namespace CloudPosUpdate.Utils
                         SetRegistryData(Registry.LocalMachine, oldFIPSStr, "Enabled", 0);
                     }
                     hkml.Close();
-                    flag = true;
+                    fipsChanged = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS err", ex);
-                    flag = false;
+                    fipsChanged = false;
                 }
             }
 
-            return flag;
+            return fipsChanged;
 
         }
 

@@ -148,7 +148,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portConfigured = false;
             try
             {
 
@@ -171,7 +171,7 @@ namespace FendaTec.ElectronicBalances
                     _SerialPort.ReadTimeout = 5000;
                     _SerialPort.WriteTimeout = 5000;
                     _SerialPort.ReceivedBytesThreshold = 64;
-                    flag = true;
+                    portConfigured = true;
                 }
             }
             catch (Exception ex)
@@ -179,7 +179,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("G360 init err", ex);
             }
             Initing = false;
-            return flag;
+            return portConfigured;
         }
 
 

@@ -114,7 +114,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portConfigured = false;
             try
             {
 
@@ -135,7 +135,7 @@ namespace FendaTec.ElectronicBalances
                     _SerialPort.ReadTimeout = 2000;
                     _SerialPort.WriteTimeout = 2000;
                     _SerialPort.ReceivedBytesThreshold = 64;
-                    flag = true;
+                    portConfigured = true;
                 }
             }
             catch (Exception ex)
@@ -143,7 +143,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("WINTECS363 init err", ex);
             }
             Initing = false;
-            return flag;
+            return portConfigured;
         }
 
 

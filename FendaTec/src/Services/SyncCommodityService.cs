@@ -23,10 +23,10 @@ namespace FendaTec.Services
             string clean = obj.clean;
             string checkplu = obj.checkplu;
             Action<SyncToScaleResponse> callback = (item) => Report(item);
-            int num;
+            int cleanMode;
             // A clean value that is not an integer, null included, rejects the request before any
             // device is checked.
-            if (!int.TryParse(clean, out num))
+            if (!int.TryParse(clean, out cleanMode))
             {
                 return new ServiceResult
                 {
@@ -40,10 +40,10 @@ namespace FendaTec.Services
             if ("1".Equals(checkplu))
             {
                 List<PluMessageEntity> pluMessageEntities = plus.ToObject<List<PluMessageEntity>>();
-                var flag = syncCommodityUtils.CheckRepeat(pluMessageEntities);
-                if (!string.IsNullOrEmpty(flag))
+                var repeatMessage = syncCommodityUtils.CheckRepeat(pluMessageEntities);
+                if (!string.IsNullOrEmpty(repeatMessage))
                 {
-                    return new ServiceResult() { errorCode = ErrorCode.SyncPluRepeat.GetHashCode().ToString(), IsSuccess = false, ErrorMessge = flag };
+                    return new ServiceResult() { errorCode = ErrorCode.SyncPluRepeat.GetHashCode().ToString(), IsSuccess = false, ErrorMessge = repeatMessage };
                 }
             }
 
@@ -55,7 +55,7 @@ namespace FendaTec.Services
                 return serviceResult;
             }
             // 开始发送
-            Task.Factory.StartNew(() => new SyncCommodityUtils().SyncCommoditySort(plus, (List<List<BarcodeScaleController>>)serviceResult.Data, num, callback, Token));
+            Task.Factory.StartNew(() => new SyncCommodityUtils().SyncCommoditySort(plus, (List<List<BarcodeScaleController>>)serviceResult.Data, cleanMode, callback, Token));
             return new ServiceResult
             {
                 Data = new object(),

@@ -67,12 +67,12 @@ namespace FendaTec.Utils
             // empty string.
             if (data.Length > 2)
             {
-                int num = data[0];
+                int checksum = data[0];
                 for (int i = 1; i < data.Length; i++)
                 {
-                    num ^= data[i];
+                    checksum ^= data[i];
                 }
-                result = Integer2HexString(num);
+                result = Integer2HexString(checksum);
             }
 
             return result;
@@ -103,13 +103,13 @@ namespace FendaTec.Utils
         public static string SmallPort(string hexString)
         {
             byte[] array = HexStringToByte(hexString);
-            byte[] array2 = new byte[array.Length];
+            byte[] reversedBytes = new byte[array.Length];
             for (int i = 0; i < array.Length; i++)
             {
                 // Reverses the byte order: "00000BB8" becomes "B80B0000".
-                array2[array.Length - 1 - i] = array[i];
+                reversedBytes[array.Length - 1 - i] = array[i];
             }
-            return ByteArrayToHexString(array2);
+            return ByteArrayToHexString(reversedBytes);
         }
 
         /// <summary>
@@ -119,15 +119,15 @@ namespace FendaTec.Utils
         /// <returns></returns>
         public static byte[] HexStringToByte(string hex)
         {
-            int num = hex.Length / 2;
-            byte[] array = new byte[num];
-            char[] array2 = hex.ToCharArray();
-            for (int i = 0; i < num; i++)
+            int byteCount = hex.Length / 2;
+            byte[] array = new byte[byteCount];
+            char[] hexChars = hex.ToCharArray();
+            for (int i = 0; i < byteCount; i++)
             {
-                int num2 = i * 2;
+                int charIndex = i * 2;
                 // Only upper-case 0-9 and A-F decode correctly; any other character counts as
                 // 0xFF. An odd trailing character is ignored.
-                array[i] = (byte)(toByte(array2[num2]) << 4 | toByte(array2[num2 + 1]));
+                array[i] = (byte)(toByte(hexChars[charIndex]) << 4 | toByte(hexChars[charIndex + 1]));
             }
             return array;
         }

@@ -31,10 +31,10 @@ namespace FendaTec.Services.Bill
                 // requests here do not interleave.
                 lock (Lock)
                 {
-                    var num = OrderNoService.GetOrderNo();
+                    var sequenceNo = OrderNoService.GetOrderNo();
                     // Sequence is padded to at least three digits: prefix "A1" with 7 gives
                     // "A1007"; 1234 stays four digits.
-                    orderno = request.orderno + num.ToString().PadLeft(3, '0');
+                    orderno = request.orderno + sequenceNo.ToString().PadLeft(3, '0');
                 }
                 result.Data = new { orderno };
                 result.IsSuccess = true;

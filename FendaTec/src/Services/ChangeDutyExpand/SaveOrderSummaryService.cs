@@ -54,7 +54,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                 UserEntity user = LoginUserManager.Instance.UserEntity;
                 String createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                int num = 0;
+                int rowsWritten = 0;
                 // A new row starts as status "2" with zero totals and counts. OrderSummaryService
                 // only closes rows in status "2", so this is the open state.
                 if (orderSummaryEntity == null)
@@ -73,18 +73,18 @@ namespace FendaTec.Services.ChangeDutyExpand
                     model.status = "2";
                     model.createtime = DateTime.Now;
                     model.standbycash = standbycash;
-                    num = orderSummaryManager.InsertOrderSummaryEntity(model);
+                    rowsWritten = orderSummaryManager.InsertOrderSummaryEntity(model);
                 }
                 else
                 {
                     // Only the reserve cash changes here, so the status and times of an existing
                     // row, including a closed one, stay as they are.
                     orderSummaryEntity.standbycash = standbycash;
-                    num = orderSummaryManager.UpdateOrderSummaryEntity(orderSummaryEntity);
+                    rowsWritten = orderSummaryManager.UpdateOrderSummaryEntity(orderSummaryEntity);
                 }
                 
-                // num is the number of rows written. 0 is reported as a failed save.
-                if (num > 0)
+                // rowsWritten is the number of rows written. 0 is reported as a failed save.
+                if (rowsWritten > 0)
                 {
                     serviceResult.IsSuccess = true;
                     serviceResult.errorCode = "1";

@@ -67,7 +67,7 @@ namespace FendaTec.Services.Hardware
 
                 // Stays 0 when the cloud result is null, not successful, the type is unknown, or
                 // no local template matches; any of these reports failure.
-                int flag = 0;
+                int rowsChanged = 0;
 
                 //拉取模板
                 var jsonStr = _EvderiaManager.QueryTemplate(Request);
@@ -86,20 +86,20 @@ namespace FendaTec.Services.Hardware
                             PrinterModel printer = new PrinterModel();
 
                             printer = SetPrinterModel(printer, datalist);
-                            flag = _PrinterModelManager.InsertModel(printer);
+                            rowsChanged = _PrinterModelManager.InsertModel(printer);
 
                         }//修改模板
                         else if (Request.type == "2")
                         {
                             // Update and delete need the template to exist locally; if it doesn't,
-                            // nothing is written and flag stays 0.
+                            // nothing is written and rowsChanged stays 0.
                             var printer = _PrinterModelManager.GetPrinterModelInfo(Request.modelcode);
 
                             if (printer != null)
                             {
                                 printer = SetPrinterModel(printer, datalist);
 
-                                flag = _PrinterModelManager.UpdateModel(printer);
+                                rowsChanged = _PrinterModelManager.UpdateModel(printer);
                             }
                         }//删除
                         else if (Request.type == "3")
@@ -108,7 +108,7 @@ namespace FendaTec.Services.Hardware
 
                             if (printer != null)
                             {
-                                flag = _PrinterModelManager.DeletePrinterModel(printer);
+                                rowsChanged = _PrinterModelManager.DeletePrinterModel(printer);
                             }
 
                         }//启停模板
@@ -116,11 +116,11 @@ namespace FendaTec.Services.Hardware
                         {
                             EnablePrinterModelService del = new EnablePrinterModelService();
 
-                            flag = del.EnablePrinterModel(datalist, Request.modelcode);
+                            rowsChanged = del.EnablePrinterModel(datalist, Request.modelcode);
                         }
 
                         //barcodestyle字段做为条码类型传进来
-                        if (flag > 0)
+                        if (rowsChanged > 0)
                         {
                             if (!string.IsNullOrEmpty(datalist.barcodestyle))
                             {
@@ -137,11 +137,11 @@ namespace FendaTec.Services.Hardware
 
                 }
 
-                result.errorCode = flag > 0 ? "0" : "1";
-                result.IsSuccess = flag > 0 ? true : false;
+                result.errorCode = rowsChanged > 0 ? "0" : "1";
+                result.IsSuccess = rowsChanged > 0 ? true : false;
                 LogHelper.Info("保存模板最终返回 " + JsonConvert.SerializeObject(result), "设置模板");
 
-                // Reached whether flag is 0 or not; only the exception path skips this notice.
+                // Reached whether rowsChanged is 0 or not; only the exception path skips this notice.
                 Call<PushFrontMessageService>(new
                 {
                     type = "modifyprintpreset",

@@ -92,20 +92,20 @@ namespace FendaTec.Services.LoginExpand
                 string strchangedutycode = RuntimeContext.Instance.ChangeDutyCode;
                 // A code in the request takes precedence over the runtime code; an empty one falls
                 // back to it below.
-                string strchangedutycode1 = dy.changedutycode;
+                string handoverDutyCode = dy.changedutycode;
 
                 var entity = new DutyRecordEntityManager().GetLastDutyRecord();
                 // 已经加入交接班了
                 if (entity != null)
                 {
-                    if (string.IsNullOrEmpty(strchangedutycode1) || strchangedutycode1 == "")
+                    if (string.IsNullOrEmpty(handoverDutyCode) || handoverDutyCode == "")
                     {
-                        strchangedutycode1 = strchangedutycode;
+                        handoverDutyCode = strchangedutycode;
                     }
                     // The save service takes the shift's handover list as handoverdata (local "1")
                     // and the shift code as changedutyshopcode; the round trip turns the anonymous
                     // object into a generic JSON object.
-                    var strJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(new { local = "1", changedutyshopcode = strchangedutycode1, handoverdata = SummaryDuty(strchangedutycode1, entity, 1) }));
+                    var strJson = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(new { local = "1", changedutyshopcode = handoverDutyCode, handoverdata = SummaryDuty(handoverDutyCode, entity, 1) }));
 
 
                     serviceResult = new SaveChangeDutyService().Action(strJson);

@@ -39,7 +39,7 @@ namespace FendaTec.Services.Restaurant
                     serviceResult.ErrorMessge = "支付状态不正确";
                     return serviceResult;
                 }
-                bool flag = terminalPayRequest.codetype == "2" || terminalPayRequest.paytypecode == "60000";
+                bool localPayOnly = terminalPayRequest.codetype == "2" || terminalPayRequest.paytypecode == "60000";
                 if (terminalPayRequest.isprepay == "0")
                 {
                     billEntityManager.UpdateOrderIsPrePayStatus(terminalPayRequest.ticketcode);
@@ -49,7 +49,7 @@ namespace FendaTec.Services.Restaurant
                     restaurantTableConfigManager.UpdateTableIsPaying(terminalPayRequest.ticketcode);
                 }
                 PayDetailEntity payDetailEntity = JsonConvert.DeserializeObject<PayDetailEntity>(obj.ToString());
-                if (flag)
+                if (localPayOnly)
                 {
                     new PayDetailEntityManager().SaveOrUpdatePayDetail(payDetailEntity);
                     QueryTerminalStatusResponse data = new QueryTerminalStatusResponse();

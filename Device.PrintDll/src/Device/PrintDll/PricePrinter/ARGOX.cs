@@ -160,7 +160,7 @@ namespace Device.PrintDll.PricePrinter
             LabelModel model = ((dynamic)obj).ToObject<LabelModel>();
             var content = model.content;
 
-            int num = 0;
+            int entryIndex = 0;
             foreach (var item in content)
             {
                 foreach (var entity in item.labelTemplate)
@@ -192,10 +192,10 @@ namespace Device.PrintDll.PricePrinter
                                        "宋体",
                                        Convert.ToInt32(entity.angle) / 90 + 1,
                                        400, 0, 0, 0,
-                                       "text" + num.ToString(), entity.text
+                                       "text" + entryIndex.ToString(), entity.text
                                );
                     }
-                    num++;
+                    entryIndex++;
                 }
                 // Each label is printed as soon as its entries are sent, in the copy count given
                 // by printTicketNums.

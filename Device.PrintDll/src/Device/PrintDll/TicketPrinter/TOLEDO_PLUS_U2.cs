@@ -362,18 +362,18 @@ namespace Device.PrintDll.TicketPrinter
         }
         public string SubString(string str, int length)
         {
-            int num = 0;
+            int lengthAdjust = 0;
             for (int i = 0; i < str.Length; i++)
             {
                 // Counts CJK unified ideographs (19968 to 40869) and the full-width colon (65306),
-                // and cuts one character less for each one. If length plus num is negative or
+                // and cuts one character less for each one. If length plus lengthAdjust is negative or
                 // longer than the string, Substring throws.
                 if ((str[i] >= 19968 && str[i] <= 40869) || str[i] == 65306)
                 {
-                    num--;
+                    lengthAdjust--;
                 }
             }
-            return str.Substring(0, length + num);
+            return str.Substring(0, length + lengthAdjust);
         }
     }
 }
