@@ -19,26 +19,26 @@ namespace Device.ACS_TM_TOLEDODll
             while (i < barcode.Length)
             {
                 var temp = barcode.Substring(i, 4);
-                string temp2 = string.Empty;
+                string groupLetters = string.Empty;
                 if (temp.StartsWith("W"))
                 {
-                    temp2 = GetBarcode(temp);
+                    groupLetters = GetBarcode(temp);
                 }
                 else if (temp.StartsWith("E"))
                 {
-                    temp2 = GetAmount(temp);
+                    groupLetters = GetAmount(temp);
                 }
                 else if (temp.StartsWith("N"))
                 {
-                    temp2 = GetCount(temp);
+                    groupLetters = GetCount(temp);
                 }
                 else if (temp.StartsWith("C"))
                 {
-                    temp2 = GetCheck(temp);
+                    groupLetters = GetCheck(temp);
                 }
-                if (string.IsNullOrEmpty(temp2))
+                if (string.IsNullOrEmpty(groupLetters))
                     return null;
-                result += temp2;
+                result += groupLetters;
                 i += 4;
             }
             barcodeEntity.barcode = result;
@@ -48,11 +48,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetCheck(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(temp, out num))
+            int runLength;
+            if (int.TryParse(temp, out runLength))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < runLength; i++)
                 {
                     result += "C";
                 }
@@ -64,11 +64,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetBarcode(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(temp, out num))
+            int runLength;
+            if (int.TryParse(temp, out runLength))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < runLength; i++)
                 {
                     result += "A";
                 }
@@ -80,19 +80,19 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetCount(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(temp, out num))
+            int runLength;
+            if (int.TryParse(temp, out runLength))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < runLength; i++)
                 {
                     result += "Q";
                 }
                 // Third digit is subtracted from 3, e.g. "N523" gives "QQQQQ", weight "1" and
                 // count "-3". A fourth digit of 0 gives count "0".
                 barcodeEntity.weight = (3 - int.Parse(barcode.Substring(2, 1))).ToString();
-                var temp2 = int.Parse(barcode.Substring(3, 1));
-                barcodeEntity.count = temp2 == 0 ? "0" : "-" + temp2;
+                var countDigit = int.Parse(barcode.Substring(3, 1));
+                barcodeEntity.count = countDigit == 0 ? "0" : "-" + countDigit;
                 return result;
             }
             return null;
@@ -101,11 +101,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetAmount(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(temp, out num))
+            int runLength;
+            if (int.TryParse(temp, out runLength))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < runLength; i++)
                 {
                     result += "B";
                 }

@@ -50,7 +50,7 @@ namespace Device.ACS_TM_WelbezoDll
 
         public static bool QueryTask(string path)
         {
-            bool flag = false;
+            bool taskSucceeded = false;
             while (true)
             {
 
@@ -60,13 +60,13 @@ namespace Device.ACS_TM_WelbezoDll
                 var value = sb.ToString();
                 if (!string.IsNullOrEmpty(value))
                 {
-                    flag = value == "0";
+                    taskSucceeded = value == "0";
                     break;
                 }
                 Thread.Sleep(100);
 
             }
-            return flag;
+            return taskSucceeded;
 
         }
 

@@ -60,7 +60,7 @@ namespace Device.QuanotraOS2XDll
         private object obj = new object();
         public virtual bool SetDevice(string port, string baudrate, string parity, string databits, string stopbite, string interval)
         {
-            bool flag = false;
+            bool portOpened = false;
             try
             {
                 if (_SerialPort != null)
@@ -73,7 +73,7 @@ namespace Device.QuanotraOS2XDll
                 // leaving false.
                 _SerialPort = new SerialPort(port, Convert.ToInt32(baudrate), (Parity)Enum.Parse(typeof(Parity), parity), Convert.ToInt32(databits), (StopBits)Enum.Parse(typeof(StopBits), stopbite));
                 _SerialPort.Open();
-                flag = _SerialPort.IsOpen;
+                portOpened = _SerialPort.IsOpen;
                 // ReadByte waits up to one second per byte before throwing, which Read turns into
                 // the error object.
                 _SerialPort.ReadTimeout = 1000;//毫秒
@@ -100,7 +100,7 @@ namespace Device.QuanotraOS2XDll
             {
                 Trace.TraceError("SetDevice err", ex);
             }
-            return flag;
+            return portOpened;
         }
 
         private void _SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
@@ -269,8 +269,8 @@ namespace Device.QuanotraOS2XDll
                         // step, so the scale is restarted and pending input dropped.
                         if (head == 0xAB)
                         {
-                            var top1 = new List<byte>();
-                            top1.Add(head);
+                            var frameBytes = new List<byte>();
+                            frameBytes.Add(head);
                             // The header checksum is the byte sum of bytes 0 to 11, wrapping at
                             // 256, compared with byte 12.
                             byte sum = (byte)0xAB;
@@ -280,34 +280,34 @@ namespace Device.QuanotraOS2XDll
                                     cts.Token.ThrowIfCancellationRequested();
                                 var tmp = (byte)_SerialPort.ReadByte();
                                 sum += tmp;
-                                top1.Add(tmp);
+                                frameBytes.Add(tmp);
                             }
-                            while (top1.Count < 12);
-                            top1.Add((byte)_SerialPort.ReadByte());
-                            if (sum == top1[12])
+                            while (frameBytes.Count < 12);
+                            frameBytes.Add((byte)_SerialPort.ReadByte());
+                            if (sum == frameBytes[12])
                             {
-                                var len = StringUtils.ByteArrayToHexString(new byte[] { top1[10], top1[11] });
+                                var len = StringUtils.ByteArrayToHexString(new byte[] { frameBytes[10], frameBytes[11] });
                                 // Bytes 10 and 11 hold the payload length big-endian, e.g. 00 10
                                 // means 16 payload bytes.
-                                var l1 = int.Parse(len, System.Globalization.NumberStyles.HexNumber);
+                                var payloadLength = int.Parse(len, System.Globalization.NumberStyles.HexNumber);
                                 do
                                 {
                                     if (cts != null)
                                         cts.Token.ThrowIfCancellationRequested();
-                                    top1.Add((byte)_SerialPort.ReadByte());
+                                    frameBytes.Add((byte)_SerialPort.ReadByte());
                                 }
-                                while (top1.Count < 15 + l1);
+                                while (frameBytes.Count < 15 + payloadLength);
 
                                 // The payload's CRC-16 must match the two bytes after it, compared
                                 // high byte first.
-                                if (!StringUtils.Crc16check(top1.Skip(13).Take(l1).ToArray(), new byte[] { top1[13 + l1], top1[14 + l1] }, true))
+                                if (!StringUtils.Crc16check(frameBytes.Skip(13).Take(payloadLength).ToArray(), new byte[] { frameBytes[13 + payloadLength], frameBytes[14 + payloadLength] }, true))
                                 {
                                     // On CRC mismatch the port is closed; the next read reopens
                                     // it.
                                     _SerialPort.Close();
                                     return new { Msg = -1, Ws = 0, Percentage = 0, Rdist = 2, Des = "QuanotraOS2X" };
                                 }
-                                return ResolveData(top1.ToList());
+                                return ResolveData(frameBytes.ToList());
                             }
                         }
                         else

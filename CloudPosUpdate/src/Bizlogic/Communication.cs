@@ -19,7 +19,7 @@ namespace CloudPosUpdate.Bizlogic
         /// <returns></returns>
         public bool SendExit()
         {
-            bool flag = false;
+            bool sent = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
             // cbData is the number of bytes copied to the till: the 13 ANSI characters of
@@ -36,14 +36,14 @@ namespace CloudPosUpdate.Bizlogic
                 MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
                 // True only means no exception was thrown; the return value of SendMessage is not
                 // checked.
-                flag = true;
+                sent = true;
             }
             catch (Exception ex)
             {
                 logger.Error("SendExit err", ex);
-                flag = false;
+                sent = false;
             }
-            return flag;
+            return sent;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace CloudPosUpdate.Bizlogic
         /// <returns></returns>
         public bool SendUpdating()
         {
-            bool flag = false;
+            bool sent = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
             mydata.lpData = "Updating";
@@ -61,14 +61,14 @@ namespace CloudPosUpdate.Bizlogic
             {
                 var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
                 MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
-                flag = true;
+                sent = true;
             }
             catch (Exception ex)
             {
                 logger.Error("SendUpdating err", ex);
-                flag = false;
+                sent = false;
             }
-            return flag;
+            return sent;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace CloudPosUpdate.Bizlogic
         /// <returns></returns>
         public bool SendEndUpdate()
         {
-            bool flag = false;
+            bool sent = false;
             COPYDATASTRUCT mydata;
             mydata.dwData = (IntPtr)Convert.ToInt16(0);
             mydata.lpData = "EndUpdate";
@@ -86,14 +86,14 @@ namespace CloudPosUpdate.Bizlogic
             {
                 var hWnd = new IntPtr(Convert.ToInt32(UpdateInfo.Instance.updateInfo.hWnd));
                 MsgHandler.SendMessage(hWnd, WM_COPYDATA, (IntPtr)Convert.ToInt16(0), ref mydata);
-                flag = true;
+                sent = true;
             }
             catch (Exception ex)
             {
                 logger.Error("SendEndUpdate err", ex);
-                flag = false;
+                sent = false;
             }
-            return flag;
+            return sent;
         }
         /// <summary>
         /// 等待ZlPos退出
@@ -101,7 +101,7 @@ namespace CloudPosUpdate.Bizlogic
         /// <returns></returns>
         public bool WaitExit()
         {
-            bool flag = false;
+            bool waitCompleted = false;
             try
             {
                 // Matched by process name without ".exe"; if no process is running, the loop does
@@ -128,14 +128,14 @@ namespace CloudPosUpdate.Bizlogic
                         webProcess.Kill();
                     }
                 }
-                flag = true;
+                waitCompleted = true;
             }
             catch (Exception ex)
             {
                 logger.Error("WaitExit err", ex);
-                flag = false;
+                waitCompleted = false;
             }
-            return flag;
+            return waitCompleted;
         }
 
 

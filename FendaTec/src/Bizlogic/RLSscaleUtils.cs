@@ -22,8 +22,8 @@ namespace FendaTec.Bizlogic
             string lfName = "";
             string configName = ".\\system.cfg";
             string ipAddr = this.ip;
-            int num = rtscaleConnectEx(lfName, configName, ipAddr);
-            return num >= 0;
+            int connectResult = rtscaleConnectEx(lfName, configName, ipAddr);
+            return connectResult >= 0;
         }
         [DllImport("Library\\RLS\\rtscaledrv.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, EntryPoint = "rtscaleConnectEx")]
         public static extern int rtscaleConnectEx(string RefLFZKFileName, string RefCFGFileName, string IPAddr);

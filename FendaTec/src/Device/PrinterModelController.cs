@@ -204,45 +204,45 @@ namespace FendaTec.Device
         private TriplicateModelEntity GetDefaultTripModel(string memberid = "")
         {
             TriplicateModelEntity ds = new TriplicateModelEntity();
-            DriveTextEntity dt1 = this.GetText("branchname", "780", "20", "", "宋体", "0", "1", "1", "0", "#000000", "#000000", "1", "2");
-            ParagraphEntity f1 = new ParagraphEntity()
+            DriveTextEntity branchNameText = this.GetText("branchname", "780", "20", "", "宋体", "0", "1", "1", "0", "#000000", "#000000", "1", "2");
+            ParagraphEntity titleParagraph = new ParagraphEntity()
             {
-                list = new List<DriveTextEntity>() { dt1 },
+                list = new List<DriveTextEntity>() { branchNameText },
                 modeltype = "0",
                 autopos = "1",
                 alignment = "1",
                 linealignment = "1",
                 angle = "0"
             };
-            DriveTextEntity dt2 = this.GetText("saletime", "220", "10", "销售日期：", "宋体", "0", "0");
-            DriveTextEntity dt3 = this.GetText("membername", "185", "10", "顾客：", "宋体", "0", "0");
-            DriveTextEntity dt4 = this.GetText("account", "180", "10", "账户余额：", "宋体", "0", "0");
-            DriveTextEntity dt5 = this.GetText("pointsBalance", "200", "10", "积分余额：", "宋体", "0", "0");
-            DriveTextEntity dt6 = this.GetText("tradename", "115", "10", "交易类型：", "宋体", "0", "0");
-            DriveTextEntity dt7 = this.GetText("cashiername", "190", "10", "收银员：", "宋体", "0", "0");
-            DriveTextEntity dt8 = this.GetText("assistantname", "225", "10", "导购员：", "宋体", "0", "0");
-            DriveTextEntity dt9 = this.GetText("ticketcode", "260", "10", "订单号：", "宋体", "0", "0");
-            List<DriveTextEntity> list2 = new List<DriveTextEntity>();
-            list2.Add(dt2);
-            list2.Add(dt3);
+            DriveTextEntity saleTimeText = this.GetText("saletime", "220", "10", "销售日期：", "宋体", "0", "0");
+            DriveTextEntity memberNameText = this.GetText("membername", "185", "10", "顾客：", "宋体", "0", "0");
+            DriveTextEntity accountText = this.GetText("account", "180", "10", "账户余额：", "宋体", "0", "0");
+            DriveTextEntity pointsBalanceText = this.GetText("pointsBalance", "200", "10", "积分余额：", "宋体", "0", "0");
+            DriveTextEntity tradeNameText = this.GetText("tradename", "115", "10", "交易类型：", "宋体", "0", "0");
+            DriveTextEntity cashierNameText = this.GetText("cashiername", "190", "10", "收银员：", "宋体", "0", "0");
+            DriveTextEntity assistantNameText = this.GetText("assistantname", "225", "10", "导购员：", "宋体", "0", "0");
+            DriveTextEntity ticketCodeText = this.GetText("ticketcode", "260", "10", "订单号：", "宋体", "0", "0");
+            List<DriveTextEntity> headerTexts = new List<DriveTextEntity>();
+            headerTexts.Add(saleTimeText);
+            headerTexts.Add(memberNameText);
             // Without a member, the header fields get different widths. The member-name field
             // stays in the list either way.
             if (string.IsNullOrEmpty(memberid))
             {
-                dt2.width = "270";
-                dt3.width = "225";
-                dt6.width = "115";
-                dt7.width = "170";
-                dt8.width = "225";
-                dt9.width = "560";
+                saleTimeText.width = "270";
+                memberNameText.width = "225";
+                tradeNameText.width = "115";
+                cashierNameText.width = "170";
+                assistantNameText.width = "225";
+                ticketCodeText.width = "560";
             }
-            list2.Add(dt6);
-            list2.Add(dt7);
-            list2.Add(dt8);
-            list2.Add(dt9);
-            ParagraphEntity f2 = new ParagraphEntity()
+            headerTexts.Add(tradeNameText);
+            headerTexts.Add(cashierNameText);
+            headerTexts.Add(assistantNameText);
+            headerTexts.Add(ticketCodeText);
+            ParagraphEntity headerParagraph = new ParagraphEntity()
             {
-                list = list2,
+                list = headerTexts,
                 modeltype = "0",
                 autopos = "1",
                 alignment = "1",
@@ -251,101 +251,101 @@ namespace FendaTec.Device
             };
             // Item columns add up to 780: 110+130+175+80+55+60+60+50+60, inside the 800 layout
             // width.
-            DriveTextEntity dt21 = this.GetText("spucode", "110", "10", "货号", "宋体", "15");
-            DriveTextEntity dt22 = this.GetText("barcode", "130", "10", "条形码", "宋体", "15");
-            DriveTextEntity dt23 = this.GetText("commodityname", "175", "10", "商品名称", "宋体", "15");
-            DriveTextEntity dt24 = this.GetText("specvalue", "80", "10", "规格", "宋体", "15");
-            DriveTextEntity dt25 = this.GetText("unitname", "55", "10", "单位", "宋体", "15");
-            DriveTextEntity dt26 = this.GetText("saleprice", "60", "10", "原价(元)", "宋体", "15");
-            DriveTextEntity dt27 = this.GetText("discountsaleprice", "60", "10", "折后价(元)", "宋体", "15");
-            DriveTextEntity dt28 = this.GetText("salenums", "50", "10", "数量", "宋体", "15");
-            DriveTextEntity dt29 = this.GetText("paysaleprice", "60", "10", "小计(元)", "宋体", "15");
-            List<DriveTextEntity> list3 = new List<DriveTextEntity>()
+            DriveTextEntity spuCodeText = this.GetText("spucode", "110", "10", "货号", "宋体", "15");
+            DriveTextEntity barcodeText = this.GetText("barcode", "130", "10", "条形码", "宋体", "15");
+            DriveTextEntity commodityNameText = this.GetText("commodityname", "175", "10", "商品名称", "宋体", "15");
+            DriveTextEntity specValueText = this.GetText("specvalue", "80", "10", "规格", "宋体", "15");
+            DriveTextEntity unitNameText = this.GetText("unitname", "55", "10", "单位", "宋体", "15");
+            DriveTextEntity salePriceText = this.GetText("saleprice", "60", "10", "原价(元)", "宋体", "15");
+            DriveTextEntity discountSalePriceText = this.GetText("discountsaleprice", "60", "10", "折后价(元)", "宋体", "15");
+            DriveTextEntity saleNumsText = this.GetText("salenums", "50", "10", "数量", "宋体", "15");
+            DriveTextEntity paySalePriceText = this.GetText("paysaleprice", "60", "10", "小计(元)", "宋体", "15");
+            List<DriveTextEntity> itemColumnTexts = new List<DriveTextEntity>()
             {
-                dt21,
-                dt22,
-                dt23,
-                dt24,
-                dt25,
-                dt26,
-                dt27,
-                dt28,
-                dt29
+                spuCodeText,
+                barcodeText,
+                commodityNameText,
+                specValueText,
+                unitNameText,
+                salePriceText,
+                discountSalePriceText,
+                saleNumsText,
+                paySalePriceText
             };
-            ParagraphEntity f3 = new ParagraphEntity()
+            ParagraphEntity itemParagraph = new ParagraphEntity()
             {
-                list = list3,
+                list = itemColumnTexts,
                 modeltype = "0",
                 autopos = "1",
                 alignment = "1",
                 linealignment = "1",
                 angle = "0"
             };
-            DriveTextEntity dt31 = this.GetText("space", "110", "10", " ", "宋体", "15");
-            DriveTextEntity dt32 = this.GetText("countdesc", "130", "10", "合计", "宋体", "15");
+            DriveTextEntity spaceText = this.GetText("space", "110", "10", " ", "宋体", "15");
+            DriveTextEntity countDescText = this.GetText("countdesc", "130", "10", "合计", "宋体", "15");
             // 430 equals the specification-through-discount columns (175+80+55+60+60). This keeps
             // the total quantity and total price under the quantity and subtotal columns, and the
             // footer row also sums to 780.
-            DriveTextEntity dt33 = this.GetText("totalpricestr", "430", "10", "", "宋体", "15");
-            DriveTextEntity dt34 = this.GetText("totalnum", "50", "10", "", "宋体", "15");
-            DriveTextEntity dt35 = this.GetText("totalprice", "60", "10", "", "宋体", "15");
+            DriveTextEntity totalPriceStrText = this.GetText("totalpricestr", "430", "10", "", "宋体", "15");
+            DriveTextEntity totalNumText = this.GetText("totalnum", "50", "10", "", "宋体", "15");
+            DriveTextEntity totalPriceText = this.GetText("totalprice", "60", "10", "", "宋体", "15");
             // The remark takes the full 780 width and allows up to 4 lines instead of the default
             // 2.
-            DriveTextEntity dt36 = this.GetText("remark", "780", "10", "备注：", "宋体", "0", "0", "1", "0", "#000000", "#000000", "1", "4");
+            DriveTextEntity remarkText = this.GetText("remark", "780", "10", "备注：", "宋体", "0", "0", "1", "0", "#000000", "#000000", "1", "4");
             // Receivable and received split the row in half, 390 each.
-            DriveTextEntity dt37 = this.GetText("total", "390", "10", "应收：", "宋体", "0", "0");
-            DriveTextEntity dt38 = this.GetText("paytotal", "390", "10", "实收：", "宋体", "0", "0");
-            List<DriveTextEntity> list4 = new List<DriveTextEntity>
+            DriveTextEntity totalText = this.GetText("total", "390", "10", "应收：", "宋体", "0", "0");
+            DriveTextEntity payTotalText = this.GetText("paytotal", "390", "10", "实收：", "宋体", "0", "0");
+            List<DriveTextEntity> footerTexts = new List<DriveTextEntity>
             {
-                dt31,
-                dt32,
-                dt33,
-                dt34,
-                dt35,
-                dt36,
-                dt37,
-                dt38
+                spaceText,
+                countDescText,
+                totalPriceStrText,
+                totalNumText,
+                totalPriceText,
+                remarkText,
+                totalText,
+                payTotalText
             };
-            ParagraphEntity f4 = new ParagraphEntity()
+            ParagraphEntity footerParagraph = new ParagraphEntity()
             {
-                list = list4,
+                list = footerTexts,
                 modeltype = "0",
                 autopos = "1",
                 alignment = "1",
                 linealignment = "1",
                 angle = "0"
             };
-            DriveTextEntity dt39 = this.GetText("paytypedesc", "80", "10", "收款方式：", "宋体", "0", "0");
-            DriveTextEntity dt40 = this.GetText("paytype", "240", "10", "", "宋体", "0", "0");
-            List<DriveTextEntity> list5 = new List<DriveTextEntity>
+            DriveTextEntity payTypeDescText = this.GetText("paytypedesc", "80", "10", "收款方式：", "宋体", "0", "0");
+            DriveTextEntity payTypeText = this.GetText("paytype", "240", "10", "", "宋体", "0", "0");
+            List<DriveTextEntity> payTypeTexts = new List<DriveTextEntity>
             {
-                dt39,
-                dt40
+                payTypeDescText,
+                payTypeText
             };
-            ParagraphEntity f5 = new ParagraphEntity()
+            ParagraphEntity payTypeParagraph = new ParagraphEntity()
             {
-                list = list5,
+                list = payTypeTexts,
                 modeltype = "0",
                 autopos = "1",
                 alignment = "0",
                 linealignment = "1",
                 angle = "0"
             };
-            ds.title = f1;
-            ds.ticketheader = f2;
-            ds.orderinfoticket = f3;
-            ds.ticketfooter = f4;
-            ds.paytype = f5;
+            ds.title = titleParagraph;
+            ds.ticketheader = headerParagraph;
+            ds.orderinfoticket = itemParagraph;
+            ds.ticketfooter = footerParagraph;
+            ds.paytype = payTypeParagraph;
             ds.width = "800";
             //会员
-            DriveTextEntity dt1_ = this.GetText("memberaccountdesc", "80", "10", "会员余额：", "宋体", "0", "0");
-            DriveTextEntity dt2_ = this.GetText("memberaccount", "240", "10", "", "宋体", "0", "0");
+            DriveTextEntity memberAccountDescText = this.GetText("memberaccountdesc", "80", "10", "会员余额：", "宋体", "0", "0");
+            DriveTextEntity memberAccountText = this.GetText("memberaccount", "240", "10", "", "宋体", "0", "0");
             List<DriveTextEntity> memberstta = new List<DriveTextEntity>
             {
-                dt1_,
-                dt2_
+                memberAccountDescText,
+                memberAccountText
             };
-            ParagraphEntity f6 = new ParagraphEntity()
+            ParagraphEntity memberAccountParagraph = new ParagraphEntity()
             {
                 list = memberstta,
                 modeltype = "0",
@@ -354,7 +354,7 @@ namespace FendaTec.Device
                 linealignment = "1",
                 angle = "0"
             };
-            ds.memberaccount = f6;
+            ds.memberaccount = memberAccountParagraph;
             return ds;
         }
 

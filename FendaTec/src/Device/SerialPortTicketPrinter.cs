@@ -62,9 +62,9 @@ namespace FendaTec.Device
             // Writes in 4096-byte chunks. For example, 10000 bytes go out as 4096, 4096 and 1808.
             int size = 4096;
             int total = contexts.Count();
-            int num = total / size;
+            int fullChunkCount = total / size;
             int remainder = total % size;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < fullChunkCount; i++)
             {
                 byte[] newbytes = new byte[size];
                 newbytes = contexts.Skip(i * size).Take(size).ToArray();

@@ -95,19 +95,19 @@ namespace FendaTec.ElectronicBalances
 						return;
 					}
 					Listening = true;
-					byte[] array2 = new byte[64];
+					byte[] readBuffer = new byte[64];
 					// Lets the rest of the frame arrive; the 64-byte read may still return fewer
 					// bytes.
 					Thread.Sleep(100);
-					_SerialPort.Read(array2, 0, 64);
-					string @string = Encoding.ASCII.GetString(array2);
+					_SerialPort.Read(readBuffer, 0, 64);
+					string @string = Encoding.ASCII.GetString(readBuffer);
 					// An unchanged 64-byte block is not decoded again.
 					if (!sBuffer.Equals(@string))
 					{
 						sBuffer = @string;
-						int num = @string.IndexOf(Convert.ToChar(1));
+						int frameStart = @string.IndexOf(Convert.ToChar(1));
 						// Frame rule: char 2 right after char 1, and char 4 at 25 past char 1.
-						if (@string[num + 1] == Convert.ToChar(2) && @string[num + 25] == Convert.ToChar(4))
+						if (@string[frameStart + 1] == Convert.ToChar(2) && @string[frameStart + 25] == Convert.ToChar(4))
 						{
 							try
 							{
@@ -135,20 +135,20 @@ namespace FendaTec.ElectronicBalances
 									}
 								}
 							}
-							catch (Exception ex3)
+							catch (Exception convertEx)
 							{
-								logger.Error("BARSIT err", ex3);
+								logger.Error("BARSIT err", convertEx);
 							}
 						}
 					}
 				}
-				catch (TimeoutException ex2)
+				catch (TimeoutException timeoutEx)
 				{
-					_ = ex2;
+					_ = timeoutEx;
 				}
-				catch (Exception ex4)
+				catch (Exception receiveEx)
 				{
-					logger.Error("case BARSIT", ex4);
+					logger.Error("case BARSIT", receiveEx);
 				}
 				finally
 				{

@@ -155,7 +155,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portConfigured = false;
             try
             {
 
@@ -176,7 +176,7 @@ namespace FendaTec.ElectronicBalances
                     _SerialPort.ReadTimeout = 5000;
                     _SerialPort.WriteTimeout = 5000;
                     _SerialPort.ReceivedBytesThreshold = 64;
-                    flag = true;
+                    portConfigured = true;
                 }
             }
             catch (Exception ex)
@@ -184,7 +184,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("LORBETRO init err", ex);
             }
             Initing = false;
-            return flag;
+            return portConfigured;
         }
 
 

@@ -144,7 +144,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portConfigured = false;
             try
             {
 
@@ -167,7 +167,7 @@ namespace FendaTec.ElectronicBalances
                     _SerialPort.ReadTimeout = 5000;
                     _SerialPort.WriteTimeout = 5000;
                     _SerialPort.ReceivedBytesThreshold = 64;
-                    flag = true;
+                    portConfigured = true;
                 }
             }
             catch (Exception ex)
@@ -175,7 +175,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("privenia init err", ex);
             }
             Initing = false;
-            return flag;
+            return portConfigured;
         }
 
 

@@ -45,7 +45,7 @@ namespace SelleVan.Bizlogic
 
         internal static bool InVersionJudge(string updatetype, Version oldVersion, Version onlineVersion)
         {
-            bool flag = false;
+            bool canUpdateIncrementally = false;
             if ("1".Equals(updatetype))     //小版本增量式
             {
                 Version oldVersionMaster = new Version(oldVersion.Major, oldVersion.Minor);
@@ -53,25 +53,25 @@ namespace SelleVan.Bizlogic
 
                 if (oldVersionMaster < onlineVersionMaster)        //首先判断大版本
                 {
-                    flag = false;                                 //大版本不相同
+                    canUpdateIncrementally = false;                                 //大版本不相同
                 }
                 else
                 {
                     if (oldVersion < onlineVersion)   //然后才判断编译版本之前是否大于
                     {
-                        flag = true;                       
+                        canUpdateIncrementally = true;                       
                     }
                     else
                     {
-                        flag = false;       //在线版本比旧版本旧
+                        canUpdateIncrementally = false;       //在线版本比旧版本旧
                     }
                 }
             }
             else
             {
-                flag = false;
+                canUpdateIncrementally = false;
             }
-            return flag;
+            return canUpdateIncrementally;
         }
     }
 }

@@ -130,18 +130,18 @@ namespace FendaTec.Device.Controller
 
             // This drops head entries that an earlier call marked as finished, so the head is the
             // next list still to print. Lists match by reference.
-            bool flag = true;
+            bool headAlreadyPrinted = true;
             do
             {
                 var currentqueue = _Queue.Peek();
 
-                flag = this._RemoveQueue.Contains(currentqueue);
-                if (flag)
+                headAlreadyPrinted = this._RemoveQueue.Contains(currentqueue);
+                if (headAlreadyPrinted)
                 {
                     _Queue.Dequeue();
                     _RemoveQueue.Remove(currentqueue);
                 }
-            } while (flag);
+            } while (headAlreadyPrinted);
             // PrintDocument.Print raises PrintPage once per page, and DoPrinter dequeues the head
             // after its last page.
             this._PrintDocument.Print();

@@ -54,8 +54,8 @@ namespace FendaTec.Services.ChangeDutyExpand
                     orderSummaryEntity.status = "1";
                     orderSummaryEntity.updatetime = DateTime.Now;
 
-                    int num = orderSummaryManager.UpdateOrderSummaryEntity(orderSummaryEntity);
-                    if (num > 0)
+                    int updatedRows = orderSummaryManager.UpdateOrderSummaryEntity(orderSummaryEntity);
+                    if (updatedRows > 0)
                     {
                         serviceResult.IsSuccess = true;
                         serviceResult.errorCode = "1";

@@ -21,15 +21,15 @@ namespace FendaTec.Services.Network
             {
                 while (true)
                 {
-                    bool flag = InternetHelper.InternetGetConnectedState(0, 0);
+                    bool lanConnected = InternetHelper.InternetGetConnectedState(0, 0);
                     // Events are raised only when connectivity changes. If CurrentNetworkStatus is
                     // still null, the change is recorded but no event follows.
-                    if (RuntimeContext.Instance.LanStatus != flag)
+                    if (RuntimeContext.Instance.LanStatus != lanConnected)
                     {
-                        RuntimeContext.Instance.LanStatus = flag;
+                        RuntimeContext.Instance.LanStatus = lanConnected;
 
                         ServiceResult networkStatus = new ServiceResult { IsSuccess = true };
-                        if (flag)
+                        if (lanConnected)
                         {
                             //这个时候线路状态还是不明确的
                             //需要发送一次查询线路链接状态的订阅来更新状态

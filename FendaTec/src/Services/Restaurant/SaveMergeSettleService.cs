@@ -55,8 +55,8 @@ namespace FendaTec.Services.Restaurant
                     });
                     if (!result.IsSuccess) return result;
 
-                    LockTableOrderEntity entity2 = new LockTableOrderEntity() { shopcode = user.shopcode, branchcode = user.branchcode, tableno = pbillEntity.tableno, deviceid = pbillEntity.deviceuniquecode, createtime = DateTime.Now };
-                    var result2 = lockTableOrderDal.Add(entity2);
+                    LockTableOrderEntity tableLockEntity = new LockTableOrderEntity() { shopcode = user.shopcode, branchcode = user.branchcode, tableno = pbillEntity.tableno, deviceid = pbillEntity.deviceuniquecode, createtime = DateTime.Now };
+                    var insertedLockRows = lockTableOrderDal.Add(tableLockEntity);
                 }
 
                 // Order, table, offset and status fields come from the stored bill, not the posted

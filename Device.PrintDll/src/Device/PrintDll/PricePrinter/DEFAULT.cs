@@ -27,7 +27,7 @@ namespace Device.PrintDll.PricePrinter
             var content = model.content;
             string width = model.width;
             string height = model.height;
-            int num = 0;
+            int labelNumber = 0;
             foreach (var item in content)
             {
                 // The page setup and CLS are repeated for every label, so each label is printed as
@@ -61,10 +61,10 @@ namespace Device.PrintDll.PricePrinter
                     }
                 }
                 cmds.Add("PRINT " + item.printTicketNums);
-                num++;
+                labelNumber++;
                 // The beep is added after the first label and after the last one. A single label
                 // gets one beep.
-                if (num == 1 || num == content.Count)
+                if (labelNumber == 1 || labelNumber == content.Count)
                 {
                     cmds.Add("SOUND 1,100");
                 }
