@@ -41,11 +41,11 @@ namespace Device.ACS_TM_WelbezoDll
         private string GetCheck(string barcode)
         {
             string snum = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(snum, out num))
+            int digitCount;
+            if (int.TryParse(snum, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result = result + "C";
                 }
@@ -57,11 +57,11 @@ namespace Device.ACS_TM_WelbezoDll
         private string GetBarcode(string barcode)
         {
             string snum = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(snum, out num))
+            int digitCount;
+            if (int.TryParse(snum, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result = result + "A";
                 }
@@ -73,11 +73,11 @@ namespace Device.ACS_TM_WelbezoDll
         private string GetCount(string barcode)
         {
             string snum = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(snum, out num))
+            int digitCount;
+            if (int.TryParse(snum, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result = result + "Q";
                 }
@@ -94,11 +94,11 @@ namespace Device.ACS_TM_WelbezoDll
         private string GetAmount(string barcode)
         {
             string snum = barcode.Substring(1, 1);
-            int num;
-            if (int.TryParse(snum, out num))
+            int digitCount;
+            if (int.TryParse(snum, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result = result + "B";
                 }

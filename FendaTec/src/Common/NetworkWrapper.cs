@@ -237,7 +237,7 @@ namespace FendaTec.Common
             // Wait 12 seconds for a reply.
             int timeout = 12000;
 
-            int num = 0;
+            int pingsSent = 0;
             // This loop never exits. Sending again on a Ping whose earlier SendAsync is still
             // pending throws InvalidOperationException, so each send waits for its completion.
             while (true)//这里可以换成条件判断
@@ -249,7 +249,7 @@ namespace FendaTec.Common
                 waiter.Reset();
                 pingSender.SendAsync(hostNameOrAddress2, timeout, buffer, options, waiter);
                 waiter.WaitOne();
-                num++;
+                pingsSent++;
             }
         }
 

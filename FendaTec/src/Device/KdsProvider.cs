@@ -353,52 +353,52 @@ namespace FendaTec.Device
             if (kdsEntities != null && kdsEntities.Count > 0)
             {
                 sendmodel tab = new sendmodel();
-                List<sendmodel> keyValuePairs1 = new List<sendmodel>();
-                List<sendmodel> keyValuePairs2 = new List<sendmodel>();
+                List<sendmodel> runningModels = new List<sendmodel>();
+                List<sendmodel> producedModels = new List<sendmodel>();
                 foreach (var kds in kdsEntities)
                 {
                     if (kds.status == "1")  //未制作的kds
                     {
-                        sendmodel tdmodel1 = new sendmodel();
+                        sendmodel runningModel = new sendmodel();
                         // Later checks overwrite num, so dayseq wins over orderbrand, which wins
                         // over tablenum. If all three are empty, num stays "".
                         if (!string.IsNullOrEmpty((kds.tablenum)))
                         {
-                            tdmodel1.num = kds.tablenum;
+                            runningModel.num = kds.tablenum;
                         }
                         if (!string.IsNullOrEmpty((kds.orderbrand)))
                         {
-                            tdmodel1.num = kds.orderbrand;
+                            runningModel.num = kds.orderbrand;
                         }
                         if (!string.IsNullOrEmpty(kds.dayseq))
                         {
-                            tdmodel1.num = kds.dayseq;
+                            runningModel.num = kds.dayseq;
                         }
-                        tdmodel1.type = kds.ordertype;
+                        runningModel.type = kds.ordertype;
 
-                        keyValuePairs1.Add(tdmodel1);
+                        runningModels.Add(runningModel);
                     }
                     else
                     {
-                        sendmodel tdmodel2 = new sendmodel();
+                        sendmodel producedModel = new sendmodel();
                         if (!string.IsNullOrEmpty((kds.tablenum)))
                         {
-                            tdmodel2.num = kds.tablenum;
+                            producedModel.num = kds.tablenum;
                         }
                         if (!string.IsNullOrEmpty((kds.orderbrand)))
                         {
-                            tdmodel2.num = kds.orderbrand;
+                            producedModel.num = kds.orderbrand;
                         }
                         if (!string.IsNullOrEmpty(kds.dayseq))
                         {
-                            tdmodel2.num = kds.dayseq;
+                            producedModel.num = kds.dayseq;
                         }
-                        tdmodel2.type = kds.ordertype;
-                        keyValuePairs2.Add(tdmodel2);
+                        producedModel.type = kds.ordertype;
+                        producedModels.Add(producedModel);
                     }
                 }
                 // tab is always an empty sendmodel.
-                return JsonConvert.SerializeObject(new { tab = tab, running = keyValuePairs1, produced = keyValuePairs2 });
+                return JsonConvert.SerializeObject(new { tab = tab, running = runningModels, produced = producedModels });
             }
             else
             {

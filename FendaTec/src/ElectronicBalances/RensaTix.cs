@@ -155,7 +155,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portConfigured = false;
             try
             {
 
@@ -178,7 +178,7 @@ namespace FendaTec.ElectronicBalances
                     // Matches the 32-byte read in the handler, so each event has a full block to
                     // read.
                     _SerialPort.ReceivedBytesThreshold = 32;
-                    flag = true;
+                    portConfigured = true;
                 }
             }
             catch (Exception ex)
@@ -186,7 +186,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("RensaTix init err", ex);
             }
             Initing = false;
-            return flag;
+            return portConfigured;
         }
 
 

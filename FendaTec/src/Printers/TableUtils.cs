@@ -381,8 +381,8 @@ namespace FendaTec.Printers
                     c.height = (Int32.Parse(c.cellnumy) * this.height).ToString();
                     //跨列宽度
                     float width = 0;
-                    int num = Int32.Parse(c.cellnumx);
-                    for (int temp = i; num > 0; num--)
+                    int columnsToSpan = Int32.Parse(c.cellnumx);
+                    for (int temp = i; columnsToSpan > 0; columnsToSpan--)
                     {
                         if (temp >= this.dataTable.Columns.Count)
                             break;

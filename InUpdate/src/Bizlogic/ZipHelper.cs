@@ -15,7 +15,7 @@ namespace InUpdate.Bizlogic
         private static readonly ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         public static bool Decompression(string strZipPath, string strUnZipPath, bool overWrite)
         {
-            bool flag = false;
+            bool extracted = false;
             try
             {
                 logger.Info("开始对比MD5");
@@ -44,18 +44,18 @@ namespace InUpdate.Bizlogic
                                 }
                             }
                         }
-                        flag = true;
+                        extracted = true;
                     }
                     else
                     {
                         logger.Info("MD5不同");
-                        flag = false;
+                        extracted = false;
                     }
                     
                 }
                 else {
                     logger.Info("ChangeFIPS false");
-                    flag = false;
+                    extracted = false;
                     
                 }
                
@@ -65,7 +65,7 @@ namespace InUpdate.Bizlogic
                 logger.Error("解压异常", exception);
             }
             File.Delete(strZipPath);
-            return flag;
+            return extracted;
         }
 
         public static string GetMD5HashFromFile(string fileName)
@@ -93,69 +93,69 @@ namespace InUpdate.Bizlogic
         public static bool ChangeFIPS()
         {
             string subkey = @"SYSTEM\CurrentControlSet\Control\Lsa\FipsAlgorithmPolicy";
-            string str2 = @"SYSTEM\CurrentControlSet\Control\Lsa";
-            bool flag = false;
+            string lsaKeyPath = @"SYSTEM\CurrentControlSet\Control\Lsa";
+            bool fipsDisabled = false;
             logger.Info("获取注册表");
             Version version = Environment.OSVersion.Version;
-            string str3 = version.Major + "." + version.Minor;
-            if ("5.1".Equals(str3))
+            string osVersion = version.Major + "." + version.Minor;
+            if ("5.1".Equals(osVersion))
             {
                 try
                 {
                     RegistryKey localMachine = Registry.LocalMachine;
-                    RegistryKey key3 = localMachine.OpenSubKey(str2, true);
-                    if (key3 != null)
+                    RegistryKey lsaKey = localMachine.OpenSubKey(lsaKeyPath, true);
+                    if (lsaKey != null)
                     {
-                        RegistryKey key4 = localMachine.OpenSubKey(str2, true).OpenSubKey("fipsalgorithmpolicy");
-                        if (key4 != null)
+                        RegistryKey fipsSubKey = localMachine.OpenSubKey(lsaKeyPath, true).OpenSubKey("fipsalgorithmpolicy");
+                        if (fipsSubKey != null)
                         {
-                            if ("0".Equals(key3.GetValue("fipsalgorithmpolicy").ToString()))
+                            if ("0".Equals(lsaKey.GetValue("fipsalgorithmpolicy").ToString()))
                             {
                                 logger.Info("值为0");
                             }
                             else
                             {
                                 logger.Info("值不为0，修改注册表");
-                                key3.SetValue("fipsalgorithmpolicy", "0", RegistryValueKind.DWord);
+                                lsaKey.SetValue("fipsalgorithmpolicy", "0", RegistryValueKind.DWord);
                             }
                         }
                         else
                         {
-                            SetRegistryData(Registry.LocalMachine, str2, "fipsalgorithmpolicy", 0);
+                            SetRegistryData(Registry.LocalMachine, lsaKeyPath, "fipsalgorithmpolicy", 0);
                         }
                     }
                     else
                     {
-                        SetRegistryData(Registry.LocalMachine, str2, "fipsalgorithmpolicy", 0);
+                        SetRegistryData(Registry.LocalMachine, lsaKeyPath, "fipsalgorithmpolicy", 0);
                     }
                     localMachine.Close();
-                    flag = true;
+                    fipsDisabled = true;
                 }
                 catch (Exception exception)
                 {
                     logger.Error("ChangeFIPS " + exception);
-                    flag = false;
+                    fipsDisabled = false;
                 }
             }
             else
             {
                 try
                 {
-                    RegistryKey key5 = Registry.LocalMachine;
-                    RegistryKey key6 = key5.OpenSubKey(subkey, true);
-                    if (key6 != null)
+                    RegistryKey machineRoot = Registry.LocalMachine;
+                    RegistryKey policyKey = machineRoot.OpenSubKey(subkey, true);
+                    if (policyKey != null)
                     {
-                        RegistryKey key7 = key5.OpenSubKey(subkey, true).OpenSubKey("Enabled");
-                        if (key7 != null)
+                        RegistryKey enabledKey = machineRoot.OpenSubKey(subkey, true).OpenSubKey("Enabled");
+                        if (enabledKey != null)
                         {
-                            if ("0".Equals(key6.GetValue("Enabled").ToString()))
+                            if ("0".Equals(policyKey.GetValue("Enabled").ToString()))
                             {
                                 logger.Info("值为0");
                             }
                             else
                             {
                                 logger.Info("值不为0，修改注册表");
-                                key6.SetValue("Enabled", "0", RegistryValueKind.DWord);
+                                policyKey.SetValue("Enabled", "0", RegistryValueKind.DWord);
                             }
                         }
                         else
@@ -167,16 +167,16 @@ namespace InUpdate.Bizlogic
                     {
                         SetRegistryData(Registry.LocalMachine, subkey, "Enabled", 0);
                     }
-                    key5.Close();
-                    flag = true;
+                    machineRoot.Close();
+                    fipsDisabled = true;
                 }
-                catch (Exception exception2)
+                catch (Exception registryError)
                 {
-                    logger.Error("ChangeFIPS " + exception2);
-                    flag = false;
+                    logger.Error("ChangeFIPS " + registryError);
+                    fipsDisabled = false;
                 }
             }
-            return flag;
+            return fipsDisabled;
         }
         
         public static void SetRegistryData(RegistryKey root, string subkey, string name, int value)

@@ -40,10 +40,10 @@ namespace SelleVan.Bizlogic
             // so reading needs write access. A missing value throws here, and the callers below
             // catch that and fall back to their defaults.
             string registData = "";
-            RegistryKey key2 = root.OpenSubKey(subkey, true);
-            if (key2 != null)
+            RegistryKey openedKey = root.OpenSubKey(subkey, true);
+            if (openedKey != null)
             {
-                registData = key2.GetValue(name).ToString();
+                registData = openedKey.GetValue(name).ToString();
             }
             return registData;
         }
@@ -110,7 +110,7 @@ namespace SelleVan.Bizlogic
         {
             string key = REGFIPS;
             string reg = @"SYSTEM\CurrentControlSet\Control\Lsa";
-            bool flag = false;
+            bool fipsDisabled = false;
             logger.Info("获取注册表");
 
 
@@ -125,20 +125,20 @@ namespace SelleVan.Bizlogic
             {
                 try
                 {
-                    RegistryKey key1 = Registry.LocalMachine;
-                    RegistryKey key2 = key1.OpenSubKey(reg, true);
-                    if (key2 != null)
+                    RegistryKey machineRoot = Registry.LocalMachine;
+                    RegistryKey lsaKey = machineRoot.OpenSubKey(reg, true);
+                    if (lsaKey != null)
                     {
-                        if (key1.OpenSubKey(reg, true).OpenSubKey("fipsalgorithmpolicy") != null)
+                        if (machineRoot.OpenSubKey(reg, true).OpenSubKey("fipsalgorithmpolicy") != null)
                         {
-                            if ("0".Equals(key2.GetValue("fipsalgorithmpolicy").ToString()))
+                            if ("0".Equals(lsaKey.GetValue("fipsalgorithmpolicy").ToString()))
                             {
                                 logger.Info("值为0" );
                             }
                             else
                             {
                                 logger.Info("值不为0，修改注册表");
-                                key2.SetValue("fipsalgorithmpolicy", "0", RegistryValueKind.DWord);
+                                lsaKey.SetValue("fipsalgorithmpolicy", "0", RegistryValueKind.DWord);
                             }
                         }
                         else
@@ -153,13 +153,13 @@ namespace SelleVan.Bizlogic
                     {
                         SetRegistryData(Registry.LocalMachine, reg, "fipsalgorithmpolicy", 0);    //0default算法可用，1fips算法可用
                     }
-                    key1.Close();
-                    flag = true;
+                    machineRoot.Close();
+                    fipsDisabled = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS " +  ex);
-                    flag = false;
+                    fipsDisabled = false;
                 }
 
             }
@@ -167,21 +167,21 @@ namespace SelleVan.Bizlogic
             {
                 try
                 {
-                    RegistryKey key1 = Registry.LocalMachine;
-                    RegistryKey key2 = key1.OpenSubKey(key, true);
-                    if (key2 != null)
+                    RegistryKey machineRoot = Registry.LocalMachine;
+                    RegistryKey policyKey = machineRoot.OpenSubKey(key, true);
+                    if (policyKey != null)
                     {
                         
-                        if (key1.OpenSubKey(key, true).OpenSubKey("Enabled") != null)
+                        if (machineRoot.OpenSubKey(key, true).OpenSubKey("Enabled") != null)
                         {
-                            if ("0".Equals(key2.GetValue("Enabled").ToString()))
+                            if ("0".Equals(policyKey.GetValue("Enabled").ToString()))
                             {
                                 logger.Info( "值为0");
                             }
                             else
                             {
                                 logger.Info( "值不为0，修改注册表");
-                                key2.SetValue("Enabled", "0", RegistryValueKind.DWord);
+                                policyKey.SetValue("Enabled", "0", RegistryValueKind.DWord);
                             }
                         }
                         else
@@ -194,17 +194,17 @@ namespace SelleVan.Bizlogic
                     {
                         SetRegistryData(Registry.LocalMachine, key, "Enabled", 0);
                     }
-                    key1.Close();
-                    flag = true;
+                    machineRoot.Close();
+                    fipsDisabled = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS " + ex);
-                    flag = false;
+                    fipsDisabled = false;
                 }
 
             }
-            return flag;
+            return fipsDisabled;
         }
         /// <summary>
         /// 向注册表中写入数据

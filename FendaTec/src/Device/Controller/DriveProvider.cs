@@ -109,15 +109,15 @@ namespace FendaTec.Device.Controller
             {
                 _PrintDocument.DefaultPageSettings.Landscape = "1".Equals(i.landscape);
                 _PrintDocument.DocumentName = i.documentname;
-                int num;
+                int copyCount;
                 // A non-numeric printnum means one copy, and zero or a negative count adds no
                 // pages. Copies reuse the same page and element objects. For example, printnum "2"
                 // with three pages appends those three pages twice, six in all.
-                if (!int.TryParse(i.printnum, out num))
+                if (!int.TryParse(i.printnum, out copyCount))
                 {
-                    num = 1;
+                    copyCount = 1;
                 }
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < copyCount; j++)
                 {
                     printList.AddRange(i.template);
                 }

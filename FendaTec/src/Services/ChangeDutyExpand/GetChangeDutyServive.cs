@@ -243,19 +243,19 @@ namespace FendaTec.Services.ChangeDutyExpand
                     }
                     temppay.payname = payTypeName;
                     temppay.ordertype = item.Key;
-                    decimal returnamount1 = 0;
-                    int returnnum1 = 0;
+                    decimal returnedAmount = 0;
+                    int returnedCount = 0;
                     var listchildren = new List<payrecorddetailSelectFileds>();
                     foreach (var children in payEntitys)
                     {
                         var childrenlist = payEntityResults.Where(p => p.ticketcode == children.Key).ToList();
                         if (childrenlist.Count(t => t.paytype == "2") == childrenlist.Count)
                         {
-                            returnamount1 =
-                                returnamount1 +
+                            returnedAmount =
+                                returnedAmount +
                                 childrenlist.Where(t => t.paytype == "2")
                                     .Sum(i => Math.Abs(GetDecimal(i.paytotal)));
-                            returnnum1 = payEntityResults.Where(t => t.paytype == "2") == null
+                            returnedCount = payEntityResults.Where(t => t.paytype == "2") == null
                                 ? 0
                                 : payEntityResults.Where(t => t.paytype == "2").Count();
                         }
@@ -312,16 +312,16 @@ namespace FendaTec.Services.ChangeDutyExpand
                             }
                         }
                     }
-                    var flag = payEntityResults.Where(p => p.salebilloffsetflag == "1").ToList();
-                    if (flag != null && flag.Count > 0)
+                    var offsetPayments = payEntityResults.Where(p => p.salebilloffsetflag == "1").ToList();
+                    if (offsetPayments != null && offsetPayments.Count > 0)
                     {
-                        temppay.saleamount = (GetDecimal(temppay.saleamount) - flag.Sum(i => GetDecimal(i.paytotal)))
+                        temppay.saleamount = (GetDecimal(temppay.saleamount) - offsetPayments.Sum(i => GetDecimal(i.paytotal)))
                             .ToString("f2");
-                        temppay.salenum = temppay.salenum - flag.Count();
+                        temppay.salenum = temppay.salenum - offsetPayments.Count();
                     }
 
-                    temppay.returnamount = returnamount1.ToString("f2");
-                    temppay.returnnum = returnnum1;
+                    temppay.returnamount = returnedAmount.ToString("f2");
+                    temppay.returnnum = returnedCount;
                     temppay.subnum = temppay.returnnum + temppay.salenum;
                     temppay.subtotal = (GetDecimal(temppay.saleamount) - GetDecimal(temppay.returnamount))
                         .ToString("f2");
@@ -381,12 +381,12 @@ namespace FendaTec.Services.ChangeDutyExpand
             }
 
             //结算预览
-            var payGroup1 = orderlist.GroupBy(x => new { x.paycodeexpand }).ToList();
+            var previewPayGroups = orderlist.GroupBy(x => new { x.paycodeexpand }).ToList();
             List<PaydetailCountNew> paypaydetails = new List<PaydetailCountNew>();
             List<string> listpaytime = new GetTotalInfoNewService().GetPaytyperealincome();
-            if (payGroup1 != null)
+            if (previewPayGroups != null)
             {
-                foreach (var item in payGroup1)
+                foreach (var item in previewPayGroups)
                 {
                     var payGroupTempItem = orderlist.Where(p => p.paycodeexpand == item.Key.paycodeexpand).ToList() ?? new List<OrderPayEntity>();
                     var temppaypay = new PaydetailCountNew();
@@ -452,7 +452,7 @@ namespace FendaTec.Services.ChangeDutyExpand
 
             //销售商品查询
             var skulst = orderSkuEntityManager.GetOrderSkuEntityList(changeDutyCode, shopcode, branchcode, billsource);
-            List<commoditySelectFileds> list1 = new List<commoditySelectFileds>();
+            List<commoditySelectFileds> skuDetails = new List<commoditySelectFileds>();
             if (skulst != null && skulst.Count > 0)
             {
                 foreach (OrderSkuEntity item in skulst)
@@ -478,7 +478,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                     tempc.ordertimesecond = item.ordertimesecond;
 
                     tempc.ordertimestr = item.ordertimestr;//点菜时间
-                    list1.Add(tempc);
+                    skuDetails.Add(tempc);
                 }
             }
 
@@ -496,7 +496,7 @@ namespace FendaTec.Services.ChangeDutyExpand
             {
                 countdetail = countdetail,
                 paydetail = paypaydetails,
-                skulst = list1,
+                skulst = skuDetails,
                 cash = paypaydetails.Where(m => m.paycode == "60000").Select(m => GetDecimal(m.subtotal))
                     .FirstOrDefault().ToString("f2"),
                 receipts = paypaydetails.Sum(x => GetDecimal(x.realsubtotal)).ToString("f2"),

@@ -30,9 +30,9 @@ namespace FendaTec.Services.Hardware
             if (!string.IsNullOrEmpty(barcodestyle))
             {
                 // False means another template already uses this prefix.
-                var flag = new AddOrEditPrintModelService().ResolveBarStyle(barcodestyle);
+                var styleAvailable = new AddOrEditPrintModelService().ResolveBarStyle(barcodestyle);
 
-                if(flag==false)
+                if(styleAvailable==false)
                 {
                     // Rejections return Data "1" with errorCode "0"; success below flips both to
                     // "0" and "1".

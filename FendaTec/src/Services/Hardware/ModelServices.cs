@@ -78,10 +78,10 @@ namespace FendaTec.Services.Hardware
             var errmsg = string.Empty;
             types.ToList().ForEach(type =>
             {
-                int num = printModelController.GetModelNum(type);
+                int modelCount = printModelController.GetModelNum(type);
                 // Every requested type must already have at least one model; the missing ones are
                 // listed together and no file is written.
-                if (num < 1)
+                if (modelCount < 1)
                 {
                     // Only reached for types without models; the type must be numeric to be named
                     // through the enum.
@@ -127,12 +127,12 @@ namespace FendaTec.Services.Hardware
                                     var path = Path.Combine(foldPath, fileName);
                                     // Only these five fields are written, so the file carries no
                                     // id or status; null fields are omitted by the settings above.
-                                    var m2 = printModels.Select(i => new { i.name, i.modeltype, i.model, i.remarks, i.barcodestyle });
+                                    var exportedModels = printModels.Select(i => new { i.name, i.modeltype, i.model, i.remarks, i.barcodestyle });
                                     // An existing file of the same name in the chosen folder is
                                     // overwritten.
                                     using (StreamWriter file_writer = new StreamWriter(path))
                                     {
-                                        file_writer.Write(JsonConvert.SerializeObject(m2, Formatting.None, setting));
+                                        file_writer.Write(JsonConvert.SerializeObject(exportedModels, Formatting.None, setting));
                                     }
 
                                     serviceResult.IsSuccess = true;
@@ -305,12 +305,12 @@ namespace FendaTec.Services.Hardware
                         {
                             max = ((ConfigCenterAttribute)objs[0]).max;
                         }
-                        int num = printModelController.GetModelNum(i.Key);
+                        int storedCount = printModelController.GetModelNum(i.Key);
                         // The limit counts models already stored, e.g. max 5, stored 3, importing
                         // 4 gives 2 free slots and asks to delete 2.
-                        if (max - num < i.Count())
+                        if (max - storedCount < i.Count())
                         {
-                            var n = i.Count() - (max - num);
+                            var n = i.Count() - (max - storedCount);
                             errmsg += ((ConfigCenterAttribute)objs[0]).name + "的模板超过" + max + ",请先删除" + n + "个模板！\n";
                         }
                     }

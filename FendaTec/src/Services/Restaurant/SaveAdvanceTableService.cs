@@ -166,10 +166,10 @@ namespace FendaTec.Services.Restaurant
 
                         if (sr.IsSuccess)
                         {
-                            dynamic obj2 = sr.Data;
+                            dynamic onlineBooking = sr.Data;
                             // Online, every table row of a new booking takes the one reservecode
                             // the back office returns, replacing the code made locally.
-                            advance_entities.ForEach(t => t.reservecode = obj2.reservecode);
+                            advance_entities.ForEach(t => t.reservecode = onlineBooking.reservecode);
                         }
                     }
                     else
