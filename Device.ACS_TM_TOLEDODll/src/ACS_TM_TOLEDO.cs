@@ -81,13 +81,13 @@ namespace Device.ACS_TM_TOLEDODll
             if (Enum.GetNames(typeof(BarcodeStyleEnums)).ToList().Contains(barcodestyle))
             {
                 // Each call gets its own GUID-named temp folder, so calls never share work files.
-                string flag = Guid.NewGuid().ToString();
-                string tempPath = Path.Combine(Path.GetTempPath(), flag);
+                string jobGuid = Guid.NewGuid().ToString();
+                string tempPath = Path.Combine(Path.GetTempPath(), jobGuid);
                 if (!Directory.Exists(tempPath))
                 {
                     Directory.CreateDirectory(tempPath);
                 }
-                ToledoUtils utils = new ToledoUtils(ipaddress.ToString(), portnum.ToString(), tempPath, flag,
+                ToledoUtils utils = new ToledoUtils(ipaddress.ToString(), portnum.ToString(), tempPath, jobGuid,
                     typeName);
                 // For "W500E520C100" this gives barcode "AAAAABBBBBC" and amount "0", with weight
                 // and count null. With department "21" the layout sent is "21AAAAABBBBBC".
@@ -142,15 +142,15 @@ namespace Device.ACS_TM_TOLEDODll
             List<CommodityEntity> ls = ((dynamic)obj).ToObject<List<CommodityEntity>>();
             try
             {
-                string flag = Guid.NewGuid().ToString();
-                string tempPath = Path.Combine(Path.GetTempPath(), flag);
+                string jobGuid = Guid.NewGuid().ToString();
+                string tempPath = Path.Combine(Path.GetTempPath(), jobGuid);
                 if (!Directory.Exists(tempPath))
                 {
                     Directory.CreateDirectory(tempPath);
                 }
                 // Stored in a field rather than a local so CancelSync can reach the running task
                 // from another thread.
-                toledoUtils = new ToledoUtils(ipaddress.ToString(), portnum.ToString(), tempPath, flag,
+                toledoUtils = new ToledoUtils(ipaddress.ToString(), portnum.ToString(), tempPath, jobGuid,
                     typeName);//新建任务
                 // Must be set before BuildData and BuildTask run.
                 toledoUtils.ClearData = clearcommodity;//是否删除原先的数据

@@ -52,14 +52,14 @@ namespace Device.LED8NDll
         public string StringToHex16String(string _str)
         {
             var bufUTF8 = Encoding.UTF8.GetBytes(_str);
-            var str16 = string.Empty;
+            var hexText = string.Empty;
             foreach (var b in bufUTF8)
             {
                 // Hex is written without padding, so only bytes of 0x10 and above give two digits;
                 // digits and '.' always do.
-                str16 += Convert.ToString(b, 16);
+                hexText += Convert.ToString(b, 16);
             }
-            return str16.ToUpper();
+            return hexText.ToUpper();
         }
     }
 }

@@ -441,7 +441,7 @@ namespace FendaTec.Bizlogic
             // one PrinterController opened.
             return Task.Factory.StartNew(() =>
             {
-                bool flag = false;
+                bool anyPrinterOpened = false;
                 UsbHelper.FindUSBPrinter().ForEach(i =>
                 {
                     LogHelper.Info("usbprinter:" + i);
@@ -517,7 +517,7 @@ namespace FendaTec.Bizlogic
                                 if(service is PrinterController)
                                 {
                                     // The task result reports whether any printer opened.
-                                    flag = true;
+                                    anyPrinterOpened = true;
                                 }
                             }
                             else
@@ -540,7 +540,7 @@ namespace FendaTec.Bizlogic
                 });
                 // Writes the whole device map back, including any isopen values changed above.
                 UpdateDeviceList();
-                return flag;
+                return anyPrinterOpened;
             });
         }
         /// <summary>
@@ -1113,7 +1113,7 @@ namespace FendaTec.Bizlogic
         /// <returns></returns>
         private Dictionary<string, ConfigCenterEntity> GetEnumnameAtt(Type type)
         {
-            var ls1 = new Dictionary<string, ConfigCenterEntity>();
+            var configsByCode = new Dictionary<string, ConfigCenterEntity>();
             try
             {
                 Enum.GetNames(type).ToList().ForEach(i =>
@@ -1131,7 +1131,7 @@ namespace FendaTec.Bizlogic
                             configvalue = attr[0].value,
                             configcode = i
                         };
-                        ls1.Add(i, config);
+                        configsByCode.Add(i, config);
                     }
                 });
             }
@@ -1140,7 +1140,7 @@ namespace FendaTec.Bizlogic
                 // On an error, the entries built so far are still returned.
                 LogHelper.Error("GetEnumnames err", ex,"",false);
             }
-            return ls1;
+            return configsByCode;
         }
         /// <summary>
         /// 获取配置中心（根据行业展示）
@@ -1149,7 +1149,7 @@ namespace FendaTec.Bizlogic
         /// <returns></returns>
         private Dictionary<string, ConfigCenterEntity> GetEnumnameAttIndustry(Type type)
         {
-            var ls1 = new Dictionary<string, ConfigCenterEntity>();
+            var configsByCode = new Dictionary<string, ConfigCenterEntity>();
             try
             {
                 Enum.GetNames(type).ToList().ForEach(i =>
@@ -1170,7 +1170,7 @@ namespace FendaTec.Bizlogic
                                 configvalue = attr.value,
                                 configcode = i
                             };
-                            ls1.Add(i, config);
+                            configsByCode.Add(i, config);
                         }
                     }
                 });
@@ -1179,7 +1179,7 @@ namespace FendaTec.Bizlogic
             {
                 LogHelper.Error("GetEnumnameobjs err", ex,"",false);
             }
-            return ls1;
+            return configsByCode;
         }
         /// <summary>
         /// 加载开机自启
@@ -1552,10 +1552,10 @@ namespace FendaTec.Bizlogic
                     {
                         // With no server value, the remarks of the same shop are copied from a row
                         // queried without a branch code.
-                        var entity1 = dao.QueryConfigurationInfo(((int)ConfigurationEnums.Remarks).ToString(), _UserEntity.shopcode);
-                        if (entity1 != null)
+                        var shopLevelConfig = dao.QueryConfigurationInfo(((int)ConfigurationEnums.Remarks).ToString(), _UserEntity.shopcode);
+                        if (shopLevelConfig != null)
                         {
-                            entity.configuration = entity1.configuration;
+                            entity.configuration = shopLevelConfig.configuration;
                         }
                     }
 
@@ -1666,10 +1666,10 @@ namespace FendaTec.Bizlogic
                         // With no server value, values from the shop's row queried without a
                         // branch code are laid over the defaults, using the same key-first
                         // placement as above.
-                        var entity1 = configDao.QueryConfigurationInfo(((int)ConfigurationEnums.Settings).ToString(), _UserEntity.shopcode);
-                        if (entity1 != null)
+                        var shopLevelConfig = configDao.QueryConfigurationInfo(((int)ConfigurationEnums.Settings).ToString(), _UserEntity.shopcode);
+                        if (shopLevelConfig != null)
                         {
-                            var settingNewList = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, ConfigCenterEntity>>>(entity1.configuration);
+                            var settingNewList = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, ConfigCenterEntity>>>(shopLevelConfig.configuration);
                             foreach (var dic in settingNewList)
                             {
                                 foreach (var set in dic.Value)
@@ -1779,10 +1779,10 @@ namespace FendaTec.Bizlogic
                     }
                     else
                     {
-                        var entity1 = configDao.QueryConfigurationInfo(((int)ConfigurationEnums.Theme).ToString(), _UserEntity.shopcode);
-                        if (entity1 != null)
+                        var shopLevelConfig = configDao.QueryConfigurationInfo(((int)ConfigurationEnums.Theme).ToString(), _UserEntity.shopcode);
+                        if (shopLevelConfig != null)
                         {
-                            var themeSettingNewList = JsonConvert.DeserializeObject<Dictionary<string, ConfigCenterEntity>>(entity1.configuration);
+                            var themeSettingNewList = JsonConvert.DeserializeObject<Dictionary<string, ConfigCenterEntity>>(shopLevelConfig.configuration);
                             foreach (var set in themeSettingNewList)
                             {
                                 if (_ThemeSettingDic.ContainsKey(set.Key))

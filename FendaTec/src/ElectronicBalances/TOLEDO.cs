@@ -105,13 +105,13 @@ namespace FendaTec.ElectronicBalances
                         // within the first 41 characters.
                         if (x < y && x < 41 && y < 65)
                         {
-                            string s1 = s.Substring(x, 26);
+                            string frameText = s.Substring(x, 26);
                             try
                             {
                                 // Characters 6 to 10 of the 26-character frame are the weight,
                                 // rounded to a whole number with no scaling. For example, "01250"
                                 // gives "1250".
-                                string ss = s1.Substring(6, 5);
+                                string ss = frameText.Substring(6, 5);
                                 ss = Convert.ToInt32(Convert.ToDouble(ss)).ToString() ?? "";
                                 if (!ss.Equals(sscache))
                                 {
@@ -145,7 +145,7 @@ namespace FendaTec.ElectronicBalances
         public bool Init()
         {
             Initing = true;
-            bool flag = false;
+            bool portCreated = false;
             try
             {
                 string currentPort = device.port;
@@ -164,7 +164,7 @@ namespace FendaTec.ElectronicBalances
                     _SerialPort.ReadTimeout = 5000;
                     _SerialPort.WriteTimeout = 5000;
                     _SerialPort.ReceivedBytesThreshold = 64;
-                    flag = true;
+                    portCreated = true;
                 }
             }
             catch (Exception ex)
@@ -172,7 +172,7 @@ namespace FendaTec.ElectronicBalances
                 logger.Error("TOLEDO init err", ex);
             }
             Initing = false;
-            return flag;
+            return portCreated;
         }
 
 

@@ -168,19 +168,19 @@ namespace FendaTec.Services
                             //文档名列表=系统新开启打印任务列表
                             List<string> printDocumentName = printList.Select(t => t.documentname).ToList();
                             //打印列表=打印机内部正在执行打印列表
-                            List<string> list1 = printJobs.Intersect(printDocumentName).ToList();
+                            List<string> stillQueuedNames = printJobs.Intersect(printDocumentName).ToList();
                             // Only jobs from this batch still sitting in the queue count as newly
                             // failed.
-                            if (list1.Count > 0)
+                            if (stillQueuedNames.Count > 0)
                             {//打印机打印机打印正在打印，后续监控处理
                                 printLogManager.UpdatePrintStatus(printJobs, printstatus, PrinterHelper.GetPrinterStatusMessage(printerstate));
                                 // Isread 0 marks these rows unread, so they are included in the
                                 // failed-and-unread count pushed later.
-                                printLogManager.UpdatePrintIsread(list1, 0);
+                                printLogManager.UpdatePrintIsread(stillQueuedNames, 0);
                                 //推送缺纸
                                 PrintpPushData printpPushData = new PrintpPushData
                                 {
-                                    faildcount = list1.Count + "",
+                                    faildcount = stillQueuedNames.Count + "",
                                     newfail = 1
                                 };
                                 // newfail = 1 tells the screen this is a fresh failure rather than
@@ -242,20 +242,20 @@ namespace FendaTec.Services
                                     // A logged name that is no longer in the queue is treated as
                                     // finished and set to success, even while the printer reports
                                     // an error.
-                                    List<string> list1 = printDocumentName.Except(printJobs).ToList();
-                                    if (list1.Count > 0)
+                                    List<string> finishedNames = printDocumentName.Except(printJobs).ToList();
+                                    if (finishedNames.Count > 0)
                                     {//已执行完打印任务
-                                        printLogManager.UpdatePrintStatus(list1, (int)PrintStatus.OnSuccess, "");
+                                        printLogManager.UpdatePrintStatus(finishedNames, (int)PrintStatus.OnSuccess, "");
                                     }
                                     PushPrintErrorCount();
                                 }
                                 else
                                 {
-                                    List<string> list1 = printDocumentName.Except(printJobs).ToList();
+                                    List<string> finishedNames = printDocumentName.Except(printJobs).ToList();
                                     //打印机正常，过滤出非后台队列已执行完打印任务，改成打印成功
-                                    if (list1.Count > 0)
+                                    if (finishedNames.Count > 0)
                                     {//已执行完打印任务
-                                        printLogManager.UpdatePrintStatus(list1, (int)PrintStatus.OnSuccess, "");
+                                        printLogManager.UpdatePrintStatus(finishedNames, (int)PrintStatus.OnSuccess, "");
                                         PushPrintErrorCount();
                                     }
 

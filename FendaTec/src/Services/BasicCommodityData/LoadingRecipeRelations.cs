@@ -57,17 +57,17 @@ namespace FendaTec.Services.BasicCommodityData
                     throw new Exception(d.errorMsg.ToString());
                 }
 
-                RecipeRelationContext db01 = new RecipeRelationContext();
+                RecipeRelationContext relationDb = new RecipeRelationContext();
                 // The list is saved locally before it is handed to the recipe logic, so a later
                 // conversion failure still leaves the new data stored.
-                db01.Save(JsonConvert.SerializeObject(d.data?.reciperelationlist));
+                relationDb.Save(JsonConvert.SerializeObject(d.data?.reciperelationlist));
                 // When the reply has no data, the chain yields null and null is passed on.
-                List<RecipeRelationV2> list1 = d.data?.reciperelationlist.ToObject<List<RecipeRelationV2>>();
-                GlobalContext.Instance.RecipeBizlogic.SetRecipeRelationsV2(list1);
-              RecipeContentContext  db02 = new RecipeContentContext();
-                db02.Save(JsonConvert.SerializeObject(d.data?.recipecontentlist));
-                List<RecipeContent> list2 = d.data?.recipecontentlist.ToObject<List<RecipeContent>>();
-                GlobalContext.Instance.RecipeBizlogic.SetRecipeContent(list2);
+                List<RecipeRelationV2> recipeRelations = d.data?.reciperelationlist.ToObject<List<RecipeRelationV2>>();
+                GlobalContext.Instance.RecipeBizlogic.SetRecipeRelationsV2(recipeRelations);
+              RecipeContentContext  contentDb = new RecipeContentContext();
+                contentDb.Save(JsonConvert.SerializeObject(d.data?.recipecontentlist));
+                List<RecipeContent> recipeContents = d.data?.recipecontentlist.ToObject<List<RecipeContent>>();
+                GlobalContext.Instance.RecipeBizlogic.SetRecipeContent(recipeContents);
                 LogHelper.Info("加载常用做法成功");
             }
             catch (Exception ex)

@@ -21,7 +21,7 @@ namespace FendaTec.Services.Bill
         {
             ServiceResult result = new ServiceResult();
             int count = 0;
-            double num = 0;
+            double payTotalSum = 0;
             BillEntityManager man = new BillEntityManager(LoginUserManager.Instance.UserEntity);
             try
             {
@@ -29,10 +29,10 @@ namespace FendaTec.Services.Bill
                 // group.
                 List<string> pramas = new List<string>() { "cached", "failed" };
                 count = man.GetBillEntityByStatue(pramas).Count;
-                num = man.GetBillEntityByStatue(pramas).Sum(m => GetDouble(m.paytotal));
+                payTotalSum = man.GetBillEntityByStatue(pramas).Sum(m => GetDouble(m.paytotal));
 
                 // The total is sent as a string, while the count stays numeric.
-                result.Data = new { count, num = num.ToString() };
+                result.Data = new { count, num = payTotalSum.ToString() };
                 result.IsSuccess = true;
             }
             catch (Exception ex)

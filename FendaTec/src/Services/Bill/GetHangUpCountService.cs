@@ -26,9 +26,9 @@ namespace FendaTec.Services.Bill
                 // logged-in user this throws and returns SysError.
                 string shopcode = LoginUserManager.Instance.UserEntity.shopcode;
                 string branchcode = LoginUserManager.Instance.UserEntity.branchcode;
-                string num = manager.GetHangUpCount(shopcode, branchcode);
+                string hangUpCount = manager.GetHangUpCount(shopcode, branchcode);
                 // The count is passed on as the string the manager returns.
-                result.Data = new { count = num };
+                result.Data = new { count = hangUpCount };
                 result.IsSuccess = true;
             }
             catch (Exception ex)

@@ -385,12 +385,12 @@ namespace FendaTec.Services.Bill
             {
                 return num1;
             }
-            double double1 = 0;
-            double.TryParse(num1, out double1);
-            double double2 = 0;
-            double.TryParse(num2, out double2);
+            double firstAddend = 0;
+            double.TryParse(num1, out firstAddend);
+            double secondAddend = 0;
+            double.TryParse(num2, out secondAddend);
 
-            return Math.Round(double1 + double2, 2).ToString();
+            return Math.Round(firstAddend + secondAddend, 2).ToString();
         }
         /// <summary>
         /// string 取反
@@ -431,13 +431,13 @@ namespace FendaTec.Services.Bill
             {
                 return num1;
             }
-            double double1 = 0;
-            double.TryParse(num1, out double1);
-            double double2 = 0;
-            double.TryParse(num2, out double2);
+            double minuend = 0;
+            double.TryParse(num1, out minuend);
+            double subtrahend = 0;
+            double.TryParse(num2, out subtrahend);
 
             // For example "5" minus "1.256" gives "3.74"; unparsable text counts as 0.
-            return Math.Round(double1 - double2, 2).ToString();
+            return Math.Round(minuend - subtrahend, 2).ToString();
         }
 
         /// <summary>

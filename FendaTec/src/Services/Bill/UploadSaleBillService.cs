@@ -58,7 +58,7 @@ namespace FendaTec.Services.Bill
 
         private bool SyncUploadBill<T>(T bill) where T : class,new()
         {
-            bool flag = true;
+            bool uploaded = true;
             UserEntity userEntity = LoginUserManager.Instance.UserEntity;
             try
             {
@@ -102,20 +102,20 @@ namespace FendaTec.Services.Bill
                 dynamic value = JsonConvert.DeserializeObject(content);
                 (bill as BillEntity).ticketstatue = "1".Equals(value.success.ToString()) ? "updated" : "failed";
                 if((bill as BillEntity).ticketstatue.Equals("failed"))
-                    flag = false;
+                    uploaded = false;
                 LogHelper.Info((bill as BillEntity).ticketcode + " saveSaleBills json:" + content);
             }
             catch (Exception ex)
             {
                 LogHelper.Error("订单上传失败", ex);
                 (bill as BillEntity).ticketstatue = "failed";
-                flag = false;
+                uploaded = false;
             }
             using (SqlSugarClient db = SugarDao.Instance)
             {
                 db.Updateable(bill).ExecuteCommand();
             }
-            return flag;
+            return uploaded;
         }
     }
 }

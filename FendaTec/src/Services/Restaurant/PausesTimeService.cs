@@ -63,8 +63,8 @@ namespace FendaTec.Services.Restaurant
                     {
                         // Only finished pauses add minutes here, since an open pause stores an
                         // empty pausestimes that parses to 0.
-                        var num = pausesTimeList.Sum(t => StringHelper.ToInt(t.pausestimes, 0));
-                        if (num >= sumTime)
+                        var pausedMinutesTotal = pausesTimeList.Sum(t => StringHelper.ToInt(t.pausestimes, 0));
+                        if (pausedMinutesTotal >= sumTime)
                         {
                             result.IsSuccess = false;
                             result.ErrorMessge = "当前设置暂停累计时间已超过设定时间";
@@ -133,12 +133,12 @@ namespace FendaTec.Services.Restaurant
                 //自身websocket推送
                 MessageEntity msgEntity = new MessageEntity() { deviceno = user.shopcode + "_" + user.branchcode + "_" + request.deviceid + "_1", userid = user.userid, messagetitle = "模拟暂停计时推送", messageservicecode = "MSGCODE-189", messageextras = JsonConvert.SerializeObject(payload)};
                 //自身WebView接收
-                string obj3 = CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(msgEntity));
+                string encodedMessage = CefCoreServices.EncodeScriptParam(JsonConvert.SerializeObject(msgEntity));
                 // The script callback runs only when the request came from another device, not
                 // from this one.
                 if (request.deviceid != EnvironmentCache.Instance.DeviceUniqueCode)
                 {
-                    string javascriptCode = "msgCallback('" + obj3 + "');";
+                    string javascriptCode = "msgCallback('" + encodedMessage + "');";
                     CefCoreServices.Engine.EvaluateScriptAsync(javascriptCode);
                 }
 
