@@ -48,11 +48,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetCheck(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int runLength;
-            if (int.TryParse(temp, out runLength))
+            int digitCount;
+            if (int.TryParse(temp, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < runLength; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result += "C";
                 }
@@ -64,11 +64,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetBarcode(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int runLength;
-            if (int.TryParse(temp, out runLength))
+            int digitCount;
+            if (int.TryParse(temp, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < runLength; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result += "A";
                 }
@@ -80,11 +80,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetCount(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int runLength;
-            if (int.TryParse(temp, out runLength))
+            int digitCount;
+            if (int.TryParse(temp, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < runLength; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result += "Q";
                 }
@@ -101,11 +101,11 @@ namespace Device.ACS_TM_TOLEDODll
         private string GetAmount(string barcode)
         {
             string temp = barcode.Substring(1, 1);
-            int runLength;
-            if (int.TryParse(temp, out runLength))
+            int digitCount;
+            if (int.TryParse(temp, out digitCount))
             {
                 string result = string.Empty;
-                for (int i = 0; i < runLength; i++)
+                for (int i = 0; i < digitCount; i++)
                 {
                     result += "B";
                 }

@@ -146,7 +146,7 @@ namespace CloudPosUpdate.Utils
         {
             string oldFIPSStr = "SYSTEM\\CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy";
             string xpFIPSStr = "SYSTEM\\CurrentControlSet\\Control\\Lsa";
-            bool fipsChanged = false;
+            bool fipsDisabled = false;
             //Window版本
             Version version = System.Environment.OSVersion.Version;
             string windowsVersion = version.Major.ToString() + "." + version.Minor.ToString();
@@ -177,12 +177,12 @@ namespace CloudPosUpdate.Utils
                         SetRegistryData(Registry.LocalMachine, xpFIPSStr, "fipsalgorithmpolicy", 0);
                     }
                     hkml.Close();
-                    fipsChanged = true;
+                    fipsDisabled = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS err", ex);
-                    fipsChanged = false;
+                    fipsDisabled = false;
                 }
 
             }
@@ -212,16 +212,16 @@ namespace CloudPosUpdate.Utils
                         SetRegistryData(Registry.LocalMachine, oldFIPSStr, "Enabled", 0);
                     }
                     hkml.Close();
-                    fipsChanged = true;
+                    fipsDisabled = true;
                 }
                 catch (Exception ex)
                 {
                     logger.Error("ChangeFIPS err", ex);
-                    fipsChanged = false;
+                    fipsDisabled = false;
                 }
             }
 
-            return fipsChanged;
+            return fipsDisabled;
 
         }
 
