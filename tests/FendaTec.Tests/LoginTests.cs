@@ -236,6 +236,18 @@ namespace FendaTec.Tests
         }
 
         [Fact]
+        public void PhonePasswordChangeTakesThatPhonesUserOnly()
+        {
+            AssertOk(SignIn());
+            AssertOk(Call("updatenewpwd", new { logintype = "phoneLogin", account = "13900000009", oldpassword = "123456", newpassword = "777777" }));
+            AssertOk(Call("login", new { username = "0001", password = "123456", shopcode = "100001" }));
+            AssertOk(Call("updatenewpwd", new { logintype = "phoneLogin", account = Phone, oldpassword = "123456", newpassword = "777777" }));
+            Assert.Equal("账号或密码输入不正确", (string)Call("login", new { username = "0001", password = "123456", shopcode = "100001" })["errorMsg"]);
+            // Signing in again stores the password the cloud checked.
+            AssertOk(SignIn());
+        }
+
+        [Fact]
         public void FirstLoginIsToldFromTheStoredSignIns()
         {
             AssertOk(SignIn());

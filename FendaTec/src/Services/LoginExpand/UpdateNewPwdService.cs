@@ -60,6 +60,11 @@ namespace FendaTec.Services.LoginExpand
                     ud.username = reqobj.username;//账户
                     ud.shopcode = reqobj.shopcode;//商户
                 }
+                else
+                {
+                    ud.accounttype = "1";
+                    ud.account = reqobj.account;//手机号
+                }
 
 
                 List<AccountEntity> accountEntities = accountManager.GetUserEntitiesList(ud);//更新账户表
