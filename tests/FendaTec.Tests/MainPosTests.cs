@@ -122,9 +122,15 @@ namespace FendaTec.Tests
         {
             RuntimeContext.Instance.PosCashierRole = "2";
             RuntimeContext.Instance.MainPosIp = "127.0.0.1";
+            var mainPort = RuntimeContext.Instance.MainPosHttpPort;
             try
             {
                 var list = LoginTests.Call("queryMainPosDeviceList", new { });
+                Assert.Equal("1", (string)list["success"]);
+                Assert.Equal("POS-100001-02", (string)list["data"][0]["uniquecode"]);
+                // With the main POS out of reach the call goes to the cloud itself.
+                RuntimeContext.Instance.MainPosHttpPort = MainPosFixture.FreePort();
+                list = LoginTests.Call("queryMainPosDeviceList", new { });
                 Assert.Equal("1", (string)list["success"]);
                 Assert.Equal("POS-100001-02", (string)list["data"][0]["uniquecode"]);
             }
@@ -132,6 +138,7 @@ namespace FendaTec.Tests
             {
                 RuntimeContext.Instance.PosCashierRole = "1";
                 RuntimeContext.Instance.MainPosIp = null;
+                RuntimeContext.Instance.MainPosHttpPort = mainPort;
             }
         }
 

@@ -614,7 +614,7 @@ namespace FendaTec.Utils
             }
             catch (Exception ex)
             {
-                resultRes.Data = string.Format("请求接口异常,请求地址：{0},异常：{1}", request.requestUrl, ex);
+                LogHelper.Error(string.Format("请求接口异常,请求地址：{0}", request.requestUrl), ex);
             }
             return resultRes;
         }
