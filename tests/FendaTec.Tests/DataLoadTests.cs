@@ -161,6 +161,17 @@ namespace FendaTec.Tests
         }
 
         [Fact]
+        public void PreciseSearchCountsEveryMatch()
+        {
+            SignInAndLoad();
+            // 橙汁1L and 橙子 share the mnemonic CZ: two goods, one a page.
+            var found = LoginTests.Call("getBasicCommodity", new { searchtype = "precise", keyword = "CZ", pageindex = 1, pagesize = 1, level = 0 });
+            LoginTests.AssertOk(found);
+            Assert.Single(found["data"]["rows"]);
+            Assert.Equal(2, (int)found["data"]["total"]);
+        }
+
+        [Fact]
         public void WeighingBarcodeIsParsedByTheStoredStyle()
         {
             SignInAndLoad();

@@ -53,6 +53,7 @@ namespace FendaTec.Dao.DbManagers
                             .OrIF((codetype == "3" && priclist.Count() > 0), p => p.mnemonic == keyword && priclist.Contains(p.pricing))
                             .ToExpression();
             }
+            var total = 0;
             var comlist = Db.Queryable<SPUIndexEntity>()
                 .Where(p => p.shopcode == LoginUserManager.Instance.UserEntity.shopcode && p.branchcode == LoginUserManager.Instance.UserEntity.branchcode && p.spucode != "dbh-0000-0001")
                 .Where(queryFun)
@@ -62,9 +63,7 @@ namespace FendaTec.Dao.DbManagers
                 .OrderByIF(codetype == "2", p => p.spucode)
                 .OrderByIF(sorttype == "0", p => p.cashordernum, OrderByType.Desc)
                 .OrderByIF(sorttype == "1", p => p.clickcount, OrderByType.Desc)
-                .ToPageList(pageindex, pagesize);
-            // This counts the rows on the returned page, not all matches.
-            var total = comlist.Count();
+                .ToPageList(pageindex, pagesize, ref total);
 
             var result = new
             {
