@@ -100,6 +100,9 @@ namespace FendaTec.Tests
                 Assert.Equal("保存成功", (string)LoginTests.Call("saveOrUpdateKDSData", order)["errorMsg"]);
                 var running = LoginTests.Call("getKDSData", new { pageindex = "1", pagesize = "50", status = "1" })["data"]["data"];
                 Assert.Contains(running, o => (string)o["ticketcode"] == order.ticketcode && (string)o["tablenum"] == "A3");
+                // A null order type lists every type.
+                var anyType = LoginTests.Call("getKDSData", new { pageindex = "1", pagesize = "50", status = "1", ordertype = (string)null })["data"]["data"];
+                Assert.Contains(anyType, o => (string)o["ticketcode"] == order.ticketcode);
 
                 LoginTests.Call("saveOrUpdateKDSData", new { order.ticketcode, order.ordertype, status = "2" });
                 var called = LoginTests.Call("getKDSData", new { pageindex = "1", pagesize = "50", status = "2" })["data"]["data"];

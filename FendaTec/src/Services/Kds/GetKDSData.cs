@@ -43,9 +43,9 @@ namespace FendaTec.Services.Kds
             }
             
 
-            // "all" sends the query to QueryAll. Any other value, including an empty one that is
-            // rewritten to "all" below, goes through Query.
-            if (d.ordertype.Equals("all"))
+            // "all" sends the query to QueryAll. Any other value, including a null or empty one
+            // that is rewritten to "all" below, goes through Query.
+            if ("all".Equals(d.ordertype))
             {
                 return new ServiceResult {Data= context.QueryAll(d) };
             }
