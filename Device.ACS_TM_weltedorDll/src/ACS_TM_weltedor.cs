@@ -126,8 +126,8 @@ namespace Device.ACS_TM_weltedorDll
 
         /// <summary>
         /// obj must be a dynamic object with ToObject, such as a JSON array. Rejected items reach
-        /// fail once, as a single list, on the TCP path only. Both paths return true unless the
-        /// call throws.
+        /// fail once, as a single list, on both paths. Both paths return true unless the call
+        /// throws.
         /// </summary>
         public virtual bool SyncCommodity(object obj, CancellationToken token, Action<Object> fail)
         {
@@ -177,6 +177,7 @@ namespace Device.ACS_TM_weltedorDll
                 {
                     var count = list.Count();
                     var index = 0;
+                    List<Object> failed = new List<Object>();
                     // Sends one item per driver call. The static Lock serialises driver access
                     // across every instance in the process.
                     list.ForEach(i =>
@@ -192,8 +193,7 @@ namespace Device.ACS_TM_weltedorDll
                             {
                                 tplu.Name = new byte[60];
                                 // Name and Code are fixed at 60 and 10 bytes. Longer text makes
-                                // Array.Copy throw, and that item is then skipped without any
-                                // report.
+                                // Array.Copy throw, and that item is then handed to fail.
                                 var nbts = Encoding.Default.GetBytes(i.commodityName);
                                 Array.Copy(nbts, 0, tplu.Name, 0, nbts.Length);
                                 tplu.Code = new byte[10];
@@ -235,9 +235,11 @@ namespace Device.ACS_TM_weltedorDll
                             }
                             catch (Exception)
                             {
+                                failed.Add(i);
                             }
                         }
                     });
+                    fail?.Invoke(failed);
                 }
                 return true;
             }

@@ -132,6 +132,7 @@ namespace Devices.Tests
                 Assert.True(dll.Call<bool>("SyncCommodity", Goods, CancellationToken.None, sync.Fail));
                 Assert.Equal("12,1234567,Apple,7,1250,0,22,0,7\n13,42,Pear,7,300,1,22,50,0\n", dev.Read("weltedor.plu"));
                 Assert.Equal(new[] { "{ msg = 0, data = 3 }", "{ msg = 1, data = 3 }" }, sync.Progress);
+                Assert.Equal(1, sync.Failed);
             }
         }
 
