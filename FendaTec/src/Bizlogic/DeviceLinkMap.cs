@@ -30,6 +30,10 @@ namespace FendaTec.Bizlogic
         private Dictionary<string, IDeviceProperty> _dic = new Dictionary<string, IDeviceProperty>();
         private List<DeviceInstance> _DeviceList = new List<DeviceInstance>();
         private List<BarcodeStyleEntity> _BarcodeStyleList = new List<BarcodeStyleEntity>();
+        /// <summary>
+        /// Guards _dic and _DeviceList, which the background open task also changes.
+        /// </summary>
+        private readonly object _lock = new object();
 
         public void Init(UserEntity user)
         {
@@ -60,18 +64,24 @@ namespace FendaTec.Bizlogic
 
         private void ClearDevivce()
         {
-            foreach (KeyValuePair<string, IDeviceProperty> pair in _dic)
+            lock (_lock)
             {
-                pair.Value.CloseDevice();
+                foreach (KeyValuePair<string, IDeviceProperty> pair in _dic)
+                {
+                    pair.Value.CloseDevice();
+                }
+                _dic.Clear();
             }
-            _dic.Clear();
         }
 
         public IDeviceProperty SearchByGuid(string guid)
         {
-            if (_dic.ContainsKey(guid))
+            lock (_lock)
             {
-                return _dic[guid];
+                if (_dic.ContainsKey(guid))
+                {
+                    return _dic[guid];
+                }
             }
             return null;
         }
@@ -82,12 +92,15 @@ namespace FendaTec.Bizlogic
         /// </summary>
         public void AddOrUpdate(string guid, IDeviceProperty device)
         {
-            if (_dic.ContainsKey(guid))
+            lock (_lock)
             {
-                _dic[guid] = device;
-                return;
+                if (_dic.ContainsKey(guid))
+                {
+                    _dic[guid] = device;
+                    return;
+                }
+                _dic.Add(guid, device);
             }
-            _dic.Add(guid, device);
         }
 
         /// <summary>
@@ -95,33 +108,42 @@ namespace FendaTec.Bizlogic
         /// </summary>
         public void DeleteByGuid(string guid)
         {
-            if (_dic.ContainsKey(guid))
+            lock (_lock)
             {
-                _dic.Remove(guid);
+                if (_dic.ContainsKey(guid))
+                {
+                    _dic.Remove(guid);
+                }
             }
         }
 
         public void AddOrUpdateInstance(DeviceInstance device)
         {
-            DeviceInstance existing = _DeviceList.Find(i => i.guid == device.guid);
-            if (existing != null)
+            lock (_lock)
             {
-                // Keeps the original createtime so the entry holds its place after
-                // UpdateDeviceList sorts by createtime.
-                device.createtime = existing.createtime;
-                _DeviceList.Remove(existing);
+                DeviceInstance existing = _DeviceList.Find(i => i.guid == device.guid);
+                if (existing != null)
+                {
+                    // Keeps the original createtime so the entry holds its place after
+                    // UpdateDeviceList sorts by createtime.
+                    device.createtime = existing.createtime;
+                    _DeviceList.Remove(existing);
+                }
+                _DeviceList.Add(device);
+                UpdateDeviceList();
             }
-            _DeviceList.Add(device);
-            UpdateDeviceList();
         }
 
         public void DeleteInstance(string guid)
         {
-            DeviceInstance existing = _DeviceList.Find(i => i.guid == guid);
-            if (existing != null)
+            lock (_lock)
             {
-                _DeviceList.Remove(existing);
-                UpdateDeviceList();
+                DeviceInstance existing = _DeviceList.Find(i => i.guid == guid);
+                if (existing != null)
+                {
+                    _DeviceList.Remove(existing);
+                    UpdateDeviceList();
+                }
             }
         }
 
@@ -134,7 +156,10 @@ namespace FendaTec.Bizlogic
 
         public DeviceInstance GetDeviceInfoByGuid(string guid)
         {
-            return _DeviceList.Find(i => i.guid == guid);
+            lock (_lock)
+            {
+                return _DeviceList.Find(i => i.guid == guid);
+            }
         }
 
         private void LoadDevice()
@@ -218,13 +243,16 @@ namespace FendaTec.Bizlogic
                             {
                                 controller.CloseDevice();
                                 LogHelper.Error("LoadDevice err", ex);
-                                i.isopen = "2";
+                                state = "2";
                             }
                             if ("1".Equals(state))
                             {
                                 // A guid already in the map makes Add throw, and the outer catch
                                 // then marks the entry "2".
-                                _dic.Add(i.guid, controller);
+                                lock (_lock)
+                                {
+                                    _dic.Add(i.guid, controller);
+                                }
                             }
                             else
                             {
@@ -234,7 +262,10 @@ namespace FendaTec.Bizlogic
                             // it.
                             if (!i.isopen.Equals(state))
                             {
-                                _DeviceList.Find(d => d.guid == i.guid).isopen = state;
+                                lock (_lock)
+                                {
+                                    _DeviceList.Find(d => d.guid == i.guid).isopen = state;
+                                }
                             }
                         }
                     }
@@ -245,7 +276,10 @@ namespace FendaTec.Bizlogic
                     }
                 });
                 // Saved once, after every device has been tried.
-                UpdateDeviceList();
+                lock (_lock)
+                {
+                    UpdateDeviceList();
+                }
             });
         }
 
