@@ -26,11 +26,11 @@ namespace FendaTec.Services.Bill
             try
             {
                 if (string.IsNullOrEmpty(_bill.ticketcode)) return isResult;
-                // The lookup runs once before the loop, so every pass takes the same branch and
-                // writes the same ticket record.
-                var searchData = sentryBoxOrderManager.GetSentryBoxOrder(_bill.ticketcode);
+                // The lookup runs on every pass, so only the first pass of a new ticket inserts and
+                // the later ones update that record.
                 foreach (var spu in _bill.commoditys)
                 {
+                    var searchData = sentryBoxOrderManager.GetSentryBoxOrder(_bill.ticketcode);
                     if (searchData == null)//新增
                     {
                         var addData = new SentryBoxOrderEntity();
