@@ -22,7 +22,7 @@ namespace FendaTec.Services.Restaurant
         {
             int day = minutes / (60 * 24);
             int hour = (minutes % (60 * 24) / 60);
-            int minute = (minutes % (60 * 24) % 60 / 60);
+            int minute = (minutes % (60 * 24) % 60);
 
             return new FormatTableTimeModel
             {
