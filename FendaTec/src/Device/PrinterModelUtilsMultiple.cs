@@ -123,6 +123,8 @@ namespace FendaTec.Device
                                     }
                                 }
                             });
+                            responseEntity.code = ResponseCode.SUCCESS;
+                            responseEntity.msg = "导出成功";
                         }
                     }
                     else
