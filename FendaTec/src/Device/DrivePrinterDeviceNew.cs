@@ -43,8 +43,8 @@ namespace FendaTec.Device
             try
             {
                 Graphics g = e.Graphics;
-                // An empty queue makes Dequeue throw. The catch below discards the exception, and
-                // the page ends with HasMorePages left false.
+                // An empty queue makes Dequeue throw. The catch below logs the exception and goes
+                // on with the pages still queued.
                 List<DriveDrawEntity> driveDrawEntities = _PrintQueue.Dequeue();
                 // A null entry draws nothing and leaves HasMorePages false, which ends the job
                 // even if entries remain.
@@ -79,8 +79,10 @@ namespace FendaTec.Device
                         e.HasMorePages = false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("DrivePrinterDevice DoPrint err", ex);
+                e.HasMorePages = _PrintQueue.Count > 0;
             }
         }
 
