@@ -42,7 +42,8 @@ namespace FendaTec.Device
         public  Task BuildReciver()
         {
             // Background reader that traces whatever the display sends. Receive errors are
-            // swallowed, so the loop ends only when _sock is nulled or Connected turns false.
+            // swallowed, so the loop ends when _sock is nulled, Connected turns false or the
+            // display closes the connection.
             return Task.Factory.StartNew(() =>
             {
                 while (_sock != null && _sock.Connected == true)
@@ -50,7 +51,8 @@ namespace FendaTec.Device
                     try
                     {
                         byte[] buff = new byte[1024];
-                        _sock.Receive(buff, 0, buff.Length, SocketFlags.None);
+                        if (_sock.Receive(buff, 0, buff.Length, SocketFlags.None) == 0)
+                            break;
                         Trace.TraceInformation(Encoding.UTF8.GetString(buff));
                     }
                     catch (Exception e)
