@@ -55,7 +55,8 @@ namespace Device.QuanotraOS2XDll
         private Task task = null;
 
         /// <summary>
-        /// Serializes Read so frame bytes from two callers never interleave on the port.
+        /// Serializes Read and the DataReceived handler so frame bytes from two callers never
+        /// interleave on the port.
         /// </summary>
         private object obj = new object();
         public virtual bool SetDevice(string port, string baudrate, string parity, string databits, string stopbite, string interval)
@@ -105,10 +106,15 @@ namespace Device.QuanotraOS2XDll
 
         private void _SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            // Any received data other than end of file resends the start sequence.
+            // Any received data other than end of file resends the start sequence, between two
+            // reads and with pending input dropped, as Read does when the stream is out of step.
             if (e.EventType == SerialData.Eof) return;
             var s = (SerialPort)sender;
-            ResetPort(s);
+            lock (obj)
+            {
+                ResetPort(s);
+                s.DiscardInBuffer();
+            }
         }
         private void ResetPort(SerialPort s)
         {
