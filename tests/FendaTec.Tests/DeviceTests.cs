@@ -123,6 +123,24 @@ namespace FendaTec.Tests
             Call("closeWeighter", new { guid });
         }
 
+        /// <summary>
+        /// A scale whose port is gone by the next sign-in fails to open there (the receiving variant looks the port
+        /// up); it is marked 2, and the removal listener reports it.
+        /// </summary>
+        [Fact]
+        public void ScaleWhosePortIsGoneIsReportedRemoved()
+        {
+            string guid;
+            using (var pty = new PtyPair("/dev/ttyS47"))
+            {
+                guid = Add("addOrEditScale", Scale("Quanotra", pty.App));
+                Add("addOrEditScale", new { guid, devicetype = "3", brand = "Quanotra", weightmode = "0", port = pty.App, baudrate = "9600", parity = "None", databits = "8", stopbite = "One", name = "gone" });
+            }
+            LoginTests.SignIn();
+            Call("AutoConnectDevice", new { });
+            Assert.Equal(new[] { guid }, Call("DeviceRemoveListener", new { })["data"].Select(d => (string)d["guid"]));
+        }
+
         /// <summary>The card on the reader (MingHua): sector 6 read with the shop's key, its blocks DES-decrypted.</summary>
         [Fact]
         public void IcCardReaderReadsTheCard()

@@ -501,7 +501,7 @@ namespace FendaTec.Bizlogic
                             {
                                 service.CloseDevice();
                                 LogHelper.Error("LoadDevice err,isopen status will set 2", ex,"",false);
-                                i.isopen = "2";
+                                isopen = "2";
                             }
 
                             if ("1".Equals(isopen))
