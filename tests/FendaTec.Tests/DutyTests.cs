@@ -116,6 +116,46 @@ namespace FendaTec.Tests
             Assert.Equal("S3:-1:1", refund["skucode"] + ":" + refund["salenum"] + ":" + refund["refundnum"]);
         }
 
+        private static object Detail(string ticketcode, string paytype, string ordertype, string offset, object[] payinfo, object[] skuList)
+        {
+            return new { paytype, ordertype, businessname = "销售商品", ticketcode, saletotal = "0", salebilloffsetflag = offset, payinfo, skuList };
+        }
+
+        private static JToken Row(string shift, string ordertype)
+        {
+            return LoginTests.Call("getchangeduty", new { changeDutyCode = shift })["data"]["countdetail"].Single(r => (string)r["ordertype"] == ordertype);
+        }
+
+        [Fact]
+        public void VoidedOrdersAndRoomFeesAreTakenOutOfTheSalesRow()
+        {
+            NewShift();
+            object Pay(string paycode, string paytotal) => new { payname = "现金", paycode, paytotal, tradetype = "1" };
+            object Sku(string skucode, string paysubtotal) => new { skucode, commodityname = "包间费", salenums = "1", paysubtotal };
+            // Two voided orders, one of them paid in two parts, and one kept: one sale is left.
+            LoginTests.AssertOk(LoginTests.Call("orderdetail", Detail("V1", "1", "3", "1", new[] { Pay("1", "6"), Pay("2", "4") }, new[] { Sku("S1", "10") })));
+            LoginTests.AssertOk(LoginTests.Call("orderdetail", Detail("V2", "1", "3", "1", new[] { Pay("1", "10") }, new[] { Sku("S1", "10") })));
+            LoginTests.AssertOk(LoginTests.Call("orderdetail", Detail("V3", "1", "3", "0", new[] { Pay("1", "10") }, new[] { Sku("S1", "10") })));
+            var voided = Row(RuntimeContext.Instance.ChangeDutyCode, "3");
+            Assert.Equal("10.00:1", voided["saleamount"] + ":" + voided["salenum"]);
+
+            // A room fee of 30 of which 20 is refunded: the sales row keeps 70 sold and nothing returned.
+            var product = Bizlogic.AppContext.Instance.Productcode;
+            Bizlogic.AppContext.Instance.Productcode = "7";
+            try
+            {
+                string shift = NewShift();
+                LoginTests.AssertOk(LoginTests.Call("orderdetail", Detail("B1", "1", "1", "0", new[] { Pay("1", "100") }, new[] { Sku("bjf-sku-0000-0001", "30"), Sku("S1", "70") })));
+                LoginTests.AssertOk(LoginTests.Call("orderdetail", Detail("B2", "2", "1", "0", new[] { Pay("1", "-20") }, new[] { Sku("bjf-sku-0000-0001", "20") })));
+                var sales = Row(shift, "1");
+                Assert.Equal(new[] { "70.00", "0.00", "70.00" }, new[] { (string)sales["saleamount"], (string)sales["returnamount"], (string)sales["subtotal"] });
+            }
+            finally
+            {
+                Bizlogic.AppContext.Instance.Productcode = product;
+            }
+        }
+
         [Fact]
         public void HandoverIsKeptWhileOfflineMarkedFailedWhenUnreachableOrRefusedAndSentAgain()
         {

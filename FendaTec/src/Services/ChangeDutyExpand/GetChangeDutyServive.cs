@@ -177,7 +177,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                 {
                     temp.saleamount = (GetDecimal(temp.saleamount) - orderpayitem.Sum(i => GetDecimal(i.paytotal))).ToString("f2");
         
-                    temp.salenum = temp.salenum - 1;
+                    temp.salenum = temp.salenum - orderpayitem.Select(i => i.ticketcode).Distinct().Count();
                 }
 
 
@@ -200,7 +200,7 @@ namespace FendaTec.Services.ChangeDutyExpand
                 // built first, so without it this subtracts zero.
                 if(temp.ordertype == "1")
                 {
-                    temp.saleamount = (temp.saleamount.ToDecimal()- baseallsalepaytotal).ToString("f2");
+                    temp.saleamount = (temp.saleamount.ToDecimal()- allsalepaytotal).ToString("f2");
 
                     temp.subtotal = (temp.subtotal.ToDecimal() - baseallsalepaytotal).ToString("f2");
 
