@@ -206,7 +206,21 @@ namespace FendaTec.Tests
             // The reload after the replay brings the platform's token; the order goes on being saved online with it.
             var token = (string)Call("queryTableOrder", new { ticketcode = "RT-OFFLINE" })["data"]["checksaletime"];
             Assert.NotEqual((string)saved["data"], token);
-            AssertOk(Call("saveTableOrder", Order("RT-OFFLINE", "A05", "0", token)));
+            var online = Call("saveTableOrder", Order("RT-OFFLINE", "A05", "0", token));
+            AssertOk(online);
+
+            // A replay the platform refuses (a pad changed the order after it was saved offline) is kept to be sent again.
+            RuntimeContext.Instance.NetworkStatus = "0";
+            AssertOk(Call("saveTableOrder", Order("RT-OFFLINE", "A05", "0", (string)online["data"])));
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                var access = LoginUserManager.Instance.UserEntity.access_code;
+                var pad = JObject.FromObject(Order("RT-OFFLINE", "A05", "0", (string)online["data"], "PAD-02"));
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                web.UploadString($"http://{fixture.SignIn.Cloud.Line}/zl.bs.pos.chashe.saveTableOrder.v5/1.0.0/action", JsonConvert.SerializeObject(new { access_code = access, appcode = "stableposv5_h5-1", mt_shop_id = access, billInfo = (string)pad["billInfo"] }));
+            }
+            LineComesBack();
+            Assert.Contains(new Dao.Restaurant.OfflineTableOrderManager().GetUnsyncOfflineTableOrderList(), o => o.ticketcode == "RT-OFFLINE");
         }
 
         private static JObject Charge(string chargesCode, string start, string end, string ticketcode = "RT-NONE", string levelcode = null, string roomdiscount = null, string iscurrent = null)

@@ -15,20 +15,22 @@ namespace FendaTec.Services.Restaurant
         /// 保存操作记录
         /// </summary>
         /// <param name="request"></param>
-        public static void SaveOperationRecords(TableOperationRecordsRequest request)
+        public static bool SaveOperationRecords(TableOperationRecordsRequest request)
         {
             // 开启联网后执行远程操作
             if (FendaTec.Common.RuntimeContext.Instance.NetworkStatus != "1")
-                return;
+                return false;
             var syncResult = new EvderiaManager().SaveOperationRecords(Newtonsoft.Json.JsonConvert.SerializeObject(request));
             dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeObject(syncResult.Result);
 
             // Only "1" means success. ToString lets a numeric 1 and a string "1" both match;
-            // anything else is logged and the record is not retried.
+            // anything else is logged and reported as false.
             if (!"1".Equals(jsonObj.success.ToString()))
             {
                 LogHelper.Error(string.Format("SaveOperationRecords 异常： {0} ", jsonObj.errorMsg.ToString()), "【SaveOperationRecords】", false);
+                return false;
             }
+            return true;
         }
 
         /// <summary>

@@ -12,18 +12,18 @@ namespace FendaTec.Services.Restaurant
         /// <summary>
         /// 操作购物车
         /// </summary>
-        public static void SaveShopCar(SaveShopCartRequest request)
+        public static bool SaveShopCar(SaveShopCartRequest request)
         {
-            // Offline changes are dropped here; this method neither queues them nor reports
-            // anything.
+            // Offline changes are dropped here; this method does not queue them and returns false.
             if (RuntimeContext.Instance.NetworkStatus != "1")
-                return;
+                return false;
 
             EvderiaManager manager = new EvderiaManager();
             // Result blocks the calling thread until the service answers.
             var response = manager.SaveShopCart(JsonConvert.SerializeObject(request)).Result;
             dynamic result = JsonConvert.DeserializeObject(response);
             if (!(result.success.ToString() == "1")) LogHelper.Error(string.Format("SaveShopCar异常： {0} ", result.errorMsg.ToString()), "【SaveShopCar】");
+            return result.success.ToString() == "1";
         }
 
         /// <summary>

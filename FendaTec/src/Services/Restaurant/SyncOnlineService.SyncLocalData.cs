@@ -37,6 +37,7 @@ namespace FendaTec.Services.Restaurant
             var tableTicketcodes = tableConfigEntityList.Select(t => t.tableTicketcode).ToList();
             var listBill = new BillEntityManager().GetFullBillListByTicketCode(tableTicketcodes);
             var commissionEntityManager = new CommissionEntityManager();
+            bool synced = true;
             foreach (var bill in listBill)
             {
                 // Tables are matched by tableno. With no match, orderPrice becomes null.
@@ -46,6 +47,7 @@ namespace FendaTec.Services.Restaurant
                 var serviceResult = SaveTableOrder(bill, null);
                 if (!serviceResult.IsSuccess)
                 {
+                    synced = false;
                     LogHelper.Info($"SyncLocalData.SaveTableOrder: {serviceResult.ErrorMessge}");
                 }
                 // Sorting by createtime makes ordernum 1 the oldest pause and gives the summary
@@ -131,6 +133,7 @@ namespace FendaTec.Services.Restaurant
                 var res = (dynamic)JsonConvert.DeserializeObject(new EvderiaManager().SaveSuspendMainPos(JsonConvert.SerializeObject(suspendMainPosRequest)).Result);
                 if (!"1".Equals(res.success.ToString()))
                 {
+                    synced = false;
                     LogHelper.Error($"PausesTime 异常： {res.errorMsg.ToString()} ", "【PausesTime】");
                 }
             }
@@ -141,18 +144,22 @@ namespace FendaTec.Services.Restaurant
                 // A JSON round trip copies the entity into the request type by matching property
                 // names.
                 var model = JsonConvert.SerializeObject(car);
-                SaveShopCar(JsonConvert.DeserializeObject<SaveShopCartRequest>(model));
+                synced &= SaveShopCar(JsonConvert.DeserializeObject<SaveShopCartRequest>(model));
             }
 
             var listrec = new TableOperationRecordsManager().GetOperationRecordsList(tableTicketcodes);
             foreach (var record in listrec)
             {
                 var model = JsonConvert.SerializeObject(record);
-                SaveOperationRecords(JsonConvert.DeserializeObject<Request.TableOperationRecordsRequest>(model));
+                synced &= SaveOperationRecords(JsonConvert.DeserializeObject<Request.TableOperationRecordsRequest>(model));
             }
 
-            // Every order fetched at the start is marked synced here, whatever the uploads above
-            // returned. Failures are only logged.
+            // The orders fetched at the start are marked synced only when every upload above
+            // succeeded; otherwise all of them are sent again with the next sync.
+            if (!synced)
+            {
+                return;
+            }
             orderList.ForEach(i =>
             {
                 i.issync = "1";
