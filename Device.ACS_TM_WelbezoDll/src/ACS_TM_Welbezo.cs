@@ -102,9 +102,9 @@ namespace Device.ACS_TM_WelbezoDll
                 sw.Write(Encoding.UTF8.GetString(bts));
             }
             WelbezoUtils.WritePrivateProfileString("1", "RESULT", "", folderpath + "\\ScaleAddress.ini");
-            Process.Start(welbezopath + "\\" + WelbezoUtils.WelbezoExeName, string.Format("SyncCommodity-{0}-{1}", ipaddress, file));
+            var tool = Process.Start(welbezopath + "\\" + WelbezoUtils.WelbezoExeName, string.Format("SyncCommodity-{0}-{1}", ipaddress, file));
 
-            return WelbezoUtils.QueryTask(folderpath);
+            return WelbezoUtils.QueryTask(folderpath, token, tool);
         }
 
         public void ClearCommodity(CancellationToken token)
@@ -175,9 +175,9 @@ namespace Device.ACS_TM_WelbezoDll
 
             }
 
-            Process.Start(exepath, string.Format("SetBarcodestyle-{0}-{1}", ipaddress, file));
+            var tool = Process.Start(exepath, string.Format("SetBarcodestyle-{0}-{1}", ipaddress, file));
 
-            return WelbezoUtils.QueryTask(folderpath);
+            return WelbezoUtils.QueryTask(folderpath, default(CancellationToken), tool);
 
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -48,12 +49,16 @@ namespace Device.ACS_TM_WelbezoDll
                                                       string def, StringBuilder retVal,
                                                       int size, string filePath);
 
-        public static bool QueryTask(string path)
+        /// <summary>
+        /// Waits for the scale tool's RESULT. The wait ends without success when the token is
+        /// cancelled or the tool has exited without writing one.
+        /// </summary>
+        public static bool QueryTask(string path, CancellationToken token = default(CancellationToken), Process tool = null)
         {
             bool taskSucceeded = false;
             while (true)
             {
-
+                bool exited = tool != null && tool.HasExited;
                 var address = path + "\\ScaleAddress.ini";
                 StringBuilder sb = new StringBuilder(1024);
                 GetPrivateProfileString("1", "RESULT", "", sb, 1024, address);
@@ -63,6 +68,8 @@ namespace Device.ACS_TM_WelbezoDll
                     taskSucceeded = value == "0";
                     break;
                 }
+                if (exited || token.IsCancellationRequested)
+                    break;
                 Thread.Sleep(100);
 
             }

@@ -3,6 +3,7 @@
    '\' in a path is a separator, as on Windows. Mapped function by function, so any other kernel32 import
    stays unresolved as before. */
 #include "devstub.h"
+#include <unistd.h>
 
 static void ini_path(char *buf, size_t n, const char *file)
 {
@@ -43,10 +44,14 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
     if (!done)
         fprintf(out, in_section ? "%s=%s\n" : "%3$s\n%1$s=%2$s\n", key, value, head);
     fclose(out);
-    FILE *f = fopen(p, "w");
+    /* Written aside and renamed over the file, so a reader in another process never sees it half written. */
+    char tmp[1100];
+    snprintf(tmp, sizeof tmp, "%s.%d", p, (int)getpid());
+    FILE *f = fopen(tmp, "w");
     if (f) {
         fwrite(all, 1, len, f);
         fclose(f);
+        rename(tmp, p);
     }
     free(all);
     return f != NULL;

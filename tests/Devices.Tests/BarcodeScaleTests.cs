@@ -191,9 +191,13 @@ namespace Devices.Tests
             var dll = Driver.Of("ACS_TM_Welbezo", "ACS_TM_Welbezo");
             using (var dev = new DevDir())
             {
-                File.WriteAllText(dev.File("welbezo.plu"), "99,1,0,0,Old\n");
+                Directory.CreateDirectory(dev.File("welbezo.plu"));
                 Assert.True(Bounded(() => dll.Call<bool>("SetDevice", "127.0.0.1", "20", "W500E520C100", "3001")));
                 Assert.Equal("1,1,0,0,0,0,0,20AAAAABBBBBC", dev.Read("welbezo.style"));
+                // A program that ends without writing RESULT (here the scale's memory cannot be written) ends the wait.
+                Assert.False(Bounded(() => dll.Call<bool>("SyncCommodity", Goods, CancellationToken.None, null)));
+                Directory.Delete(dev.File("welbezo.plu"));
+                File.WriteAllText(dev.File("welbezo.plu"), "99,1,0,0,Old\n");
                 dll.Call("ClearCommodity", CancellationToken.None);
                 Assert.True(SpinWait.SpinUntil(() => dev.Read("welbezo.plu") == "", 30000));
                 Assert.True(Bounded(() => dll.Call<bool>("SyncCommodity", Goods, CancellationToken.None, null)));
