@@ -185,10 +185,8 @@ namespace Device.QuanotraOS2XDll
             {
                 Trace.TraceError("SetDevice err", e);
             }
-            // Only an exception reaches here, and it still marks the device initialised and
-            // reports success.
-            Init = true;
-            return true;
+            // Only an exception reaches here: the device is not open, and Init is left unchanged.
+            return false;
         }
 
         /// <summary>

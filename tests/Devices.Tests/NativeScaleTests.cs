@@ -39,6 +39,19 @@ namespace Devices.Tests
             }
         }
 
+        [Theory]
+        [InlineData("OS2Send")]
+        [InlineData("OS2Receive")]
+        public void QuanotraOs2SetupWithABadBaudRateFails(string cls)
+        {
+            var dll = Driver.Of("QuanotraOS2X", cls);
+            using (new DevDir())
+            using (var pty = new PtyPair())
+            {
+                Assert.False(dll.Call<bool>("SetDevice", pty.App, "9600a", "None", "8", "One", "50"));
+            }
+        }
+
         [Fact]
         public void HisenseZeroWithoutTheBoardReportsConnectionFailure()
         {
