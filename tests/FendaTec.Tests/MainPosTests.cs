@@ -38,7 +38,7 @@ namespace FendaTec.Tests
             listener.Start();
             var type = typeof(MainPosHttpListenerService);
             type.GetField("_listener", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, listener);
-            listener.BeginGetContext((AsyncCallback)Delegate.CreateDelegate(typeof(AsyncCallback), type.GetMethod("HttpListenerAsyncResult", BindingFlags.NonPublic | BindingFlags.Static)), null);
+            listener.BeginGetContext((AsyncCallback)Delegate.CreateDelegate(typeof(AsyncCallback), type.GetMethod("HttpListenerAsyncResult", BindingFlags.NonPublic | BindingFlags.Static)), listener);
 
             var login = LoginTests.Call("shoplogin", new { shopcode = "100001", username = "0001", password = "123456", devicetype = "1", deviceuniquecode = "POS-TEST-01", cashierrole = "1" });
             Assert.Equal("1", (string)login["success"]);

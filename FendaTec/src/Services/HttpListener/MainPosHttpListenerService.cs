@@ -27,7 +27,7 @@ namespace FendaTec.Services.HttpListener
                     _listener.Prefixes.Add(address);
                     _listener.Start();
                     LogHelper.Info($"主收银机http监听启动:{address}");
-                    _listener.BeginGetContext(HttpListenerAsyncResult, null);
+                    _listener.BeginGetContext(HttpListenerAsyncResult, _listener);
                 }
             }
             catch (Exception e)
@@ -41,9 +41,12 @@ namespace FendaTec.Services.HttpListener
         {
             try
             {
-                _listener?.Stop();
-                _listener?.Close();
+                // The field is cleared first, so the callbacks that Stop ends see a listener that
+                // is no longer the current one.
+                var listener = _listener;
                 _listener = null;
+                listener?.Stop();
+                listener?.Close();
             }
             catch (Exception e)
             {
@@ -82,12 +85,14 @@ namespace FendaTec.Services.HttpListener
             };
             try
             {
-                if (_listener != null)
+                // A callback left over from a listener that was closed and replaced is dropped, so
+                // it neither ends on nor restarts the new listener.
+                if (_listener != null && ar.AsyncState == _listener)
                 {
                     if(!_listener.IsListening)
                         _listener.Start();
                     
-                    _listener.BeginGetContext(HttpListenerAsyncResult, null);
+                    _listener.BeginGetContext(HttpListenerAsyncResult, _listener);
                     HttpListenerContext ctx = _listener.EndGetContext(ar);
                     HttpListenerRequest request = ctx.Request;
                     HttpListenerResponse context = ctx.Response;
