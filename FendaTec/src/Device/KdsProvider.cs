@@ -36,22 +36,27 @@ namespace FendaTec.Device
         //偏移量，kds显示多倍的 如果有一次不连接还可以连接上
         private int kdsNum;
 
+        // Held by the heartbeat tick, so a tick that fires while another is still reconnecting
+        // is skipped.
+        private readonly object _tickLock = new object();
+
         /// <summary>
         /// 创建监听线程
         /// </summary>
         public  Task BuildReciver()
         {
-            // Background reader that traces whatever the display sends. Receive errors are
-            // swallowed, so the loop ends when _sock is nulled, Connected turns false or the
-            // display closes the connection.
+            // Background reader that traces whatever the display sends on the socket it was
+            // started for. Receive errors are swallowed, so the loop ends when that socket is
+            // closed, Connected turns false or the display closes the connection.
+            Socket sock = _sock;
             return Task.Factory.StartNew(() =>
             {
-                while (_sock != null && _sock.Connected == true)
+                while (sock != null && sock.Connected == true)
                 {
                     try
                     {
                         byte[] buff = new byte[1024];
-                        if (_sock.Receive(buff, 0, buff.Length, SocketFlags.None) == 0)
+                        if (sock.Receive(buff, 0, buff.Length, SocketFlags.None) == 0)
                             break;
                         Trace.TraceInformation(Encoding.UTF8.GetString(buff));
                     }
@@ -104,8 +109,8 @@ namespace FendaTec.Device
                // this turns false.
                RuntimeContext.Instance.KDSIsOpen = true;
                // An existing socket is reused only while it is connected; Disconnect(true) keeps
-               // it usable for the next Connect. A disconnected socket returns false with no
-               // connect attempt.
+               // it usable for the next Connect. A socket left unconnected by an earlier failed
+               // attempt is closed and replaced by a new one below.
                if (_sock != null)
                {
                    if (_sock.Connected)
@@ -113,7 +118,7 @@ namespace FendaTec.Device
                        _sock.Disconnect(true);
                        return OpenDevice();
                    }
-                   return false;
+                   _sock.Close();
                }
                _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                return OpenDevice();
@@ -188,11 +193,12 @@ namespace FendaTec.Device
         }
 
         /// <summary>
-        /// Also stops the heartbeat, so no later tick tries to reconnect.
+        /// Also stops the heartbeat, so no later tick tries to reconnect, whether or not the
+        /// socket is connected at the time.
         /// </summary>
         public void CloseDevice()
         {
-            if (_sock != null && _sock.Connected == true)
+            if (_sock != null)
            {
                 _sock.Close();
                 _sock = null;
@@ -254,6 +260,8 @@ namespace FendaTec.Device
                 CloseRuntimeKDStimer();
                 return;
             }
+            if (!Monitor.TryEnter(_tickLock))
+                return;
             try
             {
                 // kdsNum counts ticks since the last successful ping. Any send that writes bytes
@@ -297,6 +305,10 @@ namespace FendaTec.Device
             {
                 // An exception counts as a failed tick.
                 kdsNum++;
+            }
+            finally
+            {
+                Monitor.Exit(_tickLock);
             }
         }
 
