@@ -40,7 +40,8 @@ namespace FendaTec.Services.InnerService
         private int _endPos = 1000;
         private List<int> _usedTags = new List<int>();
         private int _current;
-        private int _cap;
+        // The number of tags in [StartPos, EndPos), the range that Next counts.
+        private int _cap => _endPos - _startPos;
 
         public TagnoEngine()
         {
