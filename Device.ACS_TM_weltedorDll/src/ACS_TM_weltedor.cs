@@ -120,6 +120,7 @@ namespace Device.ACS_TM_weltedorDll
                 if ((int)SocketHandle > 0)
                 {
                     long result = WeltedorUtils.PMbsClearPLUData(SocketHandle);
+                    WeltedorUtils.PMbsDisConnectEx(SocketHandle);
                 }
             }
         }
@@ -239,6 +240,7 @@ namespace Device.ACS_TM_weltedorDll
                             }
                         }
                     });
+                    WeltedorUtils.PMbsDisConnectEx(SocketHandle);
                     fail?.Invoke(failed);
                 }
                 return true;
