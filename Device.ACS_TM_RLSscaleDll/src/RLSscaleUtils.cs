@@ -90,6 +90,7 @@ namespace Device.ACS_TM_RLSscaleDll
                 // Products are sent four per cluster call; the array is reused between batches.
                 PLU[] plu = new PLU[4];
                 int i = 0, count = 0;
+                List<XElement> batch = new List<XElement>();
                 lst.ForEach(p =>
                 {
                     try
@@ -117,6 +118,7 @@ namespace Device.ACS_TM_RLSscaleDll
                         plu[i].Rebate = 0;
                         plu[i].Account = 0;
                         i++;
+                        batch.Add(p);
                     }
                     catch (Exception)
                     {
@@ -130,7 +132,10 @@ namespace Device.ACS_TM_RLSscaleDll
                     // four slots were filled in this round.
                     if (i == 4 || count == lst.Count)
                     {
-                        if (i > 0) rtscaleTransferPLUCluster(plu);
+                        // A batch the scale rejects goes to listener item by item, as a failed
+                        // item does.
+                        if (i > 0 && rtscaleTransferPLUCluster(plu) < 0) batch.ForEach(b => listener?.Invoke(b));
+                        batch.Clear();
                         i = 0;
                     }
                 });
@@ -153,6 +158,8 @@ namespace Device.ACS_TM_RLSscaleDll
             PLU[] plu = new PLU[4];
             int i = 0, count = 0,lstcount= list.Count;
             List<object> fail = new List<object>();
+            // The items placed in the current batch, handed to failac when the scale rejects it.
+            List<object> batch = new List<object>();
             list.ForEach(p =>
             {
                 // Cancellation throws out of ForEach, so failac is not called and the current
@@ -183,6 +190,7 @@ namespace Device.ACS_TM_RLSscaleDll
                     // i advances only after every field parsed, so a failed item's slot is reused
                     // by the next item.
                     i++;
+                    batch.Add(p);
                 }
                 catch (Exception ex)
                 {
@@ -197,7 +205,10 @@ namespace Device.ACS_TM_RLSscaleDll
                 // last batch.
                 if (i == 4 || count == list.Count)
                 {
-                    if (i > 0) rtscaleTransferPLUCluster(plu);
+                    // A negative driver result (rejected, or the connection is gone) fails the
+                    // whole batch.
+                    if (i > 0 && rtscaleTransferPLUCluster(plu) < 0) fail.AddRange(batch);
+                    batch.Clear();
                     i = 0;
                     // success is the number of items processed so far, failures included; for
                     // example 10 items report 4, 8, then 10.
