@@ -236,9 +236,9 @@ namespace FendaTec.PrintServices
                     {
                         socket.Connect(new IPEndPoint(ip, Convert.ToInt32(deviceInstance.portnum)));
                     }
-                    catch (SocketException)
+                    catch (SocketException e)
                     {
-                        ;
+                        TicketPrinter.logger.Error(deviceInstance.name + " print socket err", e);
                     }
                     if (socket.Connected)
                     {

@@ -29,7 +29,7 @@ namespace FendaTec.PrintServices
         /// <summary>
         /// Each inner list in the JSON is one job: setup lines, then one TEXT or BARCODE per
         /// non-empty field per label across, then PRINT. A value that fails int.Parse throws into
-        /// the catch below and ends the call. Jobs already written stay printed.
+        /// the catch below, which logs it and ends the call. Jobs already written stay printed.
         /// </summary>
         public override void PrintTxt(string json, string width, string height)
         {
@@ -135,6 +135,7 @@ namespace FendaTec.PrintServices
             }
             catch (Exception ex)
             {
+                logger.Error("UsbBQPrinter PrintTxt err", ex);
             }
 
         
@@ -242,6 +243,7 @@ namespace FendaTec.PrintServices
             }
             catch (Exception ex)
             {
+                logger.Error("UsbBQPrinter PrintTxt err", ex);
             }
         }
 
