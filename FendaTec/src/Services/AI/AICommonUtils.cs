@@ -92,10 +92,13 @@ namespace FendaTec.Services.AI
             {
                 var msg = webEx.Message;
                 // An error status arrives here. Its body is deserialized into T, so the caller
-                // gets the server's error object as the result while error stays empty.
+                // gets the server's error object as the result, with the status code and the
+                // exception's message in error.
                 using (WebResponse response = webEx.Response)
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)response;
+                    httpStatusCode = (int)httpResponse.StatusCode;
+                    error = msg;
                     using (Stream errData = response.GetResponseStream())
                     {
                         using (var reader = new StreamReader(errData))
