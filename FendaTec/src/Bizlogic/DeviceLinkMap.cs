@@ -188,10 +188,11 @@ namespace FendaTec.Bizlogic
             }
             catch (Exception)
             {
-                // Any read or parse failure starts from an empty map, so the next save rewrites
-                // the file with only the current range code's list.
+                // Any read or parse failure starts from an empty list. The map is left null, so a
+                // save fails and is logged instead of rewriting the file with only this range
+                // code's list.
                 LogHelper.Error("LoadDevice err");
-                _DeviceDic = new Dictionary<string, List<DeviceInstance>>();
+                _DeviceDic = null;
                 _DeviceList = new List<DeviceInstance>();
             }
             // Devices open in the background. Init returns before this finishes, so SearchByGuid
