@@ -602,10 +602,10 @@ namespace FendaTec.Device
                             pen=GetPen(cell.pencolor, cell.penwidth)
                         };
                         rowstrings.Add(stringEntity);
-                        // Only the measured width is taken off the row, not the padded cell width.
-                        // For example, on 280 wide paper, a first cell measuring 60 leaves 220 for
+                        // The placed width, padding included, is taken off the row. For example, on
+                        // 280 wide paper, a first cell measuring 60 with width "100" leaves 180 for
                         // the next cell.
-                        rowswidth -= strsize1.Width;
+                        rowswidth -= width;
                         // A row is closed when the cell did not fit completely and wraps, or when
                         // the last cell of a source row has been placed completely. Otherwise the
                         // next cell continues on the same row in the width that is left.
